@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace AmplifyColor
+{
+	/// <summary>
+	/// Inside this namespace, Quality refers to this enum and not the global Quality.
+	/// </summary>
+	public enum Quality
+	{
+		Mobile = 0,
+		Standard = 1,
+	}
+
+	public enum Tonemapping
+	{
+		Disabled = 0,
+		Photographic = 1,
+		FilmicHable = 2,
+		FilmicACES = 3,
+	}
+}

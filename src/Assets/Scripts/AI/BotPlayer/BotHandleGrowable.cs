@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Scripts.AI.BotPlayer
+{
+    public class BotHandleGrowable : IBotRoutineTask
+    {
+    }
+}

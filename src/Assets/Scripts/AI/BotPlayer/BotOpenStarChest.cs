@@ -1,0 +1,9 @@
+using System;
+
+namespace Assets.Scripts.AI.BotPlayer
+{
+    [Serializable]
+    public class BotOpenStarChest : IBotRoutineTask
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using TorleVioEngine;
+using UnityEngine;
+
+namespace Assets.Scripts.AI.BotPlayer
+{
+    public class BuildingStashInfo
+    {
+        public LinkedCard linkedCard;
+        public int count;
+    }
+}

@@ -1,0 +1,12 @@
+using Assets.Scripts.AI.BotPlayer;
+using System;
+using UnityEngine;
+
+namespace Assets.Scripts.AI.BotPlayer
+{
+    [Serializable]
+    public abstract class IBotOnStartSecureTask : IBotTask
+    {
+
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// One signature serves both outcomes, and handlers branch on success.
+/// </summary>
+public delegate void FacebookCallbackEvent(bool success, string message);

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// View model with no behaviour of its own.
+/// </summary>
+public class GUIBuildHUD : GUIViewModel
+{
+	public GUIBuildHUD()
+	{
+	}
+}

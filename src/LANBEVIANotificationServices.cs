@@ -1,0 +1,9 @@
+using UnityEngine;
+
+#if UNITY_IPHONE
+using LANBEVIANotifications;
+#endif
+
+public class LANBEVIANotificationServices
+{
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Only has empty Start and Update methods.
+/// </summary>
+public class ScaleHeigh : MonoBehaviour
+{
+	void Start()
+    {
+		
+	}
+	
+	void Update()
+    {
+		
+	}
+}
