@@ -4,11 +4,9 @@ using Assets.Scripts.AI.AiAnalytic;
 using Core;
 using Core.Enums;
 using Core.InGameModels;
-using GalmetecCameraController;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Utils;
 using Random = System.Random;
 
 /// <summary>

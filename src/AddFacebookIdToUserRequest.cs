@@ -1,5 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using GameSparks.Core;
 
 internal class AddFacebookIdToUserRequest : RequestWithOutput<User>

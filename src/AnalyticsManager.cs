@@ -4,7 +4,7 @@ using System.Text;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core.Enums;
 using Core.InitData;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using UnityEngine.Purchasing;
 
 /// <summary>

@@ -1,21 +1,13 @@
-using Core.Resources;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using com.ootii.Timing;
-using Core.MainFlow;
-using Core.MemoryActions;
 using System.Xml.Serialization;
-using BansheeGz.BGSpline.Curve;
 using Core.InGameModels;
 using Core.InGameModels.Skills;
 using Core.InitData;
-using Core.Map;
-using Core.Resources.Default;
-using PathologicalGames;
 
 public class AssetPool : PersistentSingleton<AssetPool>
 {

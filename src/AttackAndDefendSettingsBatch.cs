@@ -22,7 +22,7 @@ public class AttackAndDefendSettingsBatch
 	public string ToJson()
 	{
         // Any Vector2 reached from this batch is written through Vector2Converter.
-        var converters = new ZenleRix.Newtonsoft.Json.JsonConverter[] { new Vector2Converter() };
-		return ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(this, converters);
+        var converters = new Newtonsoft.Json.JsonConverter[] { new Vector2Converter() };
+		return Newtonsoft.Json.JsonConvert.SerializeObject(this, converters);
     }
 }

@@ -11,7 +11,6 @@ using Core.InGameModels.Skills;
 using ZenleRix;
 using UnityEngine;
 using static Core.Delegates;
-using ZenleRix.Extensions;
 
 /// <summary>
 /// Runs each configured fight playCount times in sequence, logs per-team statistics through global
@@ -282,7 +281,7 @@ public class BalanceTestSettingsController : MonoBehaviour
         // TryGetValue leaves value at 0 for a new key, so the first hit starts the sum.
         team.dmgRcvPerEntity.TryGetValue(entityId, out value);
         team.dmgRcvPerEntity[entityId] = value + totalDmg;
-        if (attacker.OwnerType == EntityType.Entity)
+        if (attacker.OwnerType == SkillOwnerType.Entity)
         {
             team = attacker.Team == Team.East ? CurrentBatleLog.eastTeamData : CurrentBatleLog.westTeamData;
             entityId = CalcEntityId(attacker as Entity);

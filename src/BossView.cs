@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.InGameModels;
-using RSG;
 
 /// <summary>
 /// Caster view that also holds the entity as a Boss.

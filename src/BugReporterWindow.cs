@@ -1,8 +1,4 @@
-using Core.Analytics;
-using Core.Managers.CommandSystem;
-using Core.States;
 using GameSparks.Core;
-using GameSparks.Platforms.Generic;
 using System;
 using System.Collections;
 using System.Collections.Generic;

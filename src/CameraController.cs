@@ -10,7 +10,6 @@ using QTree;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using System;
-using GameLib.Common_Objects.Board;
 
 [RequireComponent(typeof(Camera))]
 public class CameraController : DestroyableSingleton<CameraController>
@@ -56,7 +55,7 @@ public class CameraController : DestroyableSingleton<CameraController>
 			{
 				return mapFlightTime / mapFlightPVPSpeedup;
 			}
-			if (User.LocalUser != null && !User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= TutorialStage.FIGHTING_START)
+			if (User.LocalUser != null && !User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Core.Enums.TutorialStage.FIGHTING_START)
             {
                 return mapFlightTime / mapFlightTutorial1stBattleSpeedup;
             }

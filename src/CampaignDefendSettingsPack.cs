@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Core.Settings;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Pack of defence setups for one balance group; defendSettings and settingsNames are parallel

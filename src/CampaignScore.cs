@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Core.InitData;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class CampaignScore

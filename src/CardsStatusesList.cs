@@ -18,7 +18,7 @@ public class CardsStatusesList
     public void SaveCardsStatusesListToPrefs()
     {
         PlayerPrefsManager.SetString("cardsStatuses",
-            ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(this));
+            Newtonsoft.Json.JsonConvert.SerializeObject(this));
         PlayerPrefsManager.Save();
     }
 

@@ -1,5 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Chat message serialized as JSON; isEdited and isRemoved are nullable so they can be absent.

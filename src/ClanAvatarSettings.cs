@@ -1,4 +1,3 @@
-using Core.Di;
 using Core.InitData;
 using UnityEngine;
 

@@ -88,7 +88,7 @@ public class ClanData
 
     public string ToJSON()
     {
-        return ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(this);
+        return Newtonsoft.Json.JsonConvert.SerializeObject(this);
     }
 
     public static string RecrutationTypeToLocalizationKey(ClanRecrutationType recrutationType)

@@ -1,8 +1,5 @@
-using Assets.Scripts.UI.Services;
 using Core;
-using Core.Arena;
 using Core.Enums;
-using Core.Listeners;
 using Core.Models;
 using Core.Settings;
 using DG.Tweening;
@@ -11,15 +8,11 @@ using I2.Loc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tactera;
 using TMPro;
-using UIPro.UserInterface;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.VR;
-using WebSocketSharp;
-using Localization = I2.Loc.LocalizationManager;
 
 /// <summary>
 /// Tile view for one card in the collection grid; it tracks a LinkedCard through its events and

@@ -3,8 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using Foundation.Databinding;
 using GameSparks.Core;
-using GameSparks.RT;
-using RTSessionInfo;
 using System.Collections.Generic;
 
 public class ConnectingPupup : ObservableBehaviour

@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.LeanTouch.Scripts;
 using Assets.Scripts.Utilities;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
 using Core.Enums;
-using Core.IAP;
 using Core.InGameModels;
 using Core.InitData;
 using GameSparks.Api.Responses;

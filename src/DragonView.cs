@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Core;
 using Core.InGameModels;
-using Core.Tower;
 
 /// <summary>
 /// Pet dragon view: reactions to touch, feeding, training and play, the stun effect and egg frames.

@@ -8,6 +8,7 @@ using Core.InGameControllers;
 using Core.InGameModels;
 using Core.InGameModels.Skills;
 using UnityEngine;
+using InitData = Core.InitData;
 
 /// <summary>
 /// Static match-wide tally of per-entity and per-spell combat stats, aggregated per card package

@@ -5,8 +5,6 @@ using Core;
 using Core.Enums;
 using Core.InitData;
 using Core.InGameModels;
-using Core.Map;
-using Core.Quests;
 using System;
 using UnityEngine;
 using UnityEngine.AI;

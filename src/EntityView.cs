@@ -8,7 +8,6 @@ using Core;
 using Core.Enums;
 using Core.InGameControllers;
 using Core.InGameModels;
-using Core.InGameModels.Additionals;
 using Core.InGameModels.Skills;
 using ZenleRix;
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.Scripts.Utilities;
 using Assets.Scripts.Utilities.Tutorial2;
+using Tutorial2 = Assets.Scripts.Utilities.Tutorial2;
 
 public class FTUEEventChestOpening : FTUEEvent {
 	UserChestSlot[] allChestSlots;

@@ -1,9 +1,9 @@
 using System.Collections;
-using Assets.Scripts.Core.Enums;
 using Assets.Scripts.Utilities.Tutorial2;
 using UIPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Core.Enums;
 
 public class FTUEEventDefenceDeck : FTUEEvent
 {

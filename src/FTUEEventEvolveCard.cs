@@ -84,7 +84,7 @@ public class FTUEEventEvolveCard : FTUEEvent
         }
 
         var tutorialFinished = User.LocalUser.TutorialFinished ||
-                               User.LocalUser.TutorialStage >= TutorialStage.CollectLegendary;
+                               (int)User.LocalUser.TutorialStage >= (int)Core.Enums.TutorialStage.CollectLegendary;
         var isGUIBuildReady = Singleton<GUIBuild>.instance != null;
         var isLoadingScreenHidden = LoadingScreen.instance != null && !LoadingScreen.instance.IsVisible;
         var isPopupQueueEmpty = PersistentSingleton<PopupManager>.instance.IsQueueEmpty &&

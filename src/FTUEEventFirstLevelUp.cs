@@ -38,7 +38,7 @@ public class FTUEEventFirstLevelUp : FTUEEvent
             return false;
         }
 
-        var tutorialFinished = User.LocalUser.TutorialFinished || User.LocalUser.TutorialStage >= TutorialStage.CollectLegendary;
+        var tutorialFinished = User.LocalUser.TutorialFinished || (int)User.LocalUser.TutorialStage >= (int)Core.Enums.TutorialStage.CollectLegendary;
         // Waits while the level-up window is shown or queued so the reward does not compete with
         // it.
         var canShowLevelUpWindow = ignorePopups ||

@@ -4,7 +4,7 @@ using System.Collections;
 using Core;
 using Core.Enums;
 using Core.InGameModels;
-using Core.Views;
+using Assets.Scripts.Utilities.Tutorial2;
 
 /// <summary>
 /// The first-stage guardian egg is ready to be fed.
@@ -64,7 +64,7 @@ public class FTUEEventGuardianHatch : FTUEEvent
                              !ChestAndHeroHall.instance.chestGroup.IsWaitingToOpenChest;
 
         var tutorialFinished = User.LocalUser.TutorialFinished ||
-                               User.LocalUser.TutorialStage >= TutorialStage.CollectLegendary;
+                               (int)User.LocalUser.TutorialStage >= (int)Core.Enums.TutorialStage.CollectLegendary;
 
         var currentDragon = User.LocalUser.GetCurrentDragon();
         // Only a stage 1 dragon counts; a feed timer of zero or less means it can be fed now.

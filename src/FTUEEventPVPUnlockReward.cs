@@ -43,7 +43,7 @@ public class FTUEEventPVPUnlockReward : FTUEEvent
         if (!FTUEEventsManager.instance.CanTriggerEvent(FTUEEventType.PVPUnlockReward, true))
             return false;
 
-        bool isTutorialFinished = User.LocalUser.TutorialFinished || User.LocalUser.TutorialStage >= 100;
+        bool isTutorialFinished = User.LocalUser.TutorialFinished || (int)User.LocalUser.TutorialStage >= 100;
         bool isBuildMenuExists = GUIBuild.instance != null;
         bool isBuildMenuActive = isBuildMenuExists && GUIBuild.instance.MainMenuController.IsInMainMenu;
         // With the flag false, a missing LoadingScreen counts as a loading screen being shown.

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using Assets.JsonFx.Json;
-using Com.GarriVik;
 
 using Core;
 using Core.Enums;

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Stores;
 using Core.Enums;
+using Core.InGameModels;
 
 /// <summary>
 /// Google Play Games implementation of SocialPlatform. The backend identifies the player by a

@@ -631,7 +631,7 @@ public class GUIBuild : Singleton<GUIBuild>
                                         FTUEEventChestOpening.CheckTriggerConditions(true, true, true) ||
                                         FTUEEventPVPUnlockReward.CheckTriggerConditions(true) ||
                                         FTUEEventFirstLevelUp.CheckTriggerConditions(true, true) ||
-                                        !User.LocalUser.TutorialFinished || User.LocalUser.TutorialStage < TutorialStage.CampaignAvailable;
+                                        !User.LocalUser.TutorialFinished || (int)User.LocalUser.TutorialStage < (int)Core.Enums.TutorialStage.CampaignAvailable;
 
                  if (!hasAnyFTUEEventPopupOpenL1)
                  {

@@ -4,8 +4,6 @@ using System;
 using Foundation;
 using UIPro;
 using Core;
-using TMProSprites = ModTools.Core.TextMeshPro.TMProSprites;
-using ModTools.Core.Utilities;
 using Core.InitData;
 using Core.Enums;
 

@@ -1,8 +1,6 @@
 using System;
 using Core;
 using Core.InitData;
-using TMProSprites = ModTools.Core.TextMeshPro.TMProSprites;
-using ModTools.Core.Utilities;
 
 /// <summary>
 /// Popup explaining the shield time given after a base is destroyed. Showing it records that it has

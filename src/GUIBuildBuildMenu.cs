@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ModTools.Core.Utilities;
 using UIPro;
 using UnityEngine;
 using UnityEngine.Events;

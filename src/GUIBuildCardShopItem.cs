@@ -3,7 +3,6 @@ using Core.Delegates;
 using Core.Enums;
 using Core.InitData;
 using Foundation;
-using Foundation.GUI.Base;
 using UnityEngine;
 
 /// <summary>

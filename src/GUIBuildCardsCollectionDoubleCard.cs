@@ -1,5 +1,4 @@
 using Foundation.Databinding;
-using Foundation.Pooling;
 using System.Collections;
 using UnityEngine;
 

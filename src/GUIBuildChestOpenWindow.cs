@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using Core;
 using Core.Enums;
 using Core.InitData;
-using ModTools.Core.Utilities;
-using TextMeshPro.Utilities;
 using UIPro;
 using UnityEngine;
-using TMProSprites = ModTools.Core.TextMeshPro.TMProSprites;
 
 /// <summary>
 /// Chest window. It offers a worker unlock when a worker is idle, the shop when every worker is

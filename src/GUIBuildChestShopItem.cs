@@ -4,7 +4,6 @@ using System.Text;
 using Core.Enums;
 using Core.InitData;
 using Foundation;
-using Foundation.GUI.Base;
 using UnityEngine;
 
 /// <summary>

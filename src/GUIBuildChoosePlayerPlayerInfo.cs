@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.ThreadsForPCSteamMobile;
-using DataModelsShared.Common;
 using Foundation.Databinding;
 using Facebook.Unity;
-using GSystem;
 using TMPro;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using Core;
 using Core.Enums;
 using Core.InitData;
 using Foundation.Databinding;
-using DataModelsShared;
 using UnityEngine;
 
 public class GUIBuildChoosePlayerPlayerInfoBuildingPanel : ObservableBehaviour {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Boxes;
-using Core.Di;
 using Core.Enums;
 using Core.InitData;
-using Core.Utility;
 using Foundation;
 using Foundation.Databinding;
 using Foundation.Tasks;

@@ -1,6 +1,5 @@
 using System;
 using Core;
-using Core.Di;
 using Core.InitData;
 using Foundation;
 using Foundation.Databinding;

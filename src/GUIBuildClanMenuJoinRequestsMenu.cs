@@ -2,25 +2,9 @@ using UnityEngine;
 using UIPro;
 using System.Collections.Generic;
 using System;
-using Core.Constants;
 using Core.Enums;
-using Core.Languages;
-using Core.SceneServices.ChipBadge;
-using Core.SceneServices.XP;
-using Core.UI;
-using DragonBones;
-using EasyMobile;
 using Foundation;
-using Foundation.MVCS;
 using Foundation.Tasks;
-using Plugins.Purchaser;
-using Pooling;
-using Score;
-using UI;
-using UIPro.Controls.Modals;
-using UIPro.OrderedList;
-using UIPro.UsefulScripts;
-using ModalPanel = UI.GUIModalPanel;
 
 /// <summary>
 /// ClanInvitationWithMemberData object and clan members corresponding userID object.

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UIPro;
+using Enums = Core.Enums;
 
 /// <summary>
 /// One row in the join-request list. Init must run before UpdateView or any click handler, since

@@ -1,7 +1,6 @@
 using System;
 using Core.Enums;
 using Foundation;
-using Plugins.Purchaser;
 using TMPro;
 using UIPro;
 using UnityEngine;

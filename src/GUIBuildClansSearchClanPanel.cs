@@ -4,7 +4,6 @@ using UnityEngine;
 using Core.Enums;
 using Foundation;
 
-using ModalPanel = UI.GUIModalPanel;
 
 public class GUIBuildClansSearchClanPanel : GUIBuildClanMenuViewModel
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UIPro;
+using Core.InitData;
 
 /// <summary>
 /// Popup for one claimed daily reward: shows its big icon and amount, and on claim either plays the

@@ -4,6 +4,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UIPro;
+using Core.InitData;
 
 /// <summary>
 /// One slot in the deck builder. It listens to its LinkedCard's update and experience events while

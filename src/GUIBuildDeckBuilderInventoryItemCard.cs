@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core;
 using Core.Enums;
-using UI.Base;
 
 
 public class GUIBuildDeckBuilderInventoryItemCard : GUIBuildDeckBuilderCard {

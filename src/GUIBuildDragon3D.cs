@@ -8,6 +8,7 @@ using UnityEngine;
 
 using Foundation;
 using Foundation.Databinding;
+using Core.InGameModels;
 
 public class GUIBuildDragon3D : ObservableBehaviour
 {

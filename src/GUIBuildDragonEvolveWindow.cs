@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using Common.Requests;
 
-using Foundation.ProfilerStats;
 
 using Core;
 using Core.Enums;

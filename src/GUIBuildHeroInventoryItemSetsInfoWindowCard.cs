@@ -1,5 +1,4 @@
 using Core;
-using FullSerializer;
 using UIPro;
 using UnityEngine;
 

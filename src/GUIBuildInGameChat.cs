@@ -1,5 +1,3 @@
-using Assets.Scripts.Models;
-using Assets.Scripts.Utilities.Analytics;
 using Core;
 using Core.Chat;
 using GameSparks.Api.Responses;

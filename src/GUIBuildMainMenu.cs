@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Core;
 using Core.Enums;
-using Core.ExtensionMethods;
 using Core.InitData;
 using Core.Settings;
 using Foundation;
@@ -12,7 +11,6 @@ using UIPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using DG.Tweening;
-using Core.UserPrefs;
 
 public class GUIBuildMainMenu : GUIBuildViewModel
 {
@@ -333,7 +331,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
     {
         // During the early tutorial, up to and including the first base upgrade, the badge is left
         // untouched instead of being hidden.
-        if (!User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= TutorialStage.FirstBaseUpgrade)
+        if (!User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Core.Enums.TutorialStage.FirstBaseUpgrade)
         {
             return;
         }
@@ -632,7 +630,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
     {
         // The same early-tutorial rule as the cards badge: attack counts are ignored until the
         // first base upgrade has passed.
-        if (!User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= TutorialStage.FirstBaseUpgrade)
+        if (!User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Core.Enums.TutorialStage.FirstBaseUpgrade)
         {
             return;
         }
@@ -643,7 +641,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
 
     private void OnUnseenShopItemsCountersChanged(UnseenShopItemsCounters counters)
     {
-        if (!User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= TutorialStage.FirstBaseUpgrade)
+        if (!User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Core.Enums.TutorialStage.FirstBaseUpgrade)
         {
             return;
         }

@@ -4,8 +4,6 @@ using Core;
 using Core.Delegates;
 using Core.Enums;
 using Foundation;
-using Foundation.GUI.Base;
-using Test;
 using UnityEngine;
 
 /// <summary>

@@ -6,9 +6,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using TMProSprites = ModTools.Core.TextMeshPro.TMProSprites;
-using ModTools.Core.Utilities;
-using TextMeshPro.Utilities;
 
 /// <summary>
 /// Lists level rewards as TextMeshPro sprite strings, one line per reward entry.

@@ -1,8 +1,6 @@
 using System.Collections;
 using Core.Enums;
-using Enums;
 using Foundation;
-using SuperSocket.ClientEngine;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Assertions;

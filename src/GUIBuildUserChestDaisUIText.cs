@@ -5,7 +5,6 @@ using Core;
 using TMPro;
 using System.Text;
 using System.Collections;
-using Core.GUICommon;
 
 /// <summary>
 /// Floating label over one chest slot: either a single text line or the shield, unlock and name
@@ -22,7 +21,7 @@ public class GUIBuildUserChestDaisUIText : MonoBehaviour
     //  Public
 
     [HideInInspector]
-    public VirtualCameraControls.FollowTransformOnCanvas followComponent;
+    public FollowTransformOnCanvas followComponent;
 
     public GameObject shieldAndTimerGroup;
     public GameObject shieldGroup;
@@ -169,7 +168,7 @@ public class GUIBuildUserChestDaisUIText : MonoBehaviour
     }
 
     void Awake() {
-        followComponent = GetComponent<VirtualCameraControls.FollowTransformOnCanvas>();
+        followComponent = GetComponent<FollowTransformOnCanvas>();
         animator = GetComponent<Animator>();
 
         showHashName = Animator.StringToHash("Show");

@@ -1,4 +1,3 @@
-using Core.ObjectPooling;
 using Core;
 using Foundation;
 using JetBrains.Annotations;

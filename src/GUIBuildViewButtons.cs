@@ -1,13 +1,10 @@
 using System.Collections;
 using Core;
-using Core.Data;
 using Core.Enums;
 using Core.InGameModels;
-using Core.ObjectPooling;
 using Core.Settings;
 using UnityEngine;
 using UnityEngine.UI;
-using VirtualCameraControls;
 using Entity = Core.InGameModels.Entity;
 using EntityInstance = Core.Settings.EntityInstance;
 

@@ -1,6 +1,4 @@
-using Core.Analytics;
 using Core.Enums;
-using Core.GUI;
 using Core.InitData;
 using Foundation;
 using FyberPlugin;

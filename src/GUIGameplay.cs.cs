@@ -1,9 +1,10 @@
 using System.Collections;
 
-using SimpleCore;
-using SimpleCore.Time;
 using Core;
 using UnityEngine;
+using Core.InGameModels;
+using Core.Models;
+using DranoVia.Framework.MenuUI;
 
 public class GUIGameplay : Singleton<GUIGameplay>
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Core.InGameModels;
 
 /// <summary>
 /// End-of-match sequence: over 1.5 s it eases the camera to the target, fades in blackout and

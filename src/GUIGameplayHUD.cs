@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Gameplay.GUI;
-using Assets.Scripts.Gameplay.GUI.Controls;
 using Assets.Scripts.InGameModels;
-using Assets.Scripts.Utilities.Audio;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
 using Core.Enums;

@@ -8,7 +8,6 @@ using Core.Enums;
 using Core.InitData;
 using Core.InGameModels;
 using Core.InGameModels.Skills;
-using Utility.Extensions;
 using Core.Delegates;
 
 [DefaultValueOnAppResetClass]

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.InGameModels;
-using Core.DebugUtil;
 using Core.Enums;
 using Core.InGameControllers;
 using Core.InGameModels;

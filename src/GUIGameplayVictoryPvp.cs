@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Foundation;
 using UnityEngine;
+using Core.InGameModels;
+using DranoVia.Framework.MenuUI;
 
 public class GUIGameplayVictoryPvp : GUIViewModel
 {

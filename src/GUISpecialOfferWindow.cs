@@ -6,7 +6,6 @@ using UnityEngine;
 using Core.Enums;
 using Core.InitData;
 using Foundation;
-using Facebook.MiniJSON;
 using Foundation.Databinding;
 
 /// <summary>

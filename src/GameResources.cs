@@ -1,11 +1,7 @@
-using AI;
-using Assets.Scripts.Gameplay.Skills.Walls;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
-using Core.AI;
 using Core.Enums;
 using Core.Factory;
-using Core.FTUEEvents;
 using Core.InitData;
 using System;
 using System.Collections;

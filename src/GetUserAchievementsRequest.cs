@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameSparks.Core;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 public class GetUserAchievementsRequest : RequestWithOutput<Dictionary<string, AchievementUserData>>
 {

@@ -23,7 +23,7 @@ public class GetWinLoseRankingRequest : RequestWithOutput<List<LeaderboardData>>
 		foreach (GSData rank in ranks)
 		{
 			// Entries are kept in server order.
-			LeaderboardData data = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<LeaderboardData>(rank.JSON);
+			LeaderboardData data = Newtonsoft.Json.JsonConvert.DeserializeObject<LeaderboardData>(rank.JSON);
 			datas.Add (data);
 		}
 		

@@ -1,15 +1,14 @@
 using Core;
 using Core.Chat;
-using Core.Clan;
-using Core.DebugGameSparks;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Delegates = Core.Delegates;
 
 /// <summary>
 /// Static state here, such as the inited flag and the event subscribers, is expected to be reset to

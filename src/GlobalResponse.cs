@@ -1,9 +1,8 @@
 using Core;
 using Core.Delegates;
 using Core.Enums;
-using Core.Enums.World;
 using Core.Models;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using GameSparks.Api;
 using GameSparks.Api.Responses;
 using GameSparks.Core;

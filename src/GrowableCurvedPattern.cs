@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZenleRix;
 using UnityEngine;
-using ZenleRix.Extensions;
 using Core.Enums;
 
 [System.Serializable]

@@ -1,6 +1,5 @@
 using Assets.Scripts.AI;
 using Assets.Scripts.AI.AiAnalytic;
-using Category;
 using Core;
 using Core.Enums;
 using Core.Factory;

@@ -1,9 +1,5 @@
-using Core.Entity;
 using Core.Enums;
-using Core.Foundation.Singleton;
-using Core.InGameModels.Additionals;
 using Core.InitData;
-using Core.Mechanic.Cards.Heroes;
 using Foundation;
 using System;
 using System.Collections;

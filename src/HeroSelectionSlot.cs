@@ -1,4 +1,3 @@
-using Core.Entity;
 using UnityEngine;
 
 /// <summary>

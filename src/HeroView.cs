@@ -1,4 +1,3 @@
-using Core.Attributes;
 using Core.Delegates;
 using Core.Enums;
 using Core.InGameModels;

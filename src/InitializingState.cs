@@ -229,7 +229,7 @@ public class InitializingState : GameState
                     }
                 }
                 // Analytics
-                if (BackendServices.instance.User.TutorialStage <= 1 &&
+                if ((int)BackendServices.instance.User.TutorialStage <= 1 &&
                     PlayerPrefsManager.GetInt("AssetDownloadedForTutorial", 0) == 0)
                 {
                     AnalyticsManager.ClearAnalyticsEventInstance();
@@ -253,7 +253,7 @@ public class InitializingState : GameState
     {
         LoadingScreen.instance.AssetsDownloaded(OnAssetsDownloaded);
 
-        if (BackendServices.instance.User.TutorialStage <= 1 &&
+        if ((int)BackendServices.instance.User.TutorialStage <= 1 &&
             PlayerPrefsManager.GetInt("AssetDownloadedForTutorial", 0) == 0)
         {
             AnalyticsManager.SendUpdateAssetDownload("Tutorial", AnalyticsActionState.Finished);

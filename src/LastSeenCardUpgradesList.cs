@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 
 [Serializable]

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Core.Enums;
 using UnityEngine;
+using Core.InitData;
 
 /// <summary>
 /// Per card family: the root holds the owned card's experience as it was, and the nodes after it

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BestHTTP;
 using Foundation;
 using ZenleRix;
-using HTTP;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class MatchmakingData

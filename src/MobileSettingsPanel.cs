@@ -5,8 +5,6 @@ using UnityEngine.UI;
 
 using Foundation;
 
-using Core.GameSettings;
-using Core.GameSettings.GameQualitySettings;
 
 /// <summary>
 /// Settings view model for mobile builds. Only the graphics quality choice is staged until

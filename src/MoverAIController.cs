@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.AI;
 using Assets.Scripts.AI.AiAnalytic;
-using Category;
 using Core.Enums;
 using Core.Factory;
 using Core.InGameControllers;

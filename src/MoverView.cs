@@ -2,7 +2,6 @@ using Core.Enums;
 using Core.InGameModels;
 using ZenleRix;
 using UnityEngine;
-using MathSupport = ZenleRix.MathSupport;
 
 /// <summary>
 /// Mover view that lifts and squashes the skin, or hides it for ghost forms, while the mover

@@ -2,7 +2,7 @@ using Core;
 using Core.InitData;
 using Core.Enums;
 
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 using System;
 using System.Collections;

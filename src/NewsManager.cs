@@ -5,7 +5,6 @@ using UnityEngine;
 using Core.Settings;
 using System.Linq;
 using Core.Enums;
-using Core.Visual;
 
 [DefaultValueOnAppResetClass]
 public class NewsManager : PersistentSingleton<NewsManager>

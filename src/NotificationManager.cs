@@ -81,7 +81,7 @@ public class NotificationManager : PersistentSingleton<NotificationManager>
             && !chestAndHeroHallInst.chestGroup.IsVisible
             && !chestAndHeroHallInst.chestGroup.IsWaitingToOpenChest;
         var isTutorialFinished = User.LocalUser != null
-            && (User.LocalUser.TutorialFinished || User.LocalUser.TutorialStage >= TutorialStage.FakeBaseIncomeStop);
+            && (User.LocalUser.TutorialFinished || (int)User.LocalUser.TutorialStage >= (int)Core.Enums.TutorialStage.FakeBaseIncomeStop);
         var popupMng = PersistentSingleton<PopupManager>.instance;
         // popupMng is not null-checked, unlike the other singletons here, so this needs
         // PopupManager to exist.

@@ -83,7 +83,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
             var json = PlayerPrefs.GetString(PrefsKey, null);
             try {
                 if (json != null) {
-                    scheduledNotifications = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, AndroidNotificationConfiguration>>(json);
+                    scheduledNotifications = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<int, AndroidNotificationConfiguration>>(json);
                 }
             }
             catch (Exception e) {
@@ -161,7 +161,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
         config.smallIcon = "small_icon";
 
         scheduledNotifications.Add(EtceteraAndroid.scheduleNotification(config), config);
-        PlayerPrefs.SetString(PrefsKey, ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
+        PlayerPrefs.SetString(PrefsKey, Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
         PlayerPrefs.Save();
 
         string typeString = Enum.GetName(typeof(NotificationType), notification.Type);
@@ -188,7 +188,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
             if (intValue == (int)type) {
                 EtceteraAndroid.cancelNotification(entry.Key);
                 toRemove.Add(entry.Key);
-                PlayerPrefs.SetString(PrefsKey, ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
+                PlayerPrefs.SetString(PrefsKey, Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
                 PlayerPrefs.Save();
                 string typeString = Enum.GetName(typeof(NotificationType), intValue);
                 Debug.Log("Notification of type " + typeString + " cancelled!");
@@ -198,7 +198,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
             scheduledNotifications.Remove(id);
         }
 
-        PlayerPrefs.SetString(PrefsKey, ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
+        PlayerPrefs.SetString(PrefsKey, Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
         PlayerPrefs.Save();
     }
 
@@ -218,7 +218,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
             }
 
             EtceteraAndroid.cancelNotification(entry.Key);
-            PlayerPrefs.SetString(PrefsKey, ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
+            PlayerPrefs.SetString(PrefsKey, Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
             PlayerPrefs.Save();
             var intValue = int.Parse(typeObject.ToString());
             string typeString = Enum.GetName(typeof(NotificationType), intValue);
@@ -226,7 +226,7 @@ public class GCMNotificationPlatform : BaseNotificationPlatform
         }
 
         scheduledNotifications.Clear();
-        PlayerPrefs.SetString(PrefsKey, ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
+        PlayerPrefs.SetString(PrefsKey, Newtonsoft.Json.JsonConvert.SerializeObject(scheduledNotifications));
         PlayerPrefs.Save();
         EtceteraAndroid.cancelAllNotifications();
     }

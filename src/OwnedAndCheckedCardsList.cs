@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Keeps one entry per base card code name, saved as JSON under a fixed key after every change.

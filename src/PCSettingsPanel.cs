@@ -1,11 +1,9 @@
 using System;
-using SpiceQuest;
 
 using UnityEngine;
 using UnityEngine.UI;
 
 using Foundation;
-using Core.GameSettings;
 
 /// <summary>
 /// Settings view model for desktop builds, with General, Video and Sound sub-panels. Volume sliders

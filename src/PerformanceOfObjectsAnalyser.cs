@@ -32,7 +32,7 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 			});
 		}
 		outputList.Sort(new Comparison<PerformanceOfObjectsAnalyser.FPSCostToGroupName>(this.FPSListCompare));
-		Debug.Log(ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(outputList));
+		Debug.Log(Newtonsoft.Json.JsonConvert.SerializeObject(outputList));
 		UnityEngine.Object.Destroy(base.gameObject);
 		yield break;
 	}

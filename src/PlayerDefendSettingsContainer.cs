@@ -1,4 +1,3 @@
-using Core.Consts;
 using Core.Settings;
 using Core.InGameModels;
 using Core.InitData;

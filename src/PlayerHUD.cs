@@ -10,8 +10,6 @@ using Foundation;
 using Core;
 using System.Text;
 
-using PlayerInfoWindow = Core.PlayerInfoWindow;
-using Core.Chests;
 
 public class PlayerHUD : SingletonObservableBehaviour<PlayerHUD>, IInactiveButtonClickHandler
 {

@@ -1,5 +1,5 @@
 using ZenleRix;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

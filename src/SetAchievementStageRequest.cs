@@ -1,4 +1,4 @@
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
 

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using ZenleRix;
-using ZenleRix.DebugConsole;
-using DebugConsole = ZenleRix.DebugConsole.DebugConsole;
+using ZenleRix;
 using Object = UnityEngine.Object;
 
 /// <summary>

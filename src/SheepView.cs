@@ -5,7 +5,6 @@ using System.Linq;
 using Core.Enums;
 using Core.InGameModels;
 using ZenleRix;
-using ZenleRix.Actions;
 using UnityEngine;
 using UnityEngine.AI;
 

@@ -1,10 +1,8 @@
 using Core;
-using Core.Consts;
 using Core.Enums;
 using Core.InitData;
-using Core.Localization;
 using ZenleRix;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System;
 using System.ComponentModel;

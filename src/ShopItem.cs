@@ -4,7 +4,7 @@ using Core.Enums;
 using Core.InitData;
 using JetBrains.Annotations;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Base for every catalogue entry. Subclasses fix ItemType and add their own payload fields.

@@ -2,7 +2,7 @@ using Core.Enums;
 using Core.InitData;
 using UnityEngine;
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [Serializable]
 public class ShopItemCard : ShopItem

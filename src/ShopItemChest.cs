@@ -3,7 +3,7 @@ using Core.InitData;
 using Core;
 using System;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 
 [Serializable]

@@ -2,7 +2,7 @@ using Core.Enums;
 using Core.InitData;
 using UnityEngine;
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Carries no payload beyond the base fields, so ItemType alone identifies it.

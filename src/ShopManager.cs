@@ -1,7 +1,7 @@
 using Core;
 using Core.Enums;
 using ZenleRix;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Store purchase record; receipt and signature travel with it.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class ShownPromotionsList

@@ -6,6 +6,7 @@ using UnityEngine.AI;
 using Core.Enums;
 using Core.Delegates;
 using Core.InGameModels.Skills;
+using Core.InGameModels;
 
 /// <summary>
 /// Drives one skill capture at a time: Capture starts it, and it ends in FinishCapture on a valid

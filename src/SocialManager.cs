@@ -4,6 +4,7 @@ using System.Collections;
 using Foundation;
 using GameAnalyticsSDK;
 using System.Linq;
+using Core.InGameModels;
 
 /// <summary>
 /// Chooses the platform implementation at startup and drives the whole sign-in flow: platform

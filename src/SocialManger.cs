@@ -4,17 +4,12 @@ using System;
 using System.Linq;
 
 using UnityEngine;
-using FullSerializer;
 
 using Facebook.Unity;
 using GameSparks.Core;
 
-using Utils;
 using Core.Enums;
-using SimpleLoginRequest = GameSparks.Api.Requests.DeviceAuthenticationRequest;
 
-using Social.Interfaces;
-using Social.FacebookAPI;
 
 //Delegates and Structs
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Assets.ZenleRix;
 using Core.Enums;
 using Foundation;
 using Foundation.Databinding;

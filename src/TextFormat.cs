@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Core.Enums;
-using Foundation.Single;
 using TMPro;
 using UnityEngine;
 

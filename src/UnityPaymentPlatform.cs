@@ -255,7 +255,7 @@ public class UnityPaymentPlatform : BasePaymentPlatform, UnityEngine.Purchasing.
 				}
 				// The Unity IAP receipt is a JSON wrapper; its Payload field holds the store's own
 				// receipt.
-				Dictionary<string, object> dictionary = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(args.purchasedProduct.receipt);
+				Dictionary<string, object> dictionary = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(args.purchasedProduct.receipt);
 				if (dictionary.ContainsKey("Payload"))
 				{
 					string text = (string)dictionary["Payload"];
@@ -282,10 +282,10 @@ public class UnityPaymentPlatform : BasePaymentPlatform, UnityEngine.Purchasing.
 					{
 						// On Google Play the payload is itself JSON holding a nested "json"
 						// purchase string and a "signature"; both are sent for validation.
-						Dictionary<string, object> dictionary2 = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(text);
+						Dictionary<string, object> dictionary2 = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(text);
 						string value = (string)dictionary2["json"];
-						Dictionary<string, object> dictionary3 = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(value);
-						shopTransaction.receipt = ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(dictionary3);
+						Dictionary<string, object> dictionary3 = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(value);
+						shopTransaction.receipt = Newtonsoft.Json.JsonConvert.SerializeObject(dictionary3);
 						string value2 = dictionary3["purchaseTime"].ToString();
 						string value3 = dictionary3["purchaseToken"].ToString();
 						// When the transaction id equals the purchase token, the id is replaced by

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ZenleRix;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Core;
 using Core.Enums;
 using Core.InitData;

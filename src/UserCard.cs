@@ -3,7 +3,7 @@ using Core.Enums;
 using Core.InitData;
 using Core.Settings;
 using GameSparks.Core;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 [System.Serializable]

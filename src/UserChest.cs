@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Globalization;
 using System.Collections.Generic;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
  
 [System.Serializable]
 public class UserChest

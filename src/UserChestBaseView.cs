@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.UI.Managers;
 using Assets.Scripts.Utilities.ReplaySystem2.Structures;
-using Core.Trainings;
-using ModestTree;
 using UnityEngine;
 
 /// <summary>
@@ -430,7 +427,7 @@ public class UserChestBaseView : MonoBehaviour
 				}
 			}
 		}
-		if (Singleton<GUIBuild>.instance && !User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= TutorialStage.FTUE_PARTY_REWARDS)
+		if (Singleton<GUIBuild>.instance && !User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Core.Enums.TutorialStage.FTUE_PARTY_REWARDS)
 		{
 			FTUEEventChestOpening.TryHideUserFreeChest();
 		}

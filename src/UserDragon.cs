@@ -1,5 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Core.Enums;
 using Core.InitData;
 using UnityEngine;

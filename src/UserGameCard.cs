@@ -4,7 +4,7 @@ using Core.InitData;
 using Core.Settings;
 using GameSparks.Core;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 [System.Serializable]
 public class UserGameCard : UserCard

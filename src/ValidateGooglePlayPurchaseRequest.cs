@@ -3,9 +3,6 @@ using GameSparks.Api.Responses;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
-using Galmetec;
-using Galmetec.UnityTools;
-using UnityEngine.Unity.InAppBilling;
 using ZenleRix;
 
 /// <summary>
@@ -34,7 +31,7 @@ public class ValidateGooglePlayPurchaseRequest : RequestWithOutput<ShopTransacti
     {
         if (response.ScriptData.GetObject("transaction") != null)
         {
-            ShopTransaction transaction = ZenleRix.Newtonsoft.Json.JsonConvert.DeserializeObject<ShopTransaction>(response.ScriptData.GetObject("transaction").JSON);
+            ShopTransaction transaction = Newtonsoft.Json.JsonConvert.DeserializeObject<ShopTransaction>(response.ScriptData.GetObject("transaction").JSON);
             return transaction;
         }
         else

@@ -3,7 +3,6 @@ using GameSparks.Api.Responses;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
-using Galmetec;
 using ZenleRix;
 
 public class ValidateRewardedVideoAdRequest : Request

@@ -1,5 +1,4 @@
 using System;
-using Tuxedo.Scripts.Common.Category_and_Windows;
 using UnityEngine;
 
 public class WarMenuViewModel : MenuViewModel {

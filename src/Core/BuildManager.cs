@@ -5,7 +5,6 @@ using Core;
 using Core.Enums;
 using Core.InGameModels;
 using Core.InitData;
-using Core.PersistentModels;
 using Core.Settings;
 using ZenleRix;
 using System;

@@ -11,6 +11,7 @@ using Core.Settings;
 using ZenleRix;
 using GameSparks.Api.Messages;
 using UnityEngine;
+using Core.InGameModels;
 
 namespace Core
 {

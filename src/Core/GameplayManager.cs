@@ -3,12 +3,10 @@ namespace Core
     using Core.Enums;
     using Core.Factory;
     using Core.InGameModels;
-    using Core.Factory.SpaceScriptable;
     using Core.Delegates;
     using Core.InGameModels.Skills;
     using Core.Models;
     using Core.Settings;
-    using Core.EntityLogic;
     using Core.InitData;
     using System;
     using System.Collections;
@@ -16,7 +14,6 @@ namespace Core
     using UnityEngine;
     using Assets.Scripts.Utilities.ReplaySystem2;
     using Assets.Scripts.Utilities.ReplaySystem2.Structures;
-    using Core.Utils.Tokens;
     using UnityEngine.Assertions;
     using UnityEngine.AI;
     using ZenleRix;
@@ -380,7 +377,7 @@ namespace Core
             float maxDistance = Mathf.Sqrt(maxDistanceSqr);
             // The first tutorial mission, up to the FirstBoss_Defense stage, places the attacker
             // 50 units beyond the farthest defender entity instead of 28.
-            float additionalDistance = !User.LocalUser.TutorialFinished && User.LocalUser.TutorialStage <= (int)Enums.TutorialStage.FirstBoss_Defense ? distanceFromLastBuilding_FirstTutorialMission : distanceFromLastBuilding;
+            float additionalDistance = !User.LocalUser.TutorialFinished && (int)User.LocalUser.TutorialStage <= (int)Enums.TutorialStage.FirstBoss_Defense ? distanceFromLastBuilding_FirstTutorialMission : distanceFromLastBuilding;
             // For example, if the farthest entity is 40 units from the defender spawn, the
             // attacker is placed 68 units from it along the direction, or 90 units in the first
             // tutorial mission.

@@ -1,7 +1,6 @@
 using Core.Enums;
 using Core.InGameModels;
 using ZenleRix;
-using ZenleRix.MathSupport;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Enums;
 using UnityEngine;
+using Assets.Scripts.Utilities.Tutorial2;
 
 namespace UIPro
 {

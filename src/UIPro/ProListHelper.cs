@@ -1,5 +1,6 @@
 using Core.Enums;
 using UnityEngine;
+using Assets.Scripts.Utilities.Tutorial2;
 
 namespace UIPro
 {

@@ -1,4 +1,3 @@
-using Core.Instances;
 
 namespace Core.Delegates
 {

@@ -9,7 +9,6 @@ using UnityEngine;
 using Core.InGameModels.Statistics;
 using Assets.Scripts.InGameModels;
 using Object = UnityEngine.Object;
-using Core.Instances;
 using CielaSpike;
 
 namespace Core.Delegates

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine.UI;
 
 namespace Core.Enums
@@ -30,7 +30,7 @@ namespace Core.Enums
 	/// Serialised through a custom converter; the order of members matters if values are stored as
 	/// numbers.
 	/// </summary>
-	[ZenleRix.Newtonsoft.Json.JsonConverter (typeof (SecuredEnumConverter <AttackType>))]
+	[Newtonsoft.Json.JsonConverter (typeof (SecuredEnumConverter <AttackType>))]
 	public enum AttackType
 	{
 		Attack,
@@ -62,7 +62,7 @@ namespace Core.Enums
 		Rotate
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<DamageType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<DamageType>))]
 	public enum DamageType
 	{
 		Physic,
@@ -95,7 +95,7 @@ namespace Core.Enums
 	/// Bit flags; All is -1, so every bit is set and it matches any category, including future
 	/// ones.
 	/// </summary>
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EntityCategory>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EntityCategory>))]
 	[MongoEnum]
 	[System.FlagsAttribute]
 	public enum EntityCategory
@@ -141,7 +141,7 @@ namespace Core.Enums
 	/// Not a clean flag set: Goblins is 3, equal to Forest|Undead, so a bit test for Forest also
 	/// matches Goblins.
 	/// </summary>
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EntityFraction>)), MongoEnum]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EntityFraction>)), MongoEnum]
 	public enum EntityFraction
     {
 		/// <summary>
@@ -178,7 +178,7 @@ namespace Core.Enums
 		Rewarded
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BattleFailReason>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BattleFailReason>))]
 	public enum BattleFailReason
 	{
 		Unknown,
@@ -192,7 +192,7 @@ namespace Core.Enums
 		UserBanned,
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<DragonCategory>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<DragonCategory>))]
 	public enum DragonCategory
 	{
 		Red,
@@ -251,7 +251,7 @@ namespace Core.Enums
 		HeroPassiveSkillHPForUnits
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EnemyMode>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<EnemyMode>))]
 	public enum EnemyMode
 	{
 		PvE,
@@ -259,7 +259,7 @@ namespace Core.Enums
 		TestPvE
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointUserDataRequirementType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointUserDataRequirementType>))]
 	public enum BreakpointUserDataRequirementType
 	{
 		Gold,
@@ -272,7 +272,7 @@ namespace Core.Enums
 	/// <summary>
 	/// Order goes from lowest to highest rarity; comparisons by number rely on it.
 	/// </summary>
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<Rarity>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<Rarity>))]
 	[TypeConverter(typeof(EnumTypeConverter))]
 	public enum Rarity
 	{
@@ -283,7 +283,7 @@ namespace Core.Enums
 		Legendary
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<CardCategory>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<CardCategory>))]
 	public enum CardCategory
 	{
 		Hero,
@@ -429,7 +429,7 @@ namespace Core.Enums
 	}
 
 
-    [MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<FTUEEventStageType>))]
+    [MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<FTUEEventStageType>))]
     public enum FTUEEventStageType
     {
         NotStarted,
@@ -440,7 +440,7 @@ namespace Core.Enums
         Skipped
     }
 
-    [ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<FTUEEventType>))]
+    [Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<FTUEEventType>))]
     public enum FTUEEventType
     {
         None,
@@ -525,7 +525,7 @@ namespace Core.Enums
 		PickupHappinessBall
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointType>))]
 	public enum BreakpointType
 	{
 		None,
@@ -533,13 +533,13 @@ namespace Core.Enums
 		OmniataChannel
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointActionType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointActionType>))]
 	public enum BreakpointActionType
 	{
 		Popup
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointComparisonType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointComparisonType>))]
 	public enum BreakpointComparisonType
 	{
 		/// <summary>
@@ -552,7 +552,7 @@ namespace Core.Enums
 		Equal
 	}
 
-	[ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointTriggerType>))]
+	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointTriggerType>))]
 	public enum BreakpointTriggerType
 	{
 		OnPvPBattleEnd,
@@ -560,7 +560,7 @@ namespace Core.Enums
 		OnGameStart
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<AchievementCondType>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<AchievementCondType>))]
 	public enum AchievementCondType
 	{ 
 		None,
@@ -577,7 +577,7 @@ namespace Core.Enums
 		Defences
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<AchievementType>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<AchievementType>))]
 	public enum AchievementType
 	{
 		None,
@@ -595,7 +595,7 @@ namespace Core.Enums
 		DonateCards
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter (typeof (SecuredEnumConverter <CurrencyType>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter (typeof (SecuredEnumConverter <CurrencyType>))]
 	public enum CurrencyType
 	{
 		Gold,
@@ -605,7 +605,7 @@ namespace Core.Enums
 		Tickets
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<ClanRoleType>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<ClanRoleType>))]
 	public enum ClanRoleType
 	{
 		Member,
@@ -614,7 +614,7 @@ namespace Core.Enums
 		Leader
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof (SecuredEnumConverter <ClanRecrutationType>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof (SecuredEnumConverter <ClanRecrutationType>))]
 	public enum ClanRecrutationType
 	{
 		Everyone,
@@ -622,7 +622,7 @@ namespace Core.Enums
 		NoOne
 	}
 
-	[MongoEnum, ZenleRix.Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<ClanRemoveMemberReason>))]
+	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<ClanRemoveMemberReason>))]
 	public enum ClanRemoveMemberReason
 	{
 		Leave,

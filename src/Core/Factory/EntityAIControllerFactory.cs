@@ -1,4 +1,3 @@
-using Core.AI;
 using Core.InGameControllers;
 using Core.InGameModels;
 using Core.Settings;

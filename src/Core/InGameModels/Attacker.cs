@@ -9,7 +9,6 @@ using Core.Delegates;
 using Core.InGameControllers;
 using Core.InGameModels.Skills;
 using Core.InGameModels.Statistics;
-using Core.InGameModels.Additionals;
 using Core.InitData;
 using Core.Settings;
 using InGameModels.Entity.Additionals;

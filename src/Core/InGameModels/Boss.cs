@@ -1,14 +1,11 @@
 using Core.Enums;
 using Core.InitData;
 using Core.InGameControllers;
-using Core.InGameModels.Effectors;
 using Core.InGameModels.Skills;
-using Core.Payloads;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Core.Settings;
-using Core.Effectors;
 
 namespace Core.InGameModels
 {

@@ -3,7 +3,6 @@ using Core.Enums;
 using Core.InitData;
 using Core.Settings;
 using Core.InGameModels.Statistics;
-using Core.InGameModels.Abilities.Subsystems.Taunt;
 
 namespace Core.InGameModels
 {

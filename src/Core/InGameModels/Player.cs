@@ -9,7 +9,6 @@ namespace Core.InGameModels
     using System.Collections.Generic;
     using System.Linq;
     using Core.Delegates;
-    using DBDataBridge.BaseLogic;
     using UnityEngine;
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace Core.InGameModels
     using Core.InGameModels.Skills;
     using Core.InGameModels.Statistics;
     using Core.Delegates;
-    using DBDataBridge.BaseLogic;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Enums;
 using Core.Models;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Core.InitData

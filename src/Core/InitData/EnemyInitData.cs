@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using Assets.Scripts.Utilities.DamageModificationSystem;
 using Core.Enums;
 using Core.Models;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using InGameModels;
 using InGameModels.Entity.Additionals;
-using Logic;
-using Logic.Localization;
 using UnityEngine;
 using ISerializationCallbackReceiver = UnityEngine.ISerializationCallbackReceiver;
-using ObjectExtensions = Core.ObjectExtensions;
 
 namespace Core.InitData
 {

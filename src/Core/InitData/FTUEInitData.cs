@@ -1,7 +1,6 @@
 using System;
 using Core.Enums;
-using Facebook.MiniJSON;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using InGameModels;
 using UnityEngine;
 using ISerializationCallbackReceiver = UnityEngine.ISerializationCallbackReceiver;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
-using Logic;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Core.InitData
@@ -55,7 +54,7 @@ namespace Core.InitData
 		public List<int> matchmakingLockPrices;
 		public float matchmakingLockTime;
 
-	    [ZenleRix.Newtonsoft.Json.JsonIgnore]
+	    [Newtonsoft.Json.JsonIgnore]
        private Dictionary<Rarity, int> tmpHeroRarityToSlotsCount;
 
 	    [SerializeField]

@@ -1,4 +1,3 @@
-using Game.Model.Enums;
 using System;
 using System.Collections.Generic;
 

@@ -1,8 +1,7 @@
 using Core.Enums;
 using Core.InGameModels.Skills;
-using Core.InGameModels.Traits;
 using Core.InitData;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using Core.Enums;
-using Core.InGameModels.Traits;
 using Core.InitData;
 using ZenleRix;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Core.InGameModels.Traits;
 using Core.InitData;
 using UnityEngine;
 

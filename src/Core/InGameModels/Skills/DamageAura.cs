@@ -6,6 +6,7 @@ using Core.Delegates;
 using ZenleRix;
 using QTree;
 using Core.InGameModels.Statistics;
+using Core.Enums;
 
 namespace Core.InGameModels.Skills
 {

@@ -2,7 +2,6 @@ using Core.Delegates;
 using Core.Enums;
 using Core.Factory;
 using Core.InGameControllers;
-using Core.InGameModels.SpecialStatus;
 using ZenleRix;
 using System;
 using System.Collections.Generic;

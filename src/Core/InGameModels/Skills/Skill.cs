@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Building;
 using Core.Enums;
 using Core.InGameControllers;
 using Core.InitData;

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Core;
 using Core.Enums;
-using Core.EventSystems;
 using Core.InitData;
 using Foundation;
 using Foundation.Databinding;
 using UnityEngine;
+using Core.InGameModels;
 
 namespace DranoVia.Framework.MenuUI
 {

@@ -7,6 +7,7 @@ using ZenleRix;
 using UIPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Core.InGameModels;
 
 namespace DranoVia.Framework.MenuUI
 {

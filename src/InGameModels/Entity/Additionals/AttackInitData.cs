@@ -2,7 +2,7 @@ using Core.Enums;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace InGameModels.Entity.Additionals
 {

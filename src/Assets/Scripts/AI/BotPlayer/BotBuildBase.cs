@@ -1,8 +1,4 @@
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.ClubHouseBase;
-using ClubPenguin.Tasks;
-using TorleVioEngine;
-using ZL.Common;
 using System;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

@@ -1,8 +1,4 @@
 using System;
-using ClubPenguin.AdventurePath.PVP;
-using TorleVioEngine;
-using ZL.Common;
-using ClubPenguin;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

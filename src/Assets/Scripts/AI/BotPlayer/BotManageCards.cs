@@ -1,8 +1,5 @@
 using System;
-using ZL.Common;
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.ClubHouseBase;
-using TorleVioEngine;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

@@ -1,7 +1,5 @@
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.Tasks;
 using System;
-using ZL.Common;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

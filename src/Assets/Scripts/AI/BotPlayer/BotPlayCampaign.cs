@@ -1,14 +1,6 @@
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.AdventurePath;
-using ClubPenguin.Core;
-using ClubPenguin.Tasks;
-using ClubPenguin.UI;
-using TorleVioEngine;
 using System;
 using UnityEngine;
-using ZL.Common;
-using ClubPenguin.AdventurePath.Boss;
-using Assets.Scripts.GameCode.Combat;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

@@ -1,9 +1,4 @@
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.AdventurePath;
-using ClubPenguin.AdventurePath.PVP;
-using ClubPenguin.UI;
-using TorleVioEngine;
-using ZL.Common;
 using System;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Assets.Scripts.AI.BotPlayer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using LogLevel = Assets.Scripts.AI.BotPlayer.LogLevel;
-using ZL.Common;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

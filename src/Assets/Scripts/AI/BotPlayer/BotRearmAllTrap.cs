@@ -1,9 +1,5 @@
 using Assets.Scripts.AI.BotPlayer;
-using ClubPenguin.ClubHouseBase;
-using ClubPenguin.Tasks;
-using TorleVioEngine;
 using System;
-using ZL.Common;
 
 namespace Assets.Scripts.AI.BotPlayer
 {

@@ -1,4 +1,3 @@
-using TorleVioEngine;
 using UnityEngine;
 
 namespace Assets.Scripts.AI.BotPlayer

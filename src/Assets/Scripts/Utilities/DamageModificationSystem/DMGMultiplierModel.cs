@@ -5,8 +5,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Utilities.DamageModificationSystem
 {
-    using Core.Utilities;
-    using ZenleRix.Newtonsoft.Json;
+    using Newtonsoft.Json;
     using System;
     [Serializable]
     public class EntityToCategoryDmgMultiplier

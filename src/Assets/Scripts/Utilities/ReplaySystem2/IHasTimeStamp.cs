@@ -1,4 +1,3 @@
-using FullSerializer;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.ReplaySystem2

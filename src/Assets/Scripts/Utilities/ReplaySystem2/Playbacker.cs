@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Utilities.ReplaySystem2.Structures;
 using Core.InGameModels;
 using Core.Models;
-using Func;
-using SG.Def;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.ReplaySystem2

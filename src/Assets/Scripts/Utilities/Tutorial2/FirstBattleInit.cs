@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

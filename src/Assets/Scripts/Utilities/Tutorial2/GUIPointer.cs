@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Object = System.Object;
 
 namespace Assets.Scripts.Utilities.Tutorial2

@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core;
-using Assets.Scripts.Core.Enums;
-using Assets.Scripts.Core.InGameModels;
-using Assets.Scripts.Foundation;
-using ZenleRix.Newtonsoft.Json;
-using ZenleRix.Unity.Utils;
+using Newtonsoft.Json;
 using Foundation;
 using UIPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Core;
+using Core.Enums;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core.Enums;
-using ZenleRix.Newtonsoft.Json;
-using ZenleRix.Unity.Utils;
+using Newtonsoft.Json;
 using UIPro;
 using UnityEngine;
 

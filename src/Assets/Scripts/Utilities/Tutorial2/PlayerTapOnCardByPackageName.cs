@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Foundation.Databinding;
 using UIPro;
 using UnityEngine;

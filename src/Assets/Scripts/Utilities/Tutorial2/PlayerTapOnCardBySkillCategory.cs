@@ -1,9 +1,7 @@
 using System;
-using Assets.Scripts.Core.Enums;
 using Foundation;
 using Foundation.Databinding;
-using ZenleRix.Newtonsoft.Json;
-using ZenleRix.Unity.Utils;
+using Newtonsoft.Json;
 using UIPro;
 using UnityEngine;
 

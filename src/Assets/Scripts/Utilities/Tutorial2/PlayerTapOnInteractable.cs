@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core.InGameModels;
-using Assets.Scripts.Foundation;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UIPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

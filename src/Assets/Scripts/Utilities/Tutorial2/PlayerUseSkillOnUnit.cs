@@ -1,8 +1,9 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core.InGameModels.Skills;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
+using Core.InGameModels;
+using Core.InGameModels.Skills;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core.Factory;
-using Assets.Scripts.Core.InGameModels;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
+using Core.Factory;
+using Core.InGameModels;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

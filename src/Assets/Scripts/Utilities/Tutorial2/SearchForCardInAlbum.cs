@@ -1,5 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Foundation.Databinding;
 using UIPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
-using ZenleRix.Newtonsoft.Json;
-using ZenleRix.Unity.Utils;
+using Newtonsoft.Json;
 using UIPro;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 
 namespace Assets.Scripts.Utilities.Tutorial2

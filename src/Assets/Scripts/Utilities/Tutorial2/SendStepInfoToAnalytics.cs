@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Core.Enums;
 using Core.InitData;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using Core;
 using Core.InGameModels.Skills;
 using Core.InGameModels.Statistics;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using Core;
 using Core.InitData;
 using ZenleRix;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.Tutorial2

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.Tutorial2

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UIPro;
 using UnityEngine;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using ZenleRix.Newtonsoft.Json.Utilities;
 using System.Linq;
 using Core.Enums;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UIPro;
 using UnityEngine;
 using Object = UnityEngine.Object;

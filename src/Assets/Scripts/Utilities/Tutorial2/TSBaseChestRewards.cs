@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Core.Enums;
 using DG.Tweening;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Utilities.Tutorial2

@@ -1,6 +1,6 @@
 using Core.Enums;
 using Foundation.Databinding;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections;
 using UIPro;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Collections;
 using UIPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.UI.Chests;
 using Core;
 using Core.Enums;
 using Core.InGameControllers;
@@ -10,9 +9,8 @@ using Core.InGameModels;
 using Core.InGameModels.Skills;
 using Core.InGameModels.Skills.ScriptableSkills;
 using Core.Models;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
-using Utility;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

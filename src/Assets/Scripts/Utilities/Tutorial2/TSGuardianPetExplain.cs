@@ -52,7 +52,7 @@ namespace Assets.Scripts.Utilities.Tutorial2 {
         }
 
         public string ToJson() {
-            return ZenleRix.Newtonsoft.Json.JsonConvert.SerializeObject(this);
+            return Newtonsoft.Json.JsonConvert.SerializeObject(this);
         }
 
         #endregion

@@ -1,6 +1,6 @@
 using Assets.Scripts.Utilities.Tutorial2;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections;
 using UnityEngine;

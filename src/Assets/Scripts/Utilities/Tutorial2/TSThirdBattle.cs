@@ -1,7 +1,7 @@
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections;
 using UnityEngine;

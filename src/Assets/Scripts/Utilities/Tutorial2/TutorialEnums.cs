@@ -83,7 +83,11 @@ namespace Assets.Scripts.Utilities.Tutorial2
 		Any,
 		Build,
 		Gameplay,
-		Common
+		Common,
+		None,
+		Main,
+		Menu,
+		GUIChestAndHeroHall
 	}
 
 	public enum TutorDialogPredefinedPos

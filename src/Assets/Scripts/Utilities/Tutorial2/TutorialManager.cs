@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Core;
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json;
-using ZenleRix.PoolManager;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Utilities.Tutorial2
 {

@@ -9,11 +9,11 @@ namespace Assets.Scripts.Utilities.Tutorial2
     {
         #region Instance Constructors
 
-        public TutorialStage(TutorialStageType stageType = TutorialStageType.Start, bool skipable = false)
+        public TutorialStage(TutorialStageType stageType = TutorialStageType.Start, bool required = false)
         {
             // A new stage starts with no tasks; LoadFrom replaces all its settings.
             this.taskList = new List<Task>();
-            this.IsSkipable = skipable;
+            this.IsSkipable = required;
             this.stageType = stageType;
         }
 

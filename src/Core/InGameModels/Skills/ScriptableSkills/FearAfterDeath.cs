@@ -1,7 +1,6 @@
 using Assets.Scripts.InGameModels;
 using UnityEngine;
 using QTree;
-using DmgType = Assets.Scripts.InGameModels.DamageType;
 using Core.Enums;
 using Core.Delegates;
 using Core.InGameModels.Statistics;

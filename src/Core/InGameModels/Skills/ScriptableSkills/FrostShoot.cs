@@ -2,13 +2,8 @@ namespace Core.InGameModels.Skills.ScriptableSkills
 {
     using Assets.Scripts.InGameModels;
     using Core.Enums;
-    using Core.Extensions;
     using Core.InGameControllers;
-    using Core.InGameModels.Skills.StaticLogic.Impl;
     using Core.InGameModels.Statistics;
-    using Core.SaveLoadData;
-    using Core.SaveLoadData.Catalogs.Skills;
-    using Core.Singleton;
     using UnityEngine;
 
     /// <summary>

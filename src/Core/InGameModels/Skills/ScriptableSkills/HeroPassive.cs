@@ -3,8 +3,6 @@ namespace Core.InGameModels.Skills.ScriptableSkills
     using System;
     using Core.Enums;
     using Core.InGameModels.Statistics;
-    using Core.SaveLoadData;
-    using Core.SaveLoadData.Catalogs.Skills;
     using UnityEngine;
 
 	/// <summary>

@@ -4,15 +4,8 @@ namespace Core.InGameModels.Skills.ScriptableSkills
     using Assets.Scripts.InGameModels;
     using Core.Delegates;
     using Core.Enums;
-    using Core.Extensions;
     using Core.InGameControllers;
-    using Core.InGameModels.Skills.ExtraLogic.Impl;
-    using Core.InGameModels.Skills.PseudoSkills;
-    using Core.InGameModels.Skills.StaticLogic.Impl;
     using Core.InGameModels.Statistics;
-    using Core.SaveLoadData;
-    using Core.SaveLoadData.Catalogs.Skills;
-    using Core.Singleton;
     using UnityEngine;
 
     /// <summary>

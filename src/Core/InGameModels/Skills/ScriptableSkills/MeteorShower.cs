@@ -2,12 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.InGameModels;
 using Core.Enums;
-using Core.Tools;
-using Core.Tools.QTree.Generic;
 using Core.InGameControllers;
 using ZenleRix;
-using ZenleRix.Extensions;
-using ZenleRix.MonoExt;
 using QTree;
 using UnityEngine;
 

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Enums;
 using Core.InGameModels.Statistics;
-using Core.Tools;
-using Core.Tools.QTree.Generic;
 using Core.InGameControllers;
-using ZenleRix.Extensions;
 using QTree;
 using UnityEngine;
 

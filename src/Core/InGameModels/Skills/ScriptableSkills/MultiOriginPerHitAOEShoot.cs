@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Core.InGameModels.DamageModificators;
 using Core.InGameModels.Statistics;
-using Core.EntityMechanics;
-using ZenleRix.Extensions;
 using QTree;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.InGameModels.DamageModificators;
 using Core.InGameModels.Statistics;
 using UnityEngine;
 

@@ -3,11 +3,9 @@ using System.Linq;
 using Core.Enums;
 using Core.InGameControllers;
 using Core.InGameModels.Statistics;
-using Core.Tools;
 using Assets.Scripts.InGameModels;
 using QTree;
 using UnityEngine;
-using ZenleRix.Extensions;
 
 namespace Core.InGameModels.Skills.ScriptableSkills
 {

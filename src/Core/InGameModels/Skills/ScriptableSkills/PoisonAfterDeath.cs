@@ -1,11 +1,8 @@
 using Core.Enums;
 using Core.InGameModels.Statistics;
-using Core.Tools;
 using Assets.Scripts.InGameModels;
-using ZenleRix.MonoExt;
 using QTree;
 using UnityEngine;
-using ZenleRix.Extensions;
 
 namespace Core.InGameModels.Skills.ScriptableSkills
 {

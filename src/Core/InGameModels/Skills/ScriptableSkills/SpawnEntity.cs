@@ -4,7 +4,6 @@ using Assets.Scripts.InGameModels;
 using Core.Delegates;
 using Core.Enums;
 using Core.InGameModels;
-using Core.InGameModels.Skills.Input;
 using Core.InGameModels.Skills.ScriptableSkills;
 using ZenleRix;
 using UnityEngine;
