@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-# Developer tool: rewrites the pending list in src/Game.csproj to the src files that do not compile yet.
+# Developer tool: rewrites the pending list in src/Game.csproj to the src (and stubs) files that do not compile yet.
 # It builds, takes out every src file with an error, and builds again until the rest compiles.
 # Usage: python3 .ci/pending.py [artifacts-folder]
 import os, re, subprocess, sys
@@ -37,7 +37,7 @@ while True:
     new = set()
     for e in errs:
         rel = os.path.relpath(e, srcdir)
-        if rel.startswith('..'):
+        if rel.startswith('..') and not rel.startswith('../stubs/'):
             print('error outside src:', e)
             print('\n'.join(l for l in out.splitlines() if e in l)[:3000])
             sys.exit(1)

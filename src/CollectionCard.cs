@@ -12,7 +12,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.VR;
 
 /// <summary>
 /// Tile view for one card in the collection grid; it tracks a LinkedCard through its events and

@@ -6,7 +6,7 @@ using Core.InGameModels;
 /// <summary>
 /// Pet dragon view: reactions to touch, feeding, training and play, the stun effect and egg frames.
 /// </summary>
-[DefaultValueOnAppResetClassAttribute]
+[DefaultValueOnAppResetClass]
 public class DragonView : BossView
 {
     /// <summary>

@@ -43,7 +43,7 @@ public class FileDownloader : PersistentSingleton<FileDownloader>
         }
 
         // Without an override, the build stage picks the dev or production URL mapping.
-        if (VersionManager.VersionInfo.buildStage == BuildStage.DEV)
+        if (VersionManager.VersionInfo.buildStage == Stage.DEV)
         {
             return URLMappings.GetDevUrlForFileCategory(fileCategory);
         }

@@ -165,7 +165,7 @@ public class GUIBuildArenaChangedWindow : GUIBasePopupWindow
             return;
         }
 
-        UpdatedRewardData updRewData = dataModel.rewardData;
+        TriggeredRewardData updRewData = dataModel.rewardData;
 
         // The throbber stays up until one of the backend callbacks clears this flag.
         isRequestPending = true;

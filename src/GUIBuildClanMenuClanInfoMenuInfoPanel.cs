@@ -297,7 +297,7 @@ public class GUIBuildClanMenuClanInfoMenuInfoPanel : GUIViewModel
     /// </summary>
     public void OnAnyRequestFail(string key) 
     {
-        FloatingText.instance.Show(string.Format(Foundation.LocalizationService.Instance.Get("CLAN_{0}_FAIL", key)), UnityEngine.Color.red);
+        FloatingText.instance.Show(Foundation.LocalizationService.Instance.Get(string.Format("CLAN_{0}_FAIL", key)), UnityEngine.Color.red);
     }
 
 	#endregion Public methods

@@ -275,7 +275,7 @@ public class GUIBuildClanPanel : ProListElement
         // The key is built from the action, e.g. "JOIN" gives CLAN_JOIN_FAIL and "REQUEST_JOIN"
         // gives CLAN_REQUEST_JOIN_FAIL.
         FloatingText.instance.Show(
-            string.Format(LocalizationService.Instance.Get("CLAN_{0}_FAIL", key)),
+            LocalizationService.Instance.Get(string.Format("CLAN_{0}_FAIL", key)),
             Color.red);
     }
 

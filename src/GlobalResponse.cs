@@ -9,7 +9,6 @@ using GameSparks.Core;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Windows;
 
 /// <summary>
 /// This is not a proper "Global Response", there is no request to send,

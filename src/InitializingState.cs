@@ -137,8 +137,7 @@ public class InitializingState : GameState
             // game stays unavailable.
             PopupWindow.instance.ShowPopup(PopupCase.ServerOverload, () =>
             {
-                GameWebConfig.instance.CheckGameAvailability();
-               CheckGameAvailability();
+                GameWebConfig.instance.CheckGameAvailability(isAvailable => CheckGameAvailability());
             }, null, null, true);
 
             return;

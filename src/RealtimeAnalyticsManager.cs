@@ -72,7 +72,7 @@ public class RealtimeAnalyticsManager : PersistentSingleton<RealtimeAnalyticsMan
 
         // Error and exception forwarding is only wired outside production builds; removing before
         // adding keeps a single subscription.
-        if (VersionManager.VersionInfo.buildStage != VersionManager.BuildStage.Production)
+        if (VersionManager.VersionInfo.buildStage != Stage.PRODUCTION)
         {
             Application.logMessageReceived -= OnHandleLog;
             Application.logMessageReceived += OnHandleLog;

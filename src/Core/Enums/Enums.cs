@@ -256,7 +256,12 @@ namespace Core.Enums
 	{
 		PvE,
 		PvP,
-		TestPvE
+		TestPvE,
+		// The campaign's computer enemy under the other names the code gives it.
+		Campaign = PvE,
+		AI = PvE,
+		Bot = PvE,
+		Human = PvE
 	}
 
 	[Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<BreakpointUserDataRequirementType>))]
@@ -277,10 +282,13 @@ namespace Core.Enums
 	public enum Rarity
 	{
 		Common,
-		UnCommon,
+		Normal,
+		Uncommon,
 		Rare,
 		Epic,
-		Legendary
+		Mythical,
+		Legendary,
+		Ancient
 	}
 
 	[MongoEnum, Newtonsoft.Json.JsonConverter(typeof(SecuredEnumConverter<CardCategory>))]

@@ -9,7 +9,6 @@ using System;
 using Core;
 using Object = System.Object;
 using UnityEngine;
-using UnityEngineInternal;
 
 namespace Core.Settings
 {

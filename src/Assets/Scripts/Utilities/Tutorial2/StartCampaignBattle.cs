@@ -50,7 +50,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 GameplayManager.instance.FinishGame();
             }
 
-            GameManager.instance.SetupCampaign(campaignName, () => isCampaignSetup = true);
+            GameManager.instance.SetupCampaign(campaignName, () => isCampaignSetup = true, null);
 
             // SetupCampaign reports completion through its callback; the loop polls the flag every
             // 0.1 s of real time.

@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using Newtonsoft.Json;
+
+namespace Assets.Scripts.Utilities.Tutorial2
+{
+	/// <summary>
+	/// Waits until the base is up with its main menu on top and the loading screen gone.
+	/// </summary>
+	[Serializable]
+	public class WaitForMainMenuLoad : Task
+	{
+		public WaitForMainMenuLoad()
+		{
+		}
+
+		public IEnumerator Run(Action onTaskDone = null)
+		{
+			while (!IsMainMenuLoaded())
+			{
+				yield return null;
+			}
+
+			onTaskDone?.Invoke();
+		}
+
+		public string ToJson()
+		{
+			return JsonConvert.SerializeObject(this);
+		}
+
+		private static bool IsMainMenuLoaded()
+		{
+			GUIBuild guiBuild = Singleton<GUIBuild>.instance;
+			if (guiBuild == null || guiBuild.MainMenuController == null || !guiBuild.MainMenuController.IsInMainMenu)
+			{
+				return false;
+			}
+
+			return LoadingScreen.instance == null || !LoadingScreen.instance.IsVisible;
+		}
+	}
+}

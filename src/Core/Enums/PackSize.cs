@@ -1,0 +1,12 @@
+namespace Core.Enums
+{
+	/// <summary>
+	/// Size of a shop pack, smallest first.
+	/// </summary>
+	public enum PackSize
+	{
+		Tiny,
+		Small,
+		Medium
+	}
+}

@@ -1,0 +1,8 @@
+namespace Core.Enums
+{
+	public enum PlayerRole
+	{
+		Attack,
+		Defend
+	}
+}

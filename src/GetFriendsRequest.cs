@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using GameSparks.Api.Responses;
+using GameSparks.Core;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Backend "GetFriends": the user's friends.
+/// </summary>
+public class GetFriendsRequest : RequestWithOutput<User[]>
+{
+	public GetFriendsRequest() : base("GetFriends")
+	{
+	}
+
+	/// <summary>
+	/// An answer without the list gives an empty array.
+	/// </summary>
+	protected override User[] Response(LogEventResponse response)
+	{
+		List<User> result = new List<User>();
+		List<GSData> gsUsers = response.ScriptData.GetGSDataList("users");
+		if (gsUsers != null)
+		{
+			foreach (GSData gsUser in gsUsers)
+			{
+				result.Add(JsonConvert.DeserializeObject<User>(gsUser.JSON));
+			}
+		}
+		return result.ToArray();
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a GrowablePattern.
+/// </summary>
+public enum GrowablePatternType
+{
+	Curved
+}

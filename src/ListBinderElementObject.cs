@@ -1,0 +1,41 @@
+using System;
+using System.Collections;
+using Foundation.Databinding;
+using UnityEngine;
+
+/// <summary>
+/// A plain (non-component) view model for one entry of a bound list. The list's binder, or the
+/// owner, hands it the GameObject that shows it and then calls Init; Dispose releases it.
+/// </summary>
+public class ListBinderElementObject : ObservableObject
+{
+	/// <summary>
+	/// The object that shows this entry.
+	/// </summary>
+	[NonSerialized]
+	public GameObject gameObject;
+
+	public virtual void Init()
+	{
+	}
+
+	public virtual void Dispose()
+	{
+		gameObject = null;
+	}
+
+	/// <summary>
+	/// Runs the routine on a behaviour of the entry's GameObject, so it lives as long as the entry
+	/// is shown.
+	/// </summary>
+	public Coroutine StartCoroutine(IEnumerator routine)
+	{
+		MonoBehaviour host = gameObject != null ? gameObject.GetComponent<MonoBehaviour>() : null;
+		if (host == null)
+		{
+			Debug.LogError("ListBinderElementObject: no behaviour to run a coroutine on");
+			return null;
+		}
+		return host.StartCoroutine(routine);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Cell layout of the build map grid.
+/// </summary>
+public enum MapGridType
+{
+	Hex,
+	Quad,
+	Circle
+}

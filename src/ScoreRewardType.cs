@@ -1,0 +1,9 @@
+/// <summary>
+/// Currencies a level-complete reward can pay out.
+/// </summary>
+public enum ScoreRewardType
+{
+	PremiumCurrency,
+	SoftCurrency,
+	Energy
+}

@@ -1,0 +1,32 @@
+// Stand-in for the Foundation library for Unity's localization (namespace Foundation): LanguageInfo, a language the
+// game has texts for: its Name (also the folder of its localization files), its Abbreviation and the game's Language
+// value. All lists them, English first: the languages whose texts the game ships (its name lists are "en" and "pl").
+namespace Foundation
+{
+	public class LanguageInfo
+	{
+		public static readonly LanguageInfo English = new LanguageInfo("English", "en", global::Language.English);
+
+		public static readonly LanguageInfo Polish = new LanguageInfo("Polish", "pl", global::Language.Polish);
+
+		public static readonly LanguageInfo[] All = { English, Polish };
+
+		public LanguageInfo(string name, string abbreviation, global::Language language)
+		{
+			Name = name;
+			Abbreviation = abbreviation;
+			Language = language;
+		}
+
+		public string Name { get; private set; }
+
+		public string Abbreviation { get; private set; }
+
+		public global::Language Language { get; private set; }
+
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+}

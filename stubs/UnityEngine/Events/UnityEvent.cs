@@ -1,0 +1,133 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T0..T3> with
+// AddListener/RemoveListener/RemoveAllListeners/Invoke (runtime listeners, called in the order added).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+	public enum PersistentListenerMode
+	{
+		EventDefined = 0,
+		Void = 1,
+		Object = 2,
+		Int = 3,
+		Float = 4,
+		String = 5,
+		Bool = 6,
+	}
+
+	public enum UnityEventCallState
+	{
+		Off = 0,
+		EditorAndRuntime = 1,
+		RuntimeOnly = 2,
+	}
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		[NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
+
+		internal List<Delegate> Listeners
+		{
+			get
+			{
+				if (m_Listeners == null) m_Listeners = new List<Delegate>();
+				return m_Listeners;
+			}
+		}
+
+		protected void AddDelegate(Delegate d)
+		{
+			if (d != null) Listeners.Add(d);
+		}
+
+		protected void RemoveDelegate(Delegate d)
+		{
+			List<Delegate> list = Listeners;
+			for (int i = list.Count - 1; i >= 0; i--)
+			{
+				if (list[i].Equals(d))
+				{
+					list.RemoveAt(i);
+				}
+			}
+		}
+
+		internal Delegate[] Snapshot() { return Listeners.ToArray(); }
+
+		public void RemoveAllListeners() { Listeners.Clear(); }
+
+		// Persistent (inspector) listeners: the stand-in has none.
+		public int GetPersistentEventCount() { return 0; }
+		public string GetPersistentMethodName(int index) { return null; }
+		public Object GetPersistentTarget(int index) { return null; }
+		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+
+		public void Invoke()
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction)d)();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
+
+		public void Invoke(T0 arg0, T1 arg1)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
+
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddDelegate(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveDelegate(call); }
+
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
+		{
+			foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
+		}
+	}
+}
