@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using Core;
 using ZenleRix;
-using ZenleRix.DebugConsole;
+using ZenleRix;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -15,7 +15,6 @@ using Foundation.Databinding;
 using UnityEngine.SceneManagement;
 using Core.Settings;
 using System.Collections.Generic;
-using P31RestKit;
 using AssetBundles;
 using Assets.Scripts.Utilities.Tutorial2;
 

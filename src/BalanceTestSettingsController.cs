@@ -10,7 +10,7 @@ using Core.InGameModels;
 using Core.InGameModels.Skills;
 using ZenleRix;
 using UnityEngine;
-using static Core.Delegates;
+using Core.Delegates;
 
 /// <summary>
 /// Runs each configured fight playCount times in sequence, logs per-team statistics through global

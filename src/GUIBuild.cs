@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using ZenleRix;
 using Foundation;
 using Core;
+using Core.Enums;
 
 [DefaultValueOnAppResetClass]
 public class GUIBuild : Singleton<GUIBuild>

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UIPro;
+using Foundation;
 
 /// <summary>
 /// Shows the current base size and unlocks next to those of the next main-base level. It can also

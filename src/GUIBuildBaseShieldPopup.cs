@@ -1,6 +1,7 @@
 using System;
 using Core;
 using Core.InitData;
+using Foundation;
 
 /// <summary>
 /// Popup explaining the shield time given after a base is destroyed. Showing it records that it has

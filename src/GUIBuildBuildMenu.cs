@@ -5,6 +5,7 @@ using UIPro;
 using UnityEngine;
 using UnityEngine.Events;
 using Core.Enums;
+using Foundation;
 
 /// <summary>
 /// Build-menu view model. It switches between the congratulations, requirements-not-met and normal

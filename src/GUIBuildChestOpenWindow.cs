@@ -5,6 +5,7 @@ using Core.Enums;
 using Core.InitData;
 using UIPro;
 using UnityEngine;
+using Foundation;
 
 /// <summary>
 /// Chest window. It offers a worker unlock when a worker is idle, the shop when every worker is

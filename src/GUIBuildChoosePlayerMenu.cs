@@ -6,7 +6,6 @@ using Core.Enums;
 using Core.InitData;
 using Foundation;
 using Foundation.Databinding;
-using DG.Tweening;
 using ZenleRix.Newtonsoft.Json.Utilities;
 using TMPro;
 using UnityEngine;

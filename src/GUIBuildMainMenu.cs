@@ -10,7 +10,6 @@ using Foundation;
 using UIPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using DG.Tweening;
 
 public class GUIBuildMainMenu : GUIBuildViewModel
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Text;
 using System;
+using Foundation;
 
 public class GUIChestSlotManager : MonoBehaviour
 {

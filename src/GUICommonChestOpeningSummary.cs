@@ -4,6 +4,7 @@ using TMPro;
 using UIPro;
 using Core.Enums;
 using Core.InitData;
+using Foundation;
 
 /// <summary>
 /// End-of-chest summary: lists bonus cards, then guaranteed rewards including gems, gold and exp,

@@ -10,11 +10,17 @@ public class GUIGameplayHUDSkillAnimHelper : MonoBehaviour
 {
 	private Animator animator;
 	private Coroutine animationEndCoroutine;
+	private MonoBehaviour animationRunner;
 
 	/// <summary>
 	/// The card this object shows.
 	/// </summary>
 	public GUIGameplayHUDSkill Skill { get; set; }
+
+	/// <summary>
+	/// Runs the wait for the end of an animation while this object is switched off.
+	/// </summary>
+	public MonoBehaviour CoroutineRunner { get; set; }
 
 	private void Awake()
 	{
@@ -41,26 +47,21 @@ public class GUIGameplayHUDSkillAnimHelper : MonoBehaviour
 			return;
 		}
 
-		if (animationEndCoroutine != null)
-		{
-			StopCoroutine(animationEndCoroutine);
-			animationEndCoroutine = null;
-		}
+		StopPendingEnd();
 
-		if (animator != null)
+		if (animator != null && animator.isActiveAndEnabled)
 		{
 			animator.Play(animationName);
 		}
 
 		if (animationName.StartsWith("Draw") || animationName.StartsWith("FirstDraw"))
 		{
-			if (isActiveAndEnabled)
+			// The end comes a frame later at the earliest, after the card has marked its draw as
+			// running.
+			MonoBehaviour runner = isActiveAndEnabled ? this : CoroutineRunner;
+			if (runner != null && runner.isActiveAndEnabled)
 			{
-				animationEndCoroutine = StartCoroutine(EndAfterClip());
-			}
-			else
-			{
-				DrawCardAnimationEnd();
+				animationEndCoroutine = runner.StartCoroutine(EndAfterClip(runner));
 			}
 		}
 	}
@@ -89,11 +90,12 @@ public class GUIGameplayHUDSkillAnimHelper : MonoBehaviour
 		}
 	}
 
-	private IEnumerator EndAfterClip()
+	private IEnumerator EndAfterClip(MonoBehaviour runner)
 	{
+		animationRunner = runner;
 		// One frame for the animator to enter the state, then the length of its clip.
 		yield return null;
-		if (animator != null)
+		if (animator != null && animator.isActiveAndEnabled)
 		{
 			yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
 		}
@@ -105,7 +107,10 @@ public class GUIGameplayHUDSkillAnimHelper : MonoBehaviour
 	{
 		if (animationEndCoroutine != null)
 		{
-			StopCoroutine(animationEndCoroutine);
+			if (animationRunner != null)
+			{
+				animationRunner.StopCoroutine(animationEndCoroutine);
+			}
 			animationEndCoroutine = null;
 		}
 	}

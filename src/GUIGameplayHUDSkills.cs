@@ -56,7 +56,6 @@ public class GUIGameplayHUDSkills : ObservableBehaviour
 
 	private GUIGameplayHUDSkill heroHUDSkill;
 	private Skill lastPlayedSkill;
-	private readonly Dictionary<GUIGameplayHUDSkill, string> playedAnimations = new Dictionary<GUIGameplayHUDSkill, string>();
 	private int tutorialDrawIndex;
 	private bool isFirstCardsDrawn;
 	private bool canPerformFirstDraw = true;
@@ -158,12 +157,10 @@ public class GUIGameplayHUDSkills : ObservableBehaviour
 		foreach (var card in handSkillCards)
 		{
 			card.Refresh();
-			PlayRequestedAnimation(card, cardSlots[card.SlotIx]);
 		}
 		if (heroHUDSkill != null)
 		{
 			heroHUDSkill.CheckForReadyState();
-			PlayRequestedAnimation(heroHUDSkill, heroSkillSlot);
 		}
 	}
 
@@ -446,32 +443,23 @@ public class GUIGameplayHUDSkills : ObservableBehaviour
 		}
 		card.gameObject = slot.gameObject;
 		slot.Skill = card;
+		slot.CoroutineRunner = this;
 		card.AnimHelper = slot;
 		card.Init();
+
+		// The slot's object plays every animation the card asks for.
+		card.PropertyChanged += (memberName, value) =>
+		{
+			if (memberName == "AnimationToPlayName")
+			{
+				slot.Play(value as string);
+			}
+		};
 
 		BindingContext context = slot.GetComponentInParent<BindingContext>();
 		if (context != null)
 		{
 			context.DataInstance = card;
-		}
-	}
-
-	/// <summary>
-	/// Plays on the slot's object the animation the card asked for since the last frame.
-	/// </summary>
-	private void PlayRequestedAnimation(GUIGameplayHUDSkill card, GUIGameplayHUDSkillAnimHelper slot)
-	{
-		if (slot == null)
-		{
-			return;
-		}
-		string requested = card.AnimationToPlayName;
-		string played;
-		playedAnimations.TryGetValue(card, out played);
-		if (requested != played)
-		{
-			playedAnimations[card] = requested;
-			slot.Play(requested);
 		}
 	}
 }

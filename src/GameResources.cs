@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Core.Settings;
 using ZenleRix;
-using Core.InitData.GameInitData;
+using static Core.InitData.GameInitData;
 
 public class GameResources : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using Foundation.Databinding;
 using UnityEngine;
 
@@ -22,20 +21,5 @@ public class ListBinderElementObject : ObservableObject
 	public virtual void Dispose()
 	{
 		gameObject = null;
-	}
-
-	/// <summary>
-	/// Runs the routine on a behaviour of the entry's GameObject, so it lives as long as the entry
-	/// is shown.
-	/// </summary>
-	public Coroutine StartCoroutine(IEnumerator routine)
-	{
-		MonoBehaviour host = gameObject != null ? gameObject.GetComponent<MonoBehaviour>() : null;
-		if (host == null)
-		{
-			Debug.LogError("ListBinderElementObject: no behaviour to run a coroutine on");
-			return null;
-		}
-		return host.StartCoroutine(routine);
 	}
 }

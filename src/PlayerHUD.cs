@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using I2.Loc;
 
 using Core.InitData;
 using Core.Enums;

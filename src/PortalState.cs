@@ -8,5 +8,9 @@ public enum PortalState
 	Invisible,
 	BecomingVisible,
 	Visible,
-	BecomingInvisible
+	BecomingInvisible,
+	// Other names the battle code waits for once the portal is gone again.
+	Static = Invisible,
+	Inactive = Invisible,
+	Hidden = Invisible
 }

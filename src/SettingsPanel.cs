@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Foundation;
 
 /// <summary>
 /// Base class for the settings view models. It handles picking a server, and any change of server

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Core.Enums;
 using Core.InitData;
-using JetBrains.Annotations;
 using UnityEngine;
 using Newtonsoft.Json;
 

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace ZenleRix
 {
     using System;
@@ -6,7 +8,6 @@ namespace ZenleRix
     using System.IO;
     using System.Security.Cryptography;
     using System.Text;
-    using Newtonsoft.Json;
     using UnityEngine;
 
     /// <summary>

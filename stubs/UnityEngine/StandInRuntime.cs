@@ -1074,6 +1074,7 @@ namespace UnityEngine
 				ResumeCoroutines(WaitNextFrame);
 				RunStarts();
 				RunUpdate(1);
+				UnityEngine.Camera.RenderAll();
 				ResumeCoroutines(WaitEndOfFrame);
 				ProcessDestroyQueue();
 				CompactUpdatables();

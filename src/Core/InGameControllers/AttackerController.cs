@@ -53,8 +53,8 @@ namespace Core.InGameControllers
 		/// <summary>
 		/// Uses a skill of the attacker, optionally at a position; onCasted hears whether the skill
 		/// activated. The use is announced to the attacker's onUseSkill listeners (the recorder).
-		/// A trap, or an attacker without cast timing, activates the skill at once; others cast
-		/// it, or queue it behind the cast in progress.
+		/// A trap activates the skill at once; other attackers take it as their skill target and
+		/// cast it from their next update (or queue it behind the cast in progress).
 		/// </summary>
 		public void UseSkill(Skill skill, Vector3? pos = null, Action<Skill, bool> onCasted = null)
 		{
@@ -67,7 +67,7 @@ namespace Core.InGameControllers
 			attacker.CallOnUseSkillEvents(skill, pos);
 
 			SkillTarget target = new SkillTarget(skill, pos, onCasted);
-			if (attacker.IsTrap || (attacker.ScaledCastDelayTime <= 0f && attacker.ScaledCastDuration <= 0f))
+			if (attacker.IsTrap)
 			{
 				target.Activate();
 				return;

@@ -37,7 +37,7 @@ namespace Core.InGameModels
             /// trigger trap view
             if (t > playbackTriggerTime && playbackTriggerTime > 0)
             {
-                Trigger();
+                Trigger(new System.Collections.Generic.List<Entity>());
                 // Cleared after firing so the trap triggers only once per replay.
                 playbackTriggerTime = -1;
             }

@@ -39,6 +39,19 @@ namespace Core.Settings
         [JsonIgnore]
         public Transform Trans { get; set; }
 
+        /// <summary>
+        /// Makes the instance stand for another entity (the same card at another rarity), keeping
+        /// its place.
+        /// </summary>
+        public void UpdateInstance(string newCodeName)
+        {
+            CodeName = newCodeName;
+            if (Settings != null)
+            {
+                Settings.entityCodeName = newCodeName;
+            }
+        }
+
         public string ToJson()
         {
             return JsonConvert.SerializeObject(this, new Vector2Converter());

@@ -1,5 +1,5 @@
 // Stand-in for the Foundation databinding library for Unity (Foundation.Databinding): BindingContext, the component
-// that holds the model (DataInstance) for the binders on its object and below. It listens to the model's
+// that holds the model (DataInstance, of DataType) for the binders on its object and below. It listens to the model's
 // PropertyChanged and hands each change to the binders bound to that member; it finds members by name through
 // reflection (property, field, or command method).
 using System;
@@ -17,6 +17,9 @@ namespace Foundation.Databinding
 
 		object dataInstance;
 
+		/// <summary>The type of model this context holds: set with the context, else taken from the first model given.</summary>
+		public Type DataType { get; set; }
+
 		/// <summary>The model. Setting it moves the listening to the new model and refreshes every binder.</summary>
 		public object DataInstance
 		{
@@ -29,6 +32,10 @@ namespace Foundation.Databinding
 					oldModel.PropertyChanged -= OnModelPropertyChanged;
 				}
 				dataInstance = value;
+				if (DataType == null && value != null)
+				{
+					DataType = value.GetType();
+				}
 				var newModel = dataInstance as IObservableModel;
 				if (newModel != null)
 				{

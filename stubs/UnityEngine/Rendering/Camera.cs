@@ -181,16 +181,15 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float halfW, halfH;
-			HalfSize(local.z, out halfW, out halfH);
-			if (!orthographic && local.z == 0f) return new Vector3(0.5f, 0.5f, 0f);
-			// Behind a perspective camera the division flips the point, as Unity's does.
-			if (!orthographic)
+			if (orthographic)
 			{
-				float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-				return new Vector3(0.5f + local.x / (2f * h * aspect * local.z), 0.5f + local.y / (2f * h * local.z), local.z);
+				float halfH = orthographicSize, halfW = halfH * aspect;
+				return new Vector3(0.5f + local.x / (2f * halfW), 0.5f + local.y / (2f * halfH), local.z);
 			}
-			return new Vector3(0.5f + local.x / (2f * halfW), 0.5f + local.y / (2f * halfH), local.z);
+			if (local.z == 0f) return new Vector3(0.5f, 0.5f, 0f);
+			// Perspective divide by the depth (a point behind the camera comes out mirrored, as in Unity).
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3(0.5f + local.x / (2f * h * aspect * local.z), 0.5f + local.y / (2f * h * local.z), local.z);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
@@ -241,13 +240,16 @@ namespace UnityEngine
 
 		// ---- rendering (nothing is drawn) ----
 
+		// The camera's target is active while it renders, and so during OnPostRender.
 		public void Render()
 		{
 			Camera previous = current;
+			RenderTexture previousTarget = RenderTexture.active;
 			current = this;
 			try
 			{
 				gameObject.SendMessage("OnPreRender", SendMessageOptions.DontRequireReceiver);
+				RenderTexture.active = targetTexture;
 				if (targetTexture != null && (clearFlags == CameraClearFlags.SolidColor || clearFlags == CameraClearFlags.Skybox))
 					targetTexture.Fill(backgroundColor);
 				gameObject.SendMessage("OnPostRender", SendMessageOptions.DontRequireReceiver);
@@ -255,7 +257,15 @@ namespace UnityEngine
 			finally
 			{
 				current = previous;
+				RenderTexture.active = previousTarget;
 			}
+		}
+
+		// What the engine does at the end of each frame: every enabled camera renders, by depth. For the frame loop.
+		internal static void RenderAll()
+		{
+			foreach (Camera c in allCameras)
+				if (c != null && c.isActiveAndEnabled) c.Render();
 		}
 
 		public void RenderWithShader(Shader shader, string replacementTag) { Render(); }

@@ -153,7 +153,7 @@ namespace Core.InGameModels.Skills
 
 		}
 
-		public bool Activate(Vector3? pos)
+		public bool Activate(Vector3? pos = null)
 		{
 			bool activate = ActivateInternal(pos);
 			if (activate)

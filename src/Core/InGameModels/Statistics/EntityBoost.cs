@@ -14,7 +14,7 @@ namespace Core.InGameModels.Statistics
 
 		public readonly BoostType type;
 
-		public EntityBoost(float value, bool isPositive, BoostType type, float duration, SkillOwner owner, Skill skill, string name, int stackKey = NoStackKey, int maxStack = 1)
+		public EntityBoost(float value, bool isPositive, BoostType type, float duration, SkillOwner owner, Skill skill, string name = null, int stackKey = NoStackKey, int maxStack = 1)
 			: this(value, isPositive, BoostValueType.Flat, type, duration, owner, skill, name, stackKey, maxStack)
 		{
 		}
@@ -23,7 +23,7 @@ namespace Core.InGameModels.Statistics
 		/// The boost runs out duration seconds after it is made; an infinite duration never runs
 		/// out.
 		/// </summary>
-		public EntityBoost(float value, bool isPositive, BoostValueType valueType, BoostType type, float duration, SkillOwner owner, Skill skill, string name, int stackKey = NoStackKey, int maxStack = 1)
+		public EntityBoost(float value, bool isPositive, BoostValueType valueType, BoostType type, float duration, SkillOwner owner, Skill skill, string name = null, int stackKey = NoStackKey, int maxStack = 1)
 		{
 			Value = value;
 			IsPositive = isPositive;

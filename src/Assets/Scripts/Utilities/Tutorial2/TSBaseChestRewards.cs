@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Core.Enums;
-using DG.Tweening;
 using Newtonsoft.Json;
 using UnityEngine;
 

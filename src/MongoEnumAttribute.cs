@@ -5,6 +5,6 @@ using System;
 /// step with the backend.
 /// </summary>
 [AttributeUsage(AttributeTargets.Enum, Inherited = false)]
-public class MongoEnum : Attribute
+public class MongoEnumAttribute : Attribute
 {
 }

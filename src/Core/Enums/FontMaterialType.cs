@@ -1,0 +1,7 @@
+namespace Core.Enums
+{
+	public enum FontMaterialType
+	{
+		Default
+	}
+}

@@ -1,0 +1,11 @@
+namespace PerformanceData
+{
+	public enum PerformanceDataType
+	{
+		EventTime,
+		ConnectionTimes,
+		DatabaseRequestTime,
+		DatabaseRequestCount,
+		DatabaseRequestSumTime
+	}
+}
