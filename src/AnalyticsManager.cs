@@ -118,7 +118,7 @@ public class AnalyticsManager : PersistentSingleton<AnalyticsManager> {
         });
     }
 
-    public static void SendTutorialProgressChange(TutorialStageType tutorialStage, TutorialStepType tutorialStep, bool stageIncreased, bool stepIncreased)
+    public static void SendTutorialProgressChange(TutorialStageType tutorialStage, TutorialStepType tutorialStep, bool stageIncreased = false, bool stepIncreased = true)
     {
         if (stageIncreased)
         {

@@ -113,7 +113,7 @@ public class FTUEEventEvolveCard : FTUEEvent
         // Assumes the first level-up FTUE exists and its chest reward is in ChestsDict; the first
         // card weight of that chest is the card the player is walked to evolve.
         var chestReward =
-            PersistentSingleton<InitDataManager>.instance.ChestsDict[(int)levelupFtue.chestReward];
+            PersistentSingleton<InitDataManager>.instance.ChestsDict[levelupFtue.chestReward];
         // Stored in a static field so the deck case can find the same card's slot when Run
         // executes.
         crucialFTUERewardedCardBaseCodeName = Card.CardToBaseCodeName(chestReward.cardWeights[0].cardCodeName);

@@ -390,7 +390,7 @@ public class GUIBuild : Singleton<GUIBuild>
         {
             // StartMenu.Type of None means no menu set exists, so false is returned without
             // indexing MenuViewModels.
-            return MainMenuController.StartMenu.Type != GUIBuildViewModelType.None && MainMenuController.MenuViewModels[MainMenuController.CurrentType].IsVisible;
+            return MainMenuController.StartMenu.Type != (int)GUIBuildViewModelType.None && MainMenuController.MenuViewModels[MainMenuController.CurrentType].IsVisible;
         }
     }
 

@@ -140,6 +140,19 @@ public class GUIBuildCardsCollectionMenu : GUIBuildViewModel
 	}
 
 	/// <summary>
+	/// Closing the album ends its interface view.
+	/// </summary>
+	protected override void ResetViewType()
+	{
+		GUIManager manager = PersistentSingleton<GUIManager>.instance;
+		if (manager != null && (manager.CurrentView == GUIViewType.CARDS_COLLECTION || manager.CurrentView == GUIViewType.CARDS_COLLECTION_COMPARE
+			|| manager.CurrentView == GUIViewType.CARDS_COLLECTION_CHANGE))
+		{
+			manager.SetIdleView();
+		}
+	}
+
+	/// <summary>
 	/// Shows the tab: its cards, the marks of the mode, and the interface view of the mode.
 	/// </summary>
 	public void SwitchViewType(Filter filter)

@@ -23,6 +23,9 @@ public class GUIBuildRewardsWindow : GUIBasePopupWindow
     private string title;
     private string subtitle;
     private bool hasPlayerLieen;
+    private RouletteState state;
+    private bool started;
+    private List<string> LevelCompleteSoonerImages { set { NotifyProperty("LevelCompleteSoonerImages", value); } }
 
     private void Awake()
     {
@@ -41,7 +44,6 @@ public class GUIBuildRewardsWindow : GUIBasePopupWindow
     {
         base.Show();
 
-        // state and started are declared in the base class.
         state = RouletteState.Waiting;
 
         Debug.Log("GUIBuildRewardsWindow:Show");

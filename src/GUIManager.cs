@@ -274,7 +274,7 @@ public class GUIManager : PersistentSingleton<GUIManager>
 
         // Если левелап был не при старте, а в течение сессии - когда игрок на главной, то показываем окно лвл апа
         if (Singleton<GUIBuild>.instance != null &&
-            Singleton<GUIBuild>.instance.MainMenuController.CurrentType == GUIBuildViewModelType.MainMenu &&
+            Singleton<GUIBuild>.instance.MainMenuController.CurrentType == (int)GUIBuildViewModelType.MainMenu &&
             PlayerPrefsManager.HasKey("showLevelUpWindow") &&
             PlayerPrefsManager.GetInt("showLevelUpWindow") > 0)
             ShowLevelUpWindow(true);

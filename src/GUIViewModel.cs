@@ -123,20 +123,30 @@ public class GUIViewModel : ObservableBehaviour, IGUIViewModel, IInactiveButtonC
 	{
 	}
 
-	protected override void OnDestroy()
-	{
-		Dispose();
-		base.OnDestroy();
-	}
-
-	public virtual void Init(GUIViewModel parent = null)
+	public virtual void Init(GUIViewModel parent)
 	{
 		parentViewModel = parent;
 		isInited = true;
 	}
 
-	public virtual void Prepare(GUIDataModel dataModel = null)
+	/// <summary>
+	/// Init without an owning view model.
+	/// </summary>
+	public void Init()
 	{
+		Init(null);
+	}
+
+	public virtual void Prepare(GUIDataModel dataModel)
+	{
+	}
+
+	/// <summary>
+	/// Prepare without a data model.
+	/// </summary>
+	public void Prepare()
+	{
+		Prepare(null);
 	}
 
 	public virtual void UpdateView()
@@ -175,7 +185,7 @@ public class GUIViewModel : ObservableBehaviour, IGUIViewModel, IInactiveButtonC
 	}
 
 	/// <summary>
-	/// Releases what Init and Prepare took; runs when the panel is destroyed.
+	/// Releases what Init and Prepare took; the owner calls it when the panel is done with.
 	/// </summary>
 	public virtual void Dispose()
 	{

@@ -17,6 +17,7 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 		public bool blockInteraction;
 		public bool shadow;
 		public GameObject hUDButton;
+		public bool deactivateTime;
 	}
 
 	private readonly List<Wait> waits = new List<Wait>();
@@ -26,6 +27,8 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 	private bool isInteractionBlocked;
 	private bool areRenderersCulled;
 	private GameObject hUDButton;
+	private float waitingTime;
+	private bool isTimeVisible;
 
 	public bool IsVisible
 	{
@@ -84,17 +87,49 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 	}
 
 	/// <summary>
+	/// Seconds (unscaled) since the spinner appeared.
+	/// </summary>
+	public float WaitingTime
+	{
+		get { return waitingTime; }
+		private set
+		{
+			waitingTime = value;
+			NotifyProperty("WaitingTime", WaitingTime);
+		}
+	}
+
+	/// <summary>
+	/// Whether the spinner shows how long it has been waiting; a wait started with
+	/// deactivateTime hides it.
+	/// </summary>
+	public bool IsTimeVisible
+	{
+		get { return isTimeVisible; }
+		private set
+		{
+			isTimeVisible = value;
+			NotifyProperty("IsTimeVisible", IsTimeVisible);
+		}
+	}
+
+	/// <summary>
 	/// Shows the spinner until the condition holds, then calls onFinished.
 	/// </summary>
-	public void WaitFor(Func<bool> condition, Action onFinished = null, bool blockInteraction = false, GameObject hUDButton = null, bool shaddow = false)
+	public void WaitFor(Func<bool> condition, Action onFinished = null, bool blockInteraction = false, GameObject hUDButton = null, bool shaddow = false, bool deactivateTime = false)
 	{
+		if (waits.Count == 0)
+		{
+			WaitingTime = 0f;
+		}
 		waits.Add(new Wait
 		{
 			condition = condition,
 			onFinished = onFinished,
 			blockInteraction = blockInteraction,
 			shadow = shaddow,
-			hUDButton = hUDButton
+			hUDButton = hUDButton,
+			deactivateTime = deactivateTime
 		});
 		UpdateState();
 	}
@@ -122,6 +157,8 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 		{
 			return;
 		}
+
+		WaitingTime += Time.unscaledDeltaTime;
 
 		// Callbacks may add new waits, so the finished ones are collected first.
 		List<Wait> finished = null;
@@ -158,11 +195,13 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 	{
 		bool shadow = false;
 		bool block = false;
+		bool timeDeactivated = false;
 		GameObject button = null;
 		foreach (var wait in waits)
 		{
 			shadow |= wait.shadow;
 			block |= wait.blockInteraction;
+			timeDeactivated |= wait.deactivateTime;
 			if (wait.hUDButton != null)
 			{
 				button = wait.hUDButton;
@@ -172,6 +211,7 @@ public class LoadingThrobber : SingletonObservableBehaviour<LoadingThrobber>
 		IsVisible = waits.Count > 0;
 		IsShadowVisible = shadow;
 		IsInteractionBlocked = block;
+		IsTimeVisible = waits.Count > 0 && !timeDeactivated;
 		HUDButton = button;
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [DefaultValueOnAppResetClass]
@@ -151,11 +152,11 @@ public class MenuController : MonoBehaviour
         GoToMenu(StartMenu, animate);
     }
 
-    public void GoToMenu(Enum type, GUIViewModel.WindowModeParameters parameters = null, bool ignoreLastNavHistoryTarget = false)
+    public void GoToMenu(Enum type, GUIViewModel.WindowModeParameters wmp = null, bool ignoreLastNavHistoryTarget = false)
     {
         if (MenuViewModels.TryGetValue(Convert.ToInt32(type), out var value))
         {
-            GoToMenu(value, true, parameters, ignoreLastNavHistoryTarget);
+            GoToMenu(value, true, wmp, ignoreLastNavHistoryTarget);
         }
         else
         {

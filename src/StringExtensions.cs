@@ -17,6 +17,11 @@ public static class StringExtensions
 		return !string.IsNullOrEmpty(text);
 	}
 
+	public static bool IsEmptyOrNull(this string text)
+	{
+		return string.IsNullOrEmpty(text);
+	}
+
 	/// <summary>
 	/// Also for collections: true when there is no collection or it has no items.
 	/// </summary>
@@ -48,6 +53,47 @@ public static class StringExtensions
 		}
 
 		return date;
+	}
+
+	/// <summary>
+	/// The part of the text from startIndex of at most length characters: the part is cut short at
+	/// the end of the text instead of failing; null stays null.
+	/// </summary>
+	public static string TrySubstring(this string text, int startIndex, int length)
+	{
+		if (text == null)
+		{
+			return null;
+		}
+
+		if (startIndex >= text.Length)
+		{
+			return string.Empty;
+		}
+
+		return text.Substring(startIndex, Math.Min(length, text.Length - startIndex));
+	}
+
+	/// <summary>
+	/// A colour written as hex, "RRGGBB" or "RRGGBBAA", with or without a leading '#'; alpha is
+	/// full when it is not given. Text that is not such a colour gives white.
+	/// </summary>
+	public static UnityEngine.Color FromHexToColor(this string hex)
+	{
+		string digits = hex == null ? string.Empty : hex.Trim().TrimStart('#');
+		uint value;
+		if ((digits.Length != 6 && digits.Length != 8) ||
+			!uint.TryParse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+		{
+			return UnityEngine.Color.white;
+		}
+
+		if (digits.Length == 6)
+		{
+			value = (value << 8) | 0xFF;
+		}
+
+		return new UnityEngine.Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
 	}
 
 	/// <summary>

@@ -88,14 +88,18 @@ namespace QTree
 		}
 
 		/// <summary>
-		/// Moves the entity to the node that fits its current BoundingRectangle, adding it if it
-		/// is not in the tree.
+		/// Moves the entity to the node that fits its current BoundingRectangle. An entity not in
+		/// the tree (never inserted, or removed at its death) stays out of it.
 		/// </summary>
 		public void Update(Entity item)
 		{
 			BoundingRect rect = item.BoundingRectangle;
 			QuadTreeNode owner;
-			if (owners.TryGetValue(item, out owner) && owner.Bounds.Contains(rect) && owner.ChildFor(rect) == null)
+			if (!owners.TryGetValue(item, out owner))
+			{
+				return;
+			}
+			if (owner.Bounds.Contains(rect) && owner.ChildFor(rect) == null)
 			{
 				return;
 			}

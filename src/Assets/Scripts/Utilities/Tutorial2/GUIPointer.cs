@@ -105,7 +105,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 		/// A null target is passed by the tutorial steps, which leaves the tap step to supply the
 		/// element to circle.
 		/// </summary>
-		public static GUIPointer CircleAtTarget(RectTransform target, Vector2? scale = null)
+		public static GUIPointer CircleAtTarget(RectTransform target = null, Vector2? scale = null)
 		{
 			return new GUIPointer
 			{

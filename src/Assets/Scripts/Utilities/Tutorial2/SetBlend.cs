@@ -18,7 +18,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
         /// </summary>
         public bool? setRaycastBlockWithHigherPriority;
 
-        public SetBlend(BlendType blendType, bool visibility, bool isBlockingRaycast, bool? setRaycastBlockWithHigherPriority)
+        public SetBlend(BlendType blendType, bool visibility, bool isBlockingRaycast, bool? setRaycastBlockWithHigherPriority = null)
         {
             this.blendType = blendType;
             this.visibility = visibility;

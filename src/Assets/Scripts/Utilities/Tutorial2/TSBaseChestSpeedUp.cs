@@ -126,7 +126,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                     // The custom condition lets this step finish once the unlock timer reaches
                     // zero, even if the button is never tapped.
                     yield return new PlayerTapOnStaticButton("ButtonSpeedUp", "GUIBuild/FrontCanvas/ChestOpenWindow/Panel/ButtonSpeedUp", GUIPointer.CircleAtTarget(),
-                        checkCustonCondition: CheckIfHasFinishedOpening).Run();
+                        alternativeConditionToContinue: CheckIfHasFinishedOpening).Run();
 
                     // Skipped when there is no worker, so a chest with no unlock in progress goes
                     // straight to the re-tap check.

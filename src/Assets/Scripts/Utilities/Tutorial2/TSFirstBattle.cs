@@ -137,7 +137,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
 			//Menu light! freezing hud and allowing just the use of skill
 			AnalyticsManager.SendTutorialProgressChange (TutorialStageType.FirstBattle, TutorialStepType.UseHeroSkill, false, true);
-			yield return new SetHUDVisibility (setWaveFrozen:true).Run();
+			yield return new SetHUDVisibility ().Run(); // the HUD has no wave part to freeze; input is limited by the blend below
 			GameManager.PauseGameplay ();
 			// targetSpecificRaycast lets input reach only the specific target while the rest of
 			// the screen stays blocked, so the player can use the hero skill and nothing else.
@@ -258,7 +258,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 				tutorPositionSet = TutorPositionSet.BottomRight,
 				dialogPosTag = TutorDialogPredefinedPos.TopLeft,
 				dialogSpikeSlot = DialogSpikeSlot.Bot }.Run();
-			yield return new PlayerUseSkillOnUnit("LightingStorm", GUIPointer.CircleAtTarget(offset: new Vector2(1.5f, 1.5f)), "BaracksGoblinsTutorial", GUIPointer.CircleFollower(null, null, Vector2.one * 4), new Vector3(0, 0, 0), 2.0f, true).Run();
+			yield return new PlayerUseSkillOnUnit("LightingStorm", GUIPointer.CircleAtTarget(scale: new Vector2(1.5f, 1.5f)), "BaracksGoblinsTutorial", GUIPointer.CircleFollower(null, null, Vector2.one * 4), new Vector3(0, 0, 0), 2.0f, true).Run();
 			yield return new TutorDisappear().Run();
 			decorator.Blend (blendType: BlendType.RaycastBlockAndVisibility, blendingState:false, raycastsState:false);
 

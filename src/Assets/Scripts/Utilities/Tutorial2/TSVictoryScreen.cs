@@ -138,7 +138,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 }
 
                 yield return new PlayerTapOnInteractable(button,
-                    GUIPointer.CircleAtTarget(tutorArrowPosition: new Vector2(1.6f, 1.6f))).Run();                 
+                    GUIPointer.CircleAtTarget(scale: new Vector2(1.6f, 1.6f))).Run();                 
             }
 
             // Cleanup runs on every mission path that reaches here, with or without the claim

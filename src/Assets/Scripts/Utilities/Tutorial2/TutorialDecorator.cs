@@ -77,16 +77,16 @@ namespace Assets.Scripts.Utilities.Tutorial2
         /// <summary>
         /// Forwards to the GUI decorator with its last argument always false.
         /// </summary>
-        public void Blend(BlendType blendType = BlendType.RaycastBlock, bool visibility = false,
-            bool blockRaycast = false, bool? blockRaycastWithHigherPriority = null)
+        public void Blend(BlendType blendType = BlendType.RaycastBlock, bool blendingState = false,
+            bool raycastsState = false, bool? targetSpecificRaycast = null)
         {
             if (guiDecorator != null)
             {
-                guiDecorator.Blend(true, blendType, visibility, blockRaycast, blockRaycastWithHigherPriority, false);
+                guiDecorator.Blend(true, blendType, blendingState, raycastsState, targetSpecificRaycast, false);
             }
-            else if (visibility || blockRaycast || blockRaycastWithHigherPriority.HasValue && blockRaycastWithHigherPriority.Value)
+            else if (blendingState || raycastsState || targetSpecificRaycast.HasValue && targetSpecificRaycast.Value)
             {
-                Debug.LogError(string.Format("Blend({0}, {1}, {2}, {3}) - guiDecorator is null!", blendType, visibility, blockRaycast, blockRaycastWithHigherPriority));
+                Debug.LogError(string.Format("Blend({0}, {1}, {2}, {3}) - guiDecorator is null!", blendType, blendingState, raycastsState, targetSpecificRaycast));
             }
         }
 

@@ -350,7 +350,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
             {
                 StartCoroutine(RunTutorialStage(User.LocalUser.TutorialStage, OnTutorialStageDone));
 
-                AnalyticsManager.SendTutorialProgressChange(User.LocalUser.TutorialStage, TutorialStepType.Start, IsIncrement: true);
+                AnalyticsManager.SendTutorialProgressChange(User.LocalUser.TutorialStage, TutorialStepType.Start, true, false);
             }
         }
 
@@ -363,7 +363,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
         private void OnTutorialDone()
         {
-            AnalyticsManager.SendTutorialProgressChange(TutorialStageType.Finish, TutorialStepType.Finish, IsIncrement: true, IsTutorial: true);
+            AnalyticsManager.SendTutorialProgressChange(TutorialStageType.Finish, TutorialStepType.Finish, true, true);
             if (onTutorialDone != null)
             {
                 onTutorialDone.Invoke();

@@ -153,7 +153,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
             var S_19_AttackDeckEdit = new TutorialStage(TutorialStageType.AttackDeckEdit);
             // Named arguments set the order the two cards are handled during the deck edit.
-            S_19_AttackDeckEdit.AddTask(new TSAttackDeckEdit(first: "Wraith", second: "ElfArcher"));
+            S_19_AttackDeckEdit.AddTask(new TSAttackDeckEdit(cardInDeckBaseCodeName: "Wraith", cardToChangeAtBaseCodeName: "ElfArcher"));
 
             var S_20_ExitDecksWindow = new TutorialStage(TutorialStageType.ExitDecksWindow, required: true);
             S_20_ExitDecksWindow.AddTask(new TSExitDecksWindow());
