@@ -1183,8 +1183,8 @@ public class AnalyticsManager : PersistentSingleton<AnalyticsManager> {
     }
 
     /// <summary>
-    /// virtual_currency_amount is always non-negative. Direction is carried by the EconomyIn or
-    /// EconomyOut event type.
+    /// virtual_currency_amount is always non-negative. Direction is carried by the EconSource or
+    /// EconSink event type.
     /// </summary>
     private static void SendResourceChangeEvent(bool isSpentResource, string virtualCurrency, int amountChange, int finalAmount)
     {
@@ -1200,7 +1200,7 @@ public class AnalyticsManager : PersistentSingleton<AnalyticsManager> {
             eventParams["target"] = CurrentEconTarget;
         }
 
-        SendEvent((AnalyticsEventType)(isSpentResource ? Core.Enums.AnalyticsEventType.EconomyOut : Core.Enums.AnalyticsEventType.EconomyIn), eventParams);
+        SendEvent((AnalyticsEventType)(isSpentResource ? Core.Enums.AnalyticsEventType.EconSink : Core.Enums.AnalyticsEventType.EconSource), eventParams);
     }
 
     /// <summary>

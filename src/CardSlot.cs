@@ -271,7 +271,8 @@ public class CardSlot : MonoBehaviour
             return;
         }
 
-        if (previous == ChestState.Choosing && current == ChestState.Opening)
+        if (previous == ChestState.Closed && current == ChestState.Opening)
+
         {
             ShowCardStarted = true;
             var _effect = cardVfx.Find(x => x.rarity == CardRarity);

@@ -199,7 +199,8 @@ public class ChestGroup : MonoBehaviour
             {
                 // Animations are frozen here and played one by one as each currency card lands in
                 // the deck.
-                rgrAnimation = SingletonObservableBehaviour<PlayerHUD>.instance.HandleRGR(rgr, freezeAnimations: true);
+                rgrAnimation = SingletonObservableBehaviour<PlayerHUD>.instance.HandleRGR(rgr, isManualMode: true);
+
             }
             else
             {
@@ -483,8 +484,9 @@ public class ChestGroup : MonoBehaviour
     /// </summary>
     IEnumerator EndOpening()
     {
-        chest.Close();
+        chest.Close(cardSet.Count);
         cardSet.Show(false);
+
         PersistentSingleton<GUICommon>.instance.chestOpeningCardInfo.OnCardHide();
 
         yield return new WaitUntil(() => chest.State == ChestState.Closed);

@@ -601,7 +601,7 @@ public class ClanManager : PersistentSingleton<ClanManager>
         return true;
     }
 
-    public void InviteUserToClan(string userID, Action successCallback, Action failCallback = null)
+    public void InviteUserToClan(string userID, Action successCallback = null, Action failCallback = null)
     {
         if (!CheckRequestParameters(new object[]
         {
@@ -1087,7 +1087,7 @@ public class ClanManager : PersistentSingleton<ClanManager>
         // Cards beyond the burn cost for this rarity are what can be given away. Example: 120
         // experience with a burn cost of 100 leaves 20 to donate.
         int xpForBurn = PersistentSingleton<Core.InitData.InitDataManager>.instance.XpCardCosts[(int)card.Card.rarity].xpForBurn;
-        long localUserRequestedCollectableCount = card.UserCard.Experience - xpForBurn;
+        long localUserRequestedCollectableCount = (long)(card.UserCard.Experience - xpForBurn);
 
         if (localUserRequestedCollectableCount <= 0)
         {

@@ -67,7 +67,7 @@ public class GUIBuildPromotionsButtons : GUIViewModel
 
         foreach (var promotion in list.promotions)
         {
-            if (promotion.promotionType == ShopPromotionType.Daily && promotion.IsPromotionActive)
+            if (promotion.promotionType == ShopPromotionType.Calendar && promotion.IsPromotionActive)
             {
                 IsCalendarOfferAvailable = true;
                 calendarOfferButton.Initialize(promotion);

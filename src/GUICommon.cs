@@ -130,7 +130,7 @@ public class GUICommon : PersistentSingleton<GUICommon> {
                     tutorialCanvases = GameObject.FindGameObjectWithTag("TutorialCanvases");
                 }
                 if (!wereEverLoadedTutorialObjects || tutorialCanvases == null) {
-                    var tutorialCanvasesObject = AssetPool.LoadPrefabInstance("TutorialCanvases", AssetType.TutorialPrefabs, new Vector3(682.5f, 1384, 0));
+                    var tutorialCanvasesObject = AssetPool.LoadPrefabInstance("TutorialCanvases", AssetType.TutorialPrefabs, new Vector3(682.5f, 1384, 0), Quaternion.identity);
                     tutorialCanvasesObject.transform.SetParent(this.gameObject.transform);
                 }
 
@@ -142,7 +142,7 @@ public class GUICommon : PersistentSingleton<GUICommon> {
                 }
                 if (!wereEverLoadedTutorialObjects || tutorialTutor3DObjectController == null) {
                     // Placed far off at x=3000, presumably outside the main view.
-                    var tutor3DObject = AssetPool.LoadPrefabInstance("Tutor3D", AssetType.TutorialPrefabs, new Vector3(3000, 0, 0));
+                    var tutor3DObject = AssetPool.LoadPrefabInstance("Tutor3D", AssetType.TutorialPrefabs, new Vector3(3000, 0, 0), Quaternion.identity);
                     tutor3DObject.transform.SetParent(this.gameObject.transform);
                     this.tutor3DObject = tutor3DObject.GetComponent<TutorialTutor3DObjectController>();
                 }

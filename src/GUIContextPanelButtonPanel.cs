@@ -28,12 +28,14 @@ public class GUIContextPanelButtonPanel : ProListElement
 	}
 
 	/// <summary>
-	/// dataModel must be a GUIContextPanelButton.
+	/// dataModel must be a GUIContextPanelButton; the button shows it at once (the panel builds
+	/// its buttons right before it opens).
 	/// </summary>
 	public override void Prepare(GUIDataModel dataModel)
 	{
 		base.Prepare(dataModel);
 		contextPanelButton = (GUIContextPanelButton)dataModel;
+		UpdateView();
 	}
 
 	public override void UpdateView()

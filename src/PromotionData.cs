@@ -61,9 +61,9 @@ public class PromotionData
     {
         get
         {
-            // LoginRelated and Rotation promotions live by their end date alone; every other type
+            // Calendar and Rotation promotions live by their end date alone; every other type
             // counts as active once a pending start has been recorded.
-            if (promotionType == ShopPromotionType.LoginRelated || promotionType == ShopPromotionType.Rotation)
+            if (promotionType == ShopPromotionType.Calendar || promotionType == ShopPromotionType.Rotation)
             {
                 return TimeInSecondsLeft > 0;
             }
@@ -79,7 +79,7 @@ public class PromotionData
     {
         get
         {
-            return (promotionType == ShopPromotionType.LoginRelated && EndDate > TimeManager.CurrentUTCTime)
+            return (promotionType == ShopPromotionType.Calendar && EndDate > TimeManager.CurrentUTCTime)
                 || (promotionType == ShopPromotionType.Context && duration > 0 && IsPromotionStarted);
         }
     }

@@ -47,9 +47,10 @@ public class RequestsAndGlobalResponsesManager : PersistentSingleton<RequestsAnd
     }
 
     /// <summary>
-    /// Returns the oldest matching record, since the list is kept in arrival order.
+    /// Returns the oldest matching record, since the list is kept in arrival order; removeFromList
+    /// takes it out of the list, so the next call finds the next one.
     /// </summary>
-    public RequestAndGlobalResponse GetFirstRGROfRequestType(RequestType requestType, bool unhandledOnly = true)
+    public RequestAndGlobalResponse GetFirstRGROfRequestType(RequestType requestType, bool unhandledOnly = true, bool removeFromList = false)
     {
         if (RGRList.Count == 0)
         {
@@ -71,7 +72,12 @@ public class RequestsAndGlobalResponsesManager : PersistentSingleton<RequestsAnd
         }
         while(current != null);
 
+        if (removeFromList && result != null)
+        {
+            RGRList.Remove(current);
+        }
         return result;
+
     }
 
     /// <summary>

@@ -662,7 +662,7 @@ public class FriendsManager : PersistentSingleton<FriendsManager>
 	/// Any retry in progress is stopped first; the ids this request reaches are merged into the
 	/// retry set in FBSendInvitesRequestCallback.
 	/// </summary>
-	public void FBSendInvites(IEnumerable<string> inviteList)
+	public void FBSendInvites(IEnumerable<string> inviteList = null)
 	{
 		StopReinviting();
 

@@ -236,7 +236,8 @@ namespace Core
 			// positions back.
 			foreach (var item in defendSettings.entities)
 			{
-				item.Position2D.x = -item.Position2D.x;
+				item.Position2D = new Vector2(-item.Position2D.x, item.Position2D.y);
+
 			}
 
 			return defendSettings;

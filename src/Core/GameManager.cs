@@ -161,7 +161,7 @@ namespace Core
                     Debug.LogError("Null entity in defend settings of " + settings.playerName);
                     continue;
                 }
-                entity.Position2D.x = -entity.Position2D.x;
+                entity.Position2D = new Vector2(-entity.Position2D.x, entity.Position2D.y);
             }
             
             foreach (var growable in settings.growables)
@@ -171,7 +171,8 @@ namespace Core
                     Debug.LogError("Null entity in defend settings of " + settings.playerName);
                     continue;
                 }
-                growable.Position2D.x = -growable.Position2D.x;
+                growable.Position2D = new Vector2(-growable.Position2D.x, growable.Position2D.y);
+
             }
             
             return settings;

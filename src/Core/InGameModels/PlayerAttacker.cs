@@ -85,9 +85,9 @@ namespace Core.InGameModels
             {
                 var prevManaRegen = manaRegen;
                 manaRegen = value;
-                // The regen event fires only while the game is in Playing mode, so setup in Init
-                // changes the value without telling listeners.
-                if (onManaRegenChanged != null && prevManaRegen != manaRegen && DestroyableSingleton<GameplayManager>.instance.PlayMode == GameplayManager.PlayerMode.Playing)
+                // The regen event fires only in a live battle, not while a replay plays back.
+                if (onManaRegenChanged != null && prevManaRegen != manaRegen && DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.PvP)
+
                 {
                     onManaRegenChanged(this, value);
                 }

@@ -568,7 +568,8 @@ namespace Core.InGameModels
 				}
 				else 
 				{
-					growableGridPos = MapGrid.instance.FindClosestField(growable.Position2D.ToVec3XZ());
+					growableGridPos = (Vector2Int)MapGrid.instance.FindClosestField(growable.Position2D.ToVec3XZ());
+
 				}
 
 				GrowableSpawnManager.instance.SpawnGrowableOnMap(initData, growableGridPos, growable.Position2D.ToVec3XZ(), growable.Rotation, growableLevel);

@@ -1,6 +1,8 @@
 using Core.InGameModels.Skills.ScriptableSkills;
 using UnityEngine;
 using DamageAttribute = Assets.Scripts.InGameModels.DamageAttribute;
+using Assets.Scripts.InGameModels;
+
 
 namespace Core.InGameModels.Skills.ScriptableSkills
 {

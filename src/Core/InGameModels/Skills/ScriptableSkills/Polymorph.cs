@@ -5,8 +5,10 @@ using Core.Enums;
 using Core.Delegates;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.InGameModels;
 
 namespace Core.InGameModels.Skills.ScriptableSkills {
+
 	/// <summary>
 	/// Turns up to entityCount non-hero, non-boss enemies inside a circle into harmless creatures
 	/// by killing them with an oversized magic hit and swapping in a morph effect.

@@ -8,12 +8,13 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 	public static class ScriptableSkillHelper {
 		/// <summary>
 		/// Picks a cast point: starts at the first unit in priority order, then folds in later
-		/// units as a running mean while the centre stays within radius of that first unit. Returns
-		/// false only for an empty input.
+		/// units as a running mean while the centre stays within radius of that first unit. With
+		/// ensureEntityInside a unit is folded in only if every unit already taken stays within
+		/// radius of the moved centre. Returns false only for an empty input.
 		/// </summary>
 		public static bool EstimateSkillPositionAccordingToPriority(Entity Owner, IEnumerable<Entity> consideredUnits, float radius,
 			Func<Entity, float> priorityFunction,
-			out Vector3 pos, bool ascendingOrder = true) {
+			out Vector3 pos, bool ascendingOrder = true, bool ensureEntityInside = false) {
 			pos = Vector3.zero;
 			if (consideredUnits.Count() == 0)
 				return false;
@@ -31,6 +32,7 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 			Entity target = null;
 			Vector3 targetCenter = Vector3.zero;
 			int counter = 0;
+			var takenUnits = new List<Entity>();
 
 			for (int i = 0; i < sortedEntityList.Count; i++) {
 				// On the first pass targetCenter is zero, so newCenter becomes the first unit's
@@ -44,11 +46,15 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 					target = sortedEntityList[i];
 					counter++;
 					targetCenter = newCenter;
+					takenUnits.Add(target);
 				} else if (sqrMag < (radius * radius)) {
-					if ((newCenter - target.Position).sqrMagnitude < (radius * radius)) {
+					if ((newCenter - target.Position).sqrMagnitude < (radius * radius)
+						&& (!ensureEntityInside || takenUnits.All(x => (x.Position - newCenter).sqrMagnitude < radius * radius))) {
 						counter++;
 						targetCenter = newCenter;
+						takenUnits.Add(sortedEntityList[i]);
 					}
+
 				}
 				
 			}
