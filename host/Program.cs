@@ -1,5 +1,10 @@
-// The program's start: does what Unity's first scene would do, and no more.
+// The program's start: does what Unity's first scene would do, and no more. It runs until the player's base is shown;
+// with "campaign" it then plays the first campaign mission, which the attacker's AI plays on its own, and stops back
+// at the base. The game's own log lines are printed as they come.
+//   dotnet run --project host [-- [campaign] [--data <folder>] [--frames <limit>]]
 using System;
+using Core;
+using UnityEngine;
 
 namespace Host
 {
@@ -7,8 +12,59 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			Console.WriteLine("host: the start is not joined yet");
+			bool campaign = false;
+			string dataFolder = GameStart.DefaultDataFolder;
+			int frameLimit = 30 * 60 * 15;
+
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "campaign") campaign = true;
+				else if (args[i] == "--data" && i + 1 < args.Length) dataFolder = args[++i];
+				else if (args[i] == "--frames" && i + 1 < args.Length) frameLimit = int.Parse(args[++i]);
+				else
+				{
+					Console.Error.WriteLine("usage: Host [campaign] [--data <folder>] [--frames <limit>]");
+					return 2;
+				}
+			}
+
+			Console.WriteLine("host: data folder " + dataFolder);
+			GameStart start = new GameStart(dataFolder);
+			start.Launch();
+
+			if (!start.RunUntil(() => GameStart.IsAtBaseView, frameLimit))
+			{
+				return Stopped(start, "the base view was not reached");
+			}
+			Console.WriteLine("host: base view reached after " + start.Frames + " frames (" + Time.realtimeSinceStartup.ToString("0.0") + " s), user " + User.LocalUser.UserId);
+			if (!campaign)
+			{
+				return 0;
+			}
+
+			Console.WriteLine("host: starting campaign mission " + GameStart.FirstCampaignMission.levelCodeName);
+			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
+			if (!start.RunUntil(() => GameStart.IsBattleFinished, frameLimit))
+			{
+				return Stopped(start, "the battle did not end");
+			}
+			GameplayManager gameplay = GameplayManager.instance;
+			float destruction = gameplay.FinalDestructionProgress;
+			Console.WriteLine("host: battle ended after " + gameplay.FinalBattleTime.ToString("0.0") + " s: stars "
+				+ GameplayManager.CalcStarsForDestructionProgress(destruction) + ", destruction " + (destruction * 100f).ToString("0") + "%");
+
+			if (!start.RunUntil(() => GameStart.IsAtBaseView, frameLimit))
+			{
+				return Stopped(start, "the menu was not reached after the battle");
+			}
+			Console.WriteLine("host: back at the base after " + start.Frames + " frames");
 			return 0;
+		}
+
+		static int Stopped(GameStart start, string what)
+		{
+			Console.WriteLine("host: stopped after " + start.Frames + " frames: " + what + " (state " + GameStart.CurrentState + ")");
+			return 1;
 		}
 	}
 }

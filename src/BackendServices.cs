@@ -1147,7 +1147,7 @@ public class BackendServices : PersistentSingleton<BackendServices> {
             successCallback();
     }
 
-    public void UpdateUsedDefendDeckId(int deckId, System.Action successCallback, System.Action failCallback = null)
+    public void UpdateUsedDefendDeckId(int deckId, System.Action successCallback = null, System.Action failCallback = null)
     {
         CheckUserLoggedIn();
         PersistentSingleton<GameManager>.instance.UseAfterTime(60, SendDefendAndAttackSettingsBatch);
@@ -2399,7 +2399,7 @@ public class BackendServices : PersistentSingleton<BackendServices> {
             .Send(successCallback, failCallback);
     }
 
-    public void UpdateInventory(Dictionary<string, Dictionary<InventoryItemSlotType, User.InventoryItemAction>> changelog, System.Action successCallback, System.Action failCallback = null)
+    public void UpdateInventory(Dictionary<string, Dictionary<InventoryItemSlotType, User.InventoryItemAction>> changelog, System.Action successCallback = null, System.Action failCallback = null)
     {
         CheckUserLoggedIn();
         new UpdateInventoryRequest(changelog)

@@ -841,8 +841,7 @@ public class CameraController : DestroyableSingleton<CameraController>
 
 					// The flight can be skipped by a release of the primary mouse button or a
 					// touch, but only in battle mode and outside the first tutorial battle.
-					if (Input.GetMouseButtonUp(0) && DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.PvP &&
- !TutorialManager.instance.IsInFirstTutorialBattle)
+					if (Input.GetMouseButtonUp(0) && DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.PvP && !TutorialManager.instance.IsInFirstTutorialBattle)
 					{
 						SkipMapFlight();
 					}

@@ -272,7 +272,6 @@ public class CardSlot : MonoBehaviour
         }
 
         if (previous == ChestState.Closed && current == ChestState.Opening)
-
         {
             ShowCardStarted = true;
             var _effect = cardVfx.Find(x => x.rarity == CardRarity);

@@ -200,7 +200,6 @@ public class ChestGroup : MonoBehaviour
                 // Animations are frozen here and played one by one as each currency card lands in
                 // the deck.
                 rgrAnimation = SingletonObservableBehaviour<PlayerHUD>.instance.HandleRGR(rgr, isManualMode: true);
-
             }
             else
             {
@@ -486,7 +485,6 @@ public class ChestGroup : MonoBehaviour
     {
         chest.Close(cardSet.Count);
         cardSet.Show(false);
-
         PersistentSingleton<GUICommon>.instance.chestOpeningCardInfo.OnCardHide();
 
         yield return new WaitUntil(() => chest.State == ChestState.Closed);

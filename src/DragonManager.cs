@@ -830,7 +830,7 @@ public class DragonManager : PersistentSingleton<DragonManager> {
                 // The defend settings must hold the current dragon before the new view is built
                 // from them.
                 GameplayManager.instance.DefendSettings.dragon = User.LocalUser.GetCurrentDragon();
-                GameplayManager.instance.PlayerDefender.CreateBuildModeDragon(createAfterEvolve: true, useFakeSkin: useFakeSkinAsNext);
+                GameplayManager.instance.PlayerDefender.CreateBuildModeDragon(isAfterEvolve: true, useFakeSkinAsNext: useFakeSkinAsNext);
                 yield return new WaitForSeconds(oldDragonView.DragonSkin.disappearWhenEvolveDelay);
                 if(vfxEvolveSmoke) {
                     FXPoolController.CreateFxEffect(vfxEvolveSmoke, FXPoolController.Transform, oldDragonView.transform.position, oldDragonView.transform.rotation);

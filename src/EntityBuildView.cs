@@ -185,7 +185,7 @@ public class EntityBuildView : MapGridElement
     public void LoadSkin(string skinName)
     {
         AssetPool.Preload<GameObject>(
-            new AssetKey(skinName, AssetType.SkinPrefab), 
+            new AssetKey[] { new AssetKey(skinName, AssetType.SkinPrefab) }, 
             () => OnFinishedSkinPreloading(skinName), 
             BundlePreloadType.DownloadAndPreload, 
             BundleDownloadPriority.High);

@@ -70,7 +70,7 @@ public class EvolveEffectController : MonoBehaviour
         particleSystem2.Emit(particlesAmount2);
     }
 
-    public void StopParticles(ParticleSystemStopBehavior stopBehavior)
+    public void StopParticles(ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
     {
         // True also stops child particle systems.
         particleSystem1.Stop(true, stopBehavior);

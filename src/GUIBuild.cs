@@ -400,6 +400,20 @@ public class GUIBuild : Singleton<GUIBuild>
             Destroy(instance.gameObject);
     }
 
+    /// <summary>
+    /// Raised when a window's play button is pressed (the rewards window), for whoever starts the
+    /// next play.
+    /// </summary>
+    public event Action onPlayButtonClicked;
+
+    public void NotifyPlayButtonClicked()
+    {
+        if (onPlayButtonClicked != null)
+        {
+            onPlayButtonClicked();
+        }
+    }
+
     public void MainMenuButtonOnClick()
     {
         if (MainMenu.IsVisible)

@@ -366,7 +366,7 @@ public class GUIBuildClanMenu : GUIBuildViewModel
         });
     }
 
-    public void KickUser(string userName, string userID, Action successCallback, Action failCallback = null)
+    public void KickUser(string userName, string userID, Action successCallback = null, Action failCallback = null)
     {
         PopupWindow.Show(new PopupMessage(PopupWindow.instance.popupCaseDict[PopupCase.KickClanMember])
         {

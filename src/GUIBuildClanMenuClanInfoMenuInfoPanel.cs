@@ -313,20 +313,20 @@ public class GUIBuildClanMenuClanInfoMenuInfoPanel : GUIViewModel
         FloatingText.instance.Show(Foundation.LocalizationService.Instance.Get("CLAN_LEAVE_SUCCESS"), UnityEngine.Color.green);
         // The stack is cleared before navigating so back cannot return to a clan the user no
         // longer belongs to.
-        parent.Parent.clanMenuController.HideAll(clearStackToo : true);
+        parent.Parent.clanMenuController.HideAll(true);
         parent.Parent.clanMenuController.GoToMenu(Core.Enums.ClanMenuType.NoClanChooseAction, null);
     }
 
     void OnDeleteClanSucces()
     {
-        parent.Parent.clanMenuController.HideAll(clearStackToo : true);
+        parent.Parent.clanMenuController.HideAll(true);
         parent.Parent.clanMenuController.GoToMenu(Core.Enums.ClanMenuType.NoClanChooseAction, null);
     }
 
     void OnJoinClanSucces()
     {
         FloatingText.instance.Show(Foundation.LocalizationService.Instance.Get("CLAN_JOIN_SUCCESS"), UnityEngine.Color.green);
-        parent.Parent.clanMenuController.HideAll(clearStackToo : true);
+        parent.Parent.clanMenuController.HideAll(true);
         // Reopens the info screen on User.LocalUser.CurrentClan rather than this panel's data, so
         // the view is rebuilt as the user's own clan.
         parent.Parent.clanMenuController.GoToMenu(Core.Enums.ClanMenuType.ClanInfo, new GUIBuildClanMenuClanInfoMenuDataModel(parent.Parent.clanMenuController, User.LocalUser.CurrentClan));

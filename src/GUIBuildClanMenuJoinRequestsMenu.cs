@@ -139,9 +139,8 @@ public class GUIBuildClanMenuJoinRequestsMenu : GUIBuildClanMenuViewModel
     /// <param name="panel">Panel to be removed.</param>
     public void RemovePanel(GUIBuildClanMenuJoinRequestsMenuJoinRequestPanel panel)
     {
-        // Removal does not shift the remaining panels, and the removed one is destroyed; the
-        // backing request list is left unchanged.
-        joinRequestPanelsList.Remove(panel, shiftElements: false, destroyRemoved: true);
+        // The removed panel is destroyed; the backing request list is left unchanged.
+        joinRequestPanelsList.Remove(panel, destroyGameObject: true);
         UpdateNoJoinRequestsInfoVisibility();
     }
 

@@ -319,12 +319,12 @@ public class GUIBuildHeroInventoryItemMenu : GUIBuildViewModel
         var tempCard = cards[chosenCardSlot].LinkedCard;
         cards[chosenCardSlot].ChangeCardAnimation = "Show";
 
-        // Passing LinkedCard.EmptyGameCard produces a RemoveItem action for the card currently in
-        // the slot; any other card is equipped.
+        // Passing LinkedCard.EmptyGameCard produces a Remove action for the card currently in
+        // the slot; any other card is equipped (Add).
         var inventoryItemAction = new User.InventoryItemAction
         {
-            actionType = (linkedCard == LinkedCard.EmptyGameCard) ? User.InventoryItemAction.InventoryItemActionType.RemoveItem :
-                                                                    User.InventoryItemAction.InventoryItemActionType.EquipItem,
+            actionType = (linkedCard == LinkedCard.EmptyGameCard) ? User.InventoryItemAction.InventoryItemActionType.Remove :
+                                                                    User.InventoryItemAction.InventoryItemActionType.Add,
             linkedCard = (linkedCard == LinkedCard.EmptyGameCard) ? tempCard : linkedCard,
             itemCodeNameLocalInventory = (linkedCard == LinkedCard.EmptyGameCard) ? Card.CardToSimpleCodeName(tempCard.Card.codeName) : Card.CardToSimpleCodeName(linkedCard.Card.codeName)
         };

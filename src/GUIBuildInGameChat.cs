@@ -332,7 +332,7 @@ public sealed class GUIBuildInGameChat : GUIViewModel
     public void OnDonateCardButtonClick()
     {
         Singleton<GUIBuild>.instance.MainMenuController.GoToMenu(GUIBuildViewModelType.CardsMenu,
-            new GUIBuildCardsCollectionMenu.AlbumWindowModeParameters(GUIBuildCardsCollectionMenu.WindowMode.ChoosingCardToDonate) { onDonationCardSelectedCallback = OnCardToDonateSelected }, addToHistory: false);
+            new GUIBuildCardsCollectionMenu.AlbumWindowModeParameters(GUIBuildCardsCollectionMenu.WindowMode.ChoosingCardToDonate) { onDonationCardSelectedCallback = OnCardToDonateSelected });
     }
 
     public void OnPrevRequestButtonClick()

@@ -213,7 +213,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
     public void RankingButtonOnClick()
     {
         Singleton<GUIBuild>.instance.MainMenuController.GoToMenu(GUIBuildViewModelType.RankingMenu,
-            wmp: new GUIBuildRankingMenu.RankingWindowModeParameters(RankingMenuTabType.Players, isBeforeBattle: false));
+            wmp: new GUIBuildRankingMenu.RankingWindowModeParameters(RankingMenuTabType.Players, restorePreviousTab: false));
     }
 
     public void ShopButtonOnClick()
@@ -284,7 +284,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
         });
 
         ArePromotionsButtonsVisible = false;
-        Singleton<GUIBuild>.instance.InGameChat.HideChat(instantly: true);
+        Singleton<GUIBuild>.instance.InGameChat.HideChat(disable: true);
     }
 
     public void OnCloseChestsButtonClick()
@@ -694,7 +694,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
     public override void SetupKeyGenerators()
     {
         base.SetupKeyGenerators();
-        this.cak.Add("FT_GUIBuildMainMenu_Ranking", HandleRankingInactiveClick);
+        this.InactiveClickKeyGenerators.Add("FT_GUIBuildMainMenu_Ranking", HandleRankingInactiveClick);
     }
 
     private string HandleRankingInactiveClick()

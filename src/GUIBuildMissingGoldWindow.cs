@@ -39,7 +39,7 @@ public class GUIBuildMissingGoldWindow : GUIBasePopupWindow
     private Action paymentCallback;
     private bool isWaitingForResponse;
 
-    public void Show(int missingGold, Action callback)
+    public void Show(int missingGold, Action callback = null)
     {
         base.Show();
 

@@ -107,7 +107,7 @@ public class GUIBuildRankingMenu : GUIBuildViewModel
         public bool restorePreviousTab;
         public RankingMenuTabType tabType;
 
-        public RankingWindowModeParameters(RankingMenuTabType tabType, bool restorePreviousTab)
+        public RankingWindowModeParameters(RankingMenuTabType tabType, bool restorePreviousTab = false)
         {
             this.tabType = tabType;
             this.restorePreviousTab = restorePreviousTab;

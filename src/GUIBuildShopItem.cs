@@ -254,10 +254,10 @@ public abstract class GUIBuildShopItem : ListBinderElementObject
     /// Row heights for bundle and standalone tiles, split by item family; subclasses pick one of
     /// these.
     /// </summary>
-    protected float chestsAndCardsBundleItemHeight = 570.0f;
-    protected float chestsAndCardsShopItemHeight = 695.0f;
-    protected float resourcesAndOtherBundleItemHeight = 310.0f;
-    protected float resourcesAndOtherShopItemHeight = 377.0f;
+    protected const float chestsAndCardsBundleItemHeight = 570.0f;
+    protected const float chestsAndCardsShopItemHeight = 695.0f;
+    protected const float resourcesAndOtherBundleItemHeight = 310.0f;
+    protected const float resourcesAndOtherShopItemHeight = 377.0f;
 
     public GUIBuildShopItem(ShopItem data, ShopCategoryViewModel shopCat, bool isShownInBundle)
     {

@@ -149,7 +149,7 @@ public class GUIBuildStarChestWindow : GUIBasePopupWindow {
     /// <summary>
     /// Each handler stores only the delta; gold 500 to 650 records 150.
     /// </summary>
-    void OnUserExpChange(int oldValue, int newValue) { this.chestParameters.Set(xpGained: newValue - oldValue); }
-    void OnUserGoldChange(int value, int oldValue) { this.chestParameters.Set(goldGained: value - oldValue); }
-    void OnUserGemsChange(int value, int oldValue) { this.chestParameters.Set(gemsGained: value - oldValue); }
+    void OnUserExpChange(int oldValue, int newValue) { this.chestParameters.Set(exp: newValue - oldValue); }
+    void OnUserGoldChange(int value, int oldValue) { this.chestParameters.Set(gold: value - oldValue); }
+    void OnUserGemsChange(int value, int oldValue) { this.chestParameters.Set(gem: value - oldValue); }
 }

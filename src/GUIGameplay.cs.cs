@@ -217,7 +217,6 @@ public class GUIGameplay : Singleton<GUIGameplay>
     // In the first campaign stage (stage 0) the timer is culled rather than disabled, so its
     // objects keep running unseen.
     if (GameplayManager.instance.GameSetup.enemyMode == Core.Enums.EnemyMode.Campaign)
-
     {
       //if it's the first battle of a player 
       Core.InitData.CampaignInitData campaignEnemy = Core.InitData.InitDataManager.instance.FindCampaign(Player.EnemyPlayer.PlayerName);

@@ -243,7 +243,7 @@ public class LinkedCardsCache
     /// root exp 10, gains of 5 at Common and 3 at Rare; asking for Rare inclusive gives exp 18 with
     /// the Rare card.
     /// </summary>
-    public LinkedCardSimplified GetChangelogSum(Rarity rarity, bool includeSpecifiedRarityCard)
+    public LinkedCardSimplified GetChangelogSum(Rarity rarity, bool includeSpecifiedRarityCard = true)
     {
         double sumExp = Root.Exp;
         GameCard gc = Root.GameCard;

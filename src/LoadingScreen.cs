@@ -343,7 +343,7 @@ public class LoadingScreen : GUIViewModel
         tipsCoroutine = StartCoroutine(TipsCoroutine());
         hideCameraCoroutine = StartCoroutine(HideCameraCoroutine());
         
-        AnalyticsManager.SendScreen(AnalyticsScreen.Loading);
+        AnalyticsManager.SendScreen(AnalyticsScreen.Loading, AnalyticsSource.System);
     }
 
     public override void Hide()

@@ -48,7 +48,7 @@ public class MoverView : AttackerView
             {
                 if (VfxSettings.ghostStateChangeVFX)
                 {
-                    FXPoolController.CreateFxEffect(VfxSettings.ghostStateChangeVFX, FXPoolController.Transform, Mover.Position);
+                    FXPoolController.CreateFxEffect(VfxSettings.ghostStateChangeVFX, FXPoolController.Transform, Mover.Position, Quaternion.identity);
                 }
 
                 lastOffMeshProgress = newVal;

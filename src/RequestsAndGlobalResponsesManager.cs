@@ -77,7 +77,6 @@ public class RequestsAndGlobalResponsesManager : PersistentSingleton<RequestsAnd
             RGRList.Remove(current);
         }
         return result;
-
     }
 
     /// <summary>

@@ -85,6 +85,20 @@ public class TMProSprites
         return spriteName;
     }
 
+    /// <summary>
+    /// Entry that ends a line in a list of sprite strings.
+    /// </summary>
+    public static string newLineMarker = "\n";
+
+    /// <summary>
+    /// The sprite tag followed by its text, e.g. ("gold_currency_icon_1", "x5") gives
+    /// "<sprite name=gold_currency_icon_1>x5".
+    /// </summary>
+    public static string SprintelBuilder(string spriteName, string text)
+    {
+        return GetSpriteString(spriteName) + text;
+    }
+
     public static string GetSpriteString(string iconName)
     {
         // Example: "IconWall" gives "<sprite name=IconWall>"; the name is not quoted, so it must

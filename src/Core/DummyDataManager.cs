@@ -237,7 +237,6 @@ namespace Core
 			foreach (var item in defendSettings.entities)
 			{
 				item.Position2D = new Vector2(-item.Position2D.x, item.Position2D.y);
-
 			}
 
 			return defendSettings;

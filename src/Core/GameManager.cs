@@ -172,7 +172,6 @@ namespace Core
                     continue;
                 }
                 growable.Position2D = new Vector2(-growable.Position2D.x, growable.Position2D.y);
-
             }
             
             return settings;

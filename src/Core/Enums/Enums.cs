@@ -158,7 +158,8 @@ namespace Core.Enums
     {
         Entity,
         Attacker,
-        Mover
+        Mover,
+        None
     }
 
 	/// <summary>

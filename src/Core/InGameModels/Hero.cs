@@ -212,7 +212,6 @@ namespace Core.InGameModels
             // Set only after the delay, as the field comment requires: bots drive the hero in test
             // PvE mode or when the hero's role differs from the local player's.
             IsControledByBot = PersistentSingleton<GameManager>.instance.GameSetup.enemyMode == EnemyMode.TestPvE || global::Core.InGameModels.Player.LocalPlayer.Role != Player.Role;
-
         }
     }
 }

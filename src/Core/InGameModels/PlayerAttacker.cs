@@ -87,7 +87,6 @@ namespace Core.InGameModels
                 manaRegen = value;
                 // The regen event fires only in a live battle, not while a replay plays back.
                 if (onManaRegenChanged != null && prevManaRegen != manaRegen && DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.PvP)
-
                 {
                     onManaRegenChanged(this, value);
                 }

@@ -569,7 +569,6 @@ namespace Core.InGameModels
 				else 
 				{
 					growableGridPos = (Vector2Int)MapGrid.instance.FindClosestField(growable.Position2D.ToVec3XZ());
-
 				}
 
 				GrowableSpawnManager.instance.SpawnGrowableOnMap(initData, growableGridPos, growable.Position2D.ToVec3XZ(), growable.Rotation, growableLevel);

@@ -60,6 +60,12 @@ namespace Foundation.Databinding
 		{
 			return ObservableHandler.Instance.StartCoroutine(routine);
 		}
+
+		/// <summary>Stops a coroutine started with StartCoroutine.</summary>
+		public void StopCoroutine(IEnumerator routine)
+		{
+			ObservableHandler.Instance.StopCoroutine(routine);
+		}
 	}
 
 	/// <summary>A list that raises CollectionChanged on each change (the BCL's ObservableCollection).</summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using DamageAttribute = Assets.Scripts.InGameModels.DamageAttribute;
 using Assets.Scripts.InGameModels;
 
-
 namespace Core.InGameModels.Skills.ScriptableSkills
 {
 	/// <summary>

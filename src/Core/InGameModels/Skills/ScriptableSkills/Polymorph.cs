@@ -8,7 +8,6 @@ using System.Linq;
 using Assets.Scripts.InGameModels;
 
 namespace Core.InGameModels.Skills.ScriptableSkills {
-
 	/// <summary>
 	/// Turns up to entityCount non-hero, non-boss enemies inside a circle into harmless creatures
 	/// by killing them with an oversized magic hit and swapping in a morph effect.

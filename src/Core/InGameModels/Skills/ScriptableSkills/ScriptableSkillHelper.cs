@@ -54,7 +54,6 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 						targetCenter = newCenter;
 						takenUnits.Add(sortedEntityList[i]);
 					}
-
 				}
 				
 			}

@@ -1,0 +1,135 @@
+// The program's start, as Unity would run it: the stand-ins' settings, the scenes of the build, the first scene's
+// objects, then frames. It also watches for the points a run stops at (the base view; a battle's end) and starts a
+// campaign mission the way the mission window's Attack button does. The program and the tests both run through it.
+using System;
+using System.IO;
+using Core;
+using Core.InitData;
+using GameSparks.Core;
+using UnityEngine;
+using ZenleRix;
+
+namespace Host
+{
+	public sealed class GameStart
+	{
+		/// <summary>
+		/// Where PlayerPrefs, the persistent data and the server stand-in's players are kept unless a folder is given:
+		/// the same folder on every run, so a later run logs the same user in.
+		/// </summary>
+		public static string DefaultDataFolder
+		{
+			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-start"); }
+		}
+
+		/// <summary>
+		/// The data that ships with the code (src/data): what the web serves, Resources, and scene data.
+		/// </summary>
+		public static string ShippedDataFolder
+		{
+			get { return Path.Combine(AppContext.BaseDirectory, "data"); }
+		}
+
+		public int Frames { get; private set; }
+
+		public GameStart(string dataFolder)
+		{
+			StandIn.Reset();
+			GSServerStandIn.Reset();
+
+			Directory.CreateDirectory(dataFolder);
+			StandIn.DataFolder = dataFolder;
+			StandIn.WebFolder = Path.Combine(ShippedDataFolder, "web");
+			StandIn.ResourcesFolder = Path.Combine(ShippedDataFolder, "resources");
+
+			Scenes.Register();
+			Prefabs.Register();
+		}
+
+		/// <summary>
+		/// Unity opens the first scene of the build.
+		/// </summary>
+		public void Launch()
+		{
+			MainScene.Create();
+		}
+
+		/// <summary>
+		/// Runs frames until done is true; false when maxFrames pass first.
+		/// </summary>
+		public bool RunUntil(Func<bool> done, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (done())
+				{
+					return true;
+				}
+				StandIn.Frame();
+				Frames++;
+			}
+			return done();
+		}
+
+		public static GameStateType? CurrentState
+		{
+			get { return GameStateManager.Current != null ? GameStateManager.Current.Type : (GameStateType?)null; }
+		}
+
+		/// <summary>
+		/// The player's base is shown: gameplay runs in build mode and the loading screen is gone.
+		/// </summary>
+		public static bool IsAtBaseView
+		{
+			get
+			{
+				return CurrentState == GameStateType.PlayingGameplay
+					&& GameManager.instance != null && GameManager.instance.GameSetup != null && GameManager.instance.GameSetup.isBuildMode
+					&& LoadingScreen.instance != null && !LoadingScreen.instance.IsVisible;
+			}
+		}
+
+		/// <summary>
+		/// The first mission of the campaign, as the campaign menu lists it.
+		/// </summary>
+		public static CampaignInitData FirstCampaignMission
+		{
+			get { return InitDataManager.instance.CampaignSettings[0]; }
+		}
+
+		/// <summary>
+		/// What the campaign menu and the mission window do on Play and Attack: the exit of the base goes to the
+		/// campaign, with this mission.
+		/// </summary>
+		public static void StartCampaignMission(CampaignInitData mission)
+		{
+			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.Campaign;
+			GUIBuild.wasInCampaignMission = true;
+			GUIBuild.campaignAutoOpenHandled = false;
+			GUIBuild.ExitScene.campaignInitData = mission;
+			GUIBuild.ExitScene.Exit();
+		}
+
+		/// <summary>
+		/// A battle runs: the gameplay of an attack has started and has not ended.
+		/// </summary>
+		public static bool IsBattleRunning
+		{
+			get
+			{
+				GameplayManager gameplay = GameplayManager.instance;
+				return gameplay != null && gameplay.IsGameStarted && !gameplay.IsGameFinished
+					&& GameManager.instance.GameSetup != null && !GameManager.instance.GameSetup.isBuildMode;
+			}
+		}
+
+		public static bool IsBattleFinished
+		{
+			get
+			{
+				GameplayManager gameplay = GameplayManager.instance;
+				return gameplay != null && gameplay.IsGameFinished && !gameplay.GameSetup.isBuildMode;
+			}
+		}
+	}
+}

@@ -1,0 +1,89 @@
+// The first scene, "Main": one root object per manager, as start.md lists them, and the game state machine, which
+// enters InitializingState in its Start. Inspector values the code reads are set here (backend on, assets from
+// Resources); everything else keeps Unity's loaded-scene defaults.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Assets.Scripts.Utilities.Tutorial2;
+using Core;
+using Core.InitData;
+using Newtonsoft.Json;
+using UnityEngine;
+using ZenleRix;
+
+namespace Host
+{
+	public static class MainScene
+	{
+		public const string Name = "Main";
+
+		// In the order they wake.
+		static readonly Type[] managers =
+		{
+			typeof(GeographyChecker),
+			typeof(VersionManager),
+			typeof(PlayerPrefsManager),
+			typeof(BackendServices),
+			typeof(GameManager),
+			typeof(GameWebConfig),
+			typeof(LocalizationManager),
+			typeof(InitDataManager),
+			typeof(AssetPool),
+			typeof(AssetPreloadManager),
+			typeof(FileDownloader),
+			typeof(SocialManager),
+			typeof(FriendsManager),
+			typeof(NewsManager),
+			typeof(PauseManager),
+			typeof(DummyDataManager),
+			typeof(PopupManager),
+			typeof(ServerMaintenanceManager),
+			typeof(GUIManager),
+			typeof(ShopManager),
+			typeof(FTUEEventsManager),
+			typeof(TutorialManager),
+			typeof(UserChestGameplayManager),
+			typeof(DragonManager),
+			typeof(MaterialsManager),
+			typeof(NotificationManager),
+			typeof(RequestsAndGlobalResponsesManager),
+			typeof(GlobalAudioContainer),
+			typeof(InputManager),
+			typeof(QualityManager),
+			typeof(CardsManager),
+			typeof(AnalyticsManager),
+			typeof(RealtimeAnalyticsManager),
+			typeof(PointerController),
+			typeof(GameStateManager),
+		};
+
+		public static void Create()
+		{
+			List<GameObject> roots = new List<GameObject>();
+			foreach (Type type in managers)
+			{
+				GameObject root = SceneObjects.Root(type.Name);
+				Component manager = SceneObjects.Add(root, type);
+
+				if (manager is BackendServices)
+				{
+					((BackendServices)manager).IsEnabled = true;
+				}
+				else if (manager is AssetPool)
+				{
+					((AssetPool)manager).SupplyType = AssetSupplyType.Resources;
+				}
+				else if (manager is InitDataManager)
+				{
+					// The game data the build was made with, until the current data is downloaded.
+					((InitDataManager)manager).initData = JsonConvert.DeserializeObject<InitData>(File.ReadAllText(Path.Combine(GameStart.ShippedDataFolder, "scenes", Name, "InitData.json")));
+				}
+
+				SceneObjects.Wire(root);
+				roots.Add(root);
+			}
+
+			SceneObjects.Activate(roots.ToArray());
+		}
+	}
+}

@@ -1,0 +1,130 @@
+// The prefabs a Unity project keeps under Resources, which the stand-in cannot read from files: for a path the code
+// loads, a bare template object with the script the prefab carries (an entity's model class follows from the kind
+// of its init data; a skill's script is the class its package names), no art. Templates sit under an inactive root
+// kept across scene loads, so only their copies run.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Core.InGameModels;
+using Core.InGameModels.Skills;
+using Core.InitData;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Prefabs
+	{
+		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
+		static GameObject holder;
+
+		public static void Register()
+		{
+			templates.Clear();
+			holder = null;
+			StandIn.ResourceProvider = Load;
+		}
+
+		static UnityEngine.Object Load(string path, Type type)
+		{
+			GameObject template;
+			if (!templates.TryGetValue(path, out template) || template == null)
+			{
+				template = Make(path);
+				if (template == null)
+				{
+					return null;
+				}
+				templates[path] = template;
+			}
+
+			if (type == typeof(GameObject) || type == typeof(UnityEngine.Object))
+			{
+				return template;
+			}
+			return typeof(Component).IsAssignableFrom(type) ? template.GetComponent(type) : null;
+		}
+
+		static GameObject Make(string path)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			Type script;
+			if (path.StartsWith(AssetPath.EntityPrefabsPath, StringComparison.Ordinal))
+			{
+				script = EntityScript(name);
+			}
+			else if (path.StartsWith(AssetPath.SkillPrefabsPath, StringComparison.Ordinal))
+			{
+				script = SkillScript(name);
+			}
+			else if (path.StartsWith(AssetPath.SkinPrefabsPath, StringComparison.Ordinal))
+			{
+				script = typeof(Transform);
+			}
+			else
+			{
+				return null;
+			}
+			if (script == null)
+			{
+				return null;
+			}
+
+			GameObject template = SceneObjects.Child(Holder(), name);
+			if (script != typeof(Transform))
+			{
+				SceneObjects.Add(template, script);
+			}
+			SceneObjects.Wire(template);
+			return template;
+		}
+
+		static GameObject Holder()
+		{
+			if (holder == null)
+			{
+				holder = new GameObject("__resources");
+				holder.SetActive(false);
+				UnityEngine.Object.DontDestroyOnLoad(holder);
+			}
+			return holder;
+		}
+
+		/// <summary>
+		/// The model class of the entity whose prefab is the package: the kind of its init data.
+		/// </summary>
+		static Type EntityScript(string package)
+		{
+			InitDataManager data = InitDataManager.instance;
+			if (data == null)
+			{
+				return null;
+			}
+
+			foreach (EntityInitData e in data.AllUnitsDict.Values)
+			{
+				if (e.packageName != package) continue;
+				if (e is HeroInitData) return typeof(Hero);
+				if (e is BossInitData) return typeof(Boss);
+				if (e is MoverInitData) return typeof(Mover);
+				if (e is AttackerInitData) return typeof(Attacker);
+				return typeof(Entity);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// A skill's package names the script of its prefab.
+		/// </summary>
+		static Type SkillScript(string package)
+		{
+			foreach (Type t in typeof(Skill).Assembly.GetTypes())
+			{
+				if (t.Name == package && typeof(Skill).IsAssignableFrom(t) && !t.IsAbstract)
+				{
+					return t;
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,154 @@
+// The scenes of the build and what each one holds, for the Unity stand-in to create when the code loads it: the
+// objects that the code then looks up there, bare. "Main" is the first scene; "Empty" is loaded on a restart;
+// "GUICommon" holds the common GUI (loading screen, popups, HUD); a map scene holds the gameplay managers, the map's
+// settings, spawn points and the portal, and the GUI of the base (Defend maps) or of the battle (Attack maps).
+using System;
+using System.Collections.Generic;
+using Core;
+using QTree;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Scenes
+	{
+		/// <summary>
+		/// The map regions that have their two map scenes in the build.
+		/// </summary>
+		public static readonly string[] MapRegions = { "Forest" };
+
+		public const string Empty = "Empty";
+		public const string GUICommonScene = "GUICommon";
+		public const string ChestAndHeroHallScene = "GUIChestAndHeroHall";
+
+		// The map: x runs from the attacker (West) to the defender (East); z across.
+		static readonly Vector2 mapLeftBot = new Vector2(-50f, -25f);
+		static readonly Vector2 mapSize = new Vector2(100f, 50f);
+		static readonly Vector3 westBase = new Vector3(-12f, 0f, 0f);
+		static readonly Vector3 eastBase = new Vector3(12f, 0f, 0f);
+
+		/// <summary>
+		/// Puts the scenes in the build settings and registers what each one creates.
+		/// </summary>
+		public static void Register()
+		{
+			StandIn.SceneNames.Clear();
+			StandIn.SceneLoaders.Clear();
+
+			Add(MainScene.Name, MainScene.Create);
+			Add(Empty, () => { });
+			Add(GUICommonScene, CreateGUICommon);
+			Add(ChestAndHeroHallScene, CreateChestAndHeroHall);
+			foreach (string region in MapRegions)
+			{
+				Add(region + "MapDefend", () => CreateMap(true));
+				Add(region + "MapAttack", () => CreateMap(false));
+			}
+		}
+
+		static void Add(string name, Action loader)
+		{
+			StandIn.SceneNames.Add(name);
+			StandIn.SceneLoaders[name] = loader;
+		}
+
+		static void CreateGUICommon()
+		{
+			GameObject root = SceneObjects.Root("GUICommon", true);
+			SceneObjects.Add<AssetList>(root);
+			SceneObjects.Add<SpriteAtlas>(root);
+			GUICommon common = SceneObjects.Add<GUICommon>(root);
+			common.canvas = SceneObjects.ChildWith<Canvas>(root, "Canvas");
+			common.canvas.worldCamera = SceneObjects.ChildWith<Camera>(root, "GUICamera");
+
+			GameObject hud = SceneObjects.Root("PlayerHUD", true);
+			SceneObjects.Add<PlayerHUD>(hud);
+			GameObject throbber = SceneObjects.Root("LoadingThrobber", true);
+			SceneObjects.Add<LoadingThrobber>(throbber);
+
+			SceneObjects.Wire(root);
+			common.LoadingScreen.tipsNumber = 1;
+			SceneObjects.Wire(hud);
+			SceneObjects.Wire(throbber);
+			SceneObjects.Activate(root, hud, throbber);
+		}
+
+		static void CreateChestAndHeroHall()
+		{
+			GameObject root = SceneObjects.Root("ChestAndHeroHall");
+			SceneObjects.Add<ChestAndHeroHall>(root);
+			SceneObjects.Wire(root);
+			SceneObjects.Activate(root);
+		}
+
+		static void CreateMap(bool isDefendMap)
+		{
+			List<GameObject> roots = new List<GameObject>();
+
+			GameObject camera = SceneObjects.Root("Main Camera");
+			camera.tag = "MainCamera";
+			SceneObjects.Add<Camera>(camera);
+			SceneObjects.Add<CameraController>(camera);
+			roots.Add(camera);
+
+			GameObject map = SceneObjects.Root("MapSettings");
+			MapSettings settings = SceneObjects.Add<MapSettings>(map);
+			settings.mapLeftBot = mapLeftBot;
+			settings.mapSize = mapSize;
+			settings.groundY = 0f;
+			// The base of the map's player: the West player's on a Defend map, the East player's on an Attack map.
+			Vector3 ownBase = isDefendMap ? westBase : eastBase;
+			settings.basePosition2D = new Vector2(ownBase.x, ownBase.z);
+			settings.baseRotationY = isDefendMap ? 90f : -90f;
+			settings.buildArea = new Vector3[]
+			{
+				new Vector3(ownBase.x - 10f, 0f, -10f), new Vector3(ownBase.x + 10f, 0f, -10f),
+				new Vector3(ownBase.x + 10f, 0f, 10f), new Vector3(ownBase.x - 10f, 0f, 10f),
+			};
+			SceneObjects.Add<MainInGamePath>(map).waypoints = new Vector3[]
+			{
+				new Vector3(mapLeftBot.x, 0f, 0f), new Vector3(mapLeftBot.x + mapSize.x, 0f, 0f),
+			};
+			SceneObjects.Add<QuadTreeSystem>(map);
+			SceneObjects.Add<AvoidanceController>(map);
+			roots.Add(map);
+
+			GameObject gameplay = SceneObjects.Root("GameplayManager");
+			GameplayManager manager = SceneObjects.Add<GameplayManager>(gameplay);
+			manager.westSpawnPoint = SceneObjects.Child(gameplay, "WestSpawnPoint").transform;
+			manager.westSpawnPoint.position = westBase;
+			manager.eastSpawnPoint = SceneObjects.Child(gameplay, "EastSpawnPoint").transform;
+			manager.eastSpawnPoint.position = eastBase;
+			GameObject prefabs = SceneObjects.Child(gameplay, "__prefabs");
+			prefabs.SetActive(false);
+			manager.portalPrefab = SceneObjects.ChildWith<PortalController>(prefabs, "Portal");
+			SceneObjects.Add<GameProgressChecker>(gameplay);
+			SceneObjects.Add<SkillInputController>(gameplay);
+			roots.Add(gameplay);
+
+			if (isDefendMap)
+			{
+				GameObject build = SceneObjects.Root("BuildManager");
+				SceneObjects.Add<BuildManager>(build);
+				SceneObjects.Add<MapGrid>(build);
+				roots.Add(build);
+
+				GameObject gui = SceneObjects.Root("GUIBuild", true);
+				SceneObjects.Add<GUIBuild>(gui);
+				roots.Add(gui);
+			}
+			else
+			{
+				GameObject gui = SceneObjects.Root("GUIGameplay", true);
+				SceneObjects.Add<GUIGameplay>(gui);
+				roots.Add(gui);
+			}
+
+			foreach (GameObject root in roots)
+			{
+				SceneObjects.Wire(root);
+			}
+			SceneObjects.Activate(roots.ToArray());
+		}
+	}
+}
