@@ -73,6 +73,14 @@ namespace Host
 				{
 					((AssetPool)manager).SupplyType = AssetSupplyType.Resources;
 				}
+				else if (manager is DragonManager)
+				{
+					// The skins of the guardian's toys.
+					DragonManager dragons = (DragonManager)manager;
+					dragons.whiteSheepSkinName = "WhiteSheep";
+					dragons.ballSkinName = "HappinessBall";
+					dragons.dummySkinName = "FitnessDummy";
+				}
 				else if (manager is InitDataManager)
 				{
 					// The game data the build was made with, until the current data is downloaded.

@@ -58,7 +58,7 @@ namespace Host
 			}
 			else if (path.StartsWith(AssetPath.SkinPrefabsPath, StringComparison.Ordinal))
 			{
-				script = typeof(Transform);
+				script = SkinScript(name);
 			}
 			else
 			{
@@ -110,6 +110,32 @@ namespace Host
 				return typeof(Entity);
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The script of a skin: what the skin dresses (an entity, a chest, a chest worker, an obstacle), or for the
+		/// guardian's toys and the shop's merchant the view the game spawns them with.
+		/// </summary>
+		static Type SkinScript(string skin)
+		{
+			InitDataManager data = InitDataManager.instance;
+			DragonManager dragons = DragonManager.instance;
+			if (data == null)
+			{
+				return null;
+			}
+
+			foreach (EntityInitData e in data.AllUnitsDict.Values)
+			{
+				if (e.skinNames != null && e.skinNames.Contains(skin)) return e is DragonInitData ? typeof(DragonSkin) : typeof(EntitySkin);
+			}
+			if (data.Chests.Exists(c => c.chestSkinName == skin)) return typeof(UserChestSkin);
+			if (data.UserChestWorkers.Exists(w => w.workerSkinName == skin)) return typeof(UserChestWorkerSkin);
+			if (data.Growables.Exists(g => g.skinCodeNames != null && g.skinCodeNames.Contains(skin))) return typeof(BuildableEnvironmentSkin);
+			if (dragons != null && skin == dragons.whiteSheepSkinName) return typeof(SheepView);
+			if (dragons != null && skin == dragons.ballSkinName) return typeof(HappinessBall);
+			if (dragons != null && skin == dragons.dummySkinName) return typeof(FitnessDummy);
+			return typeof(MiscUnitView);
 		}
 
 		/// <summary>

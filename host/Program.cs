@@ -37,6 +37,7 @@ namespace Host
 				return Stopped(start, "the base view was not reached");
 			}
 			Console.WriteLine("host: base view reached after " + start.Frames + " frames (" + Time.realtimeSinceStartup.ToString("0.0") + " s), user " + User.LocalUser.UserId);
+			if (Environment.GetEnvironmentVariable("START_DUMP") != null) Dump.Run();
 			if (!campaign)
 			{
 				return 0;

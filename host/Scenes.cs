@@ -81,15 +81,34 @@ namespace Host
 			SceneObjects.Activate(root);
 		}
 
+		/// <summary>
+		/// The flat hexagon of the map grid's fields, unit size, corners only.
+		/// </summary>
+		static Mesh Hexagon()
+		{
+			Vector3[] corners = new Vector3[6];
+			for (int i = 0; i < corners.Length; i++)
+			{
+				float angle = Mathf.Deg2Rad * 60f * i;
+				corners[i] = new Vector3(0.5f * Mathf.Cos(angle), 0f, 0.5f * Mathf.Sin(angle));
+			}
+			Mesh mesh = new Mesh();
+			mesh.name = "Hexagon";
+			mesh.vertices = corners;
+			return mesh;
+		}
+
 		static void CreateMap(bool isDefendMap)
 		{
 			List<GameObject> roots = new List<GameObject>();
 
-			GameObject camera = SceneObjects.Root("Main Camera");
+			// The camera moves inside its container.
+			GameObject cameraContainer = SceneObjects.Root("CameraContainer");
+			GameObject camera = SceneObjects.Child(cameraContainer, "Main Camera");
 			camera.tag = "MainCamera";
 			SceneObjects.Add<Camera>(camera);
 			SceneObjects.Add<CameraController>(camera);
-			roots.Add(camera);
+			roots.Add(cameraContainer);
 
 			GameObject map = SceneObjects.Root("MapSettings");
 			MapSettings settings = SceneObjects.Add<MapSettings>(map);
@@ -109,9 +128,17 @@ namespace Host
 			{
 				new Vector3(mapLeftBot.x, 0f, 0f), new Vector3(mapLeftBot.x + mapSize.x, 0f, 0f),
 			};
+			// The frame drawn around the build area.
+			settings.buildMapFrame = SceneObjects.Child(map, "BuildMapFrame");
+			SceneObjects.Add<MeshRenderer>(settings.buildMapFrame);
 			SceneObjects.Add<QuadTreeSystem>(map);
-			SceneObjects.Add<AvoidanceController>(map);
 			roots.Add(map);
+
+			// The avoidance camera, which removes itself in build mode.
+			GameObject avoidance = SceneObjects.Root("AvoidanceCamera");
+			SceneObjects.Add<Camera>(avoidance);
+			SceneObjects.Add<AvoidanceController>(avoidance);
+			roots.Add(avoidance);
 
 			GameObject gameplay = SceneObjects.Root("GameplayManager");
 			GameplayManager manager = SceneObjects.Add<GameplayManager>(gameplay);
@@ -130,7 +157,7 @@ namespace Host
 			{
 				GameObject build = SceneObjects.Root("BuildManager");
 				SceneObjects.Add<BuildManager>(build);
-				SceneObjects.Add<MapGrid>(build);
+				SceneObjects.Add<MapGrid>(build).hexMesh = Hexagon();
 				roots.Add(build);
 
 				GameObject gui = SceneObjects.Root("GUIBuild", true);

@@ -984,8 +984,9 @@ public class GameResources : MonoBehaviour
     void OnLevelWasLoaded(int level)
     {
         // Only loading the current map scene triggers setup, so additive scenes such as the hall
-        // are ignored.
-        if (Application.loadedLevelName == MapName)
+        // are ignored: the scene loaded last is checked, since the hall loaded beside the map
+        // leaves the map the active scene (mended: the active scene's name was checked).
+        if (SceneManager.GetSceneAt(SceneManager.sceneCount - 1).name == MapName)
         {
             LoadingScreen.instance.TryToGoToThirdLoadingPart();
             // Pool entries that went null are removed before any new resources are loaded.

@@ -3,7 +3,9 @@ using Core.Enums;
 using GameSparks.Api.Responses;
 
 /// <summary>
-/// Backend "LoadBattle": the battle opened by InitBattle is loaded and about to start. An answer that names the battle keeps its id as the user's LastBattleId. A refusal gives the fail callback the server's reason.
+/// Backend "LoadBattle": the battle opened by InitBattle is loaded and about to start. An answer
+/// that names the battle keeps its id as the user's LastBattleId. A refusal gives the fail callback
+/// the server's reason.
 /// </summary>
 public class LoadBattleRequest : Request
 {

@@ -4,8 +4,8 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Backend "SendClanChatMessage": posts a message to the user's clan chat and yields it as stored. A refusal
-/// gives the fail callback the user's chat ban, or null when the failure is another one.
+/// Backend "SendClanChatMessage": posts a message to the user's clan chat and yields it as stored.
+/// A refusal gives the fail callback the user's chat ban, or null when the failure is another one.
 /// </summary>
 public class SendClanChatMessageRequest : RequestWithOutput<ChatMessage>
 {

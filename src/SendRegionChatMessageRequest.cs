@@ -4,8 +4,8 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Backend "SendRegionChatMessage": posts a message to a region's chat and yields it as stored. A refusal
-/// gives the fail callback the user's chat ban, or null when the failure is another one.
+/// Backend "SendRegionChatMessage": posts a message to a region's chat and yields it as stored. A
+/// refusal gives the fail callback the user's chat ban, or null when the failure is another one.
 /// </summary>
 public class SendRegionChatMessageRequest : RequestWithOutput<ChatMessage>
 {

@@ -3,7 +3,8 @@ using Core.Enums;
 using GameSparks.Api.Responses;
 
 /// <summary>
-/// Backend "StartBattle": the first hero has entered the field of the loaded battle. A refusal gives the fail callback the server's reason.
+/// Backend "StartBattle": the first hero has entered the field of the loaded battle. A refusal
+/// gives the fail callback the server's reason.
 /// </summary>
 public class StartBattleRequest : Request
 {

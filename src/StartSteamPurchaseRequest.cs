@@ -3,8 +3,8 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Backend "StartSteamPurchase": sends the shop transaction and yields the transaction the server sends back, or
-/// null when the answer holds none.
+/// Backend "StartSteamPurchase": sends the shop transaction and yields the transaction the server
+/// sends back, or null when the answer holds none.
 /// </summary>
 public class StartSteamPurchaseRequest : RequestWithOutput<ShopTransaction>
 {

@@ -3,8 +3,8 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Backend "UseFreeTickets": spends the free daily spin; yields the new daily rewards state and the name of the reward
-/// the spin landed on.
+/// Backend "UseFreeTickets": spends the free daily spin; yields the new daily rewards state and the
+/// name of the reward the spin landed on.
 /// </summary>
 public class UseFreeTicketsRequest : RequestWithOutput<Pair<DailyState, string>>
 {

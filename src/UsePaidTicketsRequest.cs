@@ -3,8 +3,8 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Backend "UsePaidTickets": spends paid tickets on a spin; yields the new daily rewards state and the name of the reward
-/// the spin landed on.
+/// Backend "UsePaidTickets": spends paid tickets on a spin; yields the new daily rewards state and
+/// the name of the reward the spin landed on.
 /// </summary>
 public class UsePaidTicketsRequest : RequestWithOutput<Pair<DailyState, string>>
 {
