@@ -98,16 +98,40 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What the campaign menu and the mission window do on Play and Attack: the exit of the base goes to the
-		/// campaign, with this mission.
+		/// The player presses Play campaign (the base's exit goes to the campaign and the campaign menu opens once
+		/// it is loaded), opens the mission in the campaign menu's mission window and presses Attack.
 		/// </summary>
 		public static void StartCampaignMission(CampaignInitData mission)
 		{
 			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.Campaign;
-			GUIBuild.wasInCampaignMission = true;
-			GUIBuild.campaignAutoOpenHandled = false;
-			GUIBuild.ExitScene.campaignInitData = mission;
-			GUIBuild.ExitScene.Exit();
+			GUIBuildCampaignMenu campaign = GUIBuild.instance.Campaign;
+			campaign.PreShow(() =>
+			{
+				Press(() => GUIBuild.instance.MainMenuController.GoToMenu(GUIBuildViewModelType.CampaignMenu));
+				// What selecting the mission's button in the menu does.
+				Press(() =>
+				{
+					campaign.missionWindow.Initialize(mission, false, true);
+					campaign.missionWindow.Show();
+				});
+				Press(campaign.missionWindow.OnAttackClick);
+			});
+		}
+
+		/// <summary>
+		/// One press of the player's: as Unity's input events do, a handler that throws is logged and the next
+		/// press still comes.
+		/// </summary>
+		static void Press(Action handler)
+		{
+			try
+			{
+				handler();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 
 		/// <summary>

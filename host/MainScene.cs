@@ -52,8 +52,10 @@ namespace Host
 			typeof(QualityManager),
 			typeof(CardsManager),
 			typeof(AnalyticsManager),
+			typeof(AIManager),
+			typeof(AdManager),
+			typeof(InGameChatManager),
 			typeof(RealtimeAnalyticsManager),
-			typeof(PointerController),
 			typeof(GameStateManager),
 		};
 
@@ -72,6 +74,11 @@ namespace Host
 				else if (manager is AssetPool)
 				{
 					((AssetPool)manager).SupplyType = AssetSupplyType.Resources;
+				}
+				else if (manager is InputManager)
+				{
+					// Pointer input, under the persistent input manager.
+					SceneObjects.ChildWith<PointerController>(root, "PointerController");
 				}
 				else if (manager is DragonManager)
 				{

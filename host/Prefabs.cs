@@ -14,6 +14,8 @@ namespace Host
 {
 	public static class Prefabs
 	{
+		const string OtherPrefabsPath = "Other/";
+
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static GameObject holder;
 
@@ -59,6 +61,15 @@ namespace Host
 			else if (path.StartsWith(AssetPath.SkinPrefabsPath, StringComparison.Ordinal))
 			{
 				script = SkinScript(name);
+			}
+			else if (path.StartsWith(OtherPrefabsPath, StringComparison.Ordinal))
+			{
+				// Markers and drawers the gameplay places in the world: an object with a drawn child.
+				GameObject other = SceneObjects.Child(Holder(), name);
+				GameObject model = SceneObjects.Child(other, "Model");
+				SceneObjects.Add<MeshFilter>(model);
+				SceneObjects.Add<MeshRenderer>(model);
+				return other;
 			}
 			else
 			{

@@ -60,6 +60,7 @@ namespace Host
 			GUICommon common = SceneObjects.Add<GUICommon>(root);
 			common.canvas = SceneObjects.ChildWith<Canvas>(root, "Canvas");
 			common.canvas.worldCamera = SceneObjects.ChildWith<Camera>(root, "GUICamera");
+			SceneObjects.ChildWith<FloatingText>(root, "FloatingText");
 
 			GameObject hud = SceneObjects.Root("PlayerHUD", true);
 			SceneObjects.Add<PlayerHUD>(hud);
@@ -98,6 +99,49 @@ namespace Host
 			return mesh;
 		}
 
+		static readonly Dictionary<GUIBuildViewModelType, Type> buildMenus = new Dictionary<GUIBuildViewModelType, Type>
+		{
+			{ GUIBuildViewModelType.MainMenu, typeof(GUIBuildMainMenu) },
+			{ GUIBuildViewModelType.ShopMenu, typeof(GUIBuildShopMenu) },
+			{ GUIBuildViewModelType.CardsMenu, typeof(GUIBuildCardsCollectionMenu) },
+			{ GUIBuildViewModelType.CampaignMenu, typeof(GUIBuildCampaignMenu) },
+			{ GUIBuildViewModelType.ChoosePlayer, typeof(GUIBuildChoosePlayerMenu) },
+			{ GUIBuildViewModelType.DeckBuilderMenu, typeof(GUIBuildDeckBuilderMenu) },
+			{ GUIBuildViewModelType.BattlelogMenu, typeof(GUIBuildBattlelogMenu) },
+			{ GUIBuildViewModelType.HeroInventoryItemsMenu, typeof(GUIBuildHeroInventoryItemMenu) },
+			{ GUIBuildViewModelType.FriendsMenu, typeof(GUIBuildFriendsMenu) },
+			{ GUIBuildViewModelType.ClanMenu, typeof(GUIBuildClanMenu) },
+			{ GUIBuildViewModelType.AchievementMenu, typeof(GUIBuildAchievementMenu) },
+			{ GUIBuildViewModelType.RankingMenu, typeof(GUIBuildRankingMenu) },
+			{ GUIBuildViewModelType.DailyRewards, typeof(GUIBuildDailyRewardsMenu) },
+			{ GUIBuildViewModelType.SettingsMenu, typeof(GUIBuildSettingsMenu) },
+			{ GUIBuildViewModelType.TierSpendingMenu, typeof(GUIBuildTierSpendingMenu) },
+		};
+
+		static RuntimeAnimatorController Animations(params AnimationClip[] clips)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.animationClips = clips;
+			return controller;
+		}
+
+		static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
+		{
+			AnimationClip clip = new AnimationClip();
+			clip.name = name;
+			clip.length = length;
+			clip.events = events;
+			return clip;
+		}
+
+		static AnimationEvent Event(string function, float time)
+		{
+			AnimationEvent e = new AnimationEvent();
+			e.functionName = function;
+			e.time = time;
+			return e;
+		}
+
 		static void CreateMap(bool isDefendMap)
 		{
 			List<GameObject> roots = new List<GameObject>();
@@ -124,14 +168,16 @@ namespace Host
 				new Vector3(ownBase.x - 10f, 0f, -10f), new Vector3(ownBase.x + 10f, 0f, -10f),
 				new Vector3(ownBase.x + 10f, 0f, 10f), new Vector3(ownBase.x - 10f, 0f, 10f),
 			};
-			SceneObjects.Add<MainInGamePath>(map).waypoints = new Vector3[]
-			{
-				new Vector3(mapLeftBot.x, 0f, 0f), new Vector3(mapLeftBot.x + mapSize.x, 0f, 0f),
-			};
+			// The paths along the map that units and the camera follow.
+			Vector3[] path = { new Vector3(mapLeftBot.x, 0f, 0f), new Vector3(mapLeftBot.x + mapSize.x, 0f, 0f) };
+			SceneObjects.Add<MainInGamePath>(map).waypoints = path;
+			SceneObjects.Add<CameraInGamePath>(map).waypoints = path;
 			// The frame drawn around the build area.
 			settings.buildMapFrame = SceneObjects.Child(map, "BuildMapFrame");
 			SceneObjects.Add<MeshRenderer>(settings.buildMapFrame);
 			SceneObjects.Add<QuadTreeSystem>(map);
+			SceneObjects.Add<MapGrid>(map).hexMesh = Hexagon();
+			SceneObjects.Add<OffMeshLinkController>(map);
 			roots.Add(map);
 
 			// The avoidance camera, which removes itself in build mode.
@@ -149,6 +195,10 @@ namespace Host
 			GameObject prefabs = SceneObjects.Child(gameplay, "__prefabs");
 			prefabs.SetActive(false);
 			manager.portalPrefab = SceneObjects.ChildWith<PortalController>(prefabs, "Portal");
+			// The portal opens ("Show": its start and end are marked) and closes ("Hide") in a second each.
+			manager.portalPrefab.GetComponent<Animator>().runtimeAnimatorController = Animations(
+				Clip("Show", 1f, Event("OnPortalShowStart", 0f), Event("OnPortalShowEnd", 1f)),
+				Clip("Hide", 1f, Event("OnPortalShowStart", 0f)));
 			SceneObjects.Add<GameProgressChecker>(gameplay);
 			SceneObjects.Add<SkillInputController>(gameplay);
 			roots.Add(gameplay);
@@ -156,12 +206,31 @@ namespace Host
 			if (isDefendMap)
 			{
 				GameObject build = SceneObjects.Root("BuildManager");
-				SceneObjects.Add<BuildManager>(build);
-				SceneObjects.Add<MapGrid>(build).hexMesh = Hexagon();
+				BuildManager buildManager = SceneObjects.Add<BuildManager>(build);
+				GameObject buildPrefabs = SceneObjects.Child(build, "__prefabs");
+				buildPrefabs.SetActive(false);
+				buildManager.entityBuildViewPrefab = SceneObjects.ChildWith<EntityBuildView>(buildPrefabs, "EntityBuildView").gameObject;
 				roots.Add(build);
 
 				GameObject gui = SceneObjects.Root("GUIBuild", true);
-				SceneObjects.Add<GUIBuild>(gui);
+				GUIBuild guiBuild = SceneObjects.Add<GUIBuild>(gui);
+				SceneObjects.Add<AssetList>(gui);
+				// The menus of the base, each a child of the main menu controller, which registers them by type.
+				guiBuild.MainMenuController = SceneObjects.ChildWith<GUIBuildMainMenuController>(gui, "MainMenuController");
+				foreach (KeyValuePair<GUIBuildViewModelType, Type> menu in buildMenus)
+				{
+					GUIBuildViewModel model = (GUIBuildViewModel)SceneObjects.Add(SceneObjects.Child(guiBuild.MainMenuController.gameObject, menu.Value.Name), menu.Value);
+					model.MenuType = menu.Key;
+				}
+				SceneObjects.Wire(gui);
+				// The mission window's panels of the enemy's buildings.
+				Transform stats = guiBuild.MainMenuController.GetComponentInChildren<GUIBuildCampaignMenu>(true).missionWindow.statsContainer;
+				for (int i = 0; i < 5; i++)
+				{
+					GameObject panel = SceneObjects.Child(stats.gameObject, "BuildingPanel");
+					SceneObjects.Add<GUIBuildChoosePlayerPlayerInfoBuildingPanel>(panel);
+					SceneObjects.Wire(panel);
+				}
 				roots.Add(gui);
 			}
 			else

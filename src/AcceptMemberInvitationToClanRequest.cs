@@ -21,6 +21,11 @@ public class AcceptMemberInvitationToClanRequest : RequestWithOutput<ClanData>
 	protected override ClanData Response(LogEventResponse response)
 	{
 		GSData gsData = response.ScriptData.GetGSData("clan");
-		return gsData != null ? JsonConvert.DeserializeObject<ClanData>(gsData.JSON) : null;
+		ClanData clan = gsData != null ? JsonConvert.DeserializeObject<ClanData>(gsData.JSON) : null;
+		if (clan != null)
+		{
+			User.LocalUser.HandleOnUserClanUpdate(clan);
+		}
+		return clan;
 	}
 }

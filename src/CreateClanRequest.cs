@@ -27,6 +27,12 @@ public class CreateClanRequest : RequestWithOutput<ClanData>
 	protected override ClanData Response(LogEventResponse response)
 	{
 		GSData gsData = response.ScriptData.GetGSData("clan");
-		return gsData != null ? JsonConvert.DeserializeObject<ClanData>(gsData.JSON) : null;
+		ClanData clan = gsData != null ? JsonConvert.DeserializeObject<ClanData>(gsData.JSON) : null;
+		// The founder is in the new clan at once: the clan menu opens it as the local user's clan.
+		if (clan != null)
+		{
+			User.LocalUser.HandleOnUserClanUpdate(clan);
+		}
+		return clan;
 	}
 }

@@ -28,11 +28,6 @@ public class GUIBuildBattleLogPanel : ProListElement
 	private DBReplayData replayData;
 	private bool isWaitingForReplay;
 
-	public DBReplayData ReplayData
-	{
-		get { return replayData; }
-	}
-
 	/// <summary>
 	/// True when the player was the defender of the battle.
 	/// </summary>

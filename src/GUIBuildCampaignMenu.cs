@@ -63,19 +63,24 @@ public class GUIBuildCampaignMenu : GUIBuildViewModel
 	}
 
 	/// <summary>
-	/// Makes sure the campaign scores are loaded and the map is built from them, then calls back
-	/// (to open the menu).
+	/// Makes sure the campaign's defending bases (which the mission window lists) and the campaign
+	/// scores are loaded and the map is built from them, then calls back (to open the menu).
 	/// </summary>
 	public void PreShow(Action callback = null)
 	{
-		PersistentSingleton<BackendServices>.instance.CacheCampaignScores(scores =>
+		BackendServices backend = PersistentSingleton<BackendServices>.instance;
+		backend.GetAllCampaignDefendSettings(PersistentSingleton<InitDataManager>.instance.initData.gameSettings.balanceGroup, containers =>
 		{
-			BuildMissions();
-			if (callback != null)
+			Core.GameManager.ReplaceCachedPlayerDefendSettings(containers);
+			backend.CacheCampaignScores(scores =>
 			{
-				callback();
-			}
-		}, false, true);
+				BuildMissions();
+				if (callback != null)
+				{
+					callback();
+				}
+			}, false, true);
+		});
 	}
 
 	public override void Show()

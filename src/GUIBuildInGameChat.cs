@@ -302,7 +302,8 @@ public sealed class GUIBuildInGameChat : GUIViewModel
             }
 
             // Check failing means the spam limit was hit. Any pending stacked text is flushed and
-            // sent, and the ban timer is started once. IsChatBanned guards against restarting it.
+            // sent (a message sent above is not sent again), and the ban timer is started once.
+            // IsChatBanned guards against restarting it.
             if (!antiSpamFilter.Check(currentTime))
             {
                 if (!string.IsNullOrEmpty(stackedMessage))
@@ -310,13 +311,13 @@ public sealed class GUIBuildInGameChat : GUIViewModel
                     stackedMessage += message + "[*split*]";
                     message = stackedMessage;
                     stackedMessage = string.Empty;
+
+                    int bannedWordsCensored;
+                    PersistentSingleton<ProfanityFilter>.instance.CensoreBannedWords(ref message, out bannedWordsCensored);
+
+                    int langNum = (int)Foundation.LocalizationService.Instance.Language.Language;
+                    PersistentSingleton<InGameChatManager>.instance.SendChatMessage(message, langNum);
                 }
-
-                int bannedWordsCensored;
-                PersistentSingleton<ProfanityFilter>.instance.CensoreBannedWords(ref message, out bannedWordsCensored);
-
-                int langNum = (int)Foundation.LocalizationService.Instance.Language.Language;
-                PersistentSingleton<InGameChatManager>.instance.SendChatMessage(message, langNum);
 
                 if (!IsChatBanned)
                 {

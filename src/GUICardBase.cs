@@ -33,11 +33,6 @@ public class GUICardBase : ObservableBehaviour
 	private bool isNameVisible = true;
 	private bool isCustomBgVisible;
 
-	public GUICardBorder Border
-	{
-		get { return border; }
-	}
-
 	public int ManaCost
 	{
 		get { return border.ManaCost; }

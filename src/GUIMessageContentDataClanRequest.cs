@@ -15,7 +15,6 @@ public sealed class GUIMessageContentDataClanRequest : GUIMessageContentData
 	MessageContentDataClanRequest messageContent;
 	string requesterUid;
 
-	public MessageContentDataClanRequest MessageContent { get => messageContent; }
 	public string RequesterUid { get => requesterUid; }
 
 	/// <summary>

@@ -42,7 +42,6 @@ public class GUIViewModel : ObservableBehaviour, IGUIViewModel, IInactiveButtonC
 	/// </summary>
 	protected Dictionary<string, Func<string>> keyGenerators;
 
-	private GUIViewModel parentViewModel;
 	private bool isVisible;
 	private Animator animator;
 	private RectTransform rectTransform;
@@ -50,16 +49,6 @@ public class GUIViewModel : ObservableBehaviour, IGUIViewModel, IInactiveButtonC
 	public GUIViewType ViewType
 	{
 		get { return viewType; }
-	}
-
-	public GUIViewModel ParentViewModel
-	{
-		get { return parentViewModel; }
-	}
-
-	public bool IsInited
-	{
-		get { return isInited; }
 	}
 
 	public bool IsVisible
@@ -125,7 +114,6 @@ public class GUIViewModel : ObservableBehaviour, IGUIViewModel, IInactiveButtonC
 
 	public virtual void Init(GUIViewModel parent)
 	{
-		parentViewModel = parent;
 		isInited = true;
 	}
 

@@ -17,11 +17,6 @@ public class GameCardSlotParams : CardSlotParams
 		this.amount = amount;
 	}
 
-	public GameCard GameCard
-	{
-		get { return card; }
-	}
-
 	public override SlotType CardType
 	{
 		get { return card.category == CardCategory.InventoryItem ? SlotType.Item : SlotType.GameCard; }

@@ -9,17 +9,6 @@ using UnityEngine;
 /// </summary>
 public class GrowableSpawnManager : PersistentSingleton<GrowableSpawnManager>
 {
-	private readonly List<Growable> growables = new List<Growable>();
-
-	public IList<Growable> Growables
-	{
-		get
-		{
-			growables.RemoveAll(g => g == null);
-			return growables;
-		}
-	}
-
 	/// <summary>
 	/// Creates a growable at position, takes its cells from gridPos on, and gives it the skin of
 	/// the level.
@@ -44,7 +33,6 @@ public class GrowableSpawnManager : PersistentSingleton<GrowableSpawnManager>
 			growable.SetSkin(skin);
 		}
 
-		growables.Add(growable);
 		return growable;
 	}
 
@@ -82,7 +70,6 @@ public class GrowableSpawnManager : PersistentSingleton<GrowableSpawnManager>
 
 	private void DestroyGrowable(Growable growable)
 	{
-		growables.Remove(growable);
 		if (growable == null)
 		{
 			return;

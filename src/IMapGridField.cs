@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// What a cell of the MapGrid holds: an empty cell, a cell outside the building limits, or the
 /// element placed on it.
@@ -7,6 +5,4 @@ using UnityEngine;
 public interface IMapGridField
 {
 	Core.Enums.MapGridFieldType GridFieldType { get; }
-
-	Vector2Int MapGridPosition { get; }
 }

@@ -27,14 +27,9 @@ public class LongList : MonoBehaviour
 	private readonly List<RectTransform> columnObjects = new List<RectTransform>();
 
 	/// <summary>
-	/// The columns in use, left to right.
+	/// How many columns are in use.
 	/// </summary>
 	public int VisibleColumnsCount { get; private set; }
-
-	public IList<GUIBuildCardsCollectionDoubleCard> Columns
-	{
-		get { return columns; }
-	}
 
 	private RectTransform Content
 	{

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A cell on the navmesh but outside the base's building limits. All such cells share one
 /// instance, which has no grid position of its own.
@@ -20,10 +18,5 @@ public class MapGridFieldOutOfBuildArea : IMapGridField
 	public Core.Enums.MapGridFieldType GridFieldType
 	{
 		get { return Core.Enums.MapGridFieldType.OutOfBuildArea; }
-	}
-
-	public Vector2Int MapGridPosition
-	{
-		get { return new Vector2Int(-1, -1); }
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A cell that is not on the navmesh, where nothing can stand. All such cells share one instance,
 /// which has no grid position of its own.
@@ -20,10 +18,5 @@ public class MapGridFieldOutOfNavmesh : IMapGridField
 	public Core.Enums.MapGridFieldType GridFieldType
 	{
 		get { return Core.Enums.MapGridFieldType.OutOfNavmesh; }
-	}
-
-	public Vector2Int MapGridPosition
-	{
-		get { return new Vector2Int(-1, -1); }
 	}
 }

@@ -47,7 +47,7 @@ public static class Randomizer
     {
         int index = -1;
         // An unknown object gets -1, so its first value is randomTab[0].
-        randomTabIndexes.TryGetValue(usingObject, out index);
+        if (!randomTabIndexes.TryGetValue(usingObject, out index)) index = -1;
         index = (index + 1) % (randomTab.Length);
         randomTabIndexes[usingObject] = index;
         return randomTab[index];

@@ -8,8 +8,8 @@ using UnityEngine;
 
 /// <summary>
 /// One backend call: a GameSparks LogEvent with this event key and the attributes the subclass adds.
-/// On success the response goes to GlobalResponse (server-side changes of the user) and then to the
-/// success callback; on failure to GlobalResponse.OnAnyRequestFail and the fail callback. A request
+/// On success the response goes to the success callback and then to GlobalResponse (server-side changes
+/// of the user); on failure to GlobalResponse.OnAnyRequestFail and the fail callback. A request
 /// made to block the others holds every later request until its own answer has come.
 /// </summary>
 public class Request
@@ -60,11 +60,6 @@ public class Request
 	}
 
 	protected void AddAttribute(string name, long value)
-	{
-		request.SetEventAttribute(name, value);
-	}
-
-	protected void AddAttribute(string name, double value)
 	{
 		request.SetEventAttribute(name, value);
 	}
@@ -159,11 +154,12 @@ public class Request
 
 	protected virtual void SuccessCallback(LogEventResponse response)
 	{
-		GlobalResponse.OnAnyRequestSuccess(response, this);
+		// The callback raises BackendServices.onAnyRequestSuccess, whose record the server's changes attach to.
 		if (successCallback != null)
 		{
 			successCallback();
 		}
+		GlobalResponse.OnAnyRequestSuccess(response, this);
 	}
 
 	protected virtual void FailCallback(LogEventResponse response)

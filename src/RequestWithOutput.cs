@@ -12,10 +12,6 @@ public abstract class RequestWithOutput<T> : Request
 	{
 	}
 
-	public RequestWithOutput(string eventKey, bool blockOtherRequestsTillResponse) : base(eventKey, blockOtherRequestsTillResponse)
-	{
-	}
-
 	public void Send(Action<T> successCallback, Action failCallback = null)
 	{
 		this.successCallback = successCallback;
@@ -23,16 +19,16 @@ public abstract class RequestWithOutput<T> : Request
 	}
 
 	/// <summary>
-	/// The server's changes are applied first, then the output is read and handed on.
+	/// The output is read and handed on, then the server's changes are applied (as in Request).
 	/// </summary>
 	protected override void SuccessCallback(LogEventResponse response)
 	{
-		base.SuccessCallback(response);
 		T output = Response(response);
 		if (successCallback != null)
 		{
 			successCallback(output);
 		}
+		base.SuccessCallback(response);
 	}
 
 	protected abstract T Response(LogEventResponse response);

@@ -75,6 +75,9 @@ public class ResourceSupplier : MonoBehaviour, IAssetSupplier
 		return (int)PredictMemoryAllocation<T>(name, type);
 	}
 
+	/// <summary>
+	/// Resources ship with the app: nothing is left to download.
+	/// </summary>
 	public long PredictDownloadSize(string name, AssetType type)
 	{
 		return 0;

@@ -8,11 +8,6 @@ public class SpriteAtlas : MonoBehaviour
 {
 	public Sprite[] sprites = new Sprite[0];
 
-	public int spriteCount
-	{
-		get { return sprites == null ? 0 : sprites.Length; }
-	}
-
 	/// <summary>
 	/// The sprite with that name, or null when the atlas has none.
 	/// </summary>

@@ -26,11 +26,6 @@ public abstract class TransformFollow : MonoBehaviour
 		}
 	}
 
-	public Transform Target
-	{
-		get { return target; }
-	}
-
 	/// <summary>
 	/// Starts following at once; null stops following and leaves the object where it is.
 	/// </summary>

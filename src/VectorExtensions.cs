@@ -72,11 +72,6 @@ public static class VectorExtensions
 		return Mathf.Sqrt(vector.SqrMagnitudeXZ());
 	}
 
-	public static float MagnitudeXZ(this Vector3 vector, Vector3 other)
-	{
-		return Mathf.Sqrt(vector.SqrMagnitudeXZ(other));
-	}
-
 	/// <summary>
 	/// The nearest point of the navigation mesh within maxDistance; false (and the point itself)
 	/// when there is none.

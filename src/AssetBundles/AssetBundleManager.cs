@@ -8,7 +8,7 @@ namespace AssetBundles
     /// Downloads and loads asset bundles from BaseDownloadingURL and keeps the loaded ones with a
     /// reference count. A bundle is loaded together with the bundles it depends on (as the manifest
     /// lists them); it counts as loaded once all of them are. The operations in progress are
-    /// advanced every frame by the manager's object, which Instance creates when needed.
+    /// advanced every frame by the manager's object, which is created when needed.
     /// </summary>
     public class AssetBundleManager : MonoBehaviour
     {
@@ -24,15 +24,6 @@ namespace AssetBundles
         private static readonly Dictionary<string, string[]> dependencies = new Dictionary<string, string[]>();
         private static readonly HashSet<string> downloadedBundles = new HashSet<string>();
         private static readonly List<AssetBundleLoadOperation> inProgressOperations = new List<AssetBundleLoadOperation>();
-
-        public static AssetBundleManager Instance
-        {
-            get
-            {
-                EnsureInstance();
-                return instance;
-            }
-        }
 
         private static void EnsureInstance()
         {

@@ -37,8 +37,6 @@ namespace QTree
 			return new BoundingRect(centerX - width * 0.5f, centerY - height * 0.5f, width, height);
 		}
 
-		public float Left { get { return x; } }
-		public float Bottom { get { return y; } }
 		public float Right { get { return x + width; } }
 		public float Top { get { return y + height; } }
 		public Vector2 Center { get { return new Vector2(x + width * 0.5f, y + height * 0.5f); } }

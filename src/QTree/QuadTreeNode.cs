@@ -43,19 +43,6 @@ namespace QTree
 		}
 
 		/// <summary>
-		/// Entities stored in this node itself.
-		/// </summary>
-		public IList<Entity> Items
-		{
-			get { return items; }
-		}
-
-		public bool HasChildren
-		{
-			get { return children != null; }
-		}
-
-		/// <summary>
 		/// Adds the entity below this node; an entity already in the tree is moved. The rectangle
 		/// should lie inside Bounds; one that does not stays in this node.
 		/// </summary>

@@ -122,19 +122,11 @@ namespace ZenleRix
         #region Encryption
 
         /// <summary>
-        /// Text made by EncryptStringToString back to plain text.
+        /// Base64 of encrypted bytes (as Encrypt makes them) back to plain text.
         /// </summary>
         public static string DecryptStringFromString(string encrypted)
         {
             return Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(encrypted)));
-        }
-
-        /// <summary>
-        /// Plain text to base64 of its encrypted bytes.
-        /// </summary>
-        public static string EncryptStringToString(string text)
-        {
-            return Convert.ToBase64String(Encrypt(Encoding.UTF8.GetBytes(text)));
         }
 
         /// <summary>

@@ -67,6 +67,9 @@ namespace UnityEngine
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			GameObject go = new GameObject(type.ToString());
+			// A primitive is drawn with Unity's default material.
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
 			switch (type)
 			{
 				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;

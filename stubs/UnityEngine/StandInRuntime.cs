@@ -127,7 +127,8 @@ namespace UnityEngine
 				Type t = o.GetType();
 				ScriptInfo info;
 				if (s_Scripts.TryGetValue(t, out info)) return info;
-				if (!(o is MonoBehaviour) && !(o is ScriptableObject)) info = s_NoScript;
+				// Scripts, and the Animator, which the engine advances every frame.
+				if (!(o is MonoBehaviour) && !(o is ScriptableObject) && !(o is Animator)) info = s_NoScript;
 				else
 				{
 					info = new ScriptInfo();

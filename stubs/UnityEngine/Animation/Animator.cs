@@ -2,7 +2,8 @@
 // AnimationClip, StateMachineBehaviour) and the legacy Animation/AnimationState. No clips are played and no state
 // machine runs: the Animator keeps its parameters (bools, triggers, floats, ints; by name or hash), records the
 // state that Play/CrossFade asks for per layer, and lets that state's time run on the simulated clock at the
-// animator's speed (length from the controller's clip of that name, else 1 second).
+// animator's speed (length from the controller's clip of that name, else 1 second). The events of that clip
+// (AnimationClip.events) are sent to the animator's object as their time passes, each frame, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -31,8 +32,49 @@ namespace UnityEngine
 		UnscaledTime = 2,
 	}
 
+	public sealed class AnimationEvent
+	{
+		public string functionName = string.Empty;
+		public float time;
+		public float floatParameter;
+		public int intParameter;
+		public string stringParameter = string.Empty;
+		public Object objectReferenceParameter;
+		public SendMessageOptions messageOptions = SendMessageOptions.DontRequireReceiver;
+
+		// What Unity hands the receiving method: the string, object, float or int parameter that is set.
+		internal object Argument
+		{
+			get
+			{
+				if (!string.IsNullOrEmpty(stringParameter)) return stringParameter;
+				if ((object)objectReferenceParameter != null) return objectReferenceParameter;
+				if (floatParameter != 0f) return floatParameter;
+				if (intParameter != 0) return intParameter;
+				return null;
+			}
+		}
+	}
+
 	public class AnimationClip : Object
 	{
+		[SerializeField] AnimationEvent[] m_Events = new AnimationEvent[0];
+
+		public AnimationEvent[] events
+		{
+			get { return (AnimationEvent[])m_Events.Clone(); }
+			set { m_Events = value ?? new AnimationEvent[0]; }
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			List<AnimationEvent> list = new List<AnimationEvent>(m_Events);
+			list.Add(evt);
+			m_Events = list.ToArray();
+		}
+
+		internal AnimationEvent[] EventsShared { get { return m_Events; } }
+
 		[field: SerializeField] public float length { get; set; } = 1f;
 		[field: SerializeField] public float frameRate { get; set; } = 60f;
 		[field: SerializeField] public WrapMode wrapMode { get; set; }
@@ -147,6 +189,8 @@ namespace UnityEngine
 			public float normalizedTime;
 			public float lastTime;
 			public float weight;
+			// The state was entered and no time has run yet (its events at the entry time are still due).
+			public bool entered;
 		}
 
 		static readonly Dictionary<int, string> s_HashNames = new Dictionary<int, string>();
@@ -296,14 +340,50 @@ namespace UnityEngine
 			return clip != null && clip.isLooping;
 		}
 
-		// Runs the layer's state time forward to now (only while the animator plays).
+		// Runs the layer's state time forward to now (only while the animator plays), sending the clip's events
+		// whose time it passes.
 		void Advance(LayerState l)
 		{
 			float now = Time.time;
 			float dt = now - l.lastTime;
 			l.lastTime = now;
 			if (dt > 0f && enabled && gameObject != null && gameObject.activeInHierarchy)
+			{
+				float from = l.normalizedTime;
 				l.normalizedTime += dt * m_Speed / LengthOf(l);
+				FireEvents(l, from, l.normalizedTime);
+			}
+		}
+
+		// The events in (from, to] of normalized time; one at the clip's start also fires when the state was just
+		// entered (from is then the entry time, marked by eventsFrom). A looping clip repeats its events each cycle.
+		void FireEvents(LayerState l, float from, float to)
+		{
+			AnimationClip clip = m_Controller == null ? null : m_Controller.ClipFor(l.name, l.hash);
+			if (!fireEvents || clip == null || clip.EventsShared.Length == 0 || to <= from) return;
+			bool loops = clip.isLooping;
+			float length = clip.length > 0f ? clip.length : 1f;
+			bool fromEntry = l.entered;
+			l.entered = false;
+			int state = l.hash;
+			for (int cycle = loops ? (int)Math.Floor(from) : 0; cycle <= (loops ? (int)Math.Floor(to) : 0); cycle++)
+			{
+				foreach (AnimationEvent e in clip.EventsShared)
+				{
+					float at = cycle + e.time / length;
+					bool passed = (at > from || fromEntry && at == from) && at <= to;
+					if (!passed) continue;
+					gameObject.SendMessage(e.functionName, e.Argument, e.messageOptions);
+					// A handler that plays another state ends this clip's events.
+					if (l.hash != state || m_Destroyed) return;
+				}
+			}
+		}
+
+		// Unity advances animators every frame.
+		void Update()
+		{
+			foreach (LayerState l in m_Layers.ToArray()) Advance(l);
 		}
 
 		public void Update(float deltaTime)
@@ -326,7 +406,10 @@ namespace UnityEngine
 			l.name = name ?? NameOf(hash) ?? string.Empty;
 			l.hash = hash;
 			if (changed || !float.IsNegativeInfinity(normalizedTime))
+			{
 				l.normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+				l.entered = true;
+			}
 			if (changed)
 				foreach (StateMachineBehaviour b in m_Behaviours.ToArray()) b.OnStateEnter(this, Info(layer, l), layer);
 		}

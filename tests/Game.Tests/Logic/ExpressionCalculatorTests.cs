@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using ZenleRix.ExpressionCalculator;
 using Xunit;
 
@@ -29,6 +30,19 @@ namespace Game.Tests.Logic
 		public void EmptyInputIsRefused()
 		{
 			Assert.Throws<ArgumentException>(() => interpreter.Calculate(string.Empty));
+		}
+
+		[Fact]
+		public void APromotionsTriggerConditionBindsComparisonsThenAndThenOrAndIsCheckedAgainstTheUser()
+		{
+			// A promotion as GetPromotionsListRequest reads it.
+			PromotionData promotion = JsonConvert.DeserializeObject<PromotionData>(
+				"{\"triggerCondition\": \"Gold < 3 || Level >= 5 && Wins > 10\"}", new TriggerConditionConverter());
+
+			Assert.Equal("((Gold LesserThan 3) Or ((Level GreaterThanOrEqual 5) And (Wins GreaterThan 10)))", promotion.triggerCondition.ToString());
+			Assert.True(promotion.CheckContextPromotionAvailability(promotion.triggerCondition, new User { Level = 5, Wins = 11, Gold = 100 }));
+			Assert.True(promotion.CheckContextPromotionAvailability(promotion.triggerCondition, new User { Level = 1, Wins = 0, Gold = 2 }));
+			Assert.False(promotion.CheckContextPromotionAvailability(promotion.triggerCondition, new User { Level = 5, Wins = 10, Gold = 100 }));
 		}
 	}
 }

@@ -12,11 +12,6 @@ namespace DranoVia.Framework.MenuUI
     private bool isCurrency;
     private GUICardBase cardBase;
 
-    public GameCard GameCard
-    {
-      get { return gameCard; }
-    }
-
     public string AmountText
     {
       get { return isCurrency ? amount.ToString() : "x" + amount; }
@@ -30,11 +25,6 @@ namespace DranoVia.Framework.MenuUI
         isClaimed = value;
         NotifyProperty("IsClaimed", IsClaimed);
       }
-    }
-
-    public bool IsCurrency
-    {
-      get { return isCurrency; }
     }
 
     public void Initialize(GameCard gameCard, int amount, bool isClaimed, bool isCurrency)

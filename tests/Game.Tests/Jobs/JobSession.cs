@@ -1,0 +1,78 @@
+// A logged-in game for the job tests: the program's start (Host.GameStart) with a returning player who has finished
+// the tutorial (the server stand-in gives the user document back on "GetUser"), run to the base view. Managers the
+// host's scenes do not hold yet (the social managers the jobs call) are added at launch, as MainScene adds its managers.
+using System;
+using System.IO;
+using System.Linq;
+using GameSparks.Core;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+	public sealed class JobSession : IDisposable
+	{
+		const int StartFrames = 30 * 60 * 5;
+
+		readonly string folder = Path.Combine(Path.GetTempPath(), "job-" + Guid.NewGuid().ToString("N"));
+
+		public GameStart Start { get; private set; }
+
+		static readonly Type[] missingManagers =
+		{
+			typeof(ClanManager), typeof(InGameChatManager), typeof(ProfanityFilter), typeof(UserProfileManager), typeof(FileUploader),
+		};
+
+		public JobSession()
+		{
+			StandIn.Quiet = true;
+			Start = new GameStart(folder);
+			string user = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
+				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
+			GSServerStandIn.SetAnswer("GetUser", user);
+			Start.Launch();
+			foreach (Type type in missingManagers)
+			{
+				GameObject root = SceneObjects.Root(type.Name);
+				SceneObjects.Add(root, type);
+				SceneObjects.Wire(root);
+				SceneObjects.Activate(root);
+			}
+			Assert.True(Start.RunUntil(() => GameStart.IsAtBaseView, StartFrames), "base view not reached, state " + GameStart.CurrentState);
+		}
+
+		public T Add<T>() where T : Component
+		{
+			GameObject root = SceneObjects.Root(typeof(T).Name);
+			T component = SceneObjects.Add<T>(root);
+			SceneObjects.Wire(root);
+			SceneObjects.Activate(root);
+			return component;
+		}
+
+		/// <summary>
+		/// Frames until the server's answers to what was sent have been handled.
+		/// </summary>
+		public void Frames(int count = 3)
+		{
+			Start.RunUntil(() => false, count);
+		}
+
+		public GSServerStandIn.ReceivedRequest Sent(string eventKey)
+		{
+			return GSServerStandIn.Requests.LastOrDefault(r => r.EventKey == eventKey);
+		}
+
+		public void Dispose()
+		{
+			StandIn.Reset();
+			GSServerStandIn.Reset();
+			StandIn.Quiet = false;
+			if (Directory.Exists(folder))
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+	}
+}

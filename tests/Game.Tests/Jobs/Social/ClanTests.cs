@@ -1,0 +1,183 @@
+// J29 clans and J30 card donations, through ClanManager as the clan menus call it, on a logged-in game.
+using System;
+using System.Collections.Generic;
+using Core.Enums;
+using GameSparks.Core;
+using Xunit;
+
+namespace Game.Tests.Jobs.Social
+{
+	[Collection("Unity stand-in")]
+	public class ClanTests : IDisposable
+	{
+		readonly JobSession session = new JobSession();
+		readonly ClanManager clans;
+
+		public ClanTests()
+		{
+			clans = ClanManager.instance;
+		}
+
+		public void Dispose()
+		{
+			session.Dispose();
+		}
+
+		/// <summary>
+		/// The local user joins a clan with these members (the local user as the first role).
+		/// </summary>
+		ClanData JoinClan(params ClanRoleType[] roles)
+		{
+			ClanData clan = new ClanData { clanId = "clan1", name = "Clan", avatar = "1#2#3#4#5#6#7", clanMaxSize = 50 };
+			for (int i = 0; i < roles.Length; i++)
+			{
+				string id = i == 0 ? User.LocalUser.UserId : "member" + i;
+				clan.clanMembers[id] = new ClanMemberData { name = id, role = roles[i] };
+			}
+			User.LocalUser.HandleOnUserClanUpdate(clan);
+			return clan;
+		}
+
+		[Fact]
+		public void CreatingAClanSendsItsDetailsAndMakesItTheLocalUsersClan()
+		{
+			GSServerStandIn.SetAnswer("CreateClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c7\",\"name\":\"Wolves\",\"avatar\":\"1#2#3#4#5#6#7\","
+				+ "\"recrutationType\":\"Applicants\",\"requiredMemberTrophies\":100,\"clanMaxSize\":50,"
+				+ "\"clanMembers\":{\"$userId\":{\"name\":\"me\",\"role\":\"Leader\"}}}}}");
+			ClanData created = null;
+
+			clans.CreateLocalUserClan("Wolves", "1#2#3#4#5#6#7", ClanLocationType.Global, "We howl", ClanRecrutationType.Applicants, 100, c => created = c);
+			session.Frames();
+
+			GSData sent = session.Sent("CreateClan").Attributes;
+			Assert.Equal("Wolves", sent.GetString("name"));
+			Assert.Equal("Global", sent.GetString("location"));
+			Assert.Equal("Applicants", sent.GetString("recrutationType"));
+			Assert.Equal(100, sent.GetInt("requiredMemberTrophies"));
+			Assert.Equal("c7", created.clanId);
+			Assert.Same(created, clans.LocalUserClan);
+			Assert.Equal("c7", User.LocalUser.Clan);
+			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.RemoveClan));
+		}
+
+		[Fact]
+		public void TheLocalUsersClanIsLoadedOnceWhenTheMenuOpens()
+		{
+			User.LocalUser.Clan = "c9";
+			GSServerStandIn.SetAnswer("GetClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c9\",\"clanMembers\":{\"$userId\":{\"role\":\"Elder\"}}}}}");
+			int loaded = 0;
+
+			clans.CheckLocalUserClanInitialization(() => loaded++);
+			session.Frames();
+			clans.CheckLocalUserClanInitialization(() => loaded++);
+
+			Assert.Equal(2, loaded);
+			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetClan");
+			Assert.Equal("c9", clans.LocalUserClan.clanId);
+			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.InviteUser));
+		}
+
+		[Fact]
+		public void AMemberCannotKickTheLeaderButLeavesAndACoLeaderKicksAnElder()
+		{
+			JoinClan(ClanRoleType.Member, ClanRoleType.Leader, ClanRoleType.Elder);
+			int refused = 0;
+			clans.KickUserFromClan("member1", () => { }, () => refused++);
+			clans.KickUserFromClan("member2", () => { }, () => refused++);
+			Assert.Equal(2, refused);
+			Assert.Null(session.Sent("RemoveUserFromClan"));
+
+			clans.KickUserFromClan(User.LocalUser.UserId, () => { });
+			Assert.Equal(User.LocalUser.UserId, session.Sent("RemoveUserFromClan").Attributes.GetString("userId"));
+
+			User.LocalUser.CurrentClan.clanMembers[User.LocalUser.UserId].role = ClanRoleType.CoLeader;
+			clans.KickUserFromClan("member1", () => { }, () => refused++);
+			Assert.Equal(3, refused);
+			bool kicked = false;
+			clans.KickUserFromClan("member2", () => kicked = true);
+			session.Frames();
+			Assert.True(kicked);
+			GSData sent = session.Sent("RemoveUserFromClan").Attributes;
+			Assert.Equal("member2", sent.GetString("userId"));
+			Assert.Equal("clan1", sent.GetString("clanId"));
+		}
+
+		[Fact]
+		public void EditingKeepsTheDetailsNotGivenAndNeedsTheRight()
+		{
+			ClanData clan = JoinClan(ClanRoleType.Elder);
+			clan.description = "old";
+			clan.requiredMemberTrophies = 40;
+			bool failed = false;
+			clans.UpdateLocalUserClan(description: "new", failCallback: () => failed = true);
+			Assert.True(failed);
+			Assert.Null(session.Sent("ChangeClanFullData"));
+
+			clan.clanMembers[User.LocalUser.UserId].role = ClanRoleType.CoLeader;
+			clans.UpdateLocalUserClan(description: "new");
+			GSData sent = session.Sent("ChangeClanFullData").Attributes;
+			Assert.Equal("new", sent.GetString("description"));
+			Assert.Equal(40, sent.GetInt("requiredMemberTrophies"));
+			Assert.Equal("1#2#3#4#5#6#7", sent.GetString("avatar"));
+		}
+
+		/// <summary>
+		/// member1 asks for Goblin cards; the local user owns Goblins with 7 experience (2 go to the burn cost).
+		/// </summary>
+		ClanCardRequestData AskForGoblins(ClanData clan)
+		{
+			User.LocalUser.Cards["Goblin_cCard"] = new UserGameCard { CodeName = "Goblin_cCard", Experience = 7 };
+			PersistentSingleton<BackendServices>.instance.UpdateLinkedCardsCollection();
+			ClanCardRequestData request = new ClanCardRequestData { requesterUid = "member1", cardCodeName = "Goblin_cCard", requiredCards = 10, donations = new Dictionary<string, int>() };
+			clan.cardRequests["member1"] = request;
+			return request;
+		}
+
+		[Fact]
+		public void AskingForCardsAndDonatingGoToTheServer()
+		{
+			AskForGoblins(JoinClan(ClanRoleType.Member, ClanRoleType.Member));
+			GSServerStandIn.SetAnswer("DonateCardsClan", "{\"scriptData\":{\"donatedCards\":2}}");
+			int donated = 0;
+
+			clans.RequestForCardsDonation("Goblin_cCard", () => { });
+			clans.DonateCardsToClanMember("member1", 2, n => donated = n);
+			session.Frames();
+
+			Assert.Equal("Goblin_cCard", session.Sent("DonateRequestCardsClan").Attributes.GetString("cardCodeName"));
+			GSData sent = session.Sent("DonateCardsClan").Attributes;
+			Assert.Equal("member1", sent.GetString("memberTargetId"));
+			Assert.Equal(2, sent.GetInt("countToDonate"));
+			Assert.Equal(2, donated);
+		}
+
+		[Fact]
+		public void TheDonationIsCappedByEveryLimit()
+		{
+			ClanData clan = JoinClan(ClanRoleType.Member, ClanRoleType.Member);
+			ClanCardRequestData request = AskForGoblins(clan);
+			Assert.Equal(2, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+
+			request.donations[User.LocalUser.UserId] = 1;
+			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+			request.donations[User.LocalUser.UserId] = 2;
+			Assert.Equal(DonateCardException.CanNotDonateMore, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+
+			request.donations.Clear();
+			request.receivedCards = 9;
+			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+			request.receivedCards = 10;
+			Assert.Equal(DonateCardException.NoNeedToDonate, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+
+			request.receivedCards = 0;
+			clan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 20;
+			Assert.Equal(DonateCardException.DailyLimitExceed, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+
+			clan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 0;
+			User.LocalUser.Cards["Goblin_cCard"].Experience = 2;
+			Assert.Equal(DonateCardException.DoNotHaveEnoughExp, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+			Assert.Equal(DonateCardException.TargetUserDidNoRequest, clans.GetAmountOfCardsToDonateToUser(User.LocalUser.UserId).DonateCardException);
+			Assert.Equal(0, clans.GetAmountOfCardsToDonateToUser(User.LocalUser.UserId).CardsAmount);
+		}
+	}
+}
