@@ -75,6 +75,11 @@ namespace Host
 				{
 					((AssetPool)manager).SupplyType = AssetSupplyType.Resources;
 				}
+				else if (manager is GlobalAudioContainer)
+				{
+					// The pool of playing sounds, with the game's audio.
+					SceneObjects.ChildWith<ZenleRix.AudioPool>(root, "AudioPool");
+				}
 				else if (manager is InputManager)
 				{
 					// Pointer input, under the persistent input manager.

@@ -45,10 +45,11 @@ namespace Host
 
 			Console.WriteLine("host: starting campaign mission " + GameStart.FirstCampaignMission.levelCodeName);
 			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
-			if (!start.RunUntil(() => GameStart.IsBattleFinished, frameLimit))
+			if (!start.RunUntil(() => { if (Environment.GetEnvironmentVariable("START_DUMP") != null && start.Frames % 30 == 0) Dump.Run(); return GameStart.IsBattleFinished; }, frameLimit))
 			{
 				return Stopped(start, "the battle did not end");
 			}
+			if (Environment.GetEnvironmentVariable("START_DUMP") != null) Dump.Run();
 			GameplayManager gameplay = GameplayManager.instance;
 			float destruction = gameplay.FinalDestructionProgress;
 			Console.WriteLine("host: battle ended after " + gameplay.FinalBattleTime.ToString("0.0") + " s: stars "

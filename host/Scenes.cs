@@ -237,6 +237,7 @@ namespace Host
 			{
 				GameObject gui = SceneObjects.Root("GUIGameplay", true);
 				SceneObjects.Add<GUIGameplay>(gui);
+				SceneObjects.ChildWith<GUIGameplayHealthBars>(gui, "HealthBars");
 				roots.Add(gui);
 			}
 

@@ -59,6 +59,17 @@ namespace Game.Tests.Jobs
 			Start.RunUntil(() => false, count);
 		}
 
+		/// <summary>
+		/// Lets simulated seconds pass in the longest frames game time takes.
+		/// </summary>
+		public void Wait(float seconds)
+		{
+			float frameTime = StandIn.FrameTime;
+			StandIn.FrameTime = Time.maximumDeltaTime;
+			Frames((int)Math.Ceiling(seconds / StandIn.FrameTime));
+			StandIn.FrameTime = frameTime;
+		}
+
 		public GSServerStandIn.ReceivedRequest Sent(string eventKey)
 		{
 			return GSServerStandIn.Requests.LastOrDefault(r => r.EventKey == eventKey);

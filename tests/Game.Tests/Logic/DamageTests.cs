@@ -84,7 +84,7 @@ namespace Game.Tests.Logic
 		}
 
 		[Fact]
-		public void AnExactTargetMultiplierBeatsCategoryOnesAndTheHighestMatchingCategoryWins()
+		public void AnExactTargetBeatsCategoriesTheHighestCategoryWinsAndFractionPairsCountApart()
 		{
 			DamageModificationSystem.AddCategoryDmgMultiplierDefinition("archer",
 				new List<EntityToEntityDmgMultiplier> { new EntityToEntityDmgMultiplier("wall", 3f) },
@@ -101,6 +101,12 @@ namespace Game.Tests.Logic
 			Assert.Equal(3f, DamageModificationSystem.CategoryDmgMultiplier(archer, wall));
 			Assert.Equal(2f, DamageModificationSystem.CategoryDmgMultiplier(archer, Tower()));
 			Assert.Equal(1f, DamageModificationSystem.CategoryDmgMultiplier(archer, rock));
+
+			DamageModificationSystem.AddFractionCounterDmgMultiplierDefinition(EntityFraction.All,
+				new List<FractionToFractionDmgMultiplier> { new FractionToFractionDmgMultiplier(EntityFraction.Undead, 1.25f) });
+			rock.InitData.fraction = EntityFraction.Undead;
+			Assert.Equal(1.25f, DamageModificationSystem.FractionDmgMultiplier(archer, rock));
+			Assert.Equal(1f, DamageModificationSystem.FractionDmgMultiplier(archer, wall));
 		}
 
 		[Fact]

@@ -8,7 +8,12 @@ namespace Game.Tests.Jobs.Base
 	{
 		public static void Reach(JobSession session)
 		{
-			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, 30 * 60 * 5), "base view not reached, state " + GameStart.CurrentState);
+			Reach(session.Start);
+		}
+
+		public static void Reach(GameStart start)
+		{
+			Assert.True(start.RunUntil(() => GameStart.IsAtBaseView, 30 * 60 * 5), "base view not reached, state " + GameStart.CurrentState);
 		}
 	}
 }

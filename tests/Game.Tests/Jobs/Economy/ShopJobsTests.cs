@@ -1,5 +1,5 @@
-// J22 shop, J23 in-app purchase and J24 promotions, through ShopManager, PurchaseManager and their requests, on a
-// logged-in game; and the shop's affordability checks, at the player's base.
+// J22 shop and J24 promotions, through ShopManager and its requests, and the shop's affordability checks, at the
+// player's base.
 using System;
 using System.Collections.Generic;
 using Core.Enums;
@@ -18,12 +18,11 @@ namespace Game.Tests.Jobs.Economy
 
 		public ShopJobsTests()
 		{
-			InitDataManager.instance.initData.shopItems.Add(new ShopItemInitData { itemId = "GemsPack1", itemType = ShopItemType.Resource, googlePlayId = "gems.pack1", resourceCurrency = CurrencyType.Gems, resourceValue = 100 });
+			BaseView.Reach(session);
 			InitDataManager.instance.initData.shopItems.Add(new ShopItemInitData { itemId = "GoldPack2", itemType = ShopItemType.Resource, resourceCurrency = CurrencyType.Gold, resourceValue = 1000 });
 			GSServerStandIn.SetAnswer("GetShopItemsList", "{\"scriptData\": {\"shopItems\": ["
 				+ "{\"itemId\": \"GoldPack1\", \"priceCurrency\": \"Gems\", \"price\": 20, \"basePrice\": 20, \"isVisible\": true},"
-				+ "{\"itemId\": \"GoldPack2\", \"priceCurrency\": \"Gold\", \"price\": 500, \"basePrice\": 500, \"isVisible\": true},"
-				+ "{\"itemId\": \"GemsPack1\", \"googlePlayId\": \"gems.pack1\", \"priceCurrency\": \"RealMoney\", \"price\": 1.99, \"basePrice\": 1.99, \"isVisible\": true}]}}");
+				+ "{\"itemId\": \"GoldPack2\", \"priceCurrency\": \"Gold\", \"price\": 500, \"basePrice\": 500, \"isVisible\": true}]}}");
 		}
 
 		public void Dispose()
@@ -46,7 +45,7 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		/// <summary>
-		/// The store's payment platform under PurchaseManager, as a scene holds them (the host's Main scene has none).
+		/// PurchaseManager, which the shop's items read, added as a scene holds it (the host's Main scene has none).
 		/// </summary>
 		PurchaseManager AddPurchaseManager()
 		{
@@ -94,7 +93,6 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void TheShopBuysOnlyWhatThePlayerCanAfford()
 		{
-			BaseView.Reach(session);
 			AddPurchaseManager();
 			ShopItem goldPriced = Item("GoldPack2");
 			ShopItem gemPriced = Item("GoldPack1");

@@ -3,6 +3,7 @@ using System;
 using Core.Enums;
 using Core.InitData;
 using GameSparks.Core;
+using Game.Tests.Jobs.Base;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -20,13 +21,11 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void AnUnpaidStorePurchaseFailsAndGrantsNothing()
 		{
+			BaseView.Reach(session.Start);
 			InitDataManager.instance.initData.shopItems.Add(new ShopItemInitData { itemId = "GemsPack1", itemType = ShopItemType.Resource, googlePlayId = "gems.pack1", resourceCurrency = CurrencyType.Gems, resourceValue = 100 });
 			GSServerStandIn.SetAnswer("GetShopItemsList", "{\"scriptData\": {\"shopItems\": [{\"itemId\": \"GemsPack1\", \"googlePlayId\": \"gems.pack1\", \"priceCurrency\": \"RealMoney\", \"price\": 1.99, \"basePrice\": 1.99, \"isVisible\": true}]}}");
 			ShopManager.instance.GetShopItemsList();
 			session.Frames();
-			Console.WriteLine("PRODUCTS " + (typeof(BasePaymentPlatform).GetField("products", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) == null) + " sent " + string.Join(",", GSServerStandIn.Requests.ConvertAll(r => r.EventKey)));
-			try { ShopManager.instance.onShopItemsListReceived(ShopManager.instance.shopItemsList, true); } catch (Exception e) { Console.WriteLine("THROWN " + e); }
-			Console.WriteLine("LISTENERS " + string.Join(",", Array.ConvertAll(ShopManager.instance.onShopItemsListReceived.GetInvocationList(), d => d.Method.DeclaringType.Name + "." + d.Method.Name)));
 			Assert.True(session.Purchases.IsAvailable);
 			int gems = User.LocalUser.Gems;
 			bool failed = false;

@@ -80,7 +80,7 @@ namespace Game.Tests.Jobs.Social
 			Type("four");
 			Assert.Equal(new[] { "one" }, SentTexts());
 
-			session.Frames((int)(5.5f / StandIn.FrameTime));
+			session.Wait(5.5f);
 			Type("five");
 
 			Assert.Equal(new[] { "one", "two[*split*]three[*split*]four[*split*]five[*split*]" }, SentTexts());
