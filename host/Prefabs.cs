@@ -81,9 +81,11 @@ namespace Host
 			}
 
 			GameObject template = SceneObjects.Child(Holder(), name);
-			if (script != typeof(Transform))
+			Component main = SceneObjects.Add(template, script);
+			EntitySkin skin = main as EntitySkin;
+			if (skin != null)
 			{
-				SceneObjects.Add(template, script);
+				skin.animSettings.attackViews = AttackViews(name, template);
 			}
 			SceneObjects.Wire(template);
 			return template;
@@ -121,6 +123,31 @@ namespace Host
 				return typeof(Entity);
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A skin shows each attack of the entity it dresses, timed as the attack's default view, shot from one
+		/// point of the skin.
+		/// </summary>
+		static List<AttackViewInfo> AttackViews(string skin, GameObject template)
+		{
+			List<AttackViewInfo> views = new List<AttackViewInfo>();
+			foreach (EntityInitData e in InitDataManager.instance.AllUnitsDict.Values)
+			{
+				AttackerInitData attacker = e as AttackerInitData;
+				if (attacker == null || e.skinNames == null || !e.skinNames.Contains(skin)) continue;
+				Transform origin = SceneObjects.Child(template, "ShootOrigin").transform;
+				origin.localPosition = new Vector3(0f, 1f, 0.5f);
+				foreach (InGameModels.Entity.Additionals.AttackInitData attack in attacker.attackAvailables)
+				{
+					AttackViewInfo view = new AttackViewInfo();
+					view.type = attack.type;
+					view.origins = new[] { origin };
+					views.Add(view);
+				}
+				break;
+			}
+			return views;
 		}
 
 		/// <summary>

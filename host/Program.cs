@@ -37,7 +37,6 @@ namespace Host
 				return Stopped(start, "the base view was not reached");
 			}
 			Console.WriteLine("host: base view reached after " + start.Frames + " frames (" + Time.realtimeSinceStartup.ToString("0.0") + " s), user " + User.LocalUser.UserId);
-			if (Environment.GetEnvironmentVariable("START_DUMP") != null) Dump.Run();
 			if (!campaign)
 			{
 				return 0;
@@ -45,11 +44,10 @@ namespace Host
 
 			Console.WriteLine("host: starting campaign mission " + GameStart.FirstCampaignMission.levelCodeName);
 			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
-			if (!start.RunUntil(() => { if (Environment.GetEnvironmentVariable("START_DUMP") != null && start.Frames % 30 == 0) Dump.Run(); return GameStart.IsBattleFinished; }, frameLimit))
+			if (!start.RunUntil(() => GameStart.IsBattleFinished, frameLimit))
 			{
 				return Stopped(start, "the battle did not end");
 			}
-			if (Environment.GetEnvironmentVariable("START_DUMP") != null) Dump.Run();
 			GameplayManager gameplay = GameplayManager.instance;
 			float destruction = gameplay.FinalDestructionProgress;
 			Console.WriteLine("host: battle ended after " + gameplay.FinalBattleTime.ToString("0.0") + " s: stars "

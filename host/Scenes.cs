@@ -159,9 +159,10 @@ namespace Host
 			settings.mapLeftBot = mapLeftBot;
 			settings.mapSize = mapSize;
 			settings.groundY = 0f;
-			// The base of the map's player: the West player's on a Defend map, the East player's on an Attack map.
+			// The base of the map's player (the West player's on a Defend map, the East player's on an Attack map)
+			// stands at the player's spawn point: its position is kept relative to the player.
 			Vector3 ownBase = isDefendMap ? westBase : eastBase;
-			settings.basePosition2D = new Vector2(ownBase.x, ownBase.z);
+			settings.basePosition2D = Vector2.zero;
 			settings.baseRotationY = isDefendMap ? 90f : -90f;
 			settings.buildArea = new Vector3[]
 			{
@@ -178,11 +179,11 @@ namespace Host
 			SceneObjects.Add<QuadTreeSystem>(map);
 			SceneObjects.Add<MapGrid>(map).hexMesh = Hexagon();
 			SceneObjects.Add<OffMeshLinkController>(map);
+			SceneObjects.Add<FXPoolController>(map);
 			roots.Add(map);
 
-			// The avoidance camera, which removes itself in build mode.
+			// The avoidance camera (it adds its camera itself), which removes itself in build mode.
 			GameObject avoidance = SceneObjects.Root("AvoidanceCamera");
-			SceneObjects.Add<Camera>(avoidance);
 			SceneObjects.Add<AvoidanceController>(avoidance);
 			roots.Add(avoidance);
 
@@ -210,6 +211,11 @@ namespace Host
 				GameObject buildPrefabs = SceneObjects.Child(build, "__prefabs");
 				buildPrefabs.SetActive(false);
 				buildManager.entityBuildViewPrefab = SceneObjects.ChildWith<EntityBuildView>(buildPrefabs, "EntityBuildView").gameObject;
+				// The view's animator and collider sit on children (EntityBuildView.Awake takes them from its children);
+				// its spawn effect scales its particles to the entity.
+				SceneObjects.ChildWith<Animator>(buildManager.entityBuildViewPrefab, "Animator");
+				SceneObjects.ChildWith<BoxCollider>(buildManager.entityBuildViewPrefab, "Collider");
+				buildManager.entityBuildViewPrefab.GetComponent<EntityBuildView>().spawnVFXPrefab = SceneObjects.ChildWith<ScalabeParticleSystemGroup>(buildPrefabs, "BuildSpawnVFX").transform;
 				roots.Add(build);
 
 				GameObject gui = SceneObjects.Root("GUIBuild", true);

@@ -24,6 +24,12 @@ public class LockUserForMatchmakingRequest : RequestWithOutput<MatchmakingData>
 	protected override MatchmakingData Response(LogEventResponse response)
 	{
 		GSData gsData = response.ScriptData.GetGSData("matchmakingData");
-		return gsData != null ? JsonConvert.DeserializeObject<MatchmakingData>(gsData.JSON) : null;
+		MatchmakingData data = gsData != null ? JsonConvert.DeserializeObject<MatchmakingData>(gsData.JSON) : null;
+		// Kept for the lookup of the locked player when the attack starts (FindPVPUserById).
+		if (data != null)
+		{
+			BackendServices.instance.SetPvpLockCacheForUid(data.UserId, data);
+		}
+		return data;
 	}
 }

@@ -1169,6 +1169,8 @@ namespace UnityEngine
 				foreach (GameObject go in LiveGameObjects())
 					if ((object)go.m_Transform.m_Parent == null) roots.Add(go);
 				foreach (GameObject go in roots) DestroyNow(go);
+				// What is left alive was moved by an OnDestroy under a root already destroyed: it goes too.
+				foreach (GameObject go in new List<GameObject>(LiveGameObjects())) MarkDestroyed(go);
 				foreach (ScriptableObject so in s_ScriptableObjects.ToArray()) DestroyNow(so);
 				s_GameObjects.Clear();
 				s_GameObjectHoles = 0;

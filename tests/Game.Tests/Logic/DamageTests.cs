@@ -10,7 +10,6 @@ using Core.InGameControllers;
 using Core.InGameModels;
 using Core.InGameModels.Statistics;
 using Core.InitData;
-using Core.Settings;
 using UnityEngine;
 using Xunit;
 

@@ -13,6 +13,8 @@ namespace Game.Tests.Logic
 	[Collection("Unity stand-in")]
 	public class FoundationTests : IDisposable
 	{
+		readonly List<string> savedScenes = new List<string>(StandIn.SceneNames);
+
 		public FoundationTests()
 		{
 			StandIn.Reset();
@@ -22,11 +24,14 @@ namespace Game.Tests.Logic
 		{
 			PersistentSingleton<ClanManager>.OnValidInstanceCreatedCallback = null;
 			StandIn.Reset();
+			StandIn.SceneNames.Clear();
+			StandIn.SceneNames.AddRange(savedScenes);
 		}
 
 		[Fact]
 		public void TheFirstManagerWinsOutlivesSceneLoadsAndClearsItselfWhenDestroyed()
 		{
+			StandIn.SceneNames.Clear();
 			StandIn.SceneNames.AddRange(new[] { "Main", "Battle" });
 			ClanManager first = new GameObject("clans").AddComponent<ClanManager>();
 			GameObject sceneObject = new GameObject("scene object");

@@ -3,11 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
 using Core.Enums;
 using Core.InGameModels;
-using Core.InitData;
-using Core.Settings;
 using QTree;
 using UnityEngine;
 using Xunit;

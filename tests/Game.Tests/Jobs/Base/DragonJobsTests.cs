@@ -12,6 +12,7 @@ namespace Game.Tests.Jobs.Base
 
 		public void Dispose()
 		{
+			session.Frames();
 			session.Dispose();
 		}
 

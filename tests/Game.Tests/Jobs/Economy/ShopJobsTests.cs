@@ -6,7 +6,6 @@ using Core.Enums;
 using Core.InitData;
 using GameSparks.Core;
 using Game.Tests.Jobs.Base;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -47,14 +46,10 @@ namespace Game.Tests.Jobs.Economy
 		/// <summary>
 		/// PurchaseManager, which the shop's items read, added as a scene holds it (the host's Main scene has none).
 		/// </summary>
-		PurchaseManager AddPurchaseManager()
+		void AddPurchaseManager()
 		{
-			PurchaseManager purchases = session.Add<PurchaseManager>();
-			GameObject platform = new GameObject("GooglePlayPaymentPlatform");
-			platform.AddComponent<GooglePlayPaymentPlatform>();
-			platform.transform.SetParent(purchases.transform);
+			session.Add<PurchaseManager>();
 			session.Frames();
-			return purchases;
 		}
 
 		[Fact]

@@ -112,5 +112,28 @@ namespace Game.Tests.Jobs.Social
 			Assert.Equal("gg", session.Sent("SendClanChatMessage").Attributes.GetString("text"));
 			Assert.Empty(SentTexts());
 		}
+
+		[Fact]
+		public void AServerBanIsKeptAtItsLatestAndRefusesMessagesUntilItEnds()
+		{
+			GSServerStandIn.SetAnswer("SendRegionChatMessage", "{\"error\":{\"chatBanned\":{\"date\":\"" + DateTime.UtcNow.AddHours(2).ToString("o") + "\",\"reason\":\"spam\"}}}");
+			Type("one");
+			session.Frames();
+			DateTime bannedTill = User.LocalUser.ChatBanned.date;
+
+			GSServerStandIn.SetAnswer("SendRegionChatMessage", "{\"error\":{\"chatBanned\":{\"date\":\"" + DateTime.UtcNow.AddHours(1).ToString("o") + "\"}}}");
+			chat.SendChatMessage("two", 0);
+			session.Frames();
+			Assert.Equal(bannedTill, User.LocalUser.ChatBanned.date);
+
+			Type("three");
+			Assert.Equal(new[] { "one", "two" }, SentTexts());
+			Assert.True(panel.IsChatBanned);
+
+			User.LocalUser.ChatBanned.date = DateTime.Now.AddMinutes(-1);
+			session.Wait(6f);
+			Type("four");
+			Assert.Equal("four", SentTexts().Last());
+		}
 	}
 }

@@ -1,6 +1,7 @@
 // J29 clans and J30 card donations, through ClanManager as the clan menus call it, on a logged-in game.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core.Enums;
 using GameSparks.Core;
 using Xunit;
@@ -75,6 +76,49 @@ namespace Game.Tests.Jobs.Social
 			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetClan");
 			Assert.Equal("c9", clans.LocalUserClan.clanId);
 			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.InviteUser));
+		}
+
+		[Fact]
+		public void ASearchAsksTheServerOnceAndGivesTheClansByTrophies()
+		{
+			GSServerStandIn.SetAnswer("SearchClans", "{\"scriptData\":{\"clans\":[{\"clanId\":\"low\",\"clanTrophies\":10},{\"clanId\":\"high\",\"clanTrophies\":900},{\"clanId\":\"mid\",\"clanTrophies\":300}]}}");
+			ClanSearchResultPage page = null;
+
+			clans.SearchForClan(new ClanSearchParametersGUI("Wolves", null, 0, false), p => page = p);
+			session.Wait(1.5f);
+			Assert.Equal(new[] { "high", "mid", "low" }, page.Data.Select(c => c.clanId).ToArray());
+			Assert.Contains("Wolves", session.Sent("SearchClans").Attributes.GetGSData("searchParameters").JSON);
+
+			page = null;
+			clans.SearchForClan(new ClanSearchParametersGUI("Wolves", null, 0, false), p => page = p);
+			session.Wait(1.5f);
+			Assert.Equal("high", page.Data[0].clanId);
+			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "SearchClans");
+
+			bool refused = false;
+			clans.SearchForClan(new ClanSearchParametersGUI("Wolves", null, -1, false), p => { }, f => refused = f == ClanManagerClanSearchFailCallbackType.LocalFail);
+			Assert.True(refused);
+		}
+
+		[Fact]
+		public void AcceptingAnInvitationJoinsThatClanAndNoRequestGoesOutFromInsideAClan()
+		{
+			GSServerStandIn.SetAnswer("AcceptMemberInvitationToClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c5\",\"clanMembers\":{\"$userId\":{\"role\":\"Member\"}}}}}");
+			bool joined = false;
+			clans.AcceptInvitationToClan("c5", () => joined = true);
+			session.Frames();
+
+			Assert.True(joined);
+			Assert.Equal("c5", session.Sent("AcceptMemberInvitationToClan").Attributes.GetString("clanId"));
+			Assert.Equal("c5", clans.LocalUserClan.clanId);
+			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.LeaveClan));
+
+			int refused = 0;
+			clans.SendInviteRequestToClan("c6", () => { }, () => refused++);
+			clans.AcceptInvitationToClan("c6", () => { }, () => refused++);
+			Assert.Equal(2, refused);
+			Assert.Null(session.Sent("SendMemberRequestToClan"));
+			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "AcceptMemberInvitationToClan");
 		}
 
 		[Fact]

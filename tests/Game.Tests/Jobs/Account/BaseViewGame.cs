@@ -1,0 +1,145 @@
+// The game as Host.GameStart runs it, for the jobs of sections A and F: launched on a fresh data folder and run to the
+// player's base. Scene objects that the jobs call and that the host's scenes do not hold yet (ProfanityFilter,
+// GameSettings, the analytics managers of Main; the tutorial's GUI of a GUICommon prefab) are added the way
+// host/MainScene.cs adds its managers: a bare root object with the script, given the loaded-scene defaults, then
+// activated; and the popup messages of GUICommon's PopupWindow that a job shows.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameSparks.Core;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Account
+{
+	public sealed class BaseViewGame : IDisposable
+	{
+		public const int FrameLimit = 30 * 60 * 5;
+
+		readonly string folder = Path.Combine(Path.GetTempPath(), "tjobsaf-" + Guid.NewGuid().ToString("N"));
+		readonly RuntimePlatform platform = StandIn.Platform;
+		bool launched;
+
+		public GameStart Start { get; private set; }
+
+		/// <summary>
+		/// The stand-ins set up for a start; nothing runs until Launch.
+		/// </summary>
+		public BaseViewGame()
+		{
+			StandIn.Quiet = true;
+			Start = new GameStart(folder);
+		}
+
+		public void Launch()
+		{
+			Start.Launch();
+			launched = true;
+		}
+
+		/// <summary>
+		/// Launches and runs to the base view; the popups named are defined once GUICommon is loaded.
+		/// </summary>
+		public BaseViewGame ToBase(params PopupCase[] popups)
+		{
+			LaunchWithPopups(popups);
+			Assert.True(RunUntil(() => GameStart.IsAtBaseView), "base view not reached, state " + GameStart.CurrentState);
+			return this;
+		}
+
+		public bool RunUntil(Func<bool> done, int maxFrames = FrameLimit)
+		{
+			return Start.RunUntil(done, maxFrames);
+		}
+
+		public void Frames(int count)
+		{
+			Start.RunUntil(() => false, count);
+		}
+
+		/// <summary>
+		/// Runs simulated seconds of frames.
+		/// </summary>
+		public void Seconds(float seconds)
+		{
+			Frames((int)Math.Ceiling(seconds / StandIn.FrameTime));
+		}
+
+		public static List<GSData> Sent(string eventKey)
+		{
+			return GSServerStandIn.Requests.Where(r => r.EventKey == eventKey).Select(r => r.Attributes).ToList();
+		}
+
+		/// <summary>
+		/// A scene object the host's scenes lack, added as MainScene adds one: it wakes now and starts next frame.
+		/// </summary>
+		public static T AddSceneObject<T>() where T : Component
+		{
+			T present = UnityEngine.Object.FindObjectOfType<T>();
+			if (present != null)
+			{
+				return present;
+			}
+			GameObject root = SceneObjects.Root(typeof(T).Name);
+			T component = SceneObjects.Add<T>(root);
+			if (component is FloatingText)
+			{
+				// Its prefab plays the "Show" animation on its own Animator.
+				SceneObjects.Add<Animator>(root);
+			}
+			SceneObjects.Wire(root);
+			SceneObjects.Activate(root);
+			return component;
+		}
+
+		/// <summary>
+		/// The tutorial's GUI (TutorialDecorator), which GUICommon loads from the TutorialCanvases prefab that the
+		/// host's prefabs lack; TutorialManager.StopTutorial, called on every restart and forced disconnect, uses it.
+		/// </summary>
+		public static void AddTutorialObjects()
+		{
+			AddSceneObject<Assets.Scripts.Utilities.Tutorial2.TutorialDecorator>();
+		}
+
+		/// <summary>
+		/// The popup messages that GUICommon's PopupWindow holds in its scene data (predefinedMessages, empty in the
+		/// host's GUICommon scene), bare: the case, no text or art.
+		/// </summary>
+		public static void DefinePopups(params PopupCase[] cases)
+		{
+			foreach (PopupCase popupCase in cases)
+			{
+				PopupWindow.instance.popupCaseDict[popupCase] = new PopupMessage { popupCase = popupCase };
+			}
+		}
+
+		/// <summary>
+		/// Launches and runs until GUICommon is loaded, then defines these popups.
+		/// </summary>
+		public void LaunchWithPopups(params PopupCase[] cases)
+		{
+			Launch();
+			Assert.True(RunUntil(() => PopupWindow.instance != null, 300), "GUICommon not loaded");
+			DefinePopups(cases);
+		}
+
+		public void Dispose()
+		{
+			if (launched)
+			{
+				// Answers still waiting are delivered, so that no request is left blocking the next test's requests.
+				Frames(3);
+			}
+			StandIn.Reset();
+			GSServerStandIn.Reset();
+			StandIn.Platform = platform;
+			StandIn.Quiet = false;
+			if (Directory.Exists(folder))
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// J41 Analytics: with the analytics managers of the Main scene (CyletixTOYManager, CyletixMAPWrapper, AnalyticsManager),
+// the game's events reach the MAP analytics of the account SDK stand-in: the player's snapshot once the player is
+// known, economy events for the server's gold and gem changes, and the errors the game logs, each error once.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Tests.Jobs.Account;
+using GameSparks.Core;
+using NPA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Meta
+{
+	[Collection("Unity stand-in")]
+	public class AnalyticsTests : IDisposable
+	{
+		readonly BaseViewGame game = new BaseViewGame();
+
+		static List<KeyValuePair<string, Dictionary<string, object>>> Events
+		{
+			get { return NPAccount.Instance.MapEvents; }
+		}
+
+		void StartAnalytics()
+		{
+			NPAccount.StandInReset();
+			game.Launch();
+			// With the other managers of the Main scene: TOY (which sets MAP up) and the MAP wrapper.
+			BaseViewGame.AddSceneObject<CyletixTOYManager>();
+			BaseViewGame.AddSceneObject<CyletixMAPWrapper>();
+			BaseViewGame.AddSceneObject<AnalyticsManager>();
+			Assert.True(game.RunUntil(() => Host.GameStart.IsAtBaseView && AnalyticsManager.instance.IsInitialized), "analytics not initialized");
+			game.Frames(5);
+		}
+
+		[Fact]
+		public void ThePlayersSnapshotAndTheServersEconomyChangesAreReported()
+		{
+			StartAnalytics();
+			Assert.Equal(User.LocalUser.UserId, NPAccount.Instance.MapGlobalDefaultValues["developer_player_id"]);
+			Assert.Contains(Events, e => e.Key == "snapshot_f");
+
+			int gold = User.LocalUser.Gold;
+			int gems = User.LocalUser.Gems;
+			GSServerStandIn.SetAnswer("BuyGold", "{\"scriptData\": {\"UserGold\": " + (gold + 100) + ", \"UserGems\": " + (gems - 10) + "}}");
+			BackendServices.instance.BuyGold(10, 100, null);
+			game.Frames(3);
+
+			Dictionary<string, object> source = Events.Single(e => e.Key == "econ_source_f").Value;
+			Assert.Equal("gold", source["virtual_currency"]);
+			Assert.Equal(100, source["virtual_currency_amount"]);
+			Assert.Equal(gold + 100, source["virtual_currency_balance"]);
+			Dictionary<string, object> sink = Events.Single(e => e.Key == "econ_sink_f").Value;
+			Assert.Equal("gems", sink["virtual_currency"]);
+			Assert.Equal(10, sink["virtual_currency_amount"]);
+		}
+
+		[Fact]
+		public void ALoggedErrorIsReportedOnce()
+		{
+			StartAnalytics();
+
+			Debug.LogError("Shop list is empty");
+			Debug.LogError("Shop list is empty");
+			game.Frames(3);
+
+			Dictionary<string, object> error = Events.Single(e => e.Key == "error_f" && ((string)e.Value["error"]).StartsWith("Shop list is empty")).Value;
+			Assert.Equal("Error", error["error_type"]);
+		}
+
+		public void Dispose()
+		{
+			game.Dispose();
+		}
+	}
+}

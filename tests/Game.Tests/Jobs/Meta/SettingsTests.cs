@@ -1,0 +1,116 @@
+// J36 Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel). Music, sound and
+// language apply at once; the quality is staged until the player saves on leaving; a server switch unregisters
+// push notifications and restarts the game on the new server.
+using System;
+using Foundation;
+using Game.Tests.Jobs.Account;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Jobs.Meta
+{
+	[Collection("Unity stand-in")]
+	public class SettingsTests : IDisposable
+	{
+		readonly BaseViewGame game = new BaseViewGame();
+		readonly LanguageInfo language = LocalizationService.Instance.Language;
+		GUIBuildSettingsMenu menu;
+		MobileSettingsPanel panel;
+
+		void OpenSettings()
+		{
+			game.ToBase(PopupCase.SaveSettings, PopupCase.ChangeServer);
+			BaseViewGame.AddSceneObject<GameSettings>();
+			// One of the menus of the base's main menu controller.
+			GameObject root = SceneObjects.Root("GUIBuildSettingsMenu");
+			menu = SceneObjects.Add<GUIBuildSettingsMenu>(root);
+			panel = SceneObjects.ChildWith<MobileSettingsPanel>(root, "MobileSettingsPanel");
+			SceneObjects.Wire(root);
+			root.transform.SetParent(GUIBuild.instance.MainMenuController.transform, false);
+			SceneObjects.Activate(root);
+			game.Frames(1);
+			menu.Show();
+		}
+
+		static Quality Other(Quality quality)
+		{
+			return quality == Quality.Lo ? Quality.Hi : Quality.Lo;
+		}
+
+		void LeaveAnswering(bool save)
+		{
+			menu.Exit();
+			Assert.Equal(PopupCase.SaveSettings, PopupWindow.instance.CurrentPopupMessage.popupCase);
+			if (save)
+			{
+				PopupWindow.instance.genericPopup.OnAcceptClick();
+			}
+			else
+			{
+				PopupWindow.instance.genericPopup.OnCancelClick();
+			}
+			game.Frames(2);
+		}
+
+		[Fact]
+		public void ChangedSettingsAreKept()
+		{
+			OpenSettings();
+			Quality chosen = Other(QualityManager.instance.GameQuality);
+			LanguageInfo language = LocalizationService.Instance.Language;
+
+			panel.OnMusicToggleChanged();
+			panel.OnLanguageButtonClick();
+			panel.OnQualitySliderValueChanged((int)chosen);
+			LeaveAnswering(true);
+
+			Assert.True(GameSettings.instance.IsMusicMuted);
+			Assert.Equal(1, PlayerPrefsManager.GetInt("settingsMusicMuted"));
+			Assert.False(GameSettings.instance.IsSfxMuted);
+			Assert.NotEqual(language, LocalizationService.Instance.Language);
+			Assert.Equal(LocalizationService.Instance.Language.Name, panel.CurrentLanguageText);
+			Assert.Equal(chosen, QualityManager.instance.GameQuality);
+			Assert.Equal((int)chosen, PlayerPrefsManager.GetInt("forcedQuality"));
+		}
+
+		[Fact]
+		public void AQualityNotSavedIsUndone()
+		{
+			OpenSettings();
+			Quality before = QualityManager.instance.GameQuality;
+
+			panel.OnQualitySliderValueChanged((int)Other(before));
+			LeaveAnswering(false);
+
+			Assert.Equal(before, QualityManager.instance.GameQuality);
+			Assert.Equal((int)before, (int)panel.QualityValue);
+			Assert.False(PlayerPrefsManager.HasKey("forcedQuality"));
+		}
+
+		[Fact]
+		public void ASwitchedServerUnregistersPushAndRestartsTheGame()
+		{
+			OpenSettings();
+			BaseViewGame.AddTutorialObjects();
+			string server = PlayerPrefsManager.instance.GetForcedServerCode();
+			BackendServices before = BackendServices.instance;
+
+			panel.GetNextServerName();
+			LeaveAnswering(true);
+			Assert.Equal(PopupCase.ChangeServer, PopupWindow.instance.CurrentPopupMessage.popupCase);
+			PopupWindow.instance.genericPopup.OnAcceptClick();
+			Assert.True(game.RunUntil(() => BackendServices.instance != before, 300), "no restart");
+
+			Assert.Single(BaseViewGame.Sent("UnregisterPush"));
+			Assert.NotEqual(server, PlayerPrefsManager.instance.GetForcedServerCode());
+		}
+
+		public void Dispose()
+		{
+			// The localization service keeps its language across the stand-in's resets.
+			LocalizationService.Instance.Language = language;
+			game.Dispose();
+		}
+	}
+}
