@@ -1,8 +1,8 @@
 // The game as Host.GameStart runs it, for the jobs of sections A and F: launched on a fresh data folder and run to the
 // player's base. Scene objects that the jobs call and that the host's scenes do not hold yet (ProfanityFilter,
-// GameSettings, the analytics managers of Main; the tutorial's GUI of a GUICommon prefab) are added the way
+// GameSettings, the MAP analytics managers of Main; the tutorial's GUI of a GUICommon prefab) are added the way
 // host/MainScene.cs adds its managers: a bare root object with the script, given the loaded-scene defaults, then
-// activated; and the popup messages of GUICommon's PopupWindow that a job shows.
+// activated; and so are the popup messages of GUICommon's PopupWindow that a job shows.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +73,8 @@ namespace Game.Tests.Jobs.Account
 		}
 
 		/// <summary>
-		/// A scene object the host's scenes lack, added as MainScene adds one: it wakes now and starts next frame.
+		/// A scene object the host's scenes lack (the one present if they have it), added as MainScene adds one: it
+		/// wakes now and starts next frame.
 		/// </summary>
 		public static T AddSceneObject<T>() where T : Component
 		{
@@ -84,11 +85,6 @@ namespace Game.Tests.Jobs.Account
 			}
 			GameObject root = SceneObjects.Root(typeof(T).Name);
 			T component = SceneObjects.Add<T>(root);
-			if (component is FloatingText)
-			{
-				// Its prefab plays the "Show" animation on its own Animator.
-				SceneObjects.Add<Animator>(root);
-			}
 			SceneObjects.Wire(root);
 			SceneObjects.Activate(root);
 			return component;
@@ -111,7 +107,10 @@ namespace Game.Tests.Jobs.Account
 		{
 			foreach (PopupCase popupCase in cases)
 			{
-				PopupWindow.instance.popupCaseDict[popupCase] = new PopupMessage { popupCase = popupCase };
+				if (!PopupWindow.instance.popupCaseDict.ContainsKey(popupCase))
+				{
+					PopupWindow.instance.popupCaseDict[popupCase] = new PopupMessage { popupCase = popupCase };
+				}
 			}
 		}
 

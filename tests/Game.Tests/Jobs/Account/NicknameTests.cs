@@ -17,7 +17,6 @@ namespace Game.Tests.Jobs.Account
 		{
 			game.ToBase();
 			BaseViewGame.AddSceneObject<ProfanityFilter>();
-			BaseViewGame.AddSceneObject<FloatingText>();
 			popup = GUICommon.instance.chooseYourNamePopup;
 			GSServerStandIn.Requests.Clear();
 		}

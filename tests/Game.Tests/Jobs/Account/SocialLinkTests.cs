@@ -18,7 +18,6 @@ namespace Game.Tests.Jobs.Account
 		{
 			StandIn.Platform = RuntimePlatform.Android;
 			game.ToBase();
-			BaseViewGame.AddSceneObject<FloatingText>();
 			GUIBuildSocialMenu menu = BaseViewGame.AddSceneObject<GUIBuildSocialMenu>();
 			Assert.IsType<GPGSSocialPlatform>(SocialManager.instance.currentPlatform);
 			GSServerStandIn.Requests.Clear();

@@ -25,7 +25,6 @@ namespace Game.Tests.Jobs.Meta
 		void OpenPanel()
 		{
 			game.ToBase();
-			BaseViewGame.AddSceneObject<FloatingText>();
 			panel = BaseViewGame.AddSceneObject<SupportPanel>();
 			game.Frames(1);
 			log.Clear();

@@ -1,7 +1,7 @@
 // J39 Tutorial flow: TutorialManager loads the default script's data (TutorialScriptDefault.BuildData, as the server
-// keeps it) and runs a new player's stages: a stage marked required is saved on the server ("SetTutorialStage")
-// before it runs, the next one after; a stage the flow does not hold ends the tutorial. Skipping is refused on
-// production builds.
+// keeps it; InitializingState loads it the same way once downloaded) and runs a new player's stages: for a stage
+// marked required the server gets the next stage ("SetTutorialStage") before the stage runs, for the others after it;
+// a stage the flow does not hold ends the tutorial. Skipping is refused on production builds.
 using System;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core.Enums;
@@ -14,12 +14,10 @@ namespace Game.Tests.Jobs.Meta
 	public class TutorialTests : IDisposable
 	{
 		readonly BaseViewGame game = new BaseViewGame();
-		Action onDone;
 
 		TutorialManager LoadDefaultTutorial(TutorialStageType userStage)
 		{
 			game.ToBase();
-			BaseViewGame.AddTutorialObjects();
 			TutorialManager tutorial = TutorialManager.instance;
 			tutorial.LoadFrom(new TutorialScriptDefault().BuildData(VersionManager.VersionInfo.buildVersion));
 			User.LocalUser.TutorialFinished = false;
@@ -48,8 +46,7 @@ namespace Game.Tests.Jobs.Meta
 		{
 			TutorialManager tutorial = LoadDefaultTutorial(TutorialStageType.UpgradeHero1);
 			bool done = false;
-			onDone = () => done = true;
-			tutorial.onTutorialDone += onDone;
+			tutorial.onTutorialDone += () => done = true;
 
 			tutorial.Run();
 			game.Frames(5);
