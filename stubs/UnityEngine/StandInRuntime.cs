@@ -1092,6 +1092,7 @@ namespace UnityEngine
 				UnityEngine.Time.s_UnscaledDeltaTime = frame;
 				UnityEngine.Time.s_UnscaledTime += frame;
 				UnityEngine.Time.s_Realtime += frame;
+				UnityEngine.Time.s_FrameClock.Restart();
 				UnityEngine.Time.s_DeltaTime = dt;
 				UnityEngine.Time.s_Time += dt;
 				UnityEngine.Time.s_SmoothDeltaTime = UnityEngine.Time.s_FrameCount == 1 ? dt : UnityEngine.Time.s_SmoothDeltaTime * 0.8f + dt * 0.2f;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Time: simulated time. StandIn.Frame advances it by StandIn.FrameTime a frame (timeScale
 // scales deltaTime/time; the unscaled values and realtimeSinceStartup advance by the plain frame time), so runs are fast.
+// Within a frame realtimeSinceStartup also moves on with the wall clock, as the real one does, so loops that wait on it end.
 namespace UnityEngine
 {
 	public class Time
@@ -11,6 +12,7 @@ namespace UnityEngine
 		internal static double s_FixedTime;
 		internal static double s_FixedUnscaledTime;
 		internal static double s_Realtime;
+		internal static readonly System.Diagnostics.Stopwatch s_FrameClock = System.Diagnostics.Stopwatch.StartNew();
 		internal static float s_TimeScale = 1f;
 		internal static int s_FrameCount;
 		internal static float s_FixedDeltaTime = 0.02f;
@@ -28,6 +30,7 @@ namespace UnityEngine
 			s_FixedTime = 0f;
 			s_FixedUnscaledTime = 0f;
 			s_Realtime = 0f;
+			s_FrameClock.Restart();
 			s_TimeScale = 1f;
 			s_FrameCount = 0;
 			s_FixedDeltaTime = 0.02f;
@@ -43,7 +46,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float fixedTime { get { return (float)s_FixedTime; } }
 		public static float fixedUnscaledTime { get { return (float)s_FixedUnscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)s_Realtime; } }
+		public static float realtimeSinceStartup { get { return (float)(s_Realtime + s_FrameClock.Elapsed.TotalSeconds); } }
 		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
 		public static float smoothDeltaTime { get { return s_SmoothDeltaTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
