@@ -23,6 +23,8 @@ namespace Host
 			typeof(GeographyChecker),
 			typeof(VersionManager),
 			typeof(PlayerPrefsManager),
+			typeof(GameSettings),
+			typeof(ProfanityFilter),
 			typeof(BackendServices),
 			typeof(GameManager),
 			typeof(GameWebConfig),
@@ -33,6 +35,9 @@ namespace Host
 			typeof(FileDownloader),
 			typeof(SocialManager),
 			typeof(FriendsManager),
+			typeof(UserProfileManager),
+			typeof(ClanManager),
+			typeof(FileUploader),
 			typeof(NewsManager),
 			typeof(PauseManager),
 			typeof(DummyDataManager),
@@ -40,9 +45,12 @@ namespace Host
 			typeof(ServerMaintenanceManager),
 			typeof(GUIManager),
 			typeof(ShopManager),
+			typeof(PurchaseManager),
 			typeof(FTUEEventsManager),
 			typeof(TutorialManager),
 			typeof(UserChestGameplayManager),
+			typeof(AchievementManager),
+			typeof(GrowableSpawnManager),
 			typeof(DragonManager),
 			typeof(MaterialsManager),
 			typeof(NotificationManager),
@@ -51,6 +59,8 @@ namespace Host
 			typeof(InputManager),
 			typeof(QualityManager),
 			typeof(CardsManager),
+			typeof(CyletixTOYManager),
+			typeof(CyletixMAPWrapper),
 			typeof(AnalyticsManager),
 			typeof(AIManager),
 			typeof(AdManager),
@@ -79,6 +89,11 @@ namespace Host
 				{
 					// The pool of playing sounds, with the game's audio.
 					SceneObjects.ChildWith<ZenleRix.AudioPool>(root, "AudioPool");
+				}
+				else if (manager is PurchaseManager)
+				{
+					// The store platforms under it; the first available one takes the purchases.
+					SceneObjects.ChildWith<GooglePlayPaymentPlatform>(root, "GooglePlayPaymentPlatform");
 				}
 				else if (manager is InputManager)
 				{

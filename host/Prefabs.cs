@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Assets.Scripts.Utilities.Tutorial2;
 using Core.InGameModels;
 using Core.InGameModels.Skills;
 using Core.InitData;
@@ -71,6 +72,10 @@ namespace Host
 				SceneObjects.Add<MeshRenderer>(model);
 				return other;
 			}
+			else if (path.StartsWith(AssetPath.TutorialPrefabsPath, StringComparison.Ordinal))
+			{
+				script = TutorialScript(name);
+			}
 			else
 			{
 				return null;
@@ -82,6 +87,11 @@ namespace Host
 
 			GameObject template = SceneObjects.Child(Holder(), name);
 			Component main = SceneObjects.Add(template, script);
+			if (main is TutorialDecorator)
+			{
+				// The tutorial's canvases are found by their tag.
+				template.tag = name;
+			}
 			EntitySkin skin = main as EntitySkin;
 			if (skin != null)
 			{
@@ -174,6 +184,16 @@ namespace Host
 			if (dragons != null && skin == dragons.ballSkinName) return typeof(HappinessBall);
 			if (dragons != null && skin == dragons.dummySkinName) return typeof(FitnessDummy);
 			return typeof(MiscUnitView);
+		}
+
+		/// <summary>
+		/// The tutorial's GUI: its canvases (with the decorator the tutorial steps call) and the 3D tutor.
+		/// </summary>
+		static Type TutorialScript(string name)
+		{
+			if (name == "TutorialCanvases") return typeof(TutorialDecorator);
+			if (name == "Tutor3D") return typeof(TutorialTutor3DObjectController);
+			return null;
 		}
 
 		/// <summary>

@@ -52,6 +52,16 @@ namespace Host
 			StandIn.SceneLoaders[name] = loader;
 		}
 
+		// The popup cases the code shows. Not CantGetMatchMakingList: PopupWindow never shows a queued message, so once
+		// the choose-player menu's failed matchmaking poll showed it, every later popup (the network error too) would wait.
+		static readonly PopupCase[] popupCases =
+		{
+			PopupCase.GeneralNetProblem, PopupCase.Reconnecting, PopupCase.ServerOverload, PopupCase.UnderMaintenance,
+			PopupCase.ApproachingMaintenance, PopupCase.ChangeServer, PopupCase.SaveSettings, PopupCase.MainMenuQuitGame,
+			PopupCase.AttackSettingsUpdateFailed, PopupCase.BugReportSendSucceded, PopupCase.BugReportSendFailed, PopupCase.Surrender,
+			PopupCase.LeaveClan, PopupCase.DeleteClan, PopupCase.KickClanMember, PopupCase.PromoteClanMember, PopupCase.DemoteClanMember,
+		};
+
 		static void CreateGUICommon()
 		{
 			GameObject root = SceneObjects.Root("GUICommon", true);
@@ -69,6 +79,13 @@ namespace Host
 
 			SceneObjects.Wire(root);
 			common.LoadingScreen.tipsNumber = 1;
+			// The popup window's messages for the cases the code shows, bare: the case, no text or art.
+			List<PopupMessage> popups = new List<PopupMessage>();
+			foreach (PopupCase popupCase in popupCases)
+			{
+				popups.Add(new PopupMessage { popupCase = popupCase });
+			}
+			SceneObjects.Set(common.PopupWindow, "predefinedMessages", popups.ToArray());
 			SceneObjects.Wire(hud);
 			SceneObjects.Wire(throbber);
 			SceneObjects.Activate(root, hud, throbber);

@@ -45,7 +45,11 @@ public class AIAnalytic : Singleton<AIAnalytic>
 
     public void Initialize()
     {
-        
+        Attackers = new List<Entity>();
+        Movers = new List<Entity>();
+        Heros = new List<Entity>();
+        GameplayManager.onAnyGameplayManagerInitialized += OnAnyGameplayManagerInitialized;
+        Initialized = true;
     }
 
     public void Register(Entity entity)

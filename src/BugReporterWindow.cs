@@ -59,6 +59,8 @@ public class BugReporterWindow : GUIViewModel {
     }
 
     public void SendReport() {
+        Sending = true;
+        ReportSender.SendReport(Report.Tittle, Report.Descrption, LogCatcher.FullLog.ToString(), screenTexture, Newtonsoft.Json.JsonConvert.SerializeObject(Report.canvasLines), OnSend);
     }
     #endregion
 
@@ -161,6 +163,8 @@ public class BugReporterWindow : GUIViewModel {
     }
 
     public void Cancel() {
+        this.Hide();
+        this.Report = null;
     }
 
     public void Refresh() {

@@ -1052,6 +1052,7 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
 
     void OnUserCardExpChange(string card, int exp)
     {     
+        UpdateItemsIndicator();
     }
 
     private void TryTriggerFTUEInventoryItems()

@@ -33,14 +33,26 @@ public class GameFlowAnalyser : PersistentSingleton<GameFlowAnalyser>
 
     public static void RegisterFlowPoint(string name)
     {
+        OpenFlows[name] = Time.realtimeSinceStartup;
     }
 
     public static void RegisterEndFlowPoint(string name, bool warnIfMissing = true)
     {
+        float start;
+        if (OpenFlows.TryGetValue(name, out start))
+        {
+            OpenFlows.Remove(name);
+            RegisterCapturedFlow(name, start, Time.realtimeSinceStartup);
+        }
+        else if (warnIfMissing)
+        {
+            Debug.LogWarning("No open flow point " + name);
+        }
     }
 
     public static void RegisterCapturedFlow(string name, float startTime, float endTime)
     {
+        FlowSteps.Add(new GameFlowStep() {label = name, start = startTime, end = endTime});
     }
 
     /// <summary>

@@ -377,6 +377,8 @@ public static class GlobalResponse
 
     private static void OnUserChestsShieldChange(LogEventResponse response, string key)
     {
+        string stringShieldTill = response.ScriptData.GetString(key);
+        if (onUserChestsShieldChange != null) onUserChestsShieldChange(stringShieldTill.ParseToUTCTime());
     }
 
     private static void OnUserPvpShieldChange(LogEventResponse response, string key)

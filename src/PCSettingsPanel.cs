@@ -7,7 +7,7 @@ using Foundation;
 
 /// <summary>
 /// Settings view model for desktop builds, with General, Video and Sound sub-panels. Volume sliders
-/// and language apply at once, and SaveChanges and CancelChanges do nothing here.
+/// and language apply at once, SaveChanges does nothing here, and CancelChanges only runs its callback.
 /// </summary>
 public class PCSettingsPanel : SettingsPanel
 {
@@ -381,6 +381,7 @@ public class PCSettingsPanel : SettingsPanel
 
     public override void CancelChanges(Action callback)
     {
+        callback.Invoke();
     }
 
     public void OnAmbientOcclusionToggleChanged()

@@ -710,6 +710,8 @@ public class User
 
     public void HandleDefendSettingsCardRemove(string cardPackageName, string instanceId)
     {
+        DefendSettings.Entities.RemoveAll(e => e != null && e.CodeName == Card.CardToSimpleCodeName(cardPackageName));
+        OnEntitiesListchanged();
     }
 
     public void HandleUsernameChanged(string newUserName)

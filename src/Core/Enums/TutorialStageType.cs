@@ -3,8 +3,10 @@ namespace Core.Enums
 	/// <summary>
 	/// Stages of the tutorial. The user's stage is kept on the server as this number, so the
 	/// values follow the order of the default flow (TutorialScriptDefault.BuildFlow): Start is 0
-	/// and Finish is the last flow entry. Values from 35 on come after the flow; the code that
-	/// compares against them (UserChestView, GameResources) treats them as later than every flow stage.
+	/// and Finish is the last flow entry. UpgradeHero1 marks the end of the early tutorial's chest
+	/// lessons (UserChestView forces a tutorial chest's open time up to it), so it shares
+	/// BaseChestRewards' value. FreeChest and EditDeck_FinishWithEdit come after the flow; the code
+	/// that compares against them (UserChestView, GameResources) treats them as later than every flow stage.
 	/// </summary>
 	public enum TutorialStageType
 	{
@@ -43,7 +45,7 @@ namespace Core.Enums
 		PVPVictoryScreen = 32,
 		Achievements = 33,
 		Finish = 34,
-		UpgradeHero1 = 35,
+		UpgradeHero1 = BaseChestRewards,
 		FreeChest = 36,
 		EditDeck_FinishWithEdit = 37
 	}

@@ -1,6 +1,6 @@
 // A logged-in game for the job tests: the program's start (Host.GameStart) with a returning player who has finished
-// the tutorial (the server stand-in gives the user document back on "GetUser"), run to the base view. Managers the
-// host's scenes do not hold yet (the social managers the jobs call) are added at launch, as MainScene adds its managers.
+// the tutorial (the server stand-in gives the user document back on "GetUser"), run to the base view. Scene objects
+// that a job opens and the host's scenes do not hold are added as MainScene adds its managers.
 using System;
 using System.IO;
 using System.Linq;
@@ -19,11 +19,6 @@ namespace Game.Tests.Jobs
 
 		public GameStart Start { get; private set; }
 
-		static readonly Type[] missingManagers =
-		{
-			typeof(ClanManager), typeof(InGameChatManager), typeof(ProfanityFilter), typeof(UserProfileManager), typeof(FileUploader),
-		};
-
 		public JobSession()
 		{
 			StandIn.Quiet = true;
@@ -32,13 +27,6 @@ namespace Game.Tests.Jobs
 				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
 			GSServerStandIn.SetAnswer("GetUser", user);
 			Start.Launch();
-			foreach (Type type in missingManagers)
-			{
-				GameObject root = SceneObjects.Root(type.Name);
-				SceneObjects.Add(root, type);
-				SceneObjects.Wire(root);
-				SceneObjects.Activate(root);
-			}
 			Assert.True(Start.RunUntil(() => GameStart.IsAtBaseView, StartFrames), "base view not reached, state " + GameStart.CurrentState);
 		}
 

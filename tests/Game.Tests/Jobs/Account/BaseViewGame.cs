@@ -1,8 +1,7 @@
 // The game as Host.GameStart runs it, for the jobs of sections A and F: launched on a fresh data folder and run to the
-// player's base. Scene objects that the jobs call and that the host's scenes do not hold yet (ProfanityFilter,
-// GameSettings, the MAP analytics managers of Main; the tutorial's GUI of a GUICommon prefab) are added the way
+// player's base. Scene objects that a job opens and that the host's scenes do not hold yet are added the way
 // host/MainScene.cs adds its managers: a bare root object with the script, given the loaded-scene defaults, then
-// activated; and so are the popup messages of GUICommon's PopupWindow that a job shows.
+// activated.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,11 +39,11 @@ namespace Game.Tests.Jobs.Account
 		}
 
 		/// <summary>
-		/// Launches and runs to the base view; the popups named are defined once GUICommon is loaded.
+		/// Launches and runs to the base view.
 		/// </summary>
-		public BaseViewGame ToBase(params PopupCase[] popups)
+		public BaseViewGame ToBase()
 		{
-			LaunchWithPopups(popups);
+			Launch();
 			Assert.True(RunUntil(() => GameStart.IsAtBaseView), "base view not reached, state " + GameStart.CurrentState);
 			return this;
 		}
@@ -88,40 +87,6 @@ namespace Game.Tests.Jobs.Account
 			SceneObjects.Wire(root);
 			SceneObjects.Activate(root);
 			return component;
-		}
-
-		/// <summary>
-		/// The tutorial's GUI (TutorialDecorator), which GUICommon loads from the TutorialCanvases prefab that the
-		/// host's prefabs lack; TutorialManager.StopTutorial, called on every restart and forced disconnect, uses it.
-		/// </summary>
-		public static void AddTutorialObjects()
-		{
-			AddSceneObject<Assets.Scripts.Utilities.Tutorial2.TutorialDecorator>();
-		}
-
-		/// <summary>
-		/// The popup messages that GUICommon's PopupWindow holds in its scene data (predefinedMessages, empty in the
-		/// host's GUICommon scene), bare: the case, no text or art.
-		/// </summary>
-		public static void DefinePopups(params PopupCase[] cases)
-		{
-			foreach (PopupCase popupCase in cases)
-			{
-				if (!PopupWindow.instance.popupCaseDict.ContainsKey(popupCase))
-				{
-					PopupWindow.instance.popupCaseDict[popupCase] = new PopupMessage { popupCase = popupCase };
-				}
-			}
-		}
-
-		/// <summary>
-		/// Launches and runs until GUICommon is loaded, then defines these popups.
-		/// </summary>
-		public void LaunchWithPopups(params PopupCase[] cases)
-		{
-			Launch();
-			Assert.True(RunUntil(() => PopupWindow.instance != null, 300), "GUICommon not loaded");
-			DefinePopups(cases);
 		}
 
 		public void Dispose()

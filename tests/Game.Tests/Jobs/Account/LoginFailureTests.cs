@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs.Account
 		{
 			GSServerStandIn.SetAnswer("GetUser", "{\"error\": {\"error\": \"" + reason + "\", \"battleStartTime\": \""
 				+ DateTime.UtcNow.ToISOString() + "\", \"currentUserLevel\": 4}}");
-			game.LaunchWithPopups(PopupCase.UnderMaintenance, PopupCase.GeneralNetProblem);
+			game.Launch();
 			Assert.True(game.RunUntil(() => BaseViewGame.Sent("GetUser").Count == 1, 600), "no login");
 			game.Frames(5);
 

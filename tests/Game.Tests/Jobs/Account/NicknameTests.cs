@@ -16,7 +16,6 @@ namespace Game.Tests.Jobs.Account
 		void OpenPopup()
 		{
 			game.ToBase();
-			BaseViewGame.AddSceneObject<ProfanityFilter>();
 			popup = GUICommon.instance.chooseYourNamePopup;
 			GSServerStandIn.Requests.Clear();
 		}

@@ -25,7 +25,7 @@ namespace Game.Tests.Jobs.Account
 		[Fact]
 		public void ComingMaintenanceIsAnnouncedWithACountdown()
 		{
-			game.ToBase(PopupCase.ApproachingMaintenance);
+			game.ToBase();
 
 			PushMaintenance(TimeSpan.FromHours(1));
 			game.Frames(3);
@@ -42,7 +42,6 @@ namespace Game.Tests.Jobs.Account
 		public void MaintenanceThatHasBegunRestartsTheGame()
 		{
 			game.ToBase();
-			BaseViewGame.AddTutorialObjects();
 			BackendServices before = BackendServices.instance;
 
 			PushMaintenance(TimeSpan.FromSeconds(30));
@@ -53,7 +52,7 @@ namespace Game.Tests.Jobs.Account
 		[Fact]
 		public void ALostSessionIsAuthenticatedAgain()
 		{
-			game.ToBase(PopupCase.GeneralNetProblem, PopupCase.Reconnecting);
+			game.ToBase();
 
 			GS.Instance.Reset();
 			Assert.True(game.RunUntil(() => GS.Authenticated, 30 * 10), "not authenticated again");
@@ -66,8 +65,7 @@ namespace Game.Tests.Jobs.Account
 		[Fact]
 		public void AfterAForcedDisconnectNoReconnectIsTriedAndTheNetworkErrorPopupShows()
 		{
-			game.ToBase(PopupCase.GeneralNetProblem, PopupCase.Reconnecting);
-			BaseViewGame.AddTutorialObjects();
+			game.ToBase();
 
 			BackendServices.instance.ForceDisconnect("test");
 			game.Seconds(31);

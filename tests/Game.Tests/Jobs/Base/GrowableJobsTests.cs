@@ -22,8 +22,6 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void RemovingAGrowablePaysForItOrAsksForTheMissingGold()
 		{
-			// The manager that places the base's growables, added as a scene holds it (the host's Main scene has none).
-			session.Add<GrowableSpawnManager>();
 			BaseView.Reach(session);
 			// A bush grows on the base: saved in the player's defence and placed on the grid as the defender places it.
 			GrowableInitData data = new GrowableInitData { codeName = "Bush", xGridSize = 1, yGridSize = 1, removeCostInGold = 150 };

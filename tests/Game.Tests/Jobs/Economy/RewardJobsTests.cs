@@ -73,7 +73,7 @@ namespace Game.Tests.Jobs.Economy
 				tiers = new List<AchievementTier> { new AchievementTier { chestReward = "WoodenChest", conditionParams = { new AchievementConditionParam("Days:1") } } },
 			});
 			GSServerStandIn.SetAnswer("GetUserAchievements", "{\"scriptData\": {\"achievements\": {}}}");
-			AchievementManager achievements = session.Add<AchievementManager>();
+			AchievementManager achievements = AchievementManager.instance;
 			Assert.True(session.Start.RunUntil(() => achievements.DownloadedUserAchievements, 60), "achievements not downloaded");
 
 			achievements.CheckAchievements();

@@ -43,15 +43,6 @@ namespace Game.Tests.Jobs.Economy
 			return ShopManager.instance.shopItemsList.shopItemsById[itemId];
 		}
 
-		/// <summary>
-		/// PurchaseManager, which the shop's items read, added as a scene holds it (the host's Main scene has none).
-		/// </summary>
-		void AddPurchaseManager()
-		{
-			session.Add<PurchaseManager>();
-			session.Frames();
-		}
-
 		[Fact]
 		public void BuyingForGemsSendsTheItemAndAppliesTheServersAnswer()
 		{
@@ -88,7 +79,6 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void TheShopBuysOnlyWhatThePlayerCanAfford()
 		{
-			AddPurchaseManager();
 			ShopItem goldPriced = Item("GoldPack2");
 			ShopItem gemPriced = Item("GoldPack1");
 			GUIBuildPaymentPopups popups = GUIBuild.instance.paymentPopups;

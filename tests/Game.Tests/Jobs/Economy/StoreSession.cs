@@ -1,6 +1,5 @@
-// A logged-in game as JobSession gives it, whose first scene also holds PurchaseManager with the Google Play payment
-// platform under it, created with the scene's other managers before the first frame (the host's Main scene has no
-// PurchaseManager, which the shop's items and real-money purchases use).
+// A logged-in game as JobSession gives it, run until the player is logged in and the game data is downloaded, with
+// the first scene's PurchaseManager (the Google Play payment platform under it), which real-money purchases use.
 using System;
 using System.IO;
 using Core.InitData;
@@ -26,11 +25,7 @@ namespace Game.Tests.Jobs.Economy
 			GSServerStandIn.SetAnswer("GetUser", File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
 				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true"));
 			Start.Launch();
-			GameObject root = SceneObjects.Root("PurchaseManager");
-			Purchases = SceneObjects.Add<PurchaseManager>(root);
-			SceneObjects.Add<GooglePlayPaymentPlatform>(SceneObjects.Child(root, "GooglePlayPaymentPlatform"));
-			SceneObjects.Wire(root);
-			SceneObjects.Activate(root);
+			Purchases = PurchaseManager.instance;
 			Assert.True(Start.RunUntil(() => User.LocalUser != null && InitDataManager.instance.IsInitDataDownloaded, 30 * 60), "not logged in");
 		}
 

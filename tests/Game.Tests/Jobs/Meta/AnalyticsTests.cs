@@ -26,10 +26,6 @@ namespace Game.Tests.Jobs.Meta
 		{
 			NPAccount.StandInReset();
 			game.Launch();
-			// With the other managers of the Main scene: TOY (which sets MAP up) and the MAP wrapper.
-			BaseViewGame.AddSceneObject<CyletixTOYManager>();
-			BaseViewGame.AddSceneObject<CyletixMAPWrapper>();
-			BaseViewGame.AddSceneObject<AnalyticsManager>();
 			Assert.True(game.RunUntil(() => Host.GameStart.IsAtBaseView && AnalyticsManager.instance.IsInitialized), "analytics not initialized");
 			game.Frames(5);
 		}

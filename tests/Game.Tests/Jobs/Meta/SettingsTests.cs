@@ -20,8 +20,7 @@ namespace Game.Tests.Jobs.Meta
 
 		void OpenSettings()
 		{
-			game.ToBase(PopupCase.SaveSettings, PopupCase.ChangeServer);
-			BaseViewGame.AddSceneObject<GameSettings>();
+			game.ToBase();
 			// One of the menus of the base's main menu controller.
 			GameObject root = SceneObjects.Root("GUIBuildSettingsMenu");
 			menu = SceneObjects.Add<GUIBuildSettingsMenu>(root);
@@ -92,7 +91,6 @@ namespace Game.Tests.Jobs.Meta
 		public void ASwitchedServerUnregistersPushAndRestartsTheGame()
 		{
 			OpenSettings();
-			BaseViewGame.AddTutorialObjects();
 			string server = PlayerPrefsManager.instance.GetForcedServerCode();
 			BackendServices before = BackendServices.instance;
 

@@ -44,7 +44,7 @@ namespace Game.Tests.Jobs.Meta
 		[Fact]
 		public void AStageOutsideTheFlowFinishesTheTutorial()
 		{
-			TutorialManager tutorial = LoadDefaultTutorial(TutorialStageType.UpgradeHero1);
+			TutorialManager tutorial = LoadDefaultTutorial(TutorialStageType.FreeChest);
 			bool done = false;
 			tutorial.onTutorialDone += () => done = true;
 
