@@ -317,5 +317,14 @@ public class PopupWindow : GUIBasePopupWindow
             popupCaseDict[popup.popupCase] = popup;
         }
     }
+
+    private void Update()
+    {
+        // A queued popup is shown, in order, once nothing is displayed.
+        if (messageQueue.Count > 0 && CurrentPopupMessage == null)
+        {
+            genericPopup.Show(messageQueue.Dequeue());
+        }
+    }
     #endregion
 }
