@@ -113,7 +113,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The model class of the entity whose prefab is the package: the kind of its init data.
+		/// The model class of the entity whose prefab is the package: the kind of its init data; or the view of a chest
+		/// or chest worker.
 		/// </summary>
 		static Type EntityScript(string package)
 		{
@@ -132,6 +133,9 @@ namespace Host
 				if (e is AttackerInitData) return typeof(Attacker);
 				return typeof(Entity);
 			}
+			// The chests and chest workers of a base are placed by their package's prefab too.
+			if (data.Chests.Exists(c => c.packageName == package)) return typeof(UserChestView);
+			if (data.UserChestWorkers.Exists(w => w.packageName == package)) return typeof(UserChestWorkerView);
 			return null;
 		}
 

@@ -15,7 +15,7 @@ namespace Host
 		/// <summary>
 		/// The map regions that have their two map scenes in the build.
 		/// </summary>
-		public static readonly string[] MapRegions = { "Forest" };
+		public static readonly string[] MapRegions = { "Forest", "Mines" };
 
 		public const string Empty = "Empty";
 		public const string GUICommonScene = "GUICommon";
@@ -91,10 +91,28 @@ namespace Host
 			SceneObjects.Activate(root, hud, throbber);
 		}
 
+		/// <summary>
+		/// The slots on the hero hall's pedestal.
+		/// </summary>
+		const int HeroSlots = 5;
+
 		static void CreateChestAndHeroHall()
 		{
 			GameObject root = SceneObjects.Root("ChestAndHeroHall");
-			SceneObjects.Add<ChestAndHeroHall>(root);
+			ChestAndHeroHall hall = SceneObjects.Add<ChestAndHeroHall>(root);
+			// The hero group's pedestal with its slots in a ring, each with its skin root and the collider a tap hits.
+			hall.heroGroup = SceneObjects.ChildWith<HeroGroup>(root, "HeroGroup");
+			hall.heroGroup.pedestal = SceneObjects.Child(hall.heroGroup.gameObject, "Pedestal").transform;
+			hall.heroGroup.slots = new HeroSelectionSlot[HeroSlots];
+			for (int i = 0; i < HeroSlots; i++)
+			{
+				HeroSelectionSlot slot = SceneObjects.ChildWith<HeroSelectionSlot>(hall.heroGroup.pedestal.gameObject, "Slot" + (i + 1));
+				float angle = Mathf.Deg2Rad * 360f / HeroSlots * i;
+				slot.transform.localPosition = new Vector3(3f * Mathf.Sin(angle), 0f, -3f * Mathf.Cos(angle));
+				slot.skinRoot = SceneObjects.Child(slot.gameObject, "SkinRoot").transform;
+				slot.bcollider = SceneObjects.Add<BoxCollider>(slot.gameObject);
+				hall.heroGroup.slots[i] = slot;
+			}
 			SceneObjects.Wire(root);
 			SceneObjects.Activate(root);
 		}
@@ -220,6 +238,21 @@ namespace Host
 			SceneObjects.Add<GameProgressChecker>(gameplay);
 			SceneObjects.Add<SkillInputController>(gameplay);
 			roots.Add(gameplay);
+
+			// The chests of the map player's base, in their slots in a row beside it, and the campaign's chest spot.
+			GameObject chests = SceneObjects.Root("UserChestBase");
+			chests.transform.position = ownBase;
+			UserChestBaseView chestBase = SceneObjects.Add<UserChestBaseView>(chests);
+			List<UserChestSlot> chestSlots = new List<UserChestSlot>();
+			for (int i = 0; i < Core.InitData.ChestInitData.maxChestCount; i++)
+			{
+				UserChestSlot slot = SceneObjects.ChildWith<UserChestSlot>(chests, "ChestSlot" + (i + 1));
+				slot.transform.localPosition = new Vector3(0f, 0f, 4f * (i - 1));
+				SceneObjects.Add<BoxCollider>(slot.collider = SceneObjects.Child(slot.gameObject, "Collider"));
+				chestSlots.Add(slot);
+			}
+			SceneObjects.Set(chestBase, "chestSlots", chestSlots);
+			roots.Add(chests);
 
 			if (isDefendMap)
 			{

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a "download" served from the local folder StandIn.WebFolder as
 // <WebFolder>/<host>/<path> (scheme and query stripped; file:// reads the local file); never the network. It is done on
 // the next frame: text, bytes, texture, responseHeaders, or error "404 Not Found" for a missing file. A POST is logged
-// and answered from the same place, or with an empty body.
+// and answered from the same place, or with an empty body; the files a POSTed form uploads are kept as files of
+// WebFolder (see StandIn.UploadTargets), so they can be downloaded afterwards, as from a file server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +46,19 @@ namespace UnityEngine
 			m_Data.Add(contents ?? new byte[0]);
 			m_FileNames.Add(fileName ?? fieldName + ".dat");
 			m_Types.Add(mimeType ?? "application/octet-stream");
+		}
+
+		// The uploaded files: file name and contents.
+		internal IEnumerable<KeyValuePair<string, byte[]>> Files
+		{
+			get
+			{
+				for (int i = 0; i < m_Names.Count; i++)
+				{
+					if (m_FileNames[i] == null) continue;
+					yield return new KeyValuePair<string, byte[]>(m_FileNames[i], m_Data[i]);
+				}
+			}
 		}
 
 		public Dictionary<string, string> headers
@@ -92,6 +106,14 @@ namespace UnityEngine
 		}
 	}
 
+	public static partial class StandIn
+	{
+		// Upload URL -> the URL folder its uploaded files are served from afterwards (a file POSTed to the key is kept
+		// as WebFolder's file for <value><file name>). Set by the host or a test from the game's own URL table; an
+		// upload URL not listed keeps its files in its own folder.
+		public static Dictionary<string, string> UploadTargets = new Dictionary<string, string>();
+	}
+
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly string m_Url;
@@ -103,10 +125,14 @@ namespace UnityEngine
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		Texture2D m_Texture;
 		bool m_Disposed;
+		List<KeyValuePair<string, byte[]>> m_Uploads;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 
-		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
+		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers)
+		{
+			if (form != null) m_Uploads = new List<KeyValuePair<string, byte[]>>(form.Files);
+		}
 
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
@@ -152,8 +178,27 @@ namespace UnityEngine
 			return path;
 		}
 
+		// Keeps each uploaded file where StandIn.UploadTargets says the upload URL's files are served, else beside the
+		// upload URL (in its folder).
+		void KeepUploads()
+		{
+			string url = m_Url;
+			int q = url.IndexOfAny(new[] { '?', '#' });
+			if (q >= 0) url = url.Substring(0, q);
+			string folderUrl;
+			if (!StandIn.UploadTargets.TryGetValue(url, out folderUrl)) folderUrl = url.Substring(0, url.LastIndexOf('/') + 1);
+			foreach (KeyValuePair<string, byte[]> file in m_Uploads)
+			{
+				string path = LocalPathFor(folderUrl + file.Key);
+				if (path == null) continue;
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				File.WriteAllBytes(path, file.Value);
+			}
+		}
+
 		void Complete()
 		{
+			if (m_Uploads != null) KeepUploads();
 			string path = LocalPathFor(m_Url);
 			if (path != null && File.Exists(path))
 			{

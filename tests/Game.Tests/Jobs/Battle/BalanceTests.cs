@@ -68,6 +68,25 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
+		public void TheFightRunsToItsEndAndItsLogGetsTheWinner()
+		{
+			// Against the player's own base as GameManager sets it up (with its user): the dummy defender has no
+			// guardian dragon, and no user or campaign for its growables' level, which a battle needs.
+			BalanceTestSettings settings = OneFight();
+			PlayerDefendSettings own = User.LocalUser.DefendSettings.ToPlayerDefendSettings(User.LocalUser);
+			own.SetUser(User.LocalUser);
+			settings.fights[0].defendSettings.defendSettings = own;
+			runner.Init(settings);
+			runner.Play();
+			Assert.True(session.Start.RunUntil(() => runner.Progress == 1f, 30 * 60 * 10), "fight not over, state " + GameStart.CurrentState);
+
+			BalanceBattleLog log = Assert.Single(runner.battleLogs);
+			// Nobody plays the attacker's cards: the defender holds its base.
+			Assert.Equal(Team.East, log.winnerTeam);
+			Assert.True(log.playTime > 0f);
+		}
+
+		[Fact]
 		public void TheCsvGivesEveryFightTheColumnsOfAllFights()
 		{
 			BalanceBattleLog first = new BalanceBattleLog { testPackId = "pack", fightNr = 1 };

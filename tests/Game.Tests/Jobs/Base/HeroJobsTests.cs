@@ -1,0 +1,36 @@
+// J13 choose the starting hero: the hero hall shows the heroes to choose from and the hero selection's Confirm sends
+// the one in front to the server, at the player's base.
+using System;
+using Xunit;
+
+namespace Game.Tests.Jobs.Base
+{
+	[Collection("Unity stand-in")]
+	public class HeroJobsTests : IDisposable
+	{
+		readonly JobSession session = new JobSession();
+
+		public void Dispose()
+		{
+			session.Frames();
+			session.Dispose();
+		}
+
+		[Fact]
+		public void ConfirmingSendsTheHeroInFrontAndTellsTheHall()
+		{
+			BaseView.Reach(session);
+			HeroGroup hall = ChestAndHeroHall.instance.heroGroup;
+			string confirmed = null;
+			hall.onHeroChoiceBackendConfirmed += hero => confirmed = hero;
+
+			hall.Show();
+			Assert.Equal("HeroDruid_l", hall.FrontSlot.HeroCodeName);
+			GUICommon.instance.heroSelectionUI.OnConfirmButtonClicked();
+			Assert.True(session.Start.RunUntil(() => confirmed != null, 30 * 10), "not confirmed");
+
+			Assert.Equal("HeroDruid_lCard", session.Sent("AddUserStartHero").Attributes.GetString("heroCardCodeName"));
+			Assert.Equal("HeroDruid_l", confirmed);
+		}
+	}
+}
