@@ -1,6 +1,7 @@
 // The program's start, as Unity would run it: the stand-ins' settings, the scenes of the build, the first scene's
-// objects, then frames. It also watches for the points a run stops at (the base view; a battle's end) and starts a
-// campaign mission the way the mission window's Attack button does. The program and the tests both run through it.
+// objects, then frames. It also watches for the points a run stops at (the base view; a battle's end), starts a
+// campaign mission the way the mission window's Attack button does, and in a battle plays the cards and claims the
+// victory as a player would (HostPlayer). The program and the tests both run through it.
 using System;
 using System.IO;
 using Core;
@@ -31,6 +32,11 @@ namespace Host
 		}
 
 		public int Frames { get; private set; }
+
+		/// <summary>
+		/// The player's presses and taps in a battle (cards, then the victory's claim).
+		/// </summary>
+		public readonly HostPlayer Player = new HostPlayer();
 
 		public GameStart(string dataFolder)
 		{
@@ -65,6 +71,7 @@ namespace Host
 				{
 					return true;
 				}
+				Player.Step();
 				StandIn.Frame();
 				Frames++;
 			}
@@ -122,7 +129,7 @@ namespace Host
 		/// One press of the player's: as Unity's input events do, a handler that throws is logged and the next
 		/// press still comes.
 		/// </summary>
-		static void Press(Action handler)
+		internal static void Press(Action handler)
 		{
 			try
 			{

@@ -1,5 +1,5 @@
 // The program's start: does what Unity's first scene would do, and no more. It runs until the player's base is shown;
-// with "campaign" it then plays the first campaign mission, which the attacker's AI plays on its own, and stops back
+// with "campaign" it then plays the first campaign mission (the host plays the attacker's cards), and stops back
 // at the base. The game's own log lines are printed as they come.
 //   dotnet run --project host [-- [campaign] [--data <folder>] [--frames <limit>]]
 using System;

@@ -98,7 +98,9 @@ namespace Host
 
 		static void CreateChestAndHeroHall()
 		{
+			// The hall stays across map loads (GameResources.LoadHeroChestMap loads it only when it is not there).
 			GameObject root = SceneObjects.Root("ChestAndHeroHall");
+			SceneObjects.Add<DontDestroyOnLoad>(root);
 			ChestAndHeroHall hall = SceneObjects.Add<ChestAndHeroHall>(root);
 			// The hero group's pedestal with its slots in a ring, each with its skin root and the collider a tap hits.
 			hall.heroGroup = SceneObjects.ChildWith<HeroGroup>(root, "HeroGroup");
@@ -176,6 +178,11 @@ namespace Host
 			e.time = time;
 			return e;
 		}
+
+		/// <summary>
+		/// The card slots of the battle's hand.
+		/// </summary>
+		const int HandSlots = 4;
 
 		static void CreateMap(bool isDefendMap)
 		{
@@ -291,10 +298,27 @@ namespace Host
 			}
 			else
 			{
+				// The battle's GUI: the HUD's hand of card slots, each showing a card. No hero skill slot: the hand's
+				// code leaves the hero's card out without one.
 				GameObject gui = SceneObjects.Root("GUIGameplay", true);
-				SceneObjects.Add<GUIGameplay>(gui);
+				GUIGameplay guiGameplay = SceneObjects.Add<GUIGameplay>(gui);
+				SceneObjects.Add<SceneCleaner>(gui);
 				SceneObjects.ChildWith<GUIGameplayHealthBars>(gui, "HealthBars");
-				roots.Add(gui);
+				guiGameplay.HUD = SceneObjects.ChildWith<GUIGameplayHUD>(gui, "HUD");
+				GUIGameplayHUDSkills skills = guiGameplay.HUD.HUDSkills = SceneObjects.ChildWith<GUIGameplayHUDSkills>(guiGameplay.HUD.gameObject, "Skills");
+				skills.cardSlots = new GUIGameplayHUDSkillAnimHelper[HandSlots];
+				for (int i = 0; i < HandSlots; i++)
+				{
+					skills.cardSlots[i] = SceneObjects.ChildWith<GUIGameplayHUDSkillAnimHelper>(skills.gameObject, "CardSlot" + (i + 1));
+					SceneObjects.Add<Animator>(skills.cardSlots[i].gameObject);
+					SceneObjects.ChildWith<GUICardBase>(skills.cardSlots[i].gameObject, "Card");
+				}
+				SceneObjects.Wire(gui);
+				skills.heroSkillSlot = null;
+				// Its scripts start once the battle's players and the attacker's portal exist, which they read.
+				GameObject loader = SceneObjects.Root("GUIGameplayLoader");
+				SceneObjects.Add<GUIGameplayLoader>(loader).gui = gui;
+				roots.Add(loader);
 			}
 
 			foreach (GameObject root in roots)
@@ -302,6 +326,22 @@ namespace Host
 				SceneObjects.Wire(root);
 			}
 			SceneObjects.Activate(roots.ToArray());
+		}
+	}
+
+	/// <summary>
+	/// Activates the battle's GUI once the battle's players and the attacker's portal exist.
+	/// </summary>
+	public sealed class GUIGameplayLoader : MonoBehaviour
+	{
+		public GameObject gui;
+
+		void Update()
+		{
+			if (!gui.activeSelf && GameplayManager.instance != null && GameplayManager.instance.IsGameInitialized && PortalController.instance != null)
+			{
+				gui.SetActive(true);
+			}
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input, KeyCode, Touch, TouchPhase, TouchScreenKeyboard and TouchScreenKeyboardType: a machine
-// with no input device. No key or mouse button is ever down, there are no touches, the mouse sits at (0,0), every axis
+// with no input device but the host's finger (StandIn.MouseButton/MousePosition: mouse button 0 and the mouse position).
+// No key is ever down, there are no touches, every axis
 // reads 0.
 using System;
 
@@ -118,13 +119,13 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) { return false; }
 		public static bool GetButtonDown(string buttonName) { return false; }
 		public static bool GetButtonUp(string buttonName) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && StandIn.MouseButton; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static float GetAxis(string axisName) { return 0f; }
 		public static float GetAxisRaw(string axisName) { return 0f; }
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return StandIn.MousePosition; } }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 		public static bool mousePresent { get { return false; } }
 		public static bool anyKey { get { return false; } }

@@ -34,6 +34,10 @@ namespace UnityEngine
 		// Set by Application.Quit.
 		public static bool QuitRequested;
 
+		// The host's finger: while MouseButton is true, Input reads mouse button 0 as held down at MousePosition.
+		public static bool MouseButton;
+		public static Vector3 MousePosition;
+
 		// Build settings: scene names by build index. The first is the scene the program starts in.
 		public static List<string> SceneNames = new List<string>();
 		// Creates a scene's objects when it loads (a scene has no content of its own).
@@ -76,6 +80,8 @@ namespace UnityEngine
 		{
 			Runtime.ResetAll();
 			QuitRequested = false;
+			MouseButton = false;
+			MousePosition = Vector3.zero;
 		}
 	}
 }

@@ -65,6 +65,7 @@ namespace Game.Tests.Start
 			Assert.InRange(GameplayManager.CalcStarsForDestructionProgress(destruction), 0, 3);
 			Assert.Contains(GSServerStandIn.Requests, r => r.EventKey == "InitBattle");
 			Assert.Contains(GSServerStandIn.Requests, r => r.EventKey == "EndBattle");
+			Assert.True(start.Player.CardsPlayed > 0, "no card was played");
 
 			Assert.True(start.RunUntil(() => GameStart.IsAtBaseView, FrameLimit), "base not reached after the battle, state " + GameStart.CurrentState);
 		}
