@@ -304,6 +304,10 @@ namespace Host
 				GUIGameplay guiGameplay = SceneObjects.Add<GUIGameplay>(gui);
 				SceneObjects.Add<SceneCleaner>(gui);
 				SceneObjects.ChildWith<GUIGameplayHealthBars>(gui, "HealthBars");
+				// The prefabs the battle's GUI looks up by name in its AssetList: the health bar made for each unit.
+				GameObject guiPrefabs = SceneObjects.Child(gui, "__prefabs");
+				guiPrefabs.SetActive(false);
+				SceneObjects.Add<AssetList>(gui).prefabs = new List<GameObject> { HealthBarTemplate(guiPrefabs) };
 				guiGameplay.HUD = SceneObjects.ChildWith<GUIGameplayHUD>(gui, "HUD");
 				GUIGameplayHUDSkills skills = guiGameplay.HUD.HUDSkills = SceneObjects.ChildWith<GUIGameplayHUDSkills>(guiGameplay.HUD.gameObject, "Skills");
 				skills.cardSlots = new GUIGameplayHUDSkillAnimHelper[HandSlots];
@@ -326,6 +330,19 @@ namespace Host
 				SceneObjects.Wire(root);
 			}
 			SceneObjects.Activate(roots.ToArray());
+		}
+
+		/// <summary>
+		/// A unit's health bar: the bar that follows the unit on the canvas, with its progress image and its level image.
+		/// </summary>
+		static GameObject HealthBarTemplate(GameObject parent)
+		{
+			GameObject bar = SceneObjects.Child(parent, "HealthBarWithLevel");
+			GUIGameplayHealthBar healthBar = SceneObjects.Add<GUIGameplayHealthBar>(bar);
+			healthBar.follower = SceneObjects.Add<FollowTransformOnCanvas>(bar);
+			healthBar.healthBarImage = SceneObjects.ChildWith<UIPro.ProImage>(bar, "HealthBar");
+			healthBar.levelImage = SceneObjects.ChildWith<UIPro.ProImage>(bar, "Level");
+			return bar;
 		}
 	}
 
