@@ -111,13 +111,14 @@ namespace Host
 				else if (manager is InitDataManager)
 				{
 					// The game data the build was made with, until the current data is downloaded.
-					((InitDataManager)manager).initData = JsonConvert.DeserializeObject<InitData>(File.ReadAllText(Path.Combine(GameStart.ShippedDataFolder, "scenes", Name, "InitData.json")));
+					((InitDataManager)manager).initData = JsonConvert.DeserializeObject<InitData>(File.ReadAllText(Path.Combine(GameStart.ShippedDataFolder, "web", "cdn.game-assets.example", "initData", "standin_p", "InitData_1")));
 				}
 
 				SceneObjects.Wire(root);
 				roots.Add(root);
 			}
 
+			Scenes.Parts(Name, roots);
 			SceneObjects.Activate(roots.ToArray());
 		}
 	}

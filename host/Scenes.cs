@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Host
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		/// <summary>
 		/// The map regions that have their two map scenes in the build.
@@ -45,6 +45,27 @@ namespace Host
 				Add(region + "MapAttack", () => CreateMap(false));
 			}
 		}
+
+		/// <summary>
+		/// What each part of the game adds to a scene that the code reads there (Scenes.&lt;Part&gt;.cs): called with the
+		/// scene's name (MapDefend and MapAttack for the map scenes) and its wired roots, before they are activated.
+		/// </summary>
+		internal static void Parts(string scene, List<GameObject> roots)
+		{
+			AccountParts(scene, roots);
+			BaseParts(scene, roots);
+			EconomyParts(scene, roots);
+			SocialParts(scene, roots);
+			BattleParts(scene, roots);
+			MetaParts(scene, roots);
+		}
+
+		static partial void AccountParts(string scene, List<GameObject> roots);
+		static partial void BaseParts(string scene, List<GameObject> roots);
+		static partial void EconomyParts(string scene, List<GameObject> roots);
+		static partial void SocialParts(string scene, List<GameObject> roots);
+		static partial void BattleParts(string scene, List<GameObject> roots);
+		static partial void MetaParts(string scene, List<GameObject> roots);
 
 		static void Add(string name, Action loader)
 		{
@@ -88,7 +109,9 @@ namespace Host
 			SceneObjects.Set(common.PopupWindow, "predefinedMessages", popups.ToArray());
 			SceneObjects.Wire(hud);
 			SceneObjects.Wire(throbber);
-			SceneObjects.Activate(root, hud, throbber);
+			List<GameObject> roots = new List<GameObject> { root, hud, throbber };
+			Parts(GUICommonScene, roots);
+			SceneObjects.Activate(roots.ToArray());
 		}
 
 		/// <summary>
@@ -116,7 +139,9 @@ namespace Host
 				hall.heroGroup.slots[i] = slot;
 			}
 			SceneObjects.Wire(root);
-			SceneObjects.Activate(root);
+			List<GameObject> roots = new List<GameObject> { root };
+			Parts(ChestAndHeroHallScene, roots);
+			SceneObjects.Activate(roots.ToArray());
 		}
 
 		/// <summary>
@@ -329,6 +354,7 @@ namespace Host
 			{
 				SceneObjects.Wire(root);
 			}
+			Parts(isDefendMap ? "MapDefend" : "MapAttack", roots);
 			SceneObjects.Activate(roots.ToArray());
 		}
 
