@@ -60,6 +60,25 @@ namespace Game.Tests.Jobs.Account
 		}
 
 		[Fact]
+		public void TheHUDBarsCountToTheAnsweredValues()
+		{
+			game.ToBase();
+			User user = User.LocalUser;
+			int gold = user.Gold + 100, gems = user.Gems - 10, exp = user.Experience + 20, trophies = user.Trophies + 30;
+			GSServerStandIn.SetAnswer("BuyGold", "{\"scriptData\": {\"UserGold\": " + gold + ", \"UserGems\": " + gems
+				+ ", \"UserExp\": " + exp + ", \"OnUserTrophiesChange\": " + trophies + "}}");
+
+			BackendServices.instance.BuyGold(10, 100, null);
+			game.Frames(2);
+			Assert.NotEqual(gold, PlayerHUD.instance.GoldDisplayed);
+			game.Seconds(3);
+
+			PlayerHUD hud = PlayerHUD.instance;
+			Assert.Equal(new[] { gold, gems, exp, trophies }, new[] { hud.GoldDisplayed, hud.GemsDisplayed, hud.ExperienceDisplayed, hud.TrophiesDisplayed });
+			Assert.Equal("+100" + TMProSprites.GetSpriteString(TMProSprites.Gold), hud.goldHUDBarAnimate.addedValueText.text);
+		}
+
+		[Fact]
 		public void AMalformedValueIsSkippedAndTheOtherChangesOfTheAnswerStillApply()
 		{
 			game.ToBase();

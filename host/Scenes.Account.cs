@@ -1,0 +1,36 @@
+// The account part's scene objects: the player HUD's bars.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void AccountParts(string scene, List<GameObject> roots)
+		{
+			if (scene == GUICommonScene)
+			{
+				PlayerHUDBars(roots.Find(root => root.GetComponent<PlayerHUD>() != null).GetComponent<PlayerHUD>());
+			}
+		}
+
+		/// <summary>
+		/// Each bar of the HUD says which value it shows, and plays its hit on its own animator.
+		/// </summary>
+		static void PlayerHUDBars(PlayerHUD hud)
+		{
+			HUDBar(hud.expHUDBarAnimate, HUDBarsAnimate.BarType.Exp);
+			HUDBar(hud.trophiesHUDBarAnimate, HUDBarsAnimate.BarType.Trophies);
+			HUDBar(hud.gemsHUDBarAnimate, HUDBarsAnimate.BarType.Gems);
+			HUDBar(hud.goldHUDBarAnimate, HUDBarsAnimate.BarType.Gold);
+			HUDBar(hud.shieldHUDBarAnimate, HUDBarsAnimate.BarType.Shield);
+			HUDBar(hud.crownChestHUDBarAnimate, HUDBarsAnimate.BarType.CrownChest);
+		}
+
+		static void HUDBar(HUDBarsAnimate bar, HUDBarsAnimate.BarType type)
+		{
+			bar.barType = type;
+			SceneObjects.Add<Animator>(bar.gameObject);
+		}
+	}
+}
