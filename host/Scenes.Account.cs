@@ -1,4 +1,4 @@
-// The account part's scene objects: the player HUD's bars.
+// The account part's scene objects: the network timings' manager in Main; the player HUD's bars.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,10 +8,25 @@ namespace Host
 	{
 		static partial void AccountParts(string scene, List<GameObject> roots)
 		{
-			if (scene == GUICommonScene)
+			if (scene == MainScene.Name)
+			{
+				roots.Add(Manager<NetworkStats>());
+			}
+			else if (scene == GUICommonScene)
 			{
 				PlayerHUDBars(roots.Find(root => root.GetComponent<PlayerHUD>() != null).GetComponent<PlayerHUD>());
 			}
+		}
+
+		/// <summary>
+		/// A manager of the first scene: a root with its script, as MainScene makes them.
+		/// </summary>
+		static GameObject Manager<T>() where T : Component
+		{
+			GameObject root = SceneObjects.Root(typeof(T).Name);
+			SceneObjects.Add<T>(root);
+			SceneObjects.Wire(root);
+			return root;
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // J5 Session resilience: the server's maintenance push handled by ServerMaintenanceManager (a warning with a
 // countdown, or a restart once maintenance has begun), and BackendServices.Update reconnecting a lost session or,
-// after a forced disconnect, giving up with the network error popup.
+// after a forced disconnect, giving up with the network error popup; NetworkStats measuring the round trip (Ping).
 using System;
 using GameSparks.Core;
 using Host;
@@ -20,6 +20,16 @@ namespace Game.Tests.Jobs.Account
 				+ "\"messageStartTime\": \"" + now.AddHours(-1).ToISOString() + "\", "
 				+ "\"maintenanceStartTime\": \"" + now.Add(fromNowToStart).ToISOString() + "\", "
 				+ "\"maintenanceEndTime\": \"" + now.AddHours(2).ToISOString() + "\"}}}");
+		}
+
+		[Fact]
+		public void TheServerIsPingedOnceAfterLoginAndTheRoundTripKept()
+		{
+			game.ToBase();
+			Assert.True(game.RunUntil(() => NetworkStats.instance.DBPing > 0, 60), "no ping answered");
+
+			game.Seconds(2);
+			Assert.Single(BaseViewGame.Sent("Ping"));
 		}
 
 		[Fact]
