@@ -1,4 +1,5 @@
-// The account part's scene objects: the network timings' manager in Main; the player HUD's bars.
+// The account part's scene objects: the network timings' manager in Main; the player HUD's bars; in the base's GUI,
+// the settings menu's panel.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,6 +16,13 @@ namespace Host
 			else if (scene == GUICommonScene)
 			{
 				PlayerHUDBars(roots.Find(root => root.GetComponent<PlayerHUD>() != null).GetComponent<PlayerHUD>());
+			}
+			else if (scene == "MapDefend")
+			{
+				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
+				// The settings menu shows the mobile panel, its child.
+				GameObject settings = gui.GetComponentInChildren<GUIBuildSettingsMenu>(true).gameObject;
+				SceneObjects.Wire(SceneObjects.ChildWith<MobileSettingsPanel>(settings, "MobileSettingsPanel").gameObject);
 			}
 		}
 

@@ -1,6 +1,6 @@
-// J36 Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel). Music, sound and
-// language apply at once; the quality is staged until the player saves on leaving; a server switch unregisters
-// push notifications and restarts the game on the new server.
+// J36 Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel), opened from the main
+// menu's settings button. Music, sound and language apply at once; the quality is staged until the player saves on
+// leaving; a server switch unregisters push notifications and restarts the game on the new server.
 using System;
 using Foundation;
 using Game.Tests.Jobs.Account;
@@ -21,15 +21,10 @@ namespace Game.Tests.Jobs.Meta
 		void OpenSettings()
 		{
 			game.ToBase();
-			// One of the menus of the base's main menu controller.
-			GameObject root = SceneObjects.Root("GUIBuildSettingsMenu");
-			menu = SceneObjects.Add<GUIBuildSettingsMenu>(root);
-			panel = SceneObjects.ChildWith<MobileSettingsPanel>(root, "MobileSettingsPanel");
-			SceneObjects.Wire(root);
-			root.transform.SetParent(GUIBuild.instance.MainMenuController.transform, false);
-			SceneObjects.Activate(root);
-			game.Frames(1);
-			menu.Show();
+			GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true).OnSettingsButtonClick();
+			menu = GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildSettingsMenu>(true);
+			panel = menu.GetComponentInChildren<MobileSettingsPanel>(true);
+			Assert.True(panel.IsVisible);
 		}
 
 		static Quality Other(Quality quality)
@@ -60,13 +55,14 @@ namespace Game.Tests.Jobs.Meta
 			LanguageInfo language = LocalizationService.Instance.Language;
 
 			panel.OnMusicToggleChanged();
+			panel.OnSFXToggleChanged();
 			panel.OnLanguageButtonClick();
 			panel.OnQualitySliderValueChanged((int)chosen);
 			LeaveAnswering(true);
 
 			Assert.True(GameSettings.instance.IsMusicMuted);
 			Assert.Equal(1, PlayerPrefsManager.GetInt("settingsMusicMuted"));
-			Assert.False(GameSettings.instance.IsSfxMuted);
+			Assert.True(GameSettings.instance.IsSfxMuted);
 			Assert.NotEqual(language, LocalizationService.Instance.Language);
 			Assert.Equal(LocalizationService.Instance.Language.Name, panel.CurrentLanguageText);
 			Assert.Equal(chosen, QualityManager.instance.GameQuality);
@@ -102,6 +98,8 @@ namespace Game.Tests.Jobs.Meta
 
 			Assert.Single(BaseViewGame.Sent("UnregisterPush"));
 			Assert.NotEqual(server, PlayerPrefsManager.instance.GetForcedServerCode());
+			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "the base was not reached again");
+			Assert.Equal(PlayerPrefsManager.instance.GetForcedServerCode(), GameWebConfig.instance.Data.serverCode);
 		}
 
 		public void Dispose()
