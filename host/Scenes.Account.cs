@@ -1,5 +1,5 @@
-// The account part's scene objects: the network timings' manager in Main; the player HUD's bars; in the base's GUI,
-// the settings menu's panel.
+// The account part's scene objects: the network timings' and customer support's managers in Main; the player HUD's
+// bars; in the base's GUI, the settings menu's panels (the mobile settings and the support ticket form).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +12,7 @@ namespace Host
 			if (scene == MainScene.Name)
 			{
 				roots.Add(Manager<NetworkStats>());
+				roots.Add(Manager<CustomerSupportManager>());
 			}
 			else if (scene == GUICommonScene)
 			{
@@ -20,9 +21,10 @@ namespace Host
 			else if (scene == "MapDefend")
 			{
 				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
-				// The settings menu shows the mobile panel, its child.
+				// The settings menu shows the mobile panel, its child, and holds the support ticket form.
 				GameObject settings = gui.GetComponentInChildren<GUIBuildSettingsMenu>(true).gameObject;
 				SceneObjects.Wire(SceneObjects.ChildWith<MobileSettingsPanel>(settings, "MobileSettingsPanel").gameObject);
+				SceneObjects.Wire(SceneObjects.ChildWith<SupportPanel>(settings, "SupportPanel").gameObject);
 			}
 		}
 

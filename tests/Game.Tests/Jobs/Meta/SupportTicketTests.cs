@@ -1,5 +1,6 @@
-// J37 Customer support ticket: SupportPanel.OnSendClicked checks the fields, posts the ticket to the support page
-// (a web POST), then clears the ticket and keeps the player's e-mail address.
+// J37 Customer support ticket: the settings menu's support button opens the account SDK's support plate
+// (CustomerSupportManager) with the player's details; the menu's ticket form, SupportPanel.OnSendClicked, checks the
+// fields, posts the ticket to the support page (a web POST), then clears the ticket and keeps the player's e-mail.
 using System;
 using System.Collections.Generic;
 using Game.Tests.Jobs.Account;
@@ -25,7 +26,11 @@ namespace Game.Tests.Jobs.Meta
 		void OpenPanel()
 		{
 			game.ToBase();
-			panel = BaseViewGame.AddSceneObject<SupportPanel>();
+			GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true).OnSettingsButtonClick();
+			GUIBuildSettingsMenu menu = GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildSettingsMenu>(true);
+			menu.OnSupportButtonClicked();
+			Assert.Equal(User.LocalUser.UserId, NPA.NPAccount.Instance.LastCSInfo["UserId"]);
+			panel = menu.GetComponentInChildren<SupportPanel>(true);
 			game.Frames(1);
 			log.Clear();
 		}
