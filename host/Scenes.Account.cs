@@ -1,6 +1,8 @@
 // The account part's scene objects: the network timings' and customer support's managers in Main; the player HUD's
-// bars; in the base's GUI, the settings menu's panels (the mobile settings and the support ticket form).
+// bars and the name popup's input; in the base's GUI, the settings menu's panels (the mobile settings and the support
+// ticket form) and the rename menu.
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 
 namespace Host
@@ -17,6 +19,9 @@ namespace Host
 			else if (scene == GUICommonScene)
 			{
 				PlayerHUDBars(roots.Find(root => root.GetComponent<PlayerHUD>() != null).GetComponent<PlayerHUD>());
+				// The name popup reads the name typed in its input field (or generated into it).
+				GUICommonChooseYourNamePopup namePopup = roots.Find(root => root.GetComponent<GUICommon>() != null).GetComponent<GUICommon>().chooseYourNamePopup;
+				namePopup.GetComponentInChildren<TMP_InputField>(true).onValueChanged.AddListener(namePopup.OnInputNameChanged);
 			}
 			else if (scene == "MapDefend")
 			{
@@ -25,6 +30,9 @@ namespace Host
 				GameObject settings = gui.GetComponentInChildren<GUIBuildSettingsMenu>(true).gameObject;
 				SceneObjects.Wire(SceneObjects.ChildWith<MobileSettingsPanel>(settings, "MobileSettingsPanel").gameObject);
 				SceneObjects.Wire(SceneObjects.ChildWith<SupportPanel>(settings, "SupportPanel").gameObject);
+				GUIBuildRegisterMenu register = SceneObjects.ChildWith<GUIBuildRegisterMenu>(gui.GetComponent<GUIBuild>().MainMenuController.gameObject, "GUIBuildRegisterMenu");
+				register.MenuType = GUIBuildViewModelType.RegisterMenu;
+				SceneObjects.Wire(register.gameObject);
 			}
 		}
 

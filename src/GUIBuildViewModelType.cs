@@ -27,5 +27,6 @@ public enum GUIBuildViewModelType
 	GuardianMenu,
 	BattleMenu,
 	SettingsMenu,
-	TierSpendingMenu
+	TierSpendingMenu,
+	RegisterMenu
 }
