@@ -98,7 +98,23 @@ namespace Host
 				skin.animSettings.attackViews = AttackViews(name, template);
 			}
 			SceneObjects.Wire(template);
+			if (skin != null)
+			{
+				// The model's extent: a building's view sizes the collider a tap hits by it.
+				SceneObjects.Add<MeshFilter>(skin.rendererSettings.mainRenderer.gameObject).sharedMesh = ModelBox();
+			}
 			return template;
+		}
+
+		/// <summary>
+		/// The box a model takes, one unit wide and two high, corners only.
+		/// </summary>
+		static Mesh ModelBox()
+		{
+			Mesh mesh = new Mesh();
+			mesh.name = "ModelBox";
+			mesh.vertices = new[] { new Vector3(-0.5f, 0f, -0.5f), new Vector3(0.5f, 2f, 0.5f) };
+			return mesh;
 		}
 
 		static GameObject Holder()
