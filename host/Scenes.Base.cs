@@ -39,7 +39,23 @@ namespace Host
 				// The whole of the map's build area takes buildings.
 				roots.Find(root => root.GetComponent<MapGrid>() != null).GetComponent<MapGrid>().buildBlockRangeFromStartOfMap = 0f;
 				build.entityBuildViewPrefab.GetComponentInChildren<BoxCollider>(true).gameObject.layer = LayerMask.NameToLayer(BuildViewLayer);
+
+				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
+				gui.GetComponent<AssetList>().prefabs.Add(CollectionCardTemplate(gui.transform.Find("__prefabs").gameObject));
 			}
+		}
+
+		/// <summary>
+		/// A card of the storage, the album and the decks: the card's face, its buttons and evolve icons.
+		/// </summary>
+		static GameObject CollectionCardTemplate(GameObject parent)
+		{
+			GameObject card = SceneObjects.Child(parent, "CollectionCard");
+			SceneObjects.Add<CollectionCard>(card);
+			SceneObjects.Add<CollectionCardReferenceContainer>(card);
+			SceneObjects.ChildWith<GUICardBase>(card, "Card");
+			SceneObjects.Wire(card);
+			return card;
 		}
 
 		/// <summary>
