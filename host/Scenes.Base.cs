@@ -39,6 +39,11 @@ namespace Host
 				// The whole of the map's build area takes buildings.
 				roots.Find(root => root.GetComponent<MapGrid>() != null).GetComponent<MapGrid>().buildBlockRangeFromStartOfMap = 0f;
 				build.entityBuildViewPrefab.GetComponentInChildren<BoxCollider>(true).gameObject.layer = LayerMask.NameToLayer(BuildViewLayer);
+				// An edited building is drawn grey with an outline.
+				EntityBuildView view = build.entityBuildViewPrefab.GetComponent<EntityBuildView>();
+				view.grayscaleMaterial = new Material(Shader.Find("Standard"));
+				view.grayscaleParticleMaterial = new Material(Shader.Find("Standard"));
+				view.outlineMaterial = new Material(Shader.Find("Standard"));
 
 				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
 				gui.GetComponent<AssetList>().prefabs.Add(CollectionCardTemplate(gui.transform.Find("__prefabs").gameObject));

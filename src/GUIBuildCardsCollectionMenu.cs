@@ -317,7 +317,7 @@ public class GUIBuildCardsCollectionMenu : GUIBuildViewModel
 	{
 		DeselectCard();
 		Singleton<GUIBuild>.instance.MainMenuController.HideAll(true);
-		DestroyableSingleton<BuildManager>.instance.SpawnEntityFromStorage(linkedCard.Card.codeName);
+		DestroyableSingleton<BuildManager>.instance.SpawnEntityFromStorage(linkedCard.GetGameCard().targetCodeName);
 	}
 
 	/// <summary>

@@ -1,7 +1,7 @@
-// J7 build and edit the base on the grid, through BuildManager, the entities' build views, the grid and the build
-// view buttons, at the player's base, down to BackendServices' settings batch.
+// J7 build and edit the base on the grid, from the player's base: the storage's cards, taps and drags of the finger
+// on the buildings (the pointer, the camera, BuildManager, the entities' build views and the grid) and the build view
+// buttons, down to BackendServices' settings batch.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Core;
 using GameSparks.Core;
@@ -22,6 +22,7 @@ namespace Game.Tests.Jobs.Base
 
 		public void Dispose()
 		{
+			StandIn.MouseButton = false;
 			session.Frames();
 			session.Dispose();
 		}
@@ -36,14 +37,126 @@ namespace Game.Tests.Jobs.Base
 			return BuildManager.instance.BuildViewList.First(v => v.Entity.PackageName == packageName);
 		}
 
+		static Vector3 Screen(Vector3 world)
+		{
+			return CameraController.instance.Cam.WorldToScreenPoint(world);
+		}
+
+		/// <summary>
+		/// The finger on the screen for a frame.
+		/// </summary>
+		void Finger(Vector3 screen, bool down)
+		{
+			StandIn.MousePosition = screen;
+			StandIn.MouseButton = down;
+			session.Frames(1);
+		}
+
+		/// <summary>
+		/// The top of the building as the player sees it.
+		/// </summary>
+		static Vector3 Top(EntityBuildView view)
+		{
+			BoxCollider body = view.GetComponentInChildren<BoxCollider>();
+			return body != null ? view.Entity.Position + Vector3.up * body.bounds.max.y : view.Entity.Position;
+		}
+
+		void Tap(EntityBuildView view)
+		{
+			Finger(Screen(Top(view)), true);
+			Finger(Screen(Top(view)), false);
+		}
+
+		/// <summary>
+		/// The finger takes the building by its top and slides over the ground to the field.
+		/// </summary>
+		void Drag(EntityBuildView view, Vector2 field)
+		{
+			Vector3 from = Screen(Top(view));
+			Vector3 to = Screen(MapGrid.instance.FieldCoordinatesToPos(field));
+			Finger(from, true);
+			Finger(from + new Vector3(20f, 0f, 0f), true);
+			for (int i = 1; i <= 5; i++)
+			{
+				Finger(Vector3.Lerp(from, to, i / 5f), true);
+			}
+			Finger(to, false);
+		}
+
+		Vector2 SavedPosition(EntityBuildView view)
+		{
+			return User.LocalUser.DefendSettings.Entities[view.Entity.DefendSettingsInstanceId].Position2D;
+		}
+
+		GSData Batch()
+		{
+			Assert.True(session.Start.RunUntil(() => session.Sent("UpdateSettingsBatch") != null, 30 * 70), "no batch within 70 s");
+			return session.Sent("UpdateSettingsBatch").Attributes.GetGSData("settingsBatch").GetGSData("json");
+		}
+
 		[Fact]
-		public void PlacingTurningAndStoringABuildingIsBatchedToTheServer()
+		public void ABuildingDraggedToAFreeFieldIsMovedThereAndSaved()
+		{
+			EntityBuildView tower = ViewOf("UndeadTower");
+			Vector2 start = tower.TakenFieldCoordinates;
+			Vector2 free = MapGrid.instance.FindClosestField(tower.Entity.Position + new Vector3(0f, 0f, -4f));
+			Assert.True(MapGrid.instance.IsFieldFree(free));
+
+			Tap(tower);
+			Assert.True(tower.IsEditing);
+			Drag(tower, free);
+			Assert.Equal(free, tower.CurrentFieldCoordinates);
+			Assert.True(tower.CanBuild);
+			Tap(tower);
+
+			Assert.False(tower.IsEditing);
+			Assert.Equal(free, tower.TakenFieldCoordinates);
+			Assert.Same(tower, MapGrid.instance.Fields[(int)free.x][(int)free.y]);
+			Assert.True(MapGrid.instance.IsFieldFree(start));
+			Vector3 moved = tower.Entity.Position;
+			Assert.Equal(new Vector2(moved.x, moved.z), SavedPosition(tower));
+			GSData sent = Batch().GetGSData("entityInstancesUpdates").GetGSData("Instance" + tower.Entity.DefendSettingsInstanceId);
+			Assert.Equal(moved.x, sent.GetGSData("Position2D").GetFloat("x").Value, 3);
+		}
+
+		[Fact]
+		public void ABuildingDraggedOntoATakenFieldIsRefusedAndGoesBack()
+		{
+			EntityBuildView tower = ViewOf("UndeadTower");
+			EntityBuildView mainBase = ViewOf("MainBase");
+			Vector3 start = tower.Entity.Position;
+			Vector2 saved = SavedPosition(tower);
+
+			Tap(tower);
+			Drag(tower, mainBase.TakenFieldCoordinates);
+			Assert.False(tower.CanBuild);
+			Tap(tower);
+			session.Frames();
+
+			Assert.False(tower.IsEditing);
+			Assert.Equal(start, tower.Entity.Position);
+			Assert.Same(mainBase, MapGrid.instance.Fields[(int)mainBase.TakenFieldCoordinates.x][(int)mainBase.TakenFieldCoordinates.y]);
+			Assert.Equal(saved, SavedPosition(tower));
+
+			// The main base itself is not taken up by a tap.
+			Tap(mainBase);
+			Assert.False(mainBase.IsEditing);
+		}
+
+		[Fact]
+		public void ABuildingPlacedFromTheStorageIsTurnedStoredAndBatchedToTheServer()
 		{
 			int placed = User.LocalUser.DefendSettings.Entities.Count;
-			Vector2 field = MapGrid.instance.FindClosestField(new Vector3(-16f, 0f, -6f));
+			GUIBuild.instance.MainMenu.StorageButtonOnClick();
+			session.Frames();
+			CollectionCard card = GUIBuild.instance.cardList.GetComponentsInChildren<CollectionCard>().First(c => c.linkedCard != null && c.linkedCard.Card.codeName == "SniperTower_cCard");
+			card.PlaceOnClick();
+			session.Frames();
+			EntityBuildView tower = BuildManager.instance.CurrentEditedBuildView;
+			Assert.Equal("SniperTower_c", tower.Entity.CodeName);
+			Assert.True(tower.IsEditing);
+			Assert.True(tower.CanBuild);
 
-			EntityBuildView tower = BuildManager.instance.SpawnEntityFromStorage("SniperTower_c", MapGrid.instance.FieldCoordinatesToPos(field));
-			Assert.True(session.Start.RunUntil(() => tower.IsEditing, 60), "not editing");
 			Buttons.OnConfirm();
 			Assert.False(tower.IsEditing);
 			Assert.Same(tower, MapGrid.instance.Fields[(int)tower.TakenFieldCoordinates.x][(int)tower.TakenFieldCoordinates.y]);
@@ -51,45 +164,19 @@ namespace Game.Tests.Jobs.Base
 			Assert.Equal(placed, tower.Entity.DefendSettingsInstanceId);
 			Assert.Equal("SniperTower_c", User.LocalUser.DefendSettings.Entities[placed].CodeName);
 
-			Assert.True(tower.StartEditing());
+			Tap(tower);
+			Assert.True(tower.IsEditing);
 			float turned = tower.Entity.Trans.rotation.eulerAngles.y + 60f;
 			Buttons.OnRotateRight();
 			Buttons.OnConfirm();
 			Assert.Equal(turned % 360f, User.LocalUser.DefendSettings.Entities[placed].Rotation, 2);
 
-			Assert.True(tower.StartEditing());
+			Tap(tower);
 			Buttons.OnToStorage();
 			Assert.Equal(placed, User.LocalUser.DefendSettings.Entities.Count);
 			Assert.DoesNotContain(tower, BuildManager.instance.BuildViewList);
 
-			Assert.True(session.Start.RunUntil(() => session.Sent("UpdateSettingsBatch") != null, 30 * 70), "no batch within 70 s");
-			List<GSData> entities = session.Sent("UpdateSettingsBatch").Attributes.GetGSData("settingsBatch").GetGSData("json").GetGSDataList("defendSettingsEntities");
-			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName), entities.Select(e => e.GetString("CodeName")));
-		}
-
-		[Fact]
-		public void ABuildingCannotBeMovedOntoAFieldAnotherHolds()
-		{
-			EntityBuildView tower = ViewOf("UndeadTower");
-			EntityBuildView mainBase = ViewOf("MainBase");
-			Vector3 start = tower.Entity.Position;
-			float x = User.LocalUser.DefendSettings.Entities[tower.Entity.DefendSettingsInstanceId].Position2D.x;
-
-			Assert.True(tower.StartEditing());
-			tower.Entity.Position = mainBase.Entity.Position;
-			tower.ManualMoveTo(mainBase.TakenFieldCoordinates);
-			Assert.False(tower.CanBuild);
-			Buttons.OnConfirm();
-			session.Frames();
-
-			Assert.False(tower.IsEditing);
-			Assert.Equal(start, tower.Entity.Position);
-			Assert.Same(mainBase, MapGrid.instance.Fields[(int)mainBase.TakenFieldCoordinates.x][(int)mainBase.TakenFieldCoordinates.y]);
-			Assert.Equal(x, User.LocalUser.DefendSettings.Entities[tower.Entity.DefendSettingsInstanceId].Position2D.x);
-
-			// Back on its own field it may stay.
-			Assert.True(tower.StartEditing());
-			Assert.True(tower.CanBuild);
+			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName), Batch().GetGSDataList("defendSettingsEntities").Select(e => e.GetString("CodeName")));
 		}
 	}
 }
