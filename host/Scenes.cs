@@ -310,6 +310,8 @@ namespace Host
 					GUIBuildViewModel model = (GUIBuildViewModel)SceneObjects.Add(SceneObjects.Child(guiBuild.MainMenuController.gameObject, menu.Value.Name), menu.Value);
 					model.MenuType = menu.Key;
 				}
+				// The controller starts on the main menu (the base view's menu), which its StartMenu names.
+				guiBuild.MainMenuController.StartMenu = guiBuild.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true);
 				SceneObjects.Wire(gui);
 				// The mission window's panels of the enemy's buildings.
 				Transform stats = guiBuild.MainMenuController.GetComponentInChildren<GUIBuildCampaignMenu>(true).missionWindow.statsContainer;
