@@ -91,6 +91,7 @@ namespace Host
 			{
 				// The tutorial's canvases are found by their tag.
 				template.tag = name;
+				Scenes.TutorialCanvases(template);
 			}
 			EntitySkin skin = main as EntitySkin;
 			if (skin != null)

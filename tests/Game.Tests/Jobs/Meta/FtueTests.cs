@@ -1,12 +1,16 @@
-// J40 First-time hints: with the event turned on in its init data (as FTUEEventsManager holds it), FTUEEventFirstLevelUp
-// .TryTrigger runs it once its conditions hold, and only once; its milestone and its end are saved on the server
-// ("SetFTUEData").
+// J40 First-time hints: the init data turns the hints on (FTUEEventsManager takes them at login). A player who has
+// finished the tutorial and is at campaign stage 3 gets the first level-up hint when the base's loading ends: its
+// milestone and its end are saved on the server ("SetFTUEData"), once. A hint left at its milestone is finished at
+// the next login; one whose conditions do not hold, or that is turned off, does not run.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Core.Enums;
 using Game.Tests.Jobs.Account;
 using GameSparks.Core;
+using Host;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -16,65 +20,67 @@ namespace Game.Tests.Jobs.Meta
 	{
 		readonly BaseViewGame game = new BaseViewGame();
 
-		void WithFirstLevelUpEvent(bool enabled = true)
+		/// <summary>
+		/// The new player the server registers, past the tutorial, at the campaign stage, with the hints' saved stages.
+		/// </summary>
+		static void PlayerAt(int campaignStage, string ftueEvents = "{}")
 		{
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JObject user = (JObject)answer["scriptData"]["userData"];
+			user["TutorialFinished"] = true;
+			user["CampaignStage"] = campaignStage;
+			user["FTUEEvents"] = JObject.Parse(ftueEvents);
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+		}
+
+		static List<FTUEEventStageType> SavedStages(FTUEEventType type)
+		{
+			return BaseViewGame.Sent("SetFTUEData").Where(r => r.GetString("type") == type.ToString())
+				.Select(r => (FTUEEventStageType)Enum.Parse(typeof(FTUEEventStageType), r.GetGSData("data").GetGSData("json").GetString("eventStageType")))
+				.ToList();
+		}
+
+		[Fact]
+		public void TheFirstLevelUpHintRunsOnceAtTheBaseAndItsStagesAreSaved()
+		{
+			PlayerAt(3);
 			game.ToBase();
-			// The init data lists the event, turned off; its settings, as the manager took them at login, turn it on.
-			FTUEEventsManager.instance.Events.First(e => e.Type == FTUEEventType.FirstLevelUp).InitData.isEnabled = enabled;
-			GSServerStandIn.Requests.Clear();
-		}
+			game.Frames(10);
 
-		static FTUEEventStageType SavedStage(GSData request)
-		{
-			return (FTUEEventStageType)Enum.Parse(typeof(FTUEEventStageType), request.GetGSData("data").GetGSData("json").GetString("eventStageType"));
-		}
-
-		[Fact]
-		public void TheEventRunsOnceItsConditionsHoldAndItsStagesAreSaved()
-		{
-			WithFirstLevelUpEvent();
-			User.LocalUser.CampaignStage = 3;
-
-			FTUEEventFirstLevelUp.TryTrigger();
-			game.Frames(5);
-
-			List<GSData> saved = BaseViewGame.Sent("SetFTUEData");
-			Assert.Equal(2, saved.Count);
-			Assert.Equal("FirstLevelUp", saved[0].GetString("type"));
-			Assert.Equal(FTUEEventStageType.MilestoneAchieved, SavedStage(saved[0]));
-			Assert.Equal(FTUEEventStageType.Finished, SavedStage(saved[1]));
+			Assert.Equal(new[] { FTUEEventStageType.MilestoneAchieved, FTUEEventStageType.Finished }, SavedStages(FTUEEventType.FirstLevelUp));
 			Assert.True(FTUEEventsManager.instance.GetDoneStatus(FTUEEventType.FirstLevelUp));
-			Assert.True(FTUEEventsManager.instance.CanTriggerEvents);
+
+			FTUEEventFirstLevelUp.TryTrigger();
+			game.Frames(5);
+			Assert.Equal(2, SavedStages(FTUEEventType.FirstLevelUp).Count);
 		}
 
 		[Fact]
-		public void TheEventDoesNotRunBeforeItsConditionsHoldNorTwice()
+		public void AHintLeftAtItsMilestoneIsFinishedAtTheNextLogin()
 		{
-			WithFirstLevelUpEvent();
-			User.LocalUser.CampaignStage = 2;
-			FTUEEventFirstLevelUp.TryTrigger();
-			game.Frames(3);
-			Assert.Empty(BaseViewGame.Sent("SetFTUEData"));
+			PlayerAt(3, "{\"FirstLevelUp\": {\"eventStageType\": \"MilestoneAchieved\"}}");
+			game.ToBase();
+			game.Frames(10);
 
-			User.LocalUser.CampaignStage = 3;
-			FTUEEventFirstLevelUp.TryTrigger();
-			game.Frames(5);
-			FTUEEventFirstLevelUp.TryTrigger();
-			game.Frames(5);
-			Assert.Equal(2, BaseViewGame.Sent("SetFTUEData").Count);
+			Assert.Equal(new[] { FTUEEventStageType.Finished }, SavedStages(FTUEEventType.FirstLevelUp));
+			Assert.True(FTUEEventsManager.instance.GetDoneStatus(FTUEEventType.FirstLevelUp));
 		}
 
 		[Fact]
-		public void ADisabledEventDoesNotRun()
+		public void AHintDoesNotRunBeforeItsConditionsHoldNorWhenTurnedOff()
 		{
-			WithFirstLevelUpEvent(false);
-			User.LocalUser.CampaignStage = 3;
-
-			FTUEEventFirstLevelUp.TryTrigger();
-			game.Frames(3);
-
-			Assert.Empty(BaseViewGame.Sent("SetFTUEData"));
+			PlayerAt(2, "{\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}");
+			game.ToBase();
+			game.Frames(10);
+			Assert.Empty(SavedStages(FTUEEventType.FirstLevelUp));
 			Assert.Equal(FTUEEventStageType.NotStarted, FTUEEventsManager.instance.GetEventStage(FTUEEventType.FirstLevelUp));
+			Assert.True(FTUEEventsManager.instance.CanTriggerEvents);
+
+			User.LocalUser.CampaignStage = 3;
+			FTUEEventsManager.instance.Events.First(e => e.Type == FTUEEventType.FirstLevelUp).InitData.isEnabled = false;
+			FTUEEventFirstLevelUp.TryTrigger();
+			game.Frames(5);
+			Assert.Empty(SavedStages(FTUEEventType.FirstLevelUp));
 		}
 
 		public void Dispose()
