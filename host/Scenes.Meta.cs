@@ -1,5 +1,6 @@
-// What the meta part of the game reads in the scenes and in its prefabs: the tutorial's canvases (the GUI and world
-// decorators that register with TutorialDecorator, the tutor's dialog with its place holders) and the 3D tutor.
+// What the meta part of the game reads in the scenes and in its prefabs: in the base's GUI, the news popup's page dots
+// and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
+// tutor's dialog with its place holders).
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -9,8 +10,40 @@ namespace Host
 {
 	public static partial class Scenes
 	{
+		/// <summary>
+		/// The news popup shows five news a page, with a dot for each page.
+		/// </summary>
+		const int NewsButtons = 5;
+		const int NewsPageDots = 3;
+
 		static partial void MetaParts(string scene, List<GameObject> roots)
 		{
+			if (scene == "MapDefend")
+			{
+				NewsPopup(roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().newsPopup);
+			}
+		}
+
+		/// <summary>
+		/// The news popup, shown over the base's GUI: the news panel (its animator turns the pages, its renderer group is
+		/// refreshed as they turn) with its buttons, and the page dots, each with its animator.
+		/// </summary>
+		static void NewsPopup(GUIBuildNewsPopup popup)
+		{
+			SceneObjects.Set(popup, "popupTargetView", PopupTargetView.GUIBuild);
+			GameObject panel = popup.newsPanel.gameObject;
+			SceneObjects.Add<Animator>(panel);
+			SceneObjects.Add<CanvasRendererGroup>(panel);
+			for (int i = 0; i < NewsButtons; i++)
+			{
+				SceneObjects.Wire(SceneObjects.ChildWith<GUIBuildNewsPopupNewsPanelNewsButton>(panel, "NewsButton" + (i + 1)).gameObject);
+			}
+			for (int i = 0; i < NewsPageDots; i++)
+			{
+				GUIBuildNewsPopupDotIndicatorsPanelDotIndicator dot = SceneObjects.ChildWith<GUIBuildNewsPopupDotIndicatorsPanelDotIndicator>(popup.dotIndicatorsPanel.gameObject, "Dot" + (i + 1));
+				SceneObjects.Add<Animator>(dot.gameObject);
+				SceneObjects.Wire(dot.gameObject);
+			}
 		}
 
 		/// <summary>
@@ -28,7 +61,6 @@ namespace Host
 			gui.circle = Pointer(template, "Circle");
 			GUICirclePointerController circle = SceneObjects.Add<GUICirclePointerController>(gui.circle.gameObject);
 			circle.circleImage = SceneObjects.ChildWith<UIPro.ProImage>(gui.circle.gameObject, "CircleImage");
-			circle.circleImage.material = new Material(Shader.Find("UI/Default"));
 			SceneObjects.Add<WorldDecoratorController>(template);
 
 			TutorialTutor3DController tutor = SceneObjects.Add<TutorialTutor3DController>(template);

@@ -1,7 +1,10 @@
-// J35 News: NewsManager asks for the news ("GetNews") once the player is logged in, keeps what the server answers
-// for the news popup, asks again a second after a failure, and tells which news are worth showing.
+// J35 News: NewsManager asks for the news ("GetNews") once the player is logged in and keeps what the server answers;
+// the main menu's news button opens the news popup with them, a button and a page dot each, and a news button does
+// what its news is about, closing the popup. A failed fetch is asked again a second later; a battle log is shown only
+// after attacks since the last login.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core.Enums;
 using Game.Tests.Jobs.Account;
 using GameSparks.Core;
@@ -17,18 +20,36 @@ namespace Game.Tests.Jobs.Meta
 
 		const string TwoNews = "{\"scriptData\": {\"news\": [{\"newsType\": \"Event\", \"codeName\": \"Summer\"}, {\"newsType\": \"BattleLog\"}]}}";
 
-		[Fact]
-		public void TheServersNewsAreKeptForThePopupAfterLogin()
+		static GUIBuildNewsPopup OpenNews()
 		{
-			GSServerStandIn.SetAnswer("GetNews", TwoNews);
+			GUIBuild.instance.MainMenu.OnNewsButtonClick();
+			return GUIBuild.instance.newsPopup;
+		}
+
+		static List<GUIBuildNewsPopupNewsPanelNewsButton> ShownButtons(GUIBuildNewsPopup popup)
+		{
+			return popup.newsPanel.GetComponentsInChildren<GUIBuildNewsPopupNewsPanelNewsButton>().ToList();
+		}
+
+		[Fact]
+		public void TheNewsButtonOpensTheServersNewsAndANewsButtonTakesThePlayerToIt()
+		{
 			game.ToBase();
 			Assert.True(game.RunUntil(() => NewsManager.instance.IsNewsReloaded, 300));
 
-			List<News> news = NewsManager.instance.CurrentNews;
-			Assert.Equal(2, news.Count);
-			Assert.Equal(NewsType.Event, news[0].newsType);
-			Assert.Equal("Summer", news[0].codeName);
-			Assert.True(NewsManager.instance.AreThereAnyNewsToShow());
+			GUIBuildNewsPopup popup = OpenNews();
+			game.Frames(3);
+
+			Assert.True(popup.IsVisible);
+			List<GUIBuildNewsPopupNewsPanelNewsButton> buttons = ShownButtons(popup);
+			Assert.Equal(new[] { "NEWS_WELCOME_TITLE", "NEWS_DAILY_REWARD_TITLE" }, buttons.Select(b => b.titleText.text));
+			Assert.Equal(new[] { true, false, false }, popup.dotIndicatorsPanel.DotIndicatorsList.Select(d => d.gameObject.activeSelf));
+			Assert.True(popup.dotIndicatorsPanel.DotIndicatorsList[0].IsActive);
+
+			buttons[0].OnButtonClick();
+			game.Frames(3);
+			Assert.Equal("Events are not implemented!", FloatingText.instance.FloatingTextContent);
+			Assert.False(popup.IsVisible);
 		}
 
 		[Fact]
@@ -49,18 +70,21 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
-		public void ABattleLogIsWorthShowingOnlyAfterAttacksSinceTheLastLogin()
+		public void ABattleLogIsShownOnlyAfterAttacksSinceTheLastLogin()
 		{
-			GSServerStandIn.SetAnswer("GetNews", "{\"scriptData\": {\"news\": [{\"newsType\": \"BattleLog\"}]}}");
+			GSServerStandIn.SetAnswer("GetNews", TwoNews);
 			game.ToBase();
-			Assert.True(game.RunUntil(() => NewsManager.instance.CurrentNews.Count == 1, 300));
+			Assert.True(game.RunUntil(() => NewsManager.instance.CurrentNews.Count == 2, 300));
 
-			Assert.False(NewsManager.instance.AreThereAnyNewsToShow());
-			Assert.False(NewsManager.instance.IsThereSomethingNewInNews());
+			Assert.Single(ShownButtons(OpenNews()));
+			GUIBuild.instance.newsPopup.Hide();
+			game.Frames(3);
 
 			User.LocalUser.AttacksSinceLastLogin = 2;
-			Assert.True(NewsManager.instance.AreThereAnyNewsToShow());
 			Assert.True(NewsManager.instance.IsThereSomethingNewInNews());
+			List<GUIBuildNewsPopupNewsPanelNewsButton> buttons = ShownButtons(OpenNews());
+			Assert.Equal(2, buttons.Count);
+			Assert.Equal("2", buttons[1].indicatorText.text);
 		}
 
 		public void Dispose()
