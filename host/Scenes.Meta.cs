@@ -1,4 +1,5 @@
-// What the meta part of the game reads in the scenes and in its prefabs: in the base's GUI, the news popup's page dots
+// What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
+// manager; in the base's GUI, the news popup's page dots
 // and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
 // tutor's dialog with its place holders).
 using System;
@@ -18,7 +19,15 @@ namespace Host
 
 		static partial void MetaParts(string scene, List<GameObject> roots)
 		{
-			if (scene == "MapDefend")
+			if (scene == MainScene.Name)
+			{
+				// The game's performance figures and events for Game Analytics.
+				GameObject performance = SceneObjects.Root(nameof(PerformanceAnalyticsManager));
+				SceneObjects.Add<PerformanceAnalyticsManager>(performance);
+				SceneObjects.Wire(performance);
+				roots.Add(performance);
+			}
+			else if (scene == "MapDefend")
 			{
 				NewsPopup(roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().newsPopup);
 			}

@@ -1,10 +1,13 @@
 // J41 Analytics: with the analytics managers of the Main scene (CyletixTOYManager, CyletixMAPWrapper, AnalyticsManager),
 // the game's events reach the MAP analytics of the account SDK stand-in: the player's snapshot once the player is
-// known, economy events for the server's gold and gem changes, and the errors the game logs, each error once.
+// known, economy events for the server's gold and gem changes, and the errors the game logs, each error once. With
+// PerformanceAnalyticsManager, Game Analytics knows the player and gets the levels reached and the validated
+// purchases (a test purchase is left out).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Tests.Jobs.Account;
+using GameAnalyticsSDK;
 using GameSparks.Core;
 using NPA;
 using UnityEngine;
@@ -63,6 +66,36 @@ namespace Game.Tests.Jobs.Meta
 
 			Dictionary<string, object> error = Events.Single(e => e.Key == "error_f" && ((string)e.Value["error"]).StartsWith("Shop list is empty")).Value;
 			Assert.Equal("Error", error["error_type"]);
+		}
+
+		[Fact]
+		public void GameAnalyticsKnowsThePlayerAndGetsTheLevelsReached()
+		{
+			GameAnalytics.Events.Clear();
+			game.ToBase();
+			Assert.True(game.RunUntil(() => GameAnalytics.CustomId == User.LocalUser.UserId, 60), "the player's id was not set");
+			Assert.Equal(User.LocalUser.BalanceGroup, GameAnalytics.CustomDimension01);
+
+			GSServerStandIn.SetAnswer("BuyGold", "{\"scriptData\": {\"UserLevel\": 2}}");
+			BackendServices.instance.BuyGold(10, 100, null);
+			game.Frames(3);
+
+			Assert.Contains(GameAnalytics.Events, e => e[0] == "design" && e[1] == "PlayerLevels:Level2" && e[2] == "2");
+		}
+
+		[Fact]
+		public void AValidatedPurchaseIsABusinessEventAndATestPurchaseIsNot()
+		{
+			GameAnalytics.Events.Clear();
+			game.ToBase();
+
+			BackendServices.instance.ValidateGooglePlayPurchase(new ShopTransaction { itemId = "GoldPack1", productId = "gold.pack1", currency = "EUR", price = 2f, receipt = "receipt", signature = "signature" }, null);
+			BackendServices.instance.ValidateGooglePlayPurchase(new ShopTransaction { itemId = "GoldPack1", productId = "gold.pack1", currency = "EUR", price = 2f, testPurchase = true }, null);
+			game.Frames(5);
+
+			Assert.Equal(2, BaseViewGame.Sent("ValidateGooglePlayPurchase").Count);
+			string[] business = Assert.Single(GameAnalytics.Events, e => e[0] == "businessGooglePlay");
+			Assert.Equal(new[] { "EUR", "200", "Resource", "gold.pack1", "Shop", "receipt", "signature" }, business.Skip(1));
 		}
 
 		public void Dispose()
