@@ -1,6 +1,6 @@
 // The account part's scene objects: the network timings' and customer support's managers in Main; the player HUD's
 // bars and the name popup's input; in the base's GUI, the settings menu's panels (the mobile settings and the support
-// ticket form) and the rename menu.
+// ticket form), the rename menu and the social account menu.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -30,9 +30,9 @@ namespace Host
 				GameObject settings = gui.GetComponentInChildren<GUIBuildSettingsMenu>(true).gameObject;
 				SceneObjects.Wire(SceneObjects.ChildWith<MobileSettingsPanel>(settings, "MobileSettingsPanel").gameObject);
 				SceneObjects.Wire(SceneObjects.ChildWith<SupportPanel>(settings, "SupportPanel").gameObject);
-				GUIBuildRegisterMenu register = SceneObjects.ChildWith<GUIBuildRegisterMenu>(gui.GetComponent<GUIBuild>().MainMenuController.gameObject, "GUIBuildRegisterMenu");
-				register.MenuType = GUIBuildViewModelType.RegisterMenu;
-				SceneObjects.Wire(register.gameObject);
+				GameObject menus = gui.GetComponent<GUIBuild>().MainMenuController.gameObject;
+				BuildMenu<GUIBuildRegisterMenu>(menus, GUIBuildViewModelType.RegisterMenu);
+				BuildMenu<GUIBuildSocialMenu>(menus, GUIBuildViewModelType.SocialMenu);
 			}
 		}
 
@@ -45,6 +45,16 @@ namespace Host
 			SceneObjects.Add<T>(root);
 			SceneObjects.Wire(root);
 			return root;
+		}
+
+		/// <summary>
+		/// A menu of the base, a child of the main menu controller, which registers it by its type.
+		/// </summary>
+		static void BuildMenu<T>(GameObject controller, GUIBuildViewModelType type) where T : GUIBuildViewModel
+		{
+			T menu = SceneObjects.ChildWith<T>(controller, typeof(T).Name);
+			menu.MenuType = type;
+			SceneObjects.Wire(menu.gameObject);
 		}
 
 		/// <summary>

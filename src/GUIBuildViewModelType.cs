@@ -28,5 +28,6 @@ public enum GUIBuildViewModelType
 	BattleMenu,
 	SettingsMenu,
 	TierSpendingMenu,
-	RegisterMenu
+	RegisterMenu,
+	SocialMenu
 }

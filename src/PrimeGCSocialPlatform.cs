@@ -63,9 +63,10 @@ public class PrimeGCSocialPlatform : SocialPlatform, IGCenerable
         }
         else
         {
-            // Nothing is started on this path; the result arrives later through
-            // ProcessAuthenticationSuccess or ProcessAuthenticationFailure.
+            // Game Center's sign-in answers through ProcessAuthenticationSuccess or
+            // ProcessAuthenticationFailure.
             Debug.LogWarning("[Social] Login Prime [2]");
+            Social.localUser.Authenticate((success, error) => { if (success) ProcessAuthenticationSuccess(); else ProcessAuthenticationFailure(error); });
         }
     }
 

@@ -4,8 +4,9 @@
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
 // ({"scriptData": {...}} and/or {"error": {...}}), else success with empty script data. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
-// back by GetUser, so a later run logs the same player in. Every request is kept in Requests, so a run
-// shows what the client sent. Answers and pushed messages reach the game on the next frame, when
+// back by GetUser, so a later run logs the same player in; so is the Google Play account linked to the
+// player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
+// so a run shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
 using System;
 using System.Collections.Generic;
@@ -145,7 +146,16 @@ namespace GameSparks.Core
 				attributes.Remove("eventKey");
 			}
 			requests.Add(new ReceivedRequest(eventKey, new GSData(attributes)));
-			Enqueue(() => callback(new GSData(Answer(instance, requestType, eventKey, attributes))));
+			// A device authentication signs the session in when its answer arrives. Any other request is acted on as
+			// the server gets it (a restart right after sending does not undo it); the game gets the answer, or a
+			// timeout when its session was lost meanwhile.
+			if (requestType == "DeviceAuthentication")
+			{
+				Enqueue(() => callback(new GSData(Answer(instance, requestType, eventKey, attributes))));
+				return;
+			}
+			JObject answer = Answer(instance, requestType, eventKey, attributes);
+			Enqueue(() => callback(new GSData(instance.Available ? answer : Error(new JObject { ["error"] = "timeout" }))));
 		}
 
 		private static JObject Answer(GSInstance instance, string requestType, string eventKey, JObject attributes)
@@ -174,6 +184,11 @@ namespace GameSparks.Core
 				return new JObject { ["scriptData"] = new JObject { ["userData"] = player["userData"].DeepClone() } };
 			}
 
+			if (requestType == "GooglePlayConnect" || eventKey == "AddGooglePlayIdToUser" || requestType == "SocialDisconnect")
+			{
+				return GooglePlayLink(instance, requestType, eventKey, attributes, player);
+			}
+
 			JObject answer = StoredAnswer(eventKey, player);
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
@@ -181,6 +196,45 @@ namespace GameSparks.Core
 				SavePlayer(player);
 			}
 			return answer;
+		}
+
+		/// <summary>
+		/// The player's Google Play account: GooglePlayConnect links the account its code stands for (there is no
+		/// Google server to exchange the code with: the Play Games stand-in's code names the account; an empty code
+		/// is refused) and answers as an authentication of the same player; the game's AddGooglePlayIdToUser script
+		/// writes the linked account into the user's document and answers it; SocialDisconnect of "GY" unlinks both.
+		/// </summary>
+		private static JObject GooglePlayLink(GSInstance instance, string requestType, string eventKey, JObject attributes, JObject player)
+		{
+			JObject userData = player["userData"] as JObject;
+			if (requestType == "GooglePlayConnect")
+			{
+				string code = (string)attributes["code"];
+				if (string.IsNullOrEmpty(code))
+				{
+					return Error(new JObject { ["accessToken"] = "NOTAUTHENTICATED" });
+				}
+				player["googlePlayId"] = code;
+				SavePlayer(player);
+				return new JObject { ["userId"] = instance.UserId, ["displayName"] = player["displayName"], ["newPlayer"] = false, ["authToken"] = instance.authToken };
+			}
+			if (requestType == "SocialDisconnect")
+			{
+				if ((string)attributes["systemId"] == "GY")
+				{
+					player.Remove("googlePlayId");
+					if (userData != null) userData["GooglePlayId"] = null;
+					SavePlayer(player);
+				}
+				return new JObject();
+			}
+			if (userData == null || player["googlePlayId"] == null)
+			{
+				return Error(new JObject { ["error"] = "no Google Play account linked" });
+			}
+			userData["GooglePlayId"] = player["googlePlayId"];
+			SavePlayer(player);
+			return new JObject { ["scriptData"] = new JObject { ["user"] = userData.DeepClone() } };
 		}
 
 		private static JObject Authenticate(GSInstance instance, string deviceId)

@@ -1,24 +1,29 @@
 // Stand-in for the Google Play Games plugin for Unity (GooglePlayGames, the 0.9 API the game calls):
-// PlayGamesPlatform, PlayGamesClientConfiguration and its Builder, BasicApi.CommonStatusCodes and
-// OurUtils.PlayGamesHelperObject. Nobody is signed in: Authenticate answers false and the auth code, access token
-// and display name are empty, unless a test signs a player in with PlayGamesPlatform.StandInSignIn. No device, no
-// network.
+// PlayGamesPlatform (once activated, Unity's Social.Active: Social.localUser is its signed-in player),
+// PlayGamesClientConfiguration and its Builder, BasicApi.CommonStatusCodes and OurUtils.PlayGamesHelperObject.
+// Nobody is signed in: Authenticate answers false and the auth code, access token and display name are empty,
+// unless a test signs a player in with PlayGamesPlatform.StandInSignIn. No device, no network: there is no Google
+// server to exchange a server auth code with, so the code handed out names the signed-in player (the game's
+// server stand-in reads it so).
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-	public class PlayGamesPlatform
+	public class PlayGamesPlatform : ISocialPlatform
 	{
 		static PlayGamesPlatform instance;
 
+		static string standInPlayerId;
 		static string standInDisplayName;
-		static string standInAuthCode;
 		static string standInAccessToken;
 
 		PlayGamesClientConfiguration configuration;
 		bool authenticated;
+		readonly PlayGamesLocalUser player;
 
 		/// <summary>Achievements reported through ReportProgress while signed in: id to progress.</summary>
 		public readonly Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
@@ -26,12 +31,18 @@ namespace GooglePlayGames
 		PlayGamesPlatform(PlayGamesClientConfiguration configuration)
 		{
 			this.configuration = configuration;
+			player = new PlayGamesLocalUser(this);
 		}
 
 		public static bool DebugLogEnabled { get; set; }
 
 		/// <summary>True once Activate made this the active social platform.</summary>
 		public static bool IsActive { get; private set; }
+
+		public ILocalUser localUser
+		{
+			get { return player; }
+		}
 
 		public static PlayGamesPlatform Instance
 		{
@@ -53,30 +64,35 @@ namespace GooglePlayGames
 		public static PlayGamesPlatform Activate()
 		{
 			IsActive = true;
+			Social.Active = Instance;
 			return Instance;
 		}
 
 		/// <summary>Stand-in control for tests: the next Authenticate signs this player in.</summary>
-		public static void StandInSignIn(string displayName, string serverAuthCode, string accessToken)
+		public static void StandInSignIn(string playerId, string displayName, string accessToken)
 		{
+			standInPlayerId = playerId;
 			standInDisplayName = displayName;
-			standInAuthCode = serverAuthCode;
 			standInAccessToken = accessToken;
 		}
 
-		/// <summary>Stand-in control for tests: no player, no instance, not active.</summary>
+		/// <summary>Stand-in control for tests: no player, no instance, not active (Unity's own platform again).</summary>
 		public static void StandInReset()
 		{
+			standInPlayerId = null;
 			standInDisplayName = null;
-			standInAuthCode = null;
 			standInAccessToken = null;
+			if (Social.Active is PlayGamesPlatform)
+			{
+				Social.Active = null;
+			}
 			instance = null;
 			IsActive = false;
 		}
 
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = standInDisplayName != null;
+			authenticated = standInPlayerId != null;
 			if (callback != null)
 			{
 				callback(authenticated);
@@ -96,7 +112,7 @@ namespace GooglePlayGames
 			}
 			if (authenticated)
 			{
-				callback(CommonStatusCodes.Success, standInAuthCode ?? string.Empty);
+				callback(CommonStatusCodes.Success, standInPlayerId);
 			}
 			else
 			{
@@ -124,6 +140,52 @@ namespace GooglePlayGames
 			if (callback != null)
 			{
 				callback(success);
+			}
+		}
+
+		public void ReportScore(long score, string board, Action<bool> callback)
+		{
+			if (callback != null)
+			{
+				callback(authenticated && !string.IsNullOrEmpty(board));
+			}
+		}
+
+		// The signed-in player's UI: nothing is drawn.
+		public void ShowAchievementsUI() { }
+		public void ShowLeaderboardUI() { }
+
+		/// <summary>
+		/// The platform's player as Social.localUser: signed in when the platform is.
+		/// </summary>
+		class PlayGamesLocalUser : ILocalUser
+		{
+			readonly PlayGamesPlatform platform;
+
+			public PlayGamesLocalUser(PlayGamesPlatform platform)
+			{
+				this.platform = platform;
+			}
+
+			public string userName { get { return platform.GetUserDisplayName(); } }
+			public string id { get { return platform.authenticated ? standInPlayerId : string.Empty; } }
+			public bool isFriend { get { return false; } }
+			public UserState state { get { return platform.authenticated ? UserState.Online : UserState.Offline; } }
+			public IUserProfile[] friends { get { return new IUserProfile[0]; } }
+			public bool authenticated { get { return platform.authenticated; } }
+			public bool underage { get { return false; } }
+
+			public void Authenticate(Action<bool> callback)
+			{
+				platform.Authenticate(callback);
+			}
+
+			public void Authenticate(Action<bool, string> callback)
+			{
+				platform.Authenticate(success =>
+				{
+					if (callback != null) callback(success, success ? null : "not signed in");
+				});
 			}
 		}
 	}
