@@ -1,6 +1,6 @@
-// The account part's scene objects: the network timings' and customer support's managers in Main; the player HUD's
-// bars and the name popup's input; in the base's GUI, the settings menu's panels (the mobile settings and the support
-// ticket form), the rename menu and the social account menu.
+// The account part's scene objects: the network timings' and customer support's managers and the notification
+// platform in Main; the player HUD's bars and the name popup's input; in the base's GUI, the settings menu's panels
+// (the mobile settings and the support ticket form), the rename menu and the social account menu.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -9,12 +9,20 @@ namespace Host
 {
 	public static partial class Scenes
 	{
+		/// <summary>
+		/// The project that push registrations are made with (the device's push service only needs one).
+		/// </summary>
+		const string PushProjectId = "standin-project";
+
 		static partial void AccountParts(string scene, List<GameObject> roots)
 		{
 			if (scene == MainScene.Name)
 			{
 				roots.Add(Manager<NetworkStats>());
 				roots.Add(Manager<CustomerSupportManager>());
+				// The device's notification platform under the notification manager, with the push sender's project.
+				GameObject notifications = roots.Find(root => root.GetComponent<NotificationManager>() != null);
+				SceneObjects.ChildWith<GCMNotificationPlatform>(notifications, "GCMNotificationPlatform").projectId = PushProjectId;
 			}
 			else if (scene == GUICommonScene)
 			{

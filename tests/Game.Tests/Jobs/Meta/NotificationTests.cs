@@ -1,67 +1,77 @@
-// J38 Push and local notifications: NotificationManager.Register -> the device's notification platform ->
-// BaseNotificationPlatform.RegisterForGameSparksPushNotifications -> BackendServices ("PushRegistration"); once
-// registered, the daily reminder is scheduled on the platform. The game's own platforms exist only for Android
-// (GCMNotificationPlatform, under UNITY_ANDROID, on Prime31's plugins) and iOS (an empty class), so the device's
-// push service is stood in for by DevicePushPlatform below: it is available and answers a registration with a token.
+// J38 Push and local notifications, on the Android build's platform under the notification manager
+// (GCMNotificationPlatform on the device's push and notification service, Prime31's plugins): once a returning
+// player who has hatched the guardian is idle at the base, NotificationManager.TryTriggerRegister registers the
+// device -> the token goes to the server ("PushRegistration") -> the daily reminder is scheduled on the device. A
+// reminder the player opened the game from is handed to the game when it checks at its start.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Game.Tests.Jobs.Account;
-using Host;
+using GameSparks.Core;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
 {
-	public class DevicePushPlatform : BaseNotificationPlatform
-	{
-		public readonly List<Notification> Scheduled = new List<Notification>();
-
-		public override bool IsAvailable { get { return true; } }
-
-		public override void RegisterForPushNotifications()
-		{
-			RegisterForGameSparksPushNotifications("device-token");
-		}
-
-		public override void ScheduleLocalNotification(Notification notification)
-		{
-			Scheduled.Add(notification);
-		}
-
-		public override void CancelLocalNotification(NotificationType type)
-		{
-			Scheduled.RemoveAll(n => n.Type == type);
-		}
-	}
-
 	[Collection("Unity stand-in")]
 	public class NotificationTests : IDisposable
 	{
 		readonly BaseViewGame game = new BaseViewGame();
+		readonly List<string> log = new List<string>();
+		readonly Action<string, string, LogType> onLog;
+
+		public NotificationTests()
+		{
+			GoogleCloudMessaging.StandInReset();
+			EtceteraAndroid.StandInReset();
+			onLog = (message, stack, type) => log.Add(message);
+			StandIn.LogMessage += onLog;
+			// A returning player who has hatched the guardian.
+			string user = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
+				.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}");
+			GSServerStandIn.SetAnswer("GetUser", user);
+		}
+
+		static EtceteraAndroid.ScheduledNotification DailyReminder
+		{
+			get { return EtceteraAndroid.StandInScheduled.Single(n => n.Configuration.extraData == "{\"type\":" + (int)NotificationType.ClaimDaily + "}"); }
+		}
 
 		[Fact]
-		public void RegisteringSendsThePushTokenOnceAndSchedulesTheDailyReminder()
+		public void AnIdlePlayerAtTheBaseIsRegisteredOnceAndTheDailyReminderScheduled()
 		{
-			game.Launch();
-			// The platform is a child of the manager in the scene, there before the manager starts.
-			DevicePushPlatform platform = SceneObjects.ChildWith<DevicePushPlatform>(NotificationManager.instance.gameObject, "DevicePushPlatform");
-			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
-			platform.Scheduled.Clear();
+			game.ToBase();
+			Assert.True(game.RunUntil(() => NotificationManager.instance.IsRegistered, 100), "not registered");
 
+			NotificationManager.instance.TryTriggerRegister();
 			NotificationManager.instance.Register();
-			game.Frames(2);
-			NotificationManager.instance.Register();
-			game.Frames(2);
+			game.Frames(3);
 
-			Assert.Equal("device-token", Assert.Single(BaseViewGame.Sent("PushRegistration")).GetString("pushId"));
-			Assert.True(NotificationManager.instance.IsRegistered);
-			Notification daily = Assert.Single(platform.Scheduled);
-			Assert.Equal(NotificationType.ClaimDaily, daily.Type);
-			Assert.Equal(DateTime.Now.Date.AddDays(1).AddHours(8), daily.FireTime);
+			Assert.False(string.IsNullOrEmpty(Assert.Single(BaseViewGame.Sent("PushRegistration")).GetString("pushId")));
+			DateTime fireTime = DateTime.Now.Date.AddDays(1).AddHours(8);
+			Assert.InRange(DailyReminder.FireTime, fireTime.AddSeconds(-2), fireTime.AddSeconds(2));
+		}
+
+		[Fact]
+		public void AReminderThePlayerOpenedTheGameFromIsHandedToTheGameOnceAndScheduledAgain()
+		{
+			// The reminder of the game's last run, which the player opens the game from.
+			AndroidNotificationConfiguration reminder = new AndroidNotificationConfiguration(3600, "Winions", "Claim", "1");
+			reminder.extraData = "{\"type\":" + (int)NotificationType.ClaimDaily + "}";
+			int opened = EtceteraAndroid.scheduleNotification(reminder);
+			EtceteraAndroid.StandInReceive(opened);
+
+			game.ToBase();
+
+			Assert.Single(log, line => line == "Received notification of type: ClaimDaily");
+			Assert.NotEqual(opened, DailyReminder.RequestCode);
 		}
 
 		public void Dispose()
 		{
+			StandIn.LogMessage -= onLog;
 			game.Dispose();
 		}
 	}
