@@ -1,7 +1,8 @@
 // The program's start: does what Unity's first scene would do, and no more. It runs until the player's base is shown;
 // with "campaign" it then plays the first campaign mission (the host plays the attacker's cards), and stops back
 // at the base. The game's own log lines are printed as they come.
-//   dotnet run --project host [-- [campaign] [--data <folder>] [--frames <limit>]]
+// With "demo" the build is a demo build (VersionInfo's stage DEMO): the backend is off and an offline user plays.
+//   dotnet run --project host [-- [campaign] [demo] [--data <folder>] [--frames <limit>]]
 using System;
 using Core;
 using UnityEngine;
@@ -13,23 +14,29 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			bool campaign = false;
+			bool demo = false;
 			string dataFolder = GameStart.DefaultDataFolder;
 			int frameLimit = 30 * 60 * 15;
 
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "campaign") campaign = true;
+				else if (args[i] == "demo") demo = true;
 				else if (args[i] == "--data" && i + 1 < args.Length) dataFolder = args[++i];
 				else if (args[i] == "--frames" && i + 1 < args.Length) frameLimit = int.Parse(args[++i]);
 				else
 				{
-					Console.Error.WriteLine("usage: Host [campaign] [--data <folder>] [--frames <limit>]");
+					Console.Error.WriteLine("usage: Host [campaign] [demo] [--data <folder>] [--frames <limit>]");
 					return 2;
 				}
 			}
 
 			Console.WriteLine("host: data folder " + dataFolder);
 			GameStart start = new GameStart(dataFolder);
+			if (demo)
+			{
+				VersionManager.VersionInfo.buildStage = Stage.DEMO;
+			}
 			start.Launch();
 
 			if (!start.RunUntil(() => GameStart.IsAtBaseView, frameLimit))

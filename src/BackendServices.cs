@@ -784,7 +784,7 @@ public class BackendServices : PersistentSingleton<BackendServices> {
 	/// Each frame does four things in order. First it refreshes lastAvailableTime while connected.
 	/// Then it holds the timer while the web config is still loading or game loading is blocked.
 	/// Then it shows the soft or the forced reconnect popup. Last it retries the connection.
-	/// Nothing here runs after the forced popup has set stopReconnecting.
+	/// Nothing here runs after the forced popup has set stopReconnecting, or with the backend off.
 	/// </summary>
 	protected virtual void Update() {
         // Connected: this keeps DisconnectTime at zero, closes a Reconnecting popup that is still
@@ -800,7 +800,8 @@ public class BackendServices : PersistentSingleton<BackendServices> {
             PauseManager.instance.ResetPauseTime();
         }
 
-        if (stopReconnecting)
+        // With the backend off (a demo build) there is no connection to wait for.
+        if (stopReconnecting || !IsEnabled)
         {
             return;
         }

@@ -41,13 +41,18 @@ public class InitializingState : GameState
         user.AttackSettings2 = null;
         user.AttackSettings3 = null;
         user.AttackSettings4 = null;
-        user.Chests = new List<UserChest>();
+        // Every chest slot, empty.
+        user.Chests = new List<UserChest>(new UserChest[ChestInitData.maxChestCount]);
         user.LastItemBuyTimes = new Dictionary<string, string>();
         user.ChestGoblins = new List<UserGoblinChestWorker>();
         user.Inventory = new UserInventory();
         user.Name = "Player";
         user.UserId = System.Guid.NewGuid().ToString();
         user.Level = 1;
+        user.TutorialFinished = true;
+        user.LastStarChestOpenDate = System.DateTime.UtcNow.ToISOString();
+        // The first guardian, an egg.
+        user.Dragons = new Dictionary<DragonCategory, UserDragon> { { DragonCategory.Red, new UserDragon { codeName = InitDataManager.instance.Dragons[0].entityCodeName, createDate = user.LastStarChestOpenDate } } };
 
         DummyDataManager.GenerateUserCardBook(user);
 
@@ -55,8 +60,10 @@ public class InitializingState : GameState
         // assigned.
         for (int i = 0; i < user.AttackSettings.Length; ++i)
         {
-            user.AttackSettings[i] = UserAttackSettings.FromPlayerAttackSettings(DummyDataManager.LoadAttackerPlayerSettings());
-            user.AttackSettings[i].HeroId = string.Empty;
+            UserAttackSettings attackSettings = UserAttackSettings.FromPlayerAttackSettings(DummyDataManager.LoadAttackerPlayerSettings());
+            attackSettings.HeroId = string.Empty;
+            // The first slot is AttackSettings0, which the array's getter reads.
+            if (i == 0) user.AttackSettings0 = attackSettings; else user.AttackSettings[i] = attackSettings;
         }
 
         user.DefendSettings = UserDefendSettings.FromPlayerDefendSettings(DummyDataManager.LoadDefenderPlayerSettings());
@@ -328,9 +335,9 @@ public class InitializingState : GameState
     {
         var wait = new WaitForSeconds(0.1f);
 
-        // The menu opens only after both friend invites and news have arrived; this has no
-        // timeout.
-        while (!FriendsManager.instance.HasReceivedFriendsInvites || !NewsManager.instance.IsNewsReloaded)
+        // The menu opens only after both friend invites and news have arrived (offline, none
+        // come); this has no timeout.
+        while (BackendServices.instance.IsEnabled && (!FriendsManager.instance.HasReceivedFriendsInvites || !NewsManager.instance.IsNewsReloaded))
         {
             yield return wait;
         }

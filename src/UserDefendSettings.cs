@@ -30,6 +30,7 @@ public class UserDefendSettings
     {
         var userSettings = new UserDefendSettings();
         userSettings.Entities = playerSettings.entities;
+        userSettings.Growables = playerSettings.growables;
         userSettings.UsedDeckId = playerSettings.DefendDeckId;
         if (playerSettings.DefendDeckId == 0)
         {

@@ -131,29 +131,29 @@ namespace Core
 		/// </summary>
 		public static Dictionary<string, UserGameCard> GenerateUserCardBook(User user)
 		{
-			user.HandleCardExpChangeFromDB("HeroLich_lCard", 1, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("HeroShaman_lCard", 1, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("HeroDruid_lCard", 1, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("ElfArcher_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("ForestGolem_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Lizardman_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Satyr_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("GiantSpider_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("UndeadArcher_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("UndeadChampion_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("UndeadMace_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("GoblinSling_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Ogre_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Goblin_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("UndeadTower_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("SniperTower_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Mortar_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("MainBase_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("BaracksGoblins_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("Wall_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("MeteorShower_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("AreaHeal_cCard", 3, "Missing", false, true);
-			user.HandleCardExpChangeFromDB("LightingStorm_cCard", 3, "Missing", false, true);
+			user.HandleCardExpChangeFromDB("HeroLich_lCard", 1, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("HeroShaman_lCard", 1, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("HeroDruid_lCard", 1, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("ElfArcher_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("ForestGolem_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Lizardman_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Satyr_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("GiantSpider_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("UndeadArcher_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("UndeadChampion_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("UndeadMace_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("GoblinSling_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Ogre_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Goblin_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("UndeadTower_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("SniperTower_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Mortar_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("MainBase_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("BaracksGoblins_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("Wall_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("MeteorShower_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("AreaHeal_cCard", 3, "Missing", true, true);
+			user.HandleCardExpChangeFromDB("LightingStorm_cCard", 3, "Missing", true, true);
 
 			return user.Cards;
 		}

@@ -1,0 +1,45 @@
+// J2 offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
+// the local user with DummyDataManager's card book and decks, and the start goes on to the base view with no server.
+using System;
+using Host;
+using Xunit;
+
+namespace Game.Tests.Jobs.Account
+{
+	[Collection("Unity stand-in")]
+	public class OfflineStartTests : IDisposable
+	{
+		readonly BaseViewGame game = new BaseViewGame();
+		readonly Stage stage = VersionManager.VersionInfo.buildStage;
+
+		public OfflineStartTests()
+		{
+			VersionManager.VersionInfo.buildStage = Stage.DEMO;
+		}
+
+		[Fact]
+		public void ADemoStartReachesTheBaseWithTheOfflineUserAndNoServer()
+		{
+			game.ToBase();
+
+			Assert.False(BackendServices.instance.IsEnabled);
+			Assert.Equal("Player", User.LocalUser.Name);
+			Assert.Empty(BaseViewGame.Sent("DeviceAuthentication"));
+			Assert.Contains("HeroShaman", User.LocalUser.Cards.Keys);
+			Assert.All(User.LocalUser.Cards.Values, card => Assert.NotNull(card.InitData));
+			// The attack deck in the first slot, with no hero chosen.
+			Assert.Equal(string.Empty, User.LocalUser.AttackSettings[0].HeroId);
+
+			// With no server there is no connection to lose: no reconnect or network error popup comes.
+			game.Seconds(70);
+			Assert.Null(PopupWindow.instance.CurrentPopupMessage);
+			Assert.True(GameStart.IsAtBaseView);
+		}
+
+		public void Dispose()
+		{
+			VersionManager.VersionInfo.buildStage = stage;
+			game.Dispose();
+		}
+	}
+}
