@@ -49,6 +49,7 @@ public class InitializingState : GameState
         user.Name = "Player";
         user.UserId = System.Guid.NewGuid().ToString();
         user.Level = 1;
+        // Offline there is no tutorial data to play: the player starts at the base.
         user.TutorialFinished = true;
         user.LastStarChestOpenDate = System.DateTime.UtcNow.ToISOString();
         // The first guardian, an egg.
