@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -47,6 +48,11 @@ namespace Host
 
 				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
 				gui.GetComponent<AssetList>().prefabs.Add(CollectionCardTemplate(gui.transform.Find("__prefabs").gameObject));
+				// The album's list of cards belongs to the album.
+				LongList cardList = gui.GetComponent<GUIBuild>().cardList;
+				UnityEngine.Object.DestroyImmediate(cardList.CardsCollectionMenu.gameObject);
+				cardList.CardsCollectionMenu = gui.GetComponentInChildren<GUIBuildCardsCollectionMenu>(true);
+				CardWindow(gui.GetComponent<GUIBuild>().CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase);
 			}
 		}
 
@@ -61,6 +67,37 @@ namespace Host
 			SceneObjects.ChildWith<GUICardBase>(card, "Card");
 			SceneObjects.Wire(card);
 			return card;
+		}
+
+		/// <summary>
+		/// The card info, evolve and compare window: the two cards side by side and their factions, the evolve effect.
+		/// </summary>
+		static void CardWindow(GUIBuildCardInfoEvolveCompareCardPurchase window)
+		{
+			GameObject root = window.gameObject;
+			SceneObjects.ChildWith<GUICardBase>(SceneObjects.Child(root, "OldCard"), "Card");
+			SceneObjects.ChildWith<GUICardBase>(SceneObjects.Child(root, "NewCard"), "Card");
+			SceneObjects.ChildWith<GUIRPS>(root, "RPSLeft");
+			SceneObjects.ChildWith<GUIRPS>(root, "RPSRight");
+			EvolveEffectController effect = SceneObjects.ChildWith<EvolveEffectController>(root, "EvolveEffect");
+			SceneObjects.Add<CardUpgradeAnimationEventHandler>(root);
+			SceneObjects.Wire(root);
+			// The flash runs over the effect's image; the glow of its particles is the sprite of the card's kind.
+			SceneObjects.Add<Image>(effect.effectController.gameObject);
+			effect.GetComponent<SpriteAtlas>().sprites = new[] { BareSprite("cardEvolveVfx"), BareSprite("cardEvolveVfxNoMana") };
+			// Its animator plays the evolve on "start": the card grows (the cover comes), then the flash.
+			root.GetComponent<Animator>().runtimeAnimatorController = Animations(
+				Clip("Evolve", 1.5f, Event("OnEvolveScaleEffectFinished", 0.5f), Event("OnEvolveAnimationEnded", 1.5f)));
+			TriggeredState evolve = SceneObjects.Add<TriggeredState>(root);
+			evolve.trigger = "start";
+			evolve.state = "Evolve";
+		}
+
+		static Sprite BareSprite(string name)
+		{
+			Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			sprite.name = name;
+			return sprite;
 		}
 
 		/// <summary>
@@ -88,6 +125,26 @@ namespace Host
 			ground.center = new Vector3(mapLeftBot.x + mapSize.x / 2f, -0.5f, mapLeftBot.y + mapSize.y / 2f);
 			ground.size = new Vector3(mapSize.x, 1f, mapSize.y);
 			return terrain;
+		}
+	}
+
+	/// <summary>
+	/// The state an animator's controller goes to when its trigger is set (the stand-in's animator runs no state
+	/// machine): the state plays, and its clip's events come as its time passes.
+	/// </summary>
+	public sealed class TriggeredState : MonoBehaviour
+	{
+		public string trigger;
+		public string state;
+
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			if (animator.GetBool(trigger))
+			{
+				animator.ResetTrigger(trigger);
+				animator.Play(state);
+			}
 		}
 	}
 }

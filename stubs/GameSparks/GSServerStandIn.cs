@@ -174,7 +174,7 @@ namespace GameSparks.Core
 				return new JObject { ["scriptData"] = new JObject { ["userData"] = player["userData"].DeepClone() } };
 			}
 
-			JObject answer = StoredAnswer(eventKey, player);
+			JObject answer = StoredAnswer(eventKey, player, attributes);
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
@@ -205,9 +205,9 @@ namespace GameSparks.Core
 		/// <summary>
 		/// The set answer, else the file, else success with empty script data. In it the strings
 		/// "$userId" and "$displayName" stand for the signed-in player's, "$now" for the server's
-		/// clock (UTC, ISO 8601).
+		/// clock (UTC, ISO 8601), "$request.<name>" for the request's string attribute of that name.
 		/// </summary>
-		private static JObject StoredAnswer(string eventKey, JObject player)
+		private static JObject StoredAnswer(string eventKey, JObject player, JObject attributes)
 		{
 			string json;
 			if (!answers.TryGetValue(eventKey, out json))
@@ -222,6 +222,13 @@ namespace GameSparks.Core
 			json = json.Replace(UserIdToken, JsonConvert.ToString((string)player["userId"]))
 				.Replace(DisplayNameToken, JsonConvert.ToString((string)player["displayName"] ?? string.Empty))
 				.Replace(NowToken, JsonConvert.ToString(DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture)));
+			foreach (JProperty attribute in attributes.Properties())
+			{
+				if (attribute.Value.Type == JTokenType.String)
+				{
+					json = json.Replace("\"$request." + attribute.Name + "\"", JsonConvert.ToString((string)attribute.Value));
+				}
+			}
 			JObject answer = GSData.ParseObject(json);
 			JToken error = answer["error"];
 			if (error != null && error.Type != JTokenType.Object)

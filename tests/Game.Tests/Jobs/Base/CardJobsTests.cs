@@ -1,10 +1,12 @@
-// J10 card album ("new card" and "can evolve" badges) and J11 evolve a card, through BackendServices' linked cards
-// and requests and the base's main menu, on a logged-in game; and the experience a card needs to evolve.
+// J10 card album (the cards listed, info, compare, "new card" and "can evolve" badges) and J11 evolve a card, from the
+// base's main menu: the album's cards, the card window's buttons, BackendServices' request and the server's answer,
+// down to the building's model on the base; and the experience and gold a card needs to evolve.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Core;
 using Core.Enums;
 using Core.InitData;
-using GameSparks.Core;
 using Xunit;
 
 namespace Game.Tests.Jobs.Base
@@ -20,12 +22,116 @@ namespace Game.Tests.Jobs.Base
 			session.Dispose();
 		}
 
+		static GUIBuildCardInfoEvolveCompareCardPurchase Window
+		{
+			get { return GUIBuild.instance.CardPreviewAndUpgradeWindows.CardInfoEvolveCompareCardPurchase; }
+		}
+
+		static List<CollectionCard> Listed()
+		{
+			return GUIBuild.instance.cardList.GetComponentsInChildren<CollectionCard>().Where(c => c.linkedCard != null && !c.isEmpty).ToList();
+		}
+
+		static CollectionCard Listed(string cardCodeName)
+		{
+			return Listed().First(c => c.linkedCard.Card.codeName == cardCodeName);
+		}
+
 		/// <summary>
 		/// Cards reach the player as the server's changes of card experience do.
 		/// </summary>
 		void Give(string cardCodeName, int exp)
 		{
 			GlobalResponse.OnUserCardExpChangeLocalHandle(new List<string> { cardCodeName }, new List<int> { exp });
+		}
+
+		/// <summary>
+		/// The window shows once the start's splash is over.
+		/// </summary>
+		void AwaitWindow()
+		{
+			Assert.True(session.Start.RunUntil(() => Window.IsVisible, 30 * 10), "the card window was not shown");
+		}
+
+		/// <summary>
+		/// The album on the defence tab, the card selected and its evolve button pressed.
+		/// </summary>
+		void OpenEvolve(string cardCodeName)
+		{
+			GUIBuild.instance.MainMenu.CardsButtonOnClick();
+			GUIBuild.instance.Cards.OnDefenceTabClick();
+			session.Frames();
+			Listed(cardCodeName).CardOnClick();
+			Listed(cardCodeName).LevelUpOnClick();
+			AwaitWindow();
+		}
+
+		[Fact]
+		public void TheAlbumListsTheCardsAndShowsOneCardsInfoAndTwoCompared()
+		{
+			BaseView.Reach(session);
+			GUIBuild.instance.MainMenu.CardsButtonOnClick();
+			session.Frames();
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.All(Listed(), c => Assert.True(c.linkedCard.IsOwned));
+
+			Listed("Goblin_cCard").CardOnClick();
+			Listed("Goblin_cCard").InfoOnClick();
+			AwaitWindow();
+			Assert.Equal("Goblin", Window.CardName);
+			Window.Hide();
+			Assert.False(Window.IsVisible);
+
+			Listed("Goblin_cCard").CardOnClick();
+			Listed("Goblin_cCard").CompareOnClick();
+			session.Frames();
+			Assert.True(GUIBuild.instance.Cards.IsComparingCards);
+			Listed("UndeadArcher_cCard").CardOnClick();
+			AwaitWindow();
+			Assert.Equal("Goblin", Window.CardName);
+			Assert.Equal("Undead Archer", Window.NewCardName);
+		}
+
+		[Fact]
+		public void ACardWithTheExperienceAndTheGoldEvolvesAndItsBuildingsTakeTheNextForm()
+		{
+			BaseView.Reach(session);
+			Give("UndeadTower_cCard", 20);
+			OpenEvolve("UndeadTower_cCard");
+			Assert.True(Window.IsEvolveButtonEnabled);
+
+			Window.OnUpgradeClick();
+			Assert.True(session.Start.RunUntil(() => User.LocalUser.Cards["UndeadTower"].CodeName == "UndeadTower_nCard", 30), "not evolved");
+			Assert.Equal("UndeadTower_cCard", session.Sent("EvolveUserGameCard").Attributes.GetString("cardCodeName"));
+			Assert.Equal(Rarity.Normal, BackendServices.instance.LinkedCards["UndeadTower"].Card.rarity);
+			Assert.Equal("UndeadTower_n", BuildManager.instance.BuildViewList.Single(v => v.Entity.PackageName == "UndeadTower").Entity.CodeName);
+
+			// The effect plays out, then the window closes.
+			Assert.True(Window.IsEvolving);
+			Assert.True(session.Start.RunUntil(() => !Window.IsEvolving, 30 * 5), "the evolve effect did not end");
+			Window.Hide();
+			Assert.False(Window.IsVisible);
+		}
+
+		[Fact]
+		public void ACardShortOfExperienceOrGoldIsNotEvolved()
+		{
+			BaseView.Reach(session);
+			Give("UndeadTower_cCard", 19);
+			OpenEvolve("UndeadTower_cCard");
+			Assert.False(Window.IsEvolveButtonEnabled);
+			Window.Hide();
+
+			// With the experience but 30 gold of the 100 it costs, the player is offered the 70 missing for 7 gems.
+			Give("UndeadTower_cCard", 20);
+			User.LocalUser.Gold = 30;
+			OpenEvolve("UndeadTower_cCard");
+			Assert.True(Window.IsEvolveButtonEnabled);
+			Window.OnUpgradeClick();
+			session.Frames();
+			Assert.StartsWith("7<", GUIBuild.instance.paymentPopups.missingGoldWindow.PriceText);
+			Assert.Null(session.Sent("EvolveUserGameCard"));
+			Assert.Equal("UndeadTower_cCard", User.LocalUser.Cards["UndeadTower"].CodeName);
 		}
 
 		[Fact]
@@ -70,23 +176,6 @@ namespace Game.Tests.Jobs.Base
 			BackendServices.instance.UpdateLinkedCardsCollection();
 			Assert.False(BackendServices.instance.LinkedCards["Orc"].CanUpgrade());
 			Assert.False(BackendServices.instance.LinkedCards["Ogre"].CanUpgrade());
-		}
-
-		[Fact]
-		public void EvolveSendsTheCardAndAppliesTheServersAnswer()
-		{
-			Give("Goblin_cCard", 25);
-			Assert.True(BackendServices.instance.LinkedCards["Goblin"].CanUpgrade());
-
-			GSServerStandIn.SetAnswer("EvolveUserGameCard", "{\"scriptData\": {\"UserGold\": 150, \"UserCardRarityChange\": [{\"oldCardCodeName\": \"Goblin_cCard\", \"newRarity\": 1}]}}");
-			bool done = false;
-			BackendServices.instance.EvolveUserGameCard("Goblin_cCard", () => done = true);
-			session.Frames();
-
-			Assert.True(done);
-			Assert.Equal("Goblin_cCard", session.Sent("EvolveUserGameCard").Attributes.GetString("cardCodeName"));
-			Assert.Equal(150, User.LocalUser.Gold);
-			Assert.Equal("Goblin_nCard", User.LocalUser.Cards["Goblin"].CodeName);
 		}
 	}
 }
