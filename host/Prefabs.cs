@@ -104,7 +104,27 @@ namespace Host
 				// The model's extent: a building's view sizes the collider a tap hits by it.
 				SceneObjects.Add<MeshFilter>(skin.rendererSettings.mainRenderer.gameObject).sharedMesh = ModelBox();
 			}
+			// The guardian and its toys are taken by a tap on their bodies.
+			if (main is DragonSkin)
+			{
+				Body(template, Scenes.DragonLayer, 3f);
+			}
+			GuardianInteractionEntityView toy = main as GuardianInteractionEntityView;
+			if (toy != null)
+			{
+				UnityEngine.Object.DestroyImmediate(toy.colliderRef.gameObject);
+				toy.colliderRef = Body(template, Scenes.InteractiveEntityLayer, 1f);
+			}
 			return template;
+		}
+
+		static BoxCollider Body(GameObject template, string layer, float size)
+		{
+			BoxCollider body = SceneObjects.ChildWith<BoxCollider>(template, "Body");
+			body.gameObject.layer = LayerMask.NameToLayer(layer);
+			body.center = new Vector3(0f, size / 2f, 0f);
+			body.size = Vector3.one * size;
+			return body;
 		}
 
 		/// <summary>

@@ -12,8 +12,8 @@ namespace Host
 	{
 		const string TerrainLayer = "Terrain";
 		const string BuildViewLayer = "BuildView";
-		const string InteractiveEntityLayer = "InteractiveEntity";
-		const string DragonLayer = "Dragon";
+		internal const string InteractiveEntityLayer = "InteractiveEntity";
+		internal const string DragonLayer = "Dragon";
 
 		const float CameraTilt = 45f;
 		const float CameraDistance = 30f;
@@ -25,7 +25,8 @@ namespace Host
 				roots.Insert(0, EventSystemRoot());
 				DragonManager dragons = roots.Find(root => root.GetComponent<DragonManager>() != null).GetComponent<DragonManager>();
 				dragons.interactiveEntityLayer = LayerMask.GetMask(InteractiveEntityLayer);
-				dragons.eggCastLayer = LayerMask.GetMask(DragonLayer);
+				// The egg is tapped also while a hint spotlights it on the tutorial's layer.
+				dragons.eggCastLayer = LayerMask.GetMask(DragonLayer, "TutorialLayer");
 			}
 			else if (scene == "MapDefend")
 			{
@@ -53,6 +54,7 @@ namespace Host
 				UnityEngine.Object.DestroyImmediate(cardList.CardsCollectionMenu.gameObject);
 				cardList.CardsCollectionMenu = gui.GetComponentInChildren<GUIBuildCardsCollectionMenu>(true);
 				CardWindow(gui.GetComponent<GUIBuild>().CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase);
+				Dragon3D(gui);
 			}
 		}
 
@@ -98,6 +100,24 @@ namespace Host
 			Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 			sprite.name = name;
 			return sprite;
+		}
+
+		/// <summary>
+		/// The guardian's marks over the base, which follow the guardian on the base's back canvas: the cloud of what it
+		/// wants, its hearts and gems, the clock of its next meal, its effects.
+		/// </summary>
+		static void Dragon3D(GameObject gui)
+		{
+			GUIBuildDragon3D dragon = SceneObjects.ChildWith<GUIBuildDragon3D>(gui, "GUIBuildDragon3D");
+			SceneObjects.Wire(dragon.gameObject);
+			foreach (GameObject mark in new[] { dragon.cloud, dragon.hearths, dragon.gems })
+			{
+				SceneObjects.Add<Animator>(mark);
+				SceneObjects.Add<FollowTransformOnCanvas>(mark);
+			}
+			SceneObjects.Child(dragon.gems, "Gem");
+			SceneObjects.Add<FollowTransformOnCanvas>(dragon.clockCloud);
+			SceneObjects.Add<FollowTransformOnCanvas>(dragon.vfxParent);
 		}
 
 		/// <summary>

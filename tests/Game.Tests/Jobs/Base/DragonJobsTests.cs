@@ -1,6 +1,9 @@
-// J14 dragon (guardian) care, through DragonManager as the dragon's windows call it, on a logged-in game.
+// J14 dragon (guardian) care at the player's base: taps on the guardian go through the pointer, DragonManager and the
+// guardian's marks over the base (GUIBuildDragon3D) to BackendServices' requests; renaming through DragonManager as
+// the dragon's windows call it.
 using System;
-using GameSparks.Core;
+using Core.Enums;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Base
@@ -12,8 +15,26 @@ namespace Game.Tests.Jobs.Base
 
 		public void Dispose()
 		{
+			StandIn.MouseButton = false;
 			session.Frames();
 			session.Dispose();
+		}
+
+		[Fact]
+		public void TheReadyEggIsFedByATapAsTheHatchHintShows()
+		{
+			BaseView.Reach(session);
+			Assert.True(session.Start.RunUntil(() => FTUEEventsManager.instance.GetEventStage(FTUEEventType.GuardianHatch) == FTUEEventStageType.Started, 30 * 10), "no hatch hint");
+			session.Wait(3f);
+			Assert.Null(session.Sent("FeedDragon"));
+
+			BaseView.Tap(session.Start, BaseView.GuardianTop);
+			session.Frames();
+			Assert.NotNull(session.Sent("FeedDragon"));
+			Assert.Equal(FTUEEventStageType.MilestoneAchieved, FTUEEventsManager.instance.GetEventStage(FTUEEventType.GuardianHatch));
+			// The hearts come up over the guardian.
+			session.Wait(2f);
+			Assert.True(GUIBuildDragon3D.instance.hearths.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Show"));
 		}
 
 		[Fact]

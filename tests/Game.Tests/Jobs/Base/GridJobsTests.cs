@@ -17,7 +17,7 @@ namespace Game.Tests.Jobs.Base
 
 		public GridJobsTests()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 		}
 
 		public void Dispose()
@@ -39,17 +39,12 @@ namespace Game.Tests.Jobs.Base
 
 		static Vector3 Screen(Vector3 world)
 		{
-			return CameraController.instance.Cam.WorldToScreenPoint(world);
+			return BaseView.Screen(world);
 		}
 
-		/// <summary>
-		/// The finger on the screen for a frame.
-		/// </summary>
 		void Finger(Vector3 screen, bool down)
 		{
-			StandIn.MousePosition = screen;
-			StandIn.MouseButton = down;
-			session.Frames(1);
+			BaseView.Finger(session.Start, screen, down);
 		}
 
 		/// <summary>
@@ -63,8 +58,7 @@ namespace Game.Tests.Jobs.Base
 
 		void Tap(EntityBuildView view)
 		{
-			Finger(Screen(Top(view)), true);
-			Finger(Screen(Top(view)), false);
+			BaseView.Tap(session.Start, Top(view));
 		}
 
 		/// <summary>
@@ -151,7 +145,9 @@ namespace Game.Tests.Jobs.Base
 			session.Frames();
 			CollectionCard card = GUIBuild.instance.cardList.GetComponentsInChildren<CollectionCard>().First(c => c.linkedCard != null && c.linkedCard.Card.codeName == "SniperTower_cCard");
 			card.PlaceOnClick();
-			session.Frames();
+			// The menus go away and the building stands where the camera looks.
+			session.Wait(1.5f);
+			Assert.False(GUIBuild.instance.IsAnyMenuVisible);
 			EntityBuildView tower = BuildManager.instance.CurrentEditedBuildView;
 			Assert.Equal("SniperTower_c", tower.Entity.CodeName);
 			Assert.True(tower.IsEditing);
