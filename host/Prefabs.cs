@@ -98,6 +98,10 @@ namespace Host
 				skin.animSettings.attackViews = AttackViews(name, template);
 			}
 			SceneObjects.Wire(template);
+			if (main is UserChestSkin)
+			{
+				Scenes.ChestSkin((UserChestSkin)main);
+			}
 			return template;
 		}
 

@@ -8,8 +8,8 @@ using UnityEngine;
 /// The cards that come out of an opened chest, laid out on an ellipse under the chest: the
 /// selected card sits in front (angle 0, full size) and the others around the ellipse, smaller
 /// toward the back. Gold, gems and experience come first, then the cards from the lowest rarity
-/// up. A card sent to the deck leaves the set at once (the next one becomes selected); the set
-/// raises onAnyCardToDeckStart and onAnyCardToDeckDone with the card's name.
+/// up. A card sent to the deck leaves the set at once (the next one becomes selected), right after the set
+/// raises onAnyCardToDeckStart with the card's name; onAnyCardToDeckDone follows when it has reached the deck.
 /// </summary>
 public class CardSet : MonoBehaviour
 {
@@ -242,6 +242,11 @@ public class CardSet : MonoBehaviour
 
 	private void OnCardToDeckStart(CardSlot slot)
 	{
+		// Raised while the card is still the selected one, so listeners see the card that goes.
+		if (onAnyCardToDeckStart != null)
+		{
+			onAnyCardToDeckStart(slot.CardName);
+		}
 		if (slots.Remove(slot))
 		{
 			leaving.Add(slot);
@@ -250,10 +255,6 @@ public class CardSet : MonoBehaviour
 			{
 				slots[i].MoveTo(i * step);
 			}
-		}
-		if (onAnyCardToDeckStart != null)
-		{
-			onAnyCardToDeckStart(slot.CardName);
 		}
 	}
 

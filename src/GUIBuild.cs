@@ -571,6 +571,9 @@ public class GUIBuild : Singleton<GUIBuild>
         SingletonObservableBehaviour<PlayerHUD>.instance.AreButtonsEnabled = true;
         SingletonObservableBehaviour<PlayerHUD>.instance.HandleEveryRGROfRequestType(Core.Enums.RequestType.EndBattle);
 
+        // The star chest is offered at the base once enough stars are collected.
+        StarChestWindow.InitAndTryOpenStarChest();
+
         LoadingScreen.onAnyLoadingScreenHide += OnAnyLoadingScreenHide;
     }
 

@@ -19,13 +19,14 @@ namespace Game.Tests.Jobs
 
 		public GameStart Start { get; private set; }
 
-		public JobSession()
+		/// <param name="user">Changes the player's document as the server keeps it (its JSON text).</param>
+		public JobSession(Func<string, string> user = null)
 		{
 			StandIn.Quiet = true;
 			Start = new GameStart(folder);
-			string user = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
+			string document = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
 				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
-			GSServerStandIn.SetAnswer("GetUser", user);
+			GSServerStandIn.SetAnswer("GetUser", user != null ? user(document) : document);
 			Start.Launch();
 			Assert.True(Start.RunUntil(() => GameStart.IsAtBaseView, StartFrames), "base view not reached, state " + GameStart.CurrentState);
 		}

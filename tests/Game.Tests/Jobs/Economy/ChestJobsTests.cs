@@ -1,10 +1,10 @@
-// J21 chests: a chest the server gives, unlocked by the goblin worker, finished and opened through UserChestView at
-// the player's base; and the rules of unlock time and of the gems that open a chest early.
+// J21 chests at the player's base, as the host's scenes hold it: a chest the server gives lands in its slot, the chest
+// window's buttons set the goblin to unlock it or open it early for gems, an unlocked chest opens into the chest hall,
+// whose cards go to the deck on taps until the summary shows; the star chest and the free chest.
 using System;
 using System.Collections.Generic;
 using Core.Enums;
 using GameSparks.Core;
-using Game.Tests.Jobs.Base;
 using UnityEngine;
 using Xunit;
 
@@ -13,12 +13,7 @@ namespace Game.Tests.Jobs.Economy
 	[Collection("Unity stand-in")]
 	public class ChestJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
-
-		public ChestJobsTests()
-		{
-			BaseView.Reach(session);
-		}
+		JobSession session;
 
 		public void Dispose()
 		{
@@ -26,90 +21,174 @@ namespace Game.Tests.Jobs.Economy
 			session.Dispose();
 		}
 
-		/// <summary>
-		/// The chest's view on its slot, as the chest base view sets it up (the host's base has no chest base view).
-		/// </summary>
-		static UserChestView ViewOf(int slot)
+		static UserChestBaseView Base
 		{
-			UserChestSlot chestSlot = new GameObject("ChestSlot" + slot).AddComponent<UserChestSlot>();
-			UserChestView view = new GameObject("Chest" + slot).AddComponent<UserChestView>();
-			view.Init(null, User.LocalUser.Chests[slot], chestSlot, slot, true);
-			return view;
+			get { return UserChestGameplayManager.instance.CurrentBaseView; }
+		}
+
+		static GUIBuildChestOpenWindow Window
+		{
+			get { return GUIBuild.instance.ChestOpenWindow; }
 		}
 
 		/// <summary>
-		/// A chest lands in a slot as the server's answer gives it, its unlocking started that many seconds ago.
+		/// The server gives a chest into a slot (as the answer to a request carries it); the base shows it there.
 		/// </summary>
-		void GiveChest(int slot, double startedSecondsAgo)
+		UserChestView GiveChest(int slot, float openTime)
 		{
-			string started = startedSecondsAgo < 0 ? "" : TimeManager.CurrentUTCTime.AddSeconds(-startedSecondsAgo).ToISOString();
 			GSServerStandIn.SetAnswer("CheckIfShouldGetFreeChest", "{\"scriptData\": {\"UserAddChest\": {\"chests\": [{\"chestCodeName\": \"WoodenChest\", "
-				+ "\"openTime\": 3600, \"gold\": 30, \"createDate\": \"$now\", \"startUnlockDate\": \"" + started + "\"}], \"chestsIds\": [" + slot + "]}}}");
+				+ "\"openTime\": " + openTime + ", \"gold\": 30, \"createDate\": \"$now\"}], \"chestsIds\": [" + slot + "]}}}");
 			BackendServices.instance.CheckIfShouldGetFreeChest(() => { });
+			UserChestView chest = null;
+			Assert.True(session.Start.RunUntil(() => (chest = Base.Chests.Find(c => c.SlotIndex == slot)) != null && chest.Skin != null, 60), "no chest in slot " + slot);
+			return chest;
+		}
+
+		/// <summary>
+		/// A tap on the chest opens the chest window on it.
+		/// </summary>
+		void Tap(UserChestView chest)
+		{
+			Window.ShowChest(chest);
 			session.Frames();
+			Assert.True(Window.IsVisible);
+		}
+
+		/// <summary>
+		/// The chest hall shows the opened chest: each tap sends its next card to the deck, then the summary shows,
+		/// and a tap on it closes the hall.
+		/// </summary>
+		void TapThroughTheChestHall()
+		{
+			ChestGroup hall = ChestAndHeroHall.instance.chestGroup;
+			GUICommonChestOpeningSummary summary = GUICommon.instance.chestOpeningSummary;
+			Assert.True(session.Start.RunUntil(() => hall.IsVisible && hall.Initialized, 60), "the chest hall is not shown");
+			Assert.True(session.Start.RunUntil(() =>
+			{
+				hall.OnScreenClicked();
+				return summary.IsVisible;
+			}, 600), "no summary");
+			Assert.True(session.Start.RunUntil(() =>
+			{
+				summary.OnScreenClicked();
+				return !summary.IsVisible;
+			}, 300), "the summary stays");
+			Assert.False(hall.IsVisible);
 		}
 
 		[Fact]
-		public void TheWorkerUnlocksTheChestWhichThenOpens()
+		public void TheGoblinUnlocksAChestWhichFinishesAndOpensToItsSummary()
 		{
-			User.LocalUser.TutorialStage = TutorialStageType.Finish;
-			GiveChest(1, -1);
-			UserChestView chest = ViewOf(1);
-			UserChestWorkerView worker = new GameObject("Worker").AddComponent<UserChestWorkerView>();
-			worker.Init(User.LocalUser.ChestGoblins[0]);
+			session = new JobSession();
+			UserChestView chest = GiveChest(1, 1f);
+			UserChestWorkerView goblin = Base.Workers[0];
 
-			chest.TryUnlockWith(worker);
+			Tap(chest);
+			Assert.True(Window.IsOpenButtonAvailable);
+			Window.OpenOnClick();
 			session.Frames();
 			Assert.Equal(1, session.Sent("StartChestUnlocking").Attributes.GetInt("chestId"));
-			Assert.Same(worker, chest.CurrentWorker);
-			Assert.False(chest.BackendLock);
+			Assert.True(goblin.IsWorking);
+			Assert.Same(goblin, chest.CurrentWorker);
+			Assert.Equal(1, User.LocalUser.ChestGoblins[0].workingAtChest);
 
-			chest.TryFinishUnlock();
-			session.Frames();
+			// Once its open time has passed the base finishes the unlock on its own.
+			Assert.True(session.Start.RunUntil(() => chest.IsUnlocked, 30 * 60 * 30), "not unlocked");
 			Assert.Equal(1, session.Sent("FinishChestUnlocking").Attributes.GetInt("chestId"));
-			Assert.True(chest.IsUnlocked);
-			Assert.Null(chest.CurrentWorker);
+			Assert.False(goblin.IsWorking);
+			Assert.Equal(-1, User.LocalUser.ChestGoblins[0].workingAtChest);
 
-			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserGold\": 230, \"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [6]}}}");
+			// A tap on an unlocked chest opens it.
 			chest.TryOpen(false);
-			session.Frames();
-			GSData open = session.Sent("OpenChest").Attributes;
-			Assert.Equal(1, open.GetInt("chestId"));
-			Assert.False(open.GetBoolean("forceOpenByGems").Value);
-			Assert.True(chest.IsOpened);
+			TapThroughTheChestHall();
+			Assert.False(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
 			Assert.Equal(230, User.LocalUser.Gold);
-			Assert.Equal(6, User.LocalUser.Cards["Goblin"].Experience);
+			Assert.Null(User.LocalUser.Chests[1]);
+			Assert.True(session.Start.RunUntil(() => !Base.Chests.Contains(chest), 60), "the opened chest stays on its slot");
 		}
 
 		[Fact]
-		public void UnlockTimeAndTheGemsToOpenEarlyFollowTheTimeLeft()
+		public void AnUnlockingChestOpensAtOnceForItsGemsAndNotForWantOfThem()
 		{
+			session = new JobSession();
+			UserChestView chest = GiveChest(1, 3600f);
+			Tap(chest);
+			Window.OpenOnClick();
+			session.Frames();
+
+			// The window on an unlocking chest offers the speed-up: about 36 gems for an hour at 0.01 gem a second.
+			Tap(chest);
+			Assert.True(Window.IsSpeedUpButtonAvailable);
+			Assert.False(Window.IsOpenButtonAvailable);
+			Assert.StartsWith("36<", Window.SpeedUpCostText);
 			List<RequestAndGlobalResponse> records = new List<RequestAndGlobalResponse>();
 			RequestsAndGlobalResponsesManager.instance.onNewRGR += r => records.Add(r);
-			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [2]}}}");
-
-			// In the early tutorial a chest takes 1800 s: started 1000 s ago, 800 s are left, at 0.01 gem a second 8 gems.
-			User.LocalUser.TutorialStage = TutorialStageType.BaseChestRewards;
-			GiveChest(1, 1000);
-			UserChestView chest = ViewOf(1);
-			Assert.Equal(1800f, chest.UserChest.openTime);
-			Assert.False(chest.CanBeUnlocked());
-			chest.TryOpen(true);
+			Window.SpeedUpOnClick();
 			session.Frames();
 			Assert.True(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
-			Assert.Equal(-8, records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff);
+			Assert.True(chest.IsOpened);
+			Assert.False(Base.Workers[0].IsWorking);
+			Assert.Equal(-36, records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff);
+			TapThroughTheChestHall();
 
-			// Past its open time it may be unlocked.
-			GiveChest(2, 1801);
-			Assert.True(ViewOf(2).CanBeUnlocked());
-
-			// At the speed-up lesson opening early is free.
-			records.Clear();
-			User.LocalUser.TutorialStage = TutorialStageType.BaseChestSpeedUp;
-			GiveChest(3, 10);
-			ViewOf(3).TryOpen(true);
+			// With too few gems the missing resources window shows and nothing is sent.
+			UserChestView second = GiveChest(2, 3600f);
+			Tap(second);
+			Window.OpenOnClick();
 			session.Frames();
-			Assert.Equal(0, records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff);
+			Tap(second);
+			User.LocalUser.Gems = 10;
+			GSServerStandIn.Requests.Clear();
+			Window.SpeedUpOnClick();
+			session.Frames();
+			Assert.Equal("NOT ENOUGH GEMS!", GUIBuild.instance.paymentPopups.missingResourcesWindow.TitleText);
+			Assert.Null(session.Sent("OpenChest"));
+			Assert.False(second.IsOpened);
+		}
+
+		[Fact]
+		public void TheStarChestIsOfferedWithTenStarsAndOpens()
+		{
+			session = new JobSession(user => user.Replace("\"StarsForChest\": 0", "\"StarsForChest\": 10")
+				.Replace("\"LastStarChestOpenDate\": \"$now\"", "\"LastStarChestOpenDate\": \"2000-01-01T00:00:00.000Z\""));
+			GUIBuildStarChestWindow window = GUIBuild.instance.StarChestWindow;
+			GameObject panel = window.transform.Find("panel").gameObject;
+			Assert.True(panel.activeSelf);
+
+			window.OpenNowOnClick();
+			Assert.True(session.Start.RunUntil(() => !panel.activeSelf, 30 * 10), "the star chest panel stays");
+			Assert.NotNull(session.Sent("OpenStarChest"));
+			Assert.Equal(260, User.LocalUser.Gold);
+			TapThroughTheChestHall();
+		}
+
+		[Fact]
+		public void TheStarChestIsNotOfferedWithFewerStarsOrWithinADayOfTheLast()
+		{
+			session = new JobSession(user => user.Replace("\"StarsForChest\": 0", "\"StarsForChest\": 9")
+				.Replace("\"LastStarChestOpenDate\": \"$now\"", "\"LastStarChestOpenDate\": \"2000-01-01T00:00:00.000Z\""));
+			Assert.False(GUIBuild.instance.StarChestWindow.transform.Find("panel").gameObject.activeSelf);
+			session.Dispose();
+
+			session = new JobSession(user => user.Replace("\"StarsForChest\": 0", "\"StarsForChest\": 10"));
+			Assert.False(GUIBuild.instance.StarChestWindow.transform.Find("panel").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void AFreeChestComesIntoTheFirstSlotOnceItsTimeHasPassedAndOpens()
+		{
+			session = new JobSession(user => user.Replace("\"LastFreeChestOpenDate\": \"$now\"", "\"LastFreeChestOpenDate\": \"2000-01-01T00:00:00.000Z\""));
+
+			// The base asks the server a minute into the game.
+			Assert.True(session.Start.RunUntil(() => session.Sent("CheckIfShouldGetFreeChest") != null, 30 * 70), "not asked");
+			UserChestView chest = null;
+			Assert.True(session.Start.RunUntil(() => (chest = Base.Chests.Find(c => c.SlotIndex == 0)) != null && chest.IsUnlocked, 60), "no free chest");
+			Assert.True(chest.UserChestSlot.freeChestSlot);
+			Assert.Single(Base.Chests);
+
+			chest.TryOpen(false);
+			TapThroughTheChestHall();
+			Assert.Null(User.LocalUser.Chests[0]);
 		}
 	}
 }

@@ -1,0 +1,139 @@
+// The economy's scene parts (chests, shop, rewards): what the code reads in the common GUI, the map scenes and the
+// chest hall for them, bare.
+using System;
+using System.Collections.Generic;
+using Core.Enums;
+using Assets.Scripts.Utilities.Tutorial2;
+using Core.InitData;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static partial void EconomyParts(string scene, List<GameObject> roots)
+		{
+			if (scene == MainScene.Name)
+			{
+				// The font materials of the rarities, one a rarity.
+				GUIManager gui = roots.Find(r => r.GetComponent<GUIManager>() != null).GetComponent<GUIManager>();
+				gui.rarityMaterials = RarityMaterials();
+			}
+			else if (scene == GUICommonScene)
+			{
+				ChestSlotLabels(roots[0].GetComponent<GUICommon>().chestSlotManager);
+				GUICommon common = roots[0].GetComponent<GUICommon>();
+				// The chest opening's summary lists the chest's cards.
+				// Its cards show themselves one by one.
+				SceneObjects.Add<Animator>(ListTemplate(common.chestOpeningSummary.bonusCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase)));
+				ListTemplate(common.chestOpeningSummary.guarantedCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase));
+				// The flash over an evolving card in the chest's card info runs on its image.
+				foreach (EvolveFlashEffectController flash in roots[0].GetComponentsInChildren<EvolveFlashEffectController>(true))
+				{
+					SceneObjects.Add<UnityEngine.UI.Image>(flash.gameObject);
+				}
+			}
+			else if (scene == "MapDefend" || scene == "MapAttack")
+			{
+				// The first chest slot of a base is the one the free chest lands in.
+				UserChestBaseView chestBase = roots.Find(r => r.GetComponent<UserChestBaseView>() != null).GetComponent<UserChestBaseView>();
+				chestBase.ChestSlots[0].freeChestSlot = true;
+				GUIBuild gui = roots.Find(r => r.GetComponent<GUIBuild>() != null)?.GetComponent<GUIBuild>();
+				if (gui != null)
+				{
+					// The chest open window's picture of a chest, one a rarity.
+					gui.chestImage = new Sprite[Enum.GetValues(typeof(Rarity)).Length];
+					// The economy's windows over the base, shown once nothing covers it.
+					GUIBuildPaymentPopups payment = gui.paymentPopups;
+					foreach (GUIBasePopupWindow window in new GUIBasePopupWindow[] { gui.ChestOpenWindow, gui.StarChestWindow, gui.levelUpWindow, gui.arenaChangedWindow,
+						payment.specialOfferWindow, payment.shopConfirmationWindow, payment.shopChestConfirmationWindow, payment.missingResourcesWindow, payment.missingGoldWindow })
+					{
+						SceneObjects.Set(window, "popupTargetView", PopupTargetView.GUIBuild);
+					}
+					// The star chest's offer shows only when there is one.
+					gui.StarChestWindow.transform.Find("panel").gameObject.SetActive(false);
+				}
+			}
+			else if (scene == ChestAndHeroHallScene)
+			{
+				// A card that comes out of an opened chest: a holder whose child is the card's slot.
+				ChestGroup chests = roots[0].GetComponent<ChestAndHeroHall>().chestGroup;
+				// The slot is drawn with its card's picture and goes to the deck in half a second, at whose end it is done.
+				CardSlot slot = SceneObjects.ChildWith<CardSlot>(chests.cardSet.cardSlotPrefab, "CardSlot");
+				SceneObjects.Add<MeshRenderer>(slot.gameObject);
+				SceneObjects.Add<Animator>(slot.gameObject).runtimeAnimatorController = Animations(Clip("ToDeck", 0.5f, Event("ToDeckDone", 0.5f)));
+				SceneObjects.Wire(chests.cardSet.cardSlotPrefab);
+				// The chest's effects, deeper than the hall's wiring reaches.
+				SceneObjects.Wire(chests.chest.gameObject);
+			}
+		}
+
+		/// <summary>
+		/// A chest's skin (Prefabs): the pointer over it bobs at the speed its state sets, in a tinted material; on the
+		/// base it stands, and showing a reward it opens in a second, a card coming out of it.
+		/// </summary>
+		internal static void ChestSkin(UserChestSkin skin)
+		{
+			SceneObjects.Add<OscilateMoveOverTime>(skin.clickMePointer);
+			SceneObjects.Add<MeshRenderer>(skin.clickMePointer);
+			skin.animationSettings.chestOnBaseController = Animations(Clip("Idle", 1f));
+			skin.animationSettings.chestWithRewardController = Animations(Clip("Idle", 1f), Clip("Close", 0.5f, Event("OnCardOutOfScreenStart", 0f), Event("OnCardOutOfScreenEnd", 0.5f)),
+				Clip("Open", 1f, Event("OnCardOutOfChestStart", 0f), Event("OnCardHalfRotation", 0.5f), Event("OnCardOutOfChestEnd", 1f)));
+		}
+
+		/// <summary>
+		/// A list's panel template: a prefab with the element's script in the scene's AssetList, named after the script,
+		/// which the list's helper names, with a child for each script the element looks up in its children.
+		/// </summary>
+		static GameObject ListTemplate(UIPro.ProListHelper helper, SceneName scene, AssetList assets, Type element, params Type[] children)
+		{
+			helper.scene = scene;
+			helper.prefabName = element.Name;
+			GameObject present = assets.prefabs.Find(prefab => prefab.name == element.Name);
+			if (present != null)
+			{
+				return present;
+			}
+			GameObject holder = assets.transform.Find("__prefabs")?.gameObject;
+			if (holder == null)
+			{
+				holder = SceneObjects.Child(assets.gameObject, "__prefabs");
+				holder.SetActive(false);
+			}
+			GameObject template = SceneObjects.Child(holder, element.Name);
+			SceneObjects.Add(template, element);
+			foreach (Type child in children)
+			{
+				SceneObjects.Add(SceneObjects.Child(template, child.Name), child);
+			}
+			SceneObjects.Wire(template);
+			assets.prefabs.Add(template);
+			return template;
+		}
+
+		static Material[] RarityMaterials()
+		{
+			Material[] materials = new Material[Enum.GetValues(typeof(Rarity)).Length];
+			for (int i = 0; i < materials.Length; i++)
+			{
+				materials[i] = new Material(Shader.Find("Standard"));
+			}
+			return materials;
+		}
+
+		/// <summary>
+		/// The labels over the chest slots: one group a slot.
+		/// </summary>
+		static void ChestSlotLabels(GUIChestSlotManager manager)
+		{
+			GUIBuildChestSlotSimpleGroup[] groups = new GUIBuildChestSlotSimpleGroup[ChestInitData.maxChestCount];
+			groups[0] = manager.simpleGroups[0];
+			for (int i = 1; i < groups.Length; i++)
+			{
+				groups[i] = SceneObjects.ChildWith<GUIBuildChestSlotSimpleGroup>(manager.gameObject, "ChestSlotGroup" + (i + 1));
+				SceneObjects.Wire(groups[i].gameObject);
+			}
+			manager.simpleGroups = groups;
+		}
+	}
+}
