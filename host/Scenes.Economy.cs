@@ -52,6 +52,7 @@ namespace Host
 					}
 					// The star chest's offer shows only when there is one.
 					gui.StarChestWindow.transform.Find("panel").gameObject.SetActive(false);
+					Shop(gui);
 				}
 			}
 			else if (scene == ChestAndHeroHallScene)
@@ -65,7 +66,60 @@ namespace Host
 				SceneObjects.Wire(chests.cardSet.cardSlotPrefab);
 				// The chest's effects, deeper than the hall's wiring reaches.
 				SceneObjects.Wire(chests.chest.gameObject);
+				// The count of cards left shows on the chest.
+				foreach (ChestUI3DNumberCollection numbers in chests.GetComponentsInChildren<ChestUI3DNumberCollection>(true))
+				{
+					SceneObjects.ChildWith<TMPro.TextMeshPro>(numbers.textNumberContainer.gameObject, "Number");
+				}
 			}
+		}
+
+		static readonly Dictionary<ShopCategoryType, Type> shopCategories = new Dictionary<ShopCategoryType, Type>
+		{
+			{ ShopCategoryType.Chests, typeof(ShopChestsCategoryViewModel) },
+			{ ShopCategoryType.Heroes, typeof(ShopHeroesCategoryViewModel) },
+			{ ShopCategoryType.Resources, typeof(ShopResourcesCategoryViewModel) },
+			{ ShopCategoryType.Cards, typeof(ShopCardsCategoryViewModel) },
+			{ ShopCategoryType.Other, typeof(ShopOtherCategoryViewModel) },
+		};
+
+		/// <summary>
+		/// The shop: its category tabs (each a submenu of the categories' controller, which starts on the chests, with
+		/// its tab button), the shop item prefabs its lists are made of, and the merchant, who stands in the
+		/// shopkeeper's place with his animations and is drawn by his camera into a texture.
+		/// </summary>
+		static void Shop(GUIBuild gui)
+		{
+			GUIBuildShopMenu shop = gui.MainMenuController.GetComponentInChildren<GUIBuildShopMenu>(true);
+			GUIBuildShopCategories categories = shop.shopCategoriesContainer;
+			UnityEngine.Object.DestroyImmediate(categories.StartMenu.gameObject);
+			List<StatesHelperProButton> tabs = new List<StatesHelperProButton>();
+			foreach (KeyValuePair<ShopCategoryType, Type> category in shopCategories)
+			{
+				ShopCategoryViewModel model = (ShopCategoryViewModel)SceneObjects.Add(SceneObjects.Child(categories.gameObject, category.Value.Name), category.Value);
+				model.categoryType = category.Key;
+				SceneObjects.Wire(model.gameObject);
+				if (category.Key == ShopCategoryType.Chests)
+				{
+					categories.StartMenu = model;
+				}
+				tabs.Add(SceneObjects.ChildWith<StatesHelperProButton>(shop.tabsGroup.gameObject, category.Key + "Tab"));
+			}
+			shop.tabsGroup.buttons = tabs.ToArray();
+
+			GameObject prefabs = Templates(gui.AssetList);
+			foreach (string prefab in new[] { "ChestShopItemPrefab", "ResourceShopItemPrefab", "CardShopItemPrefab", "OtherShopItemPrefab" })
+			{
+				gui.AssetList.prefabs.Add(SceneObjects.Child(prefabs, prefab));
+			}
+
+			GUIBuildShopCharacterController merchant = shop.shopperController;
+			merchant.transform.SetParent(shop.shopkeeperContainer, false);
+			GameObject merchantModel = SceneObjects.ChildWith<GUIBuildShopperCharacterAnimHelper>(merchant.shopperChatacterRoot.gameObject, "GoblinMerchant").gameObject;
+			SceneObjects.ChildWith<Animator>(merchantModel, "Model");
+			SceneObjects.ChildWith<ShopperCharacterAnimationRandomizer>(merchantModel, "Randomizer");
+			merchant.shopperCamera.targetTexture = new RenderTexture(256, 256, 16);
+			SceneObjects.Add<Animator>(merchant.speechBubble.gameObject);
 		}
 
 		/// <summary>
@@ -94,13 +148,7 @@ namespace Host
 			{
 				return present;
 			}
-			GameObject holder = assets.transform.Find("__prefabs")?.gameObject;
-			if (holder == null)
-			{
-				holder = SceneObjects.Child(assets.gameObject, "__prefabs");
-				holder.SetActive(false);
-			}
-			GameObject template = SceneObjects.Child(holder, element.Name);
+			GameObject template = SceneObjects.Child(Templates(assets), element.Name);
 			SceneObjects.Add(template, element);
 			foreach (Type child in children)
 			{
@@ -109,6 +157,21 @@ namespace Host
 			SceneObjects.Wire(template);
 			assets.prefabs.Add(template);
 			return template;
+		}
+
+		/// <summary>
+		/// The inactive holder of the templates beside an AssetList.
+		/// </summary>
+		static GameObject Templates(AssetList assets)
+		{
+			Transform holder = assets.transform.Find("__prefabs");
+			if (holder != null)
+			{
+				return holder.gameObject;
+			}
+			GameObject templates = SceneObjects.Child(assets.gameObject, "__prefabs");
+			templates.SetActive(false);
+			return templates;
 		}
 
 		static Material[] RarityMaterials()

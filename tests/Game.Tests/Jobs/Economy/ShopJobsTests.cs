@@ -1,11 +1,8 @@
-// J22 shop and J24 promotions, through ShopManager and its requests, and the shop's affordability checks, at the
-// player's base.
+// J22 shop at the player's base, as the host's scenes hold it: the main menu's shop button opens the shop on the
+// server's items, an item's tile opens the confirmation window whose button buys it, the cards tab rerolls its cards,
+// and a price in gold the player lacks opens the missing gold window, which buys the gold for gems and then the item.
 using System;
-using System.Collections.Generic;
 using Core.Enums;
-using Core.InitData;
-using GameSparks.Core;
-using Game.Tests.Jobs.Base;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -15,90 +12,103 @@ namespace Game.Tests.Jobs.Economy
 	{
 		readonly JobSession session = new JobSession();
 
-		public ShopJobsTests()
-		{
-			BaseView.Reach(session);
-			InitDataManager.instance.initData.shopItems.Add(new ShopItemInitData { itemId = "GoldPack2", itemType = ShopItemType.Resource, resourceCurrency = CurrencyType.Gold, resourceValue = 1000 });
-			GSServerStandIn.SetAnswer("GetShopItemsList", "{\"scriptData\": {\"shopItems\": ["
-				+ "{\"itemId\": \"GoldPack1\", \"priceCurrency\": \"Gems\", \"price\": 20, \"basePrice\": 20, \"isVisible\": true},"
-				+ "{\"itemId\": \"GoldPack2\", \"priceCurrency\": \"Gold\", \"price\": 500, \"basePrice\": 500, \"isVisible\": true}]}}");
-		}
-
 		public void Dispose()
 		{
 			session.Frames();
 			session.Dispose();
 		}
 
-		bool listed;
-
-		ShopItem Item(string itemId)
+		static GUIBuildShopMenu Shop
 		{
-			if (!listed)
-			{
-				ShopManager.instance.GetShopItemsList();
-				session.Frames();
-				listed = true;
-			}
-			return ShopManager.instance.shopItemsList.shopItemsById[itemId];
+			get { return GUIBuild.instance.Shop; }
+		}
+
+		static GUIBuildPaymentPopups Popups
+		{
+			get { return GUIBuild.instance.paymentPopups; }
+		}
+
+		void OpenShop()
+		{
+			GUIBuild.instance.MainMenu.ShopButtonOnClick();
+			Assert.True(session.Start.RunUntil(() => Shop.IsVisible && Shop.IsInitialized && ShopManager.instance.shopItemsList != null, 30), "the shop is not shown");
+			Assert.Equal((int)GUIBuildViewModelType.ShopMenu, GUIBuild.instance.MainMenuController.CurrentType);
+		}
+
+		GUIBuildShopItem Tile(string itemId)
+		{
+			return Shop.shopCategoriesContainer.FindGuiBuildShopItem(itemId);
 		}
 
 		[Fact]
-		public void BuyingForGemsSendsTheItemAndAppliesTheServersAnswer()
+		public void AShopItemIsBoughtThroughItsTileAndTheConfirmation()
 		{
-			ShopItem pack = Item("GoldPack1");
-			GSServerStandIn.SetAnswer("BuyShopItem", "{\"scriptData\": {\"UserGems\": 30, \"UserGold\": 300}}");
-			bool bought = false;
+			OpenShop();
+			Assert.NotNull(session.Sent("GetShopItemsList"));
+			GUIBuildShopItem pack = Tile("GoldPack1");
 
-			ShopManager.instance.BuyItem(pack, () => bought = true, () => Assert.Fail("failed"));
+			pack.OnClick();
+			session.Frames();
+			Assert.True(Popups.shopConfirmationWindow.IsVisible);
+			Popups.shopConfirmationWindow.OnConfirmationClicked();
 			session.Frames();
 
-			Assert.True(bought);
 			Assert.Equal("GoldPack1", session.Sent("BuyShopItem").Attributes.GetString("itemId"));
 			Assert.Equal(30, User.LocalUser.Gems);
 			Assert.Equal(300, User.LocalUser.Gold);
 		}
 
 		[Fact]
-		public void StartingAPromotionSendsItAndDiscountsItsItem()
+		public void TheCardsTabRerollsItsCardsForGems()
 		{
-			ShopItem pack = Item("GoldPack1");
-			GSServerStandIn.SetAnswer("GetPromotionsList", "{\"scriptData\": {\"promotions\": [{\"promotionId\": \"Half\", \"promotionType\": \"OneTime\", "
-				+ "\"targetType\": \"Item\", \"targets\": [\"GoldPack1\"], \"discount\": 0.5, \"contextType\": \"AfterItemBought\", \"priority\": 1}]}}");
-			ShopManager.instance.GetPromotionsList();
-			session.Frames();
+			OpenShop();
+			Shop.ShowCategoryTab(ShopCategoryType.Cards);
+			Assert.True(Shop.IsReloadButtonVisible);
+			GameSparks.Core.GSServerStandIn.Requests.Clear();
 
-			ShopManager.instance.StartPromotion("Half");
-			session.Frames();
+			Shop.OnReloadButtonClicked();
+			session.Frames(6);
 
-			Assert.Equal("Half", session.Sent("StartPromotion").Attributes.GetString("promotionId"));
-			Assert.True(ShopManager.instance.promotionsList.FindPromotionById("Half").IsPromotionActive);
-			Assert.Equal(10f, pack.priceData.price);
+			Assert.NotNull(session.Sent("RerollCards"));
+			Assert.NotNull(session.Sent("GetShopItemsList"));
+			Assert.Equal(40, User.LocalUser.Gems);
 		}
 
 		[Fact]
-		public void TheShopBuysOnlyWhatThePlayerCanAfford()
+		public void TooLittleGoldOpensTheMissingGoldWindowWhichBuysItThenTheItem()
 		{
-			ShopItem goldPriced = Item("GoldPack2");
-			ShopItem gemPriced = Item("GoldPack1");
-			GUIBuildPaymentPopups popups = GUIBuild.instance.paymentPopups;
-
-			// 500 gold asked, 200 held: the missing gold window offers the 300 missing for 30 gems, nothing is bought.
-			ShopManager.instance.OnShopItemConfirmationClicked(new GUIBuildResourceShopItem((ShopItemResource)goldPriced, null), popups.shopConfirmationWindow, null);
-			Assert.StartsWith("30<", popups.missingGoldWindow.PriceText);
-			Assert.Null(session.Sent("BuyShopItem"));
-
-			// 20 gems asked, 50 held: bought.
-			ShopManager.instance.OnShopItemConfirmationClicked(new GUIBuildResourceShopItem((ShopItemResource)gemPriced, null), popups.shopConfirmationWindow, null);
+			OpenShop();
+			// 500 gold asked, 200 held: the 300 missing cost 30 gems.
+			Tile("WoodenChestItem").OnClick();
 			session.Frames();
-			Assert.Equal("GoldPack1", session.Sent("BuyShopItem").Attributes.GetString("itemId"));
-
-			// With 10 gems left, 20 are too many: the missing resources window, no second purchase.
-			User.LocalUser.Gems = 10;
-			GSServerStandIn.Requests.Clear();
-			ShopManager.instance.OnShopItemConfirmationClicked(new GUIBuildResourceShopItem((ShopItemResource)gemPriced, null), popups.shopConfirmationWindow, null);
-			Assert.Equal("NOT ENOUGH GEMS!", popups.missingResourcesWindow.TitleText);
+			Popups.shopConfirmationWindow.OnConfirmationClicked();
+			session.Frames();
+			Assert.True(Popups.missingGoldWindow.IsVisible);
+			Assert.StartsWith("30<", Popups.missingGoldWindow.PriceText);
 			Assert.Null(session.Sent("BuyShopItem"));
+
+			Popups.missingGoldWindow.OnAcceptClicked();
+			session.Frames(6);
+			GameSparks.Core.GSData gold = session.Sent("BuyGold").Attributes;
+			Assert.Equal(30, gold.GetInt("gemsToSpent"));
+			Assert.Equal(300, gold.GetInt("expectedGold"));
+			Assert.Equal("WoodenChestItem", session.Sent("BuyShopItem").Attributes.GetString("itemId"));
+		}
+
+		[Fact]
+		public void TooFewGemsOpenTheMissingResourcesWindowAndBuyNothing()
+		{
+			OpenShop();
+			User.LocalUser.Gems = 10;
+
+			Tile("GoldPack1").OnClick();
+			session.Frames();
+			Popups.shopConfirmationWindow.OnConfirmationClicked();
+			session.Frames();
+
+			Assert.Equal("NOT ENOUGH GEMS!", Popups.missingResourcesWindow.TitleText);
+			Assert.Null(session.Sent("BuyShopItem"));
+			Assert.Equal(200, User.LocalUser.Gold);
 		}
 	}
 }
