@@ -1,7 +1,6 @@
-// J23 in-app purchase: ShopManager.BuyItem -> PurchaseManager -> the store platform, whose billing answers unpaid.
+// J23 in-app purchase: the shop's real-money item -> ShopManager.BuyItem -> PurchaseManager -> the store platform,
+// whose billing answers unpaid.
 using System;
-using Core.Enums;
-using Core.InitData;
 using GameSparks.Core;
 using Game.Tests.Jobs.Base;
 using Xunit;
@@ -22,20 +21,25 @@ namespace Game.Tests.Jobs.Economy
 		public void AnUnpaidStorePurchaseFailsAndGrantsNothing()
 		{
 			BaseView.Reach(session.Start);
-			InitDataManager.instance.initData.shopItems.Add(new ShopItemInitData { itemId = "GemsPack1", itemType = ShopItemType.Resource, googlePlayId = "gems.pack1", resourceCurrency = CurrencyType.Gems, resourceValue = 100 });
-			GSServerStandIn.SetAnswer("GetShopItemsList", "{\"scriptData\": {\"shopItems\": [{\"itemId\": \"GemsPack1\", \"googlePlayId\": \"gems.pack1\", \"priceCurrency\": \"RealMoney\", \"price\": 1.99, \"basePrice\": 1.99, \"isVisible\": true}]}}");
-			ShopManager.instance.GetShopItemsList();
-			session.Frames();
+			// The shop's real-money item, pressed on its tile and confirmed.
+			GUIBuild.instance.MainMenu.ShopButtonOnClick();
+			Assert.True(session.Start.RunUntil(() => GUIBuild.instance.Shop.IsInitialized, 30), "the shop is not shown");
+			GUIBuildShopItem pack = GUIBuild.instance.Shop.shopCategoriesContainer.FindGuiBuildShopItem("GemsPack1");
+			Assert.Equal("gems_pack_1", pack.ShopItemData.googlePlayId);
 			Assert.True(session.Purchases.IsAvailable);
 			int gems = User.LocalUser.Gems;
-			bool failed = false;
+			string billed = null;
+			UnityEngine.Purchasing.UnityPurchasing.TestPurchaseReceipt = product => { billed = product.definition.id; return null; };
 
-			ShopManager.instance.BuyItem(ShopManager.instance.shopItemsList.shopItemsById["GemsPack1"], () => Assert.Fail("bought"), () => failed = true);
+			pack.OnClick();
+			session.Frames();
+			GUIBuild.instance.paymentPopups.shopConfirmationWindow.OnConfirmationClicked();
 			session.Frames();
 
-			Assert.True(failed);
+			UnityEngine.Purchasing.UnityPurchasing.TestPurchaseReceipt = null;
+			Assert.Equal("GemsPack1", billed);
 			Assert.False(session.Purchases.CurrentPlatform.InTransaction);
-			Assert.DoesNotContain(GSServerStandIn.Requests, r => r.EventKey == "ValidateGooglePlayPurchase");
+			Assert.DoesNotContain(GSServerStandIn.Requests, r => r.EventKey == "ValidateGooglePlayPurchase" || r.EventKey == "BuyShopItem");
 			Assert.Equal(gems, User.LocalUser.Gems);
 		}
 	}
