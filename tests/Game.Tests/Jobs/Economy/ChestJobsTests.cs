@@ -107,6 +107,29 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(session.Start.RunUntil(() => !Base.Chests.Contains(chest), 60), "the opened chest stays on its slot");
 		}
 
+		/// <summary>
+		/// J28: a level reached at the base (here by the experience of an opened chest, while the main menu is the
+		/// current menu) shows the level-up window once the chest hall closes.
+		/// </summary>
+		[Fact]
+		public void ALevelReachedAtTheBaseShowsTheLevelUpWindow()
+		{
+			session = new JobSession();
+			Assert.Equal((int)GUIBuildViewModelType.MainMenu, GUIBuild.instance.MainMenuController.CurrentType);
+			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserExp\": 150, \"UserLevel\": 2, \"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [4]}}}");
+			UserChestView chest = GiveChest(1, 0f);
+			Tap(chest);
+			Window.OpenOnClick();
+			Assert.True(session.Start.RunUntil(() => chest.IsUnlocked, 30 * 60), "not unlocked");
+
+			chest.TryOpen(false);
+			TapThroughTheChestHall();
+			session.Frames();
+
+			Assert.Equal(2, User.LocalUser.Level);
+			Assert.True(GUIBuild.instance.levelUpWindow.IsVisible);
+		}
+
 		[Fact]
 		public void AnUnlockingChestOpensAtOnceForItsGemsAndNotForWantOfThem()
 		{
