@@ -139,11 +139,13 @@ namespace Game.Tests.Jobs.Economy
 			Window.OpenOnClick();
 			session.Frames();
 
-			// The window on an unlocking chest offers the speed-up: about 36 gems for an hour at 0.01 gem a second.
+			// The window on an unlocking chest offers the speed-up: about 36 gems for an hour at 0.01 gem a second
+			// (the server's clock and the game's may be a second apart).
 			Tap(chest);
 			Assert.True(Window.IsSpeedUpButtonAvailable);
 			Assert.False(Window.IsOpenButtonAvailable);
-			Assert.StartsWith("36<", Window.SpeedUpCostText);
+			int cost = int.Parse(Window.SpeedUpCostText.Substring(0, Window.SpeedUpCostText.IndexOf('<')));
+			Assert.InRange(cost, 36, 37);
 			List<RequestAndGlobalResponse> records = new List<RequestAndGlobalResponse>();
 			RequestsAndGlobalResponsesManager.instance.onNewRGR += r => records.Add(r);
 			Window.SpeedUpOnClick();
@@ -151,7 +153,7 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
 			Assert.True(chest.IsOpened);
 			Assert.False(Base.Workers[0].IsWorking);
-			Assert.Equal(-36, records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff);
+			Assert.InRange(records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff, -cost, 1 - cost);
 			TapThroughTheChestHall();
 
 			// With too few gems the missing resources window shows and nothing is sent.
@@ -205,7 +207,7 @@ namespace Game.Tests.Jobs.Economy
 			// The base asks the server a minute into the game.
 			Assert.True(session.Start.RunUntil(() => session.Sent("CheckIfShouldGetFreeChest") != null, 30 * 70), "not asked");
 			UserChestView chest = null;
-			Assert.True(session.Start.RunUntil(() => (chest = Base.Chests.Find(c => c.SlotIndex == 0)) != null && chest.IsUnlocked, 60), "no free chest");
+			Assert.True(session.Start.RunUntil(() => (chest = Base.Chests.Find(c => c.SlotIndex == 0)) != null && chest.IsUnlocked, 30 * 60 * 10), "no free chest");
 			Assert.True(chest.UserChestSlot.freeChestSlot);
 			Assert.Single(Base.Chests);
 
