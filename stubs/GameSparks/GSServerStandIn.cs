@@ -2,7 +2,8 @@
 // rebuilt): in process, it computes no game rules. Device authentication signs the device's player in
 // (one player id per device id, NewPlayer the first time). Each LogEvent is answered by its event key:
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
-// ({"scriptData": {...}} and/or {"error": {...}}), else success with empty script data. The player's
+// ({"scriptData": {...}} and/or {"error": {...}}; "$request.<name>" in it stands for what the request sent as
+// that attribute), else success with empty script data. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
 // back by GetUser, so a later run logs the same player in. Every request is kept in Requests, so a run
 // shows what the client sent. Answers and pushed messages reach the game on the next frame, when
@@ -13,6 +14,7 @@ using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using GameSparks.Api.Messages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -45,6 +47,7 @@ namespace GameSparks.Core
 		private const string UserIdToken = "\"$userId\"";
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
+		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -174,7 +177,7 @@ namespace GameSparks.Core
 				return new JObject { ["scriptData"] = new JObject { ["userData"] = player["userData"].DeepClone() } };
 			}
 
-			JObject answer = StoredAnswer(eventKey, player);
+			JObject answer = StoredAnswer(eventKey, player, attributes);
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
@@ -205,9 +208,10 @@ namespace GameSparks.Core
 		/// <summary>
 		/// The set answer, else the file, else success with empty script data. In it the strings
 		/// "$userId" and "$displayName" stand for the signed-in player's, "$now" for the server's
-		/// clock (UTC, ISO 8601).
+		/// clock (UTC, ISO 8601),
+		/// "$request.&lt;name&gt;" for the request's attribute of that name (null when it sent none).
 		/// </summary>
-		private static JObject StoredAnswer(string eventKey, JObject player)
+		private static JObject StoredAnswer(string eventKey, JObject player, JObject attributes)
 		{
 			string json;
 			if (!answers.TryGetValue(eventKey, out json))
@@ -222,6 +226,7 @@ namespace GameSparks.Core
 			json = json.Replace(UserIdToken, JsonConvert.ToString((string)player["userId"]))
 				.Replace(DisplayNameToken, JsonConvert.ToString((string)player["displayName"] ?? string.Empty))
 				.Replace(NowToken, JsonConvert.ToString(DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture)));
+			json = RequestToken.Replace(json, m => attributes[m.Groups[1].Value] != null ? attributes[m.Groups[1].Value].ToString(Formatting.None) : "null");
 			JObject answer = GSData.ParseObject(json);
 			JToken error = answer["error"];
 			if (error != null && error.Type != JTokenType.Object)

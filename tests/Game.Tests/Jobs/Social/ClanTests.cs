@@ -1,4 +1,5 @@
-// J29 clans and J30 card donations, through ClanManager as the clan menus call it, on a logged-in game.
+// J29 clans through the clan menu's panels from the clan button, and the rules of ClanManager that they call; J30 card
+// donations; on a logged-in game at the base.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,26 +40,109 @@ namespace Game.Tests.Jobs.Social
 			return clan;
 		}
 
-		[Fact]
-		public void CreatingAClanSendsItsDetailsAndMakesItTheLocalUsersClan()
+		/// <summary>
+		/// The clan button, then Create on the menu shown to a player without a clan: the clan's form.
+		/// </summary>
+		GUIBuildClanMenuCreateEditClanMenu OpenCreateForm()
 		{
-			GSServerStandIn.SetAnswer("CreateClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c7\",\"name\":\"Wolves\",\"avatar\":\"1#2#3#4#5#6#7\","
-				+ "\"recrutationType\":\"Applicants\",\"requiredMemberTrophies\":100,\"clanMaxSize\":50,"
-				+ "\"clanMembers\":{\"$userId\":{\"name\":\"me\",\"role\":\"Leader\"}}}}}");
-			ClanData created = null;
+			Screens.Gui.MainMenu.ClanButtonOnClick();
+			session.Wait(1f);
+			Screens.Clan<GUIBuildClanMenuNoClanChooseActionMenu>().OnCreateClanButtonClick();
+			return Screens.Clan<GUIBuildClanMenuCreateEditClanMenu>();
+		}
 
-			clans.CreateLocalUserClan("Wolves", "1#2#3#4#5#6#7", ClanLocationType.Global, "We howl", ClanRecrutationType.Applicants, 100, c => created = c);
+		ClanData CreateClan(string name, string description)
+		{
+			GUIBuildClanMenuCreateEditClanMenu form = OpenCreateForm();
+			Screens.Type(form, "clanName", name);
+			Screens.Type(form, "clanDescription", description);
+			form.OnSaveCreateButtonClick();
 			session.Frames();
+			return clans.LocalUserClan;
+		}
+
+		[Fact]
+		public void FromTheClanButtonAClanIsCreatedAndEditedAndOtherClansAreFound()
+		{
+			ClanData clan = CreateClan("Wolfpack", "We hunt");
 
 			GSData sent = session.Sent("CreateClan").Attributes;
-			Assert.Equal("Wolves", sent.GetString("name"));
-			Assert.Equal("Global", sent.GetString("location"));
-			Assert.Equal("Applicants", sent.GetString("recrutationType"));
-			Assert.Equal(100, sent.GetInt("requiredMemberTrophies"));
-			Assert.Equal("c7", created.clanId);
-			Assert.Same(created, clans.LocalUserClan);
-			Assert.Equal("c7", User.LocalUser.Clan);
-			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.RemoveClan));
+			Assert.Equal("Wolfpack", sent.GetString("name"));
+			Assert.Equal("We hunt", sent.GetString("description"));
+			Assert.Equal("Wolfpack", clan.name);
+			Assert.Equal(User.LocalUser.Clan, clan.clanId);
+			GUIBuildClanMenuClanInfoMenu info = Screens.Clan<GUIBuildClanMenuClanInfoMenu>();
+			Assert.True(info.IsVisible);
+			Assert.True(info.MenuClanInfoMenuPanel.IsEditClanButtonVisible);
+
+			info.MenuClanInfoMenuPanel.OnEditClanClick();
+			GUIBuildClanMenuCreateEditClanMenu form = Screens.Clan<GUIBuildClanMenuCreateEditClanMenu>();
+			Assert.False(form.IsInCreateNewClanMode);
+			Screens.Type(form, "clanDescription", "We hunt at night");
+			form.OnDescriptionChange();
+			form.OnSaveCreateButtonClick();
+			session.Frames();
+			sent = session.Sent("ChangeClanFullData").Attributes;
+			Assert.Equal(clan.clanId, sent.GetString("clanId"));
+			Assert.Equal("We hunt at night", sent.GetString("description"));
+			Assert.True(info.IsVisible);
+
+			Screens.Gui.ClanMenu.OnClansClick();
+			GUIBuildClansSearchClanPanel search = Screens.Clan<GUIBuildClansSearchClanPanel>();
+			Screens.Type(search, "clanName", "Wol");
+			search.OnSearchButtonClick();
+			session.Wait(2f);
+			Assert.Contains("\"name\":\"Wol\"", session.Sent("SearchClans").Attributes.JSON);
+			Assert.Equal(new[] { "Ravens", "Wolves" }, search.GetComponentsInChildren<GUIBuildClanPanel>(false).Select(p => Screens.Text(p, "clanNameText")).ToArray());
+		}
+
+		[Fact]
+		public void TheLeaderPromotesAndKicksAMemberFromHisPanel()
+		{
+			ClanData clan = CreateClan("Wolfpack", "We hunt");
+			// Bob joins: the server tells the clan.
+			GSServerStandIn.Push("AddedUserToClan", "{\"AddedUserToClan\":{\"clanMemberUid\":\"u2\",\"clanId\":\"" + clan.clanId + "\",\"clanMemberData\":{\"name\":\"Bob\",\"role\":\"Member\"}}}");
+			session.Frames();
+			GUIBuildClanMemberPanel bob = Screens.Clan<GUIBuildClanMenuClanInfoMenu>().GetComponentsInChildren<GUIBuildClanMemberPanel>(false).Single(p => p.userNameLabel.text == "Bob");
+
+			bob.OnPanelClick(Screens.Tap());
+			Assert.Equal(new[] { "Profile", "Promote to Leader", "Promote to CoLeader", "Promote to Elder", "Kick out" }, Screens.ContextButtons());
+			Screens.PressContextButton("Promote to Elder");
+			Screens.AcceptPopup();
+			session.Frames();
+			GSData sent = session.Sent("ChangeMemberClanRole").Attributes;
+			Assert.Equal("u2", sent.GetString("userId"));
+			Assert.Equal("Elder", sent.GetString("role"));
+
+			bob.OnPanelClick(Screens.Tap());
+			Screens.PressContextButton("Kick out");
+			Screens.AcceptPopup();
+			session.Frames();
+			sent = session.Sent("RemoveUserFromClan").Attributes;
+			Assert.Equal("u2", sent.GetString("userId"));
+			Assert.Equal(clan.clanId, sent.GetString("clanId"));
+		}
+
+		[Fact]
+		public void TheFormRefusesAMissingNameOrDescriptionAndCensorsABannedWordBeforeAnyRequest()
+		{
+			GUIBuildClanMenuCreateEditClanMenu form = OpenCreateForm();
+			Foundation.LocalizationService texts = Foundation.LocalizationService.Instance;
+
+			form.OnSaveCreateButtonClick();
+			Assert.Equal(texts.Get("CLAN_INFO_MISSING_NAME"), FloatingText.instance.FloatingTextContent);
+
+			Screens.Type(form, "clanName", "idiot pack");
+			form.OnSaveCreateButtonClick();
+			Assert.Equal(texts.Get("CLANS_FORBIDDEN_WORDS_IN_NAME"), FloatingText.instance.FloatingTextContent);
+			Assert.Equal("***** pack", Screens.Text(form, "clanName"));
+
+			Screens.Type(form, "clanName", "Wolfpack");
+			form.OnSaveCreateButtonClick();
+			Assert.Equal(texts.Get("CLAN_INFO_MISSING_DESCRIPTION"), FloatingText.instance.FloatingTextContent);
+			session.Frames();
+			Assert.Null(session.Sent("CreateClan"));
+			Assert.False(clans.IsLocalUserInAnyClan);
 		}
 
 		[Fact]
