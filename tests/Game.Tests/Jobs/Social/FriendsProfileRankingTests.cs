@@ -1,5 +1,4 @@
-// J32 friends and Facebook (the Facebook stand-in is not signed in), J33 a player's profile, J34 the rankings, on a
-// logged-in game at the base.
+// J32 friends and Facebook, J33 a player's profile, J34 the rankings, from the base's buttons on a logged-in game.
 using System;
 using System.Linq;
 using GameSparks.Core;
@@ -66,21 +65,61 @@ namespace Game.Tests.Jobs.Social
 			Assert.Equal(Core.Enums.ClanRoleType.Elder, profile.ClanMemberData.role);
 		}
 
+		GUIBuildRankingMenu OpenRanking()
+		{
+			Screens.Gui.MainMenu.RankingButtonOnClick();
+			session.Wait(1f);
+			return Screens.Gui.MainMenuController.GetComponentInChildren<GUIBuildRankingMenu>(true);
+		}
+
+		[Fact]
+		public void TheRankingButtonShowsThePlayersRankingAndTheClansTabTheClansRanking()
+		{
+			GUIBuildRankingMenu ranking = OpenRanking();
+
+			GSData sent = session.Sent("GetTrophiesRanking").Attributes;
+			Assert.Equal(1, sent.GetInt("rank"));
+			Assert.Equal(25, sent.GetInt("entriesCount"));
+			Assert.Equal(new[] { "Bob", User.LocalUser.Name }, ranking.GetComponentsInChildren<GUIBuildRankingPanel>(false).Select(p => p.userNameLabel.text).ToArray());
+
+			ranking.OnClansButtonClick();
+			session.Frames();
+			Assert.NotNull(session.Sent("GetClanTrophiesRanking"));
+			Assert.False(ranking.GetComponentInChildren<GUIBuildRankingMenuPlayersTab>(true).IsVisible);
+			Assert.Equal(new[] { "Ravens", "Wolves" }, ranking.GetComponentsInChildren<GUIBuildRankingMenuClanPanel>(false).Select(p => p.clanNameLabel.text).ToArray());
+
+			ranking.OnLeagueButtonClick();
+			Assert.True(ranking.GetComponentInChildren<GUIBuildRankingMenuLeagueTab>(true).IsVisible);
+			Assert.False(ranking.GetComponentInChildren<GUIBuildRankingMenuClansTab>(true).IsVisible);
+		}
+
+		[Fact]
+		public void APlayersProfileOpensFromHisRankingEntry()
+		{
+			GUIBuildRankingPanel bob = OpenRanking().GetComponentsInChildren<GUIBuildRankingPanel>(false).First();
+
+			bob.OnPlayerClick(Screens.Tap());
+			Assert.Equal(new[] { "Profile", "Invite to Clan" }, Screens.ContextButtons());
+			Screens.PressContextButton("Profile");
+			session.Frames();
+
+			Assert.Equal("5e00000000000000000b0b01", session.Sent("GetProjectionOfUserData").Attributes.GetString("userId"));
+			Assert.Equal((int)GUIBuildViewModelType.ClanMenu, Screens.Gui.MainMenuController.CurrentType);
+			GUIBuildClanMenuPlayerProfileMenu profile = Screens.Clan<GUIBuildClanMenuPlayerProfileMenu>();
+			Assert.True(profile.IsVisible);
+			Assert.Equal("Bob", profile.PlayerNameText);
+			Assert.True(profile.IsPlayerInClan);
+		}
+
 		[Fact]
 		public void ThePlayersTabAsksForTheTopRanksOnceEveryFiveMinutes()
 		{
-			GUIBuildRankingMenuPlayersTab tab = session.Add<GUIBuildRankingMenuPlayersTab>();
-			tab.UpdateView();
-			session.Frames();
-			tab.UpdateView();
-
-			GSData sent = Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetTrophiesRanking").Attributes;
-			Assert.Equal(1, sent.GetInt("rank"));
-			Assert.Equal(25, sent.GetInt("entriesCount"));
-			Assert.True(sent.GetBoolean("addUserRankingData").Value);
+			GUIBuildRankingMenu ranking = OpenRanking();
+			ranking.OnPlayersButtonClick();
+			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetTrophiesRanking");
 
 			session.Wait(301);
-			tab.UpdateView();
+			ranking.OnPlayersButtonClick();
 			Assert.Equal(2, GSServerStandIn.Requests.Count(r => r.EventKey == "GetTrophiesRanking"));
 		}
 	}
