@@ -1,10 +1,8 @@
-// J31 the in-game chat: InGameChatManager's login and history, and the chat panel's Send (GUIBuildInGameChat) with the
-// spam filter and the profanity filter, on a logged-in game at the base.
+// J31 the in-game chat: the chat panel's show button, tabs and Send (GUIBuildInGameChat) with the spam filter and the
+// profanity filter, and InGameChatManager's history, on a logged-in game at the base.
 using System;
 using System.Linq;
-using System.Reflection;
 using GameSparks.Core;
-using Host;
 using UnityEngine;
 using Xunit;
 
@@ -20,11 +18,7 @@ namespace Game.Tests.Jobs.Social
 		public ChatTests()
 		{
 			chat = InGameChatManager.instance;
-			SceneObjects.Set(chat, "messagesLimit", 50);
 			panel = Singleton<GUIBuild>.instance.inGameChat;
-			// What the panel's Global tab sets (its Start stops before: the host's chat panel lacks its tab group).
-			chat.CurrentChannel = Core.Chat.MessageChannelType.Global;
-			session.Frames(1);
 		}
 
 		public void Dispose()
@@ -39,9 +33,29 @@ namespace Game.Tests.Jobs.Social
 
 		void Type(string text)
 		{
-			object input = typeof(GUIBuildInGameChat).GetField("inputText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
-			input.GetType().GetProperty("text").SetValue(input, text);
+			Screens.Type(panel, "inputText", text);
 			panel.OnSendButtonClick();
+		}
+
+		string[] Shown()
+		{
+			return panel.GetComponentsInChildren<GUIMessagePanel>(true).Select(p => p.Message.MessageText).ToArray();
+		}
+
+		[Fact]
+		public void TheChatButtonShowsTheRegionsHistoryAndASentMessageComesBackIntoIt()
+		{
+			panel.OnShowHideButtonClick();
+			session.Frames();
+			Assert.NotNull(session.Sent("LoginIntoChat"));
+			Assert.True(panel.IsVisible);
+			Assert.Equal(Core.Chat.MessageChannelType.Global, chat.CurrentChannel);
+			Assert.Equal(new[] { "Hello everyone" }, Shown());
+
+			Type("hello idiot");
+			session.Frames();
+			Assert.Equal(new[] { "hello *****" }, SentTexts());
+			Assert.Equal(new[] { "Hello everyone", "hello *****" }, Shown());
 		}
 
 		string[] SentTexts()
@@ -89,28 +103,30 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void TheClanChannelLoadsItsHistoryWithTheMembersCardRequestsAndPostsToTheClan()
+		public void InAClanTheClanTabShowsItsHistoryWithTheMembersCardRequestsAndPostsToTheClan()
 		{
-			ClanData clan = new ClanData { clanId = "clan1" };
+			ClanData clan = new ClanData { clanId = "clan1", clanMaxSize = 50, avatar = "1#1#1#3#1#4#1" };
 			clan.clanMembers[User.LocalUser.UserId] = new ClanMemberData { role = Core.Enums.ClanRoleType.Member };
 			clan.clanMembers["member1"] = new ClanMemberData { name = "Ann" };
-			clan.cardRequests["member1"] = new ClanCardRequestData { cardCodeName = "Goblin_cCard", requiredCards = 10 };
+			clan.cardRequests["member1"] = new ClanCardRequestData { cardCodeName = "Goblin_cCard", requiredCards = 10, requestStartDate = DateTime.UtcNow };
 			clan.cardRequests["left"] = new ClanCardRequestData { cardCodeName = "Goblin_cCard", requiredCards = 10 };
 			User.LocalUser.HandleOnUserClanUpdate(clan);
-			GSServerStandIn.SetAnswer("ReciveClanChatMessage", "{\"scriptData\":{\"messages\":[" + Message("c2", "later") + "," + Message("c1", "hello") + "]}}");
-			int loaded = 0;
-
-			chat.LoadClanChatHistory(() => loaded++, () => { });
+			panel.OnShowHideButtonClick();
 			session.Frames();
 
-			Assert.Equal(1, loaded);
-			Assert.Equal(new[] { "hello", "later" }, chat.ClanMessagesData.Select(m => m.MessageText).ToArray());
+			panel.OnClanButtonClick();
+			session.Frames();
+			Assert.Equal(50, session.Sent("ReciveClanChatMessage").Attributes.GetInt("limitMessages"));
+			Assert.Equal(Core.Chat.MessageChannelType.Clan, chat.CurrentChannel);
 			Assert.Equal(new[] { "member1" }, chat.CardRequests.Select(m => m.SenderId).ToArray());
+			Assert.Single(panel.GetComponentsInChildren<GUIMessageContentDataHelpRequest>(true));
+			Assert.Contains("Welcome to the clan", Shown());
 
-			chat.CurrentChannel = Core.Chat.MessageChannelType.Clan;
-			chat.SendChatMessage("gg", 0);
+			Type("gg");
+			session.Frames();
 			Assert.Equal("gg", session.Sent("SendClanChatMessage").Attributes.GetString("text"));
 			Assert.Empty(SentTexts());
+			Assert.Equal("gg", Shown().Last());
 		}
 
 		[Fact]
