@@ -397,20 +397,19 @@ public class FriendsManager : PersistentSingleton<FriendsManager>
 			onAuthenticationComplete(true, data);
 		}
 
-		// fbLoggedIn and loginInProgress change only when FBLogIn got a callback; without one they
-		// keep their earlier values.
+		// loginInProgress changes only when FBLogIn got a callback; without one it keeps its earlier
+		// value.
+		this.fbLoggedIn = true;
 		if (this.onLoginCallback != null)
 		{
-			this.fbLoggedIn = true;
 			this.onLoginCallback(this.fbLoggedIn);
 			this.onLoginCallback = null;
 			this.loginInProgress = false;
 		}
 
 		AnalyticsManager.RegisterAnalyticsEventInstance("FacebookLogin");
-		// UserData is set only by FBGetUserProfileDataCallback, which runs later and only when
-		// loadUserDataOnLogin is set, so it can be null here.
-		AnalyticsManager.SendCurrentAction(UserData.FacebookId);
+		// The connect has stored the user's Facebook id by now.
+		AnalyticsManager.SendCurrentAction(User.LocalUser.FacebookId);
 	}
 
 	/// <summary>

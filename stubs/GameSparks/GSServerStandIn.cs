@@ -3,7 +3,9 @@
 // (one player id per device id, NewPlayer the first time). Each LogEvent is answered by its event key:
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
 // ({"scriptData": {...}} and/or {"error": {...}}; "$request.<name>" in it stands for what the request sent as
-// that attribute), else success with empty script data. The player's
+// that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
+// stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
+// players of its answer whose Facebook ids were sent. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
 // back by GetUser, so a later run logs the same player in. Every request is kept in Requests, so a run
 // shows what the client sent. Answers and pushed messages reach the game on the next frame, when
@@ -12,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -47,6 +50,7 @@ namespace GameSparks.Core
 		private const string UserIdToken = "\"$userId\"";
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
+		private const string FacebookIdToken = "\"$facebookId\"";
 		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
@@ -177,7 +181,23 @@ namespace GameSparks.Core
 				return new JObject { ["scriptData"] = new JObject { ["userData"] = player["userData"].DeepClone() } };
 			}
 
+			// A Facebook token that Facebook's stand-in gave its signed-in user links the player to that Facebook user;
+			// any other token gets the file's refusal.
+			Facebook.Unity.AccessToken facebook = Facebook.Unity.AccessToken.CurrentAccessToken;
+			if (requestType == "FacebookConnect" && facebook != null && (string)attributes["accessToken"] == facebook.TokenString)
+			{
+				player["facebookId"] = facebook.UserId;
+				SavePlayer(player);
+				return new JObject { ["userId"] = player["userId"], ["displayName"] = player["displayName"], ["newPlayer"] = false };
+			}
+
 			JObject answer = StoredAnswer(eventKey, player, attributes);
+			// Of the players in its answer, AddFacebookFriends finds those whose Facebook ids the request sent.
+			JArray facebookIds = attributes.SelectToken("facebookIds.json") as JArray;
+			if (eventKey == "AddFacebookFriends" && facebookIds != null && answer.SelectToken("scriptData.users") is JArray users)
+			{
+				answer["scriptData"]["users"] = new JArray(users.Where(user => facebookIds.Any(id => (string)id == (string)user["FacebookId"])));
+			}
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
@@ -208,7 +228,7 @@ namespace GameSparks.Core
 		/// <summary>
 		/// The set answer, else the file, else success with empty script data. In it the strings
 		/// "$userId" and "$displayName" stand for the signed-in player's, "$now" for the server's
-		/// clock (UTC, ISO 8601),
+		/// clock (UTC, ISO 8601), "$facebookId" for the Facebook user the player is linked to,
 		/// "$request.&lt;name&gt;" for the request's attribute of that name (null when it sent none).
 		/// </summary>
 		private static JObject StoredAnswer(string eventKey, JObject player, JObject attributes)
@@ -225,6 +245,7 @@ namespace GameSparks.Core
 			}
 			json = json.Replace(UserIdToken, JsonConvert.ToString((string)player["userId"]))
 				.Replace(DisplayNameToken, JsonConvert.ToString((string)player["displayName"] ?? string.Empty))
+				.Replace(FacebookIdToken, player["facebookId"] != null ? JsonConvert.ToString((string)player["facebookId"]) : "null")
 				.Replace(NowToken, JsonConvert.ToString(DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture)));
 			json = RequestToken.Replace(json, m => attributes[m.Groups[1].Value] != null ? attributes[m.Groups[1].Value].ToString(Formatting.None) : "null");
 			JObject answer = GSData.ParseObject(json);

@@ -1,6 +1,8 @@
 // J32 friends and Facebook, J33 a player's profile, J34 the rankings, from the base's buttons on a logged-in game.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Facebook.Unity;
 using GameSparks.Core;
 using Xunit;
 
@@ -16,33 +18,91 @@ namespace Game.Tests.Jobs.Social
 			session.Dispose();
 		}
 
+		GUIBuildFriendsMenu OpenFriends()
+		{
+			Screens.Gui.MainMenu.OnFriendsButtonClick();
+			session.Wait(1f);
+			return Screens.Gui.FriendsMenu;
+		}
+
+		static GUIFriendDataPanel[] Panels(GUIBuildFriendsMenu menu)
+		{
+			return menu.GetComponentsInChildren<GUIFriendDataPanel>(true);
+		}
+
 		[Fact]
-		public void FacebookLoginFailsWithoutLinkingAndFriendsInvitesAndRewardsComeFromTheServer()
+		public void TheFriendsMenuListsTheFriendsAndTheRewardOfAnInvitedOneIsClaimed()
+		{
+			GUIBuildFriendsMenu menu = OpenFriends();
+			Assert.NotNull(session.Sent("GetFriends"));
+			Assert.Equal(new[] { "Bob", "Ann", "Carol" }, Panels(menu).Select(p => p.UserData.NickName).ToArray());
+
+			// Ann came by the player's invite: her panel shows the reward's claim.
+			GUIFriendDataPanel ann = Panels(menu).Single(p => p.UserData.NickName == "Ann");
+			Assert.Equal(1, FriendsManager.instance.AchievedRewardsCount);
+			ann.OnClaimButtonClick();
+			session.Frames();
+			Assert.Equal("5e00000000000000000b0b02", session.Sent("InviteRewardCollect").Attributes.GetString("inviteId"));
+			Assert.Equal(60, User.LocalUser.Gems);
+			Assert.Equal(0, FriendsManager.instance.AchievedRewardsCount);
+		}
+
+		[Fact]
+		public void ConnectLinksTheSignedInFacebookUserAddsHisFriendsOnceAndInvitesTheChosenOnes()
+		{
+			FB.StandInLogIn("10001", "token-1");
+			FB.StandInGraphAnswers["me/friends?fields=id"] = Graph(Person("10003"));
+			FB.StandInGraphAnswers["me/invitable_friends?fields=id,first_name,middle_name,last_name,picture"] = Graph(Person("10004", "Dave"));
+			FB.StandInGraphAnswers["10003?fields=first_name,middle_name,last_name,picture,gender,location"] = Person("10003", "Carol");
+			try
+			{
+				GUIBuildFriendsMenu menu = OpenFriends();
+				menu.OnConnectButtonClick();
+				session.Frames(4);
+
+				Assert.Equal("token-1", session.Sent("FacebookConnect").Attributes.GetString("accessToken"));
+				Assert.NotNull(session.Sent("AddFacebookIdToUser"));
+				Assert.Equal("10001", User.LocalUser.FacebookId);
+				Assert.True(FriendsManager.instance.FBLoggedIn);
+				Assert.True(menu.FacebookConnectionStatus);
+				// Carol, a friend on Facebook, already is one in the game.
+				Assert.Empty(session.Sent("AddFacebookFriends").Attributes.GetGSData("facebookIds").GetStringList("json"));
+				Assert.Equal(new[] { "Bob", "Ann", "Carol" }, FriendsManager.instance.PlayingFriends.Select(f => f.NickName).ToArray());
+				session.Wait(1f);
+				Assert.Equal(new[] { "Bob", "Ann", "Carol" }, FriendsManager.instance.PlayingFriends.Select(f => f.NickName).ToArray());
+
+				menu.OnInviteFriendsButtonClick();
+				menu.OnInviteButtonClick();
+				session.Frames();
+				Assert.Contains("\"10004\"", session.Sent("InviteFacebookFriends").Attributes.JSON);
+			}
+			finally
+			{
+				FB.StandInReset();
+			}
+		}
+
+		[Fact]
+		public void WithoutAFacebookUserConnectSendsNothing()
+		{
+			GUIBuildFriendsMenu menu = OpenFriends();
+			menu.OnConnectButtonClick();
+			session.Frames();
+			Assert.Null(session.Sent("FacebookConnect"));
+			Assert.False(FriendsManager.instance.FBLoggedIn);
+			Assert.False(menu.FacebookConnectionStatus);
+		}
+
+		[Fact]
+		public void InvitesCountThePendingOnesAndTheRewardsLeavingLevelRewardsOut()
 		{
 			FriendsManager friends = FriendsManager.instance;
-			bool? loggedIn = null;
-			friends.FBLogIn(ok => loggedIn = ok);
-			session.Frames();
-			Assert.False(loggedIn);
-			Assert.False(friends.FBLoggedIn);
-			Assert.Null(session.Sent("FacebookConnect"));
-
 			GSServerStandIn.SetAnswer("GetInvites", "{\"scriptData\":{\"invites\":[{\"recommended\":\"u2\",\"state\":\"Invitation_RewardAchived\",\"reward\":\"gems\"},"
 				+ "{\"recommended\":\"u3\",\"state\":\"Invitation_RewardAchived\",\"reward\":\"levelReward5\"},{\"recommended\":\"u4\",\"state\":\"Invitation_Sent\"}]}}");
-			GSServerStandIn.SetAnswer("GetFriends", "{\"scriptData\":{\"users\":[{\"UserId\":\"u2\",\"Name\":\"Bob\",\"Level\":3,\"Trophies\":40}]}}");
 			friends.GSGetInvites();
-			friends.GSGetFriendsList();
 			session.Frames();
 			Assert.Equal(1, friends.PendingInvitesCount);
 			Assert.Equal(1, friends.AchievedRewardsCount);
-			Assert.Equal("Bob", friends.PlayingFriends.Single().NickName);
-
-			bool claimed = false;
-			friends.GSClaimInviteReward("u2", () => claimed = true);
-			session.Frames();
-			Assert.True(claimed);
-			Assert.Equal("u2", session.Sent("InviteRewardCollect").Attributes.GetString("inviteId"));
-			Assert.Equal(0, friends.AchievedRewardsCount);
 		}
 
 		[Fact]
@@ -121,6 +181,21 @@ namespace Game.Tests.Jobs.Social
 			session.Wait(301);
 			ranking.OnPlayersButtonClick();
 			Assert.Equal(2, GSServerStandIn.Requests.Count(r => r.EventKey == "GetTrophiesRanking"));
+		}
+
+		/// <summary>
+		/// A person as the graph API gives one.
+		/// </summary>
+		static Dictionary<string, object> Person(string id, string firstName = null)
+		{
+			Dictionary<string, object> person = new Dictionary<string, object> { { "id", id } };
+			if (firstName != null) person["first_name"] = firstName;
+			return person;
+		}
+
+		static Dictionary<string, object> Graph(params Dictionary<string, object>[] people)
+		{
+			return new Dictionary<string, object> { { "data", people.Cast<object>().ToList() } };
 		}
 	}
 }
