@@ -79,10 +79,9 @@ namespace Host
 				GameObject gui = guiBuild.gameObject;
 				GUIBuildMainMenuController menus = guiBuild.MainMenuController;
 
-				// The clan menu: its submenus under its menu controller, its three tabs (my profile, my clan, clans) and
-				// the location selector's entries.
-				// The code hides them all and opens the next one in the same step, so a submenu has no hide animation,
-				// and the controller opens no start menu of its own.
+				// The clan menu: its submenus under its menu controller, its three tabs (my profile, my clan, clans), the
+				// location selector's entries and the panels of its lists. The code hides the submenus and opens the next
+				// one in the same step, so a submenu has no hide animation, and the controller opens no start menu.
 				GUIBuildClanMenu clanMenu = menus.GetComponentInChildren<GUIBuildClanMenu>(true);
 				ProMenuController clanMenuController = clanMenu.clanMenuController;
 				UnityEngine.Object.DestroyImmediate(clanMenuController.StartMenu.gameObject);
@@ -122,6 +121,7 @@ namespace Host
 				// The ranking menu's tabs, children of its tabs controller, which selects them with the menu's tab buttons.
 				GUIBuildRankingMenu ranking = menus.GetComponentInChildren<GUIBuildRankingMenu>(true);
 				TabButtons(ranking.tabsGroup, "Players", "League", "Clans");
+				UnityEngine.Object.DestroyImmediate(ranking.tabsController.statesGroupProButton.gameObject);
 				ranking.tabsController.statesGroupProButton = ranking.tabsGroup;
 				foreach (KeyValuePair<RankingMenuTabType, Type> tab in rankingTabs)
 				{
