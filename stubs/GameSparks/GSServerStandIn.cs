@@ -2,7 +2,10 @@
 // rebuilt): in process, it computes no game rules. Device authentication signs the device's player in
 // (one player id per device id, NewPlayer the first time). Each LogEvent is answered by its event key:
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
-// ({"scriptData": {...}} and/or {"error": {...}}), else success with empty script data. The player's
+// ({"scriptData": {...}} and/or {"error": {...}}; "$request.<name>" in it stands for what the request sent as
+// that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
+// stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
+// players of its answer whose Facebook ids were sent. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
 // back by GetUser, so a later run logs the same player in; so is the Google Play account linked to the
 // player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
@@ -12,8 +15,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using GameSparks.Api.Messages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -46,6 +51,8 @@ namespace GameSparks.Core
 		private const string UserIdToken = "\"$userId\"";
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
+		private const string FacebookIdToken = "\"$facebookId\"";
+		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -189,7 +196,23 @@ namespace GameSparks.Core
 				return GooglePlayLink(instance, requestType, eventKey, attributes, player);
 			}
 
+			// A Facebook token that Facebook's stand-in gave its signed-in user links the player to that Facebook user;
+			// any other token gets the file's refusal.
+			Facebook.Unity.AccessToken facebook = Facebook.Unity.AccessToken.CurrentAccessToken;
+			if (requestType == "FacebookConnect" && facebook != null && (string)attributes["accessToken"] == facebook.TokenString)
+			{
+				player["facebookId"] = facebook.UserId;
+				SavePlayer(player);
+				return new JObject { ["userId"] = player["userId"], ["displayName"] = player["displayName"], ["newPlayer"] = false };
+			}
+
 			JObject answer = StoredAnswer(eventKey, player, attributes);
+			// Of the players in its answer, AddFacebookFriends finds those whose Facebook ids the request sent.
+			JArray facebookIds = attributes.SelectToken("facebookIds.json") as JArray;
+			if (eventKey == "AddFacebookFriends" && facebookIds != null && answer.SelectToken("scriptData.users") is JArray users)
+			{
+				answer["scriptData"]["users"] = new JArray(users.Where(user => facebookIds.Any(id => (string)id == (string)user["FacebookId"])));
+			}
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
@@ -259,7 +282,8 @@ namespace GameSparks.Core
 		/// <summary>
 		/// The set answer, else the file, else success with empty script data. In it the strings
 		/// "$userId" and "$displayName" stand for the signed-in player's, "$now" for the server's
-		/// clock (UTC, ISO 8601), "$request.<name>" for the request's string attribute of that name.
+		/// clock (UTC, ISO 8601), "$facebookId" for the Facebook user the player is linked to,
+		/// "$request.&lt;name&gt;" for the request's attribute of that name (null when it sent none).
 		/// </summary>
 		private static JObject StoredAnswer(string eventKey, JObject player, JObject attributes)
 		{
@@ -275,14 +299,9 @@ namespace GameSparks.Core
 			}
 			json = json.Replace(UserIdToken, JsonConvert.ToString((string)player["userId"]))
 				.Replace(DisplayNameToken, JsonConvert.ToString((string)player["displayName"] ?? string.Empty))
+				.Replace(FacebookIdToken, player["facebookId"] != null ? JsonConvert.ToString((string)player["facebookId"]) : "null")
 				.Replace(NowToken, JsonConvert.ToString(DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture)));
-			foreach (JProperty attribute in attributes.Properties())
-			{
-				if (attribute.Value.Type == JTokenType.String)
-				{
-					json = json.Replace("\"$request." + attribute.Name + "\"", JsonConvert.ToString((string)attribute.Value));
-				}
-			}
+			json = RequestToken.Replace(json, m => attributes[m.Groups[1].Value] != null ? attributes[m.Groups[1].Value].ToString(Formatting.None) : "null");
 			JObject answer = GSData.ParseObject(json);
 			JToken error = answer["error"];
 			if (error != null && error.Type != JTokenType.Object)
