@@ -105,24 +105,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The player presses Play campaign (the base's exit goes to the campaign and the campaign menu opens once
-		/// it is loaded), opens the mission in the campaign menu's mission window and presses Attack.
+		/// The player goes to the mission from the base: the main menu's War button, Play campaign in the battle menu, the
+		/// mission's button on the campaign map and Attack in its window (HostPlayer presses them as each one shows).
 		/// </summary>
 		public static void StartCampaignMission(CampaignInitData mission)
 		{
-			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.Campaign;
-			GUIBuildCampaignMenu campaign = GUIBuild.instance.Campaign;
-			campaign.PreShow(() =>
-			{
-				Press(() => GUIBuild.instance.MainMenuController.GoToMenu(GUIBuildViewModelType.CampaignMenu));
-				// What selecting the mission's button in the menu does.
-				Press(() =>
-				{
-					campaign.missionWindow.Initialize(mission, false, true);
-					campaign.missionWindow.Show();
-				});
-				Press(campaign.missionWindow.OnAttackClick);
-			});
+			HostPlayer.Mission = mission;
 		}
 
 		/// <summary>

@@ -5,6 +5,7 @@
 using System;
 using Core;
 using Core.Enums;
+using Core.InitData;
 using UnityEngine;
 
 namespace Host
@@ -20,6 +21,11 @@ namespace Host
 		int tapStep;
 		bool claimed;
 		SkillInputController watched;
+
+		/// <summary>
+		/// The campaign mission that the player is choosing in the campaign menu, until its Attack is pressed.
+		/// </summary>
+		public static CampaignInitData Mission;
 
 		/// <summary>
 		/// The cards cast in the battles so far.
@@ -38,6 +44,11 @@ namespace Host
 			}
 			if (Time.time < nextPress)
 			{
+				return;
+			}
+			if (Mission != null)
+			{
+				ChooseMission();
 				return;
 			}
 
@@ -66,6 +77,37 @@ namespace Host
 				Press(ChestAndHeroHall.instance.chestGroup.OnScreenClicked);
 			}
 			if (GameStart.IsAtBaseView) claimed = false;
+		}
+
+		// The way to the mission from the base: War, Play campaign, the mission's button once the map shows it, Attack.
+		void ChooseMission()
+		{
+			GUIBuild gui = GUIBuild.instance;
+			if (gui == null || !GameStart.IsAtBaseView)
+			{
+				return;
+			}
+			nextPress = Time.time + PressInterval;
+			GUIBuildCampaignMenu campaign = gui.Campaign;
+			GUIBuildBattleMenu battleMenu = (GUIBuildBattleMenu)gui.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+			GUIBuildCampaignMission button = campaign.MissionButtonsList.Find(b => b.initData == Mission);
+			if (campaign.missionWindow.IsVisible && campaign.missionWindow.IsAvailable)
+			{
+				Mission = null;
+				Press(campaign.missionWindow.OnAttackClick);
+			}
+			else if (campaign.IsVisible && button != null)
+			{
+				Press(button.OnClick);
+			}
+			else if (battleMenu.IsVisible)
+			{
+				Press(battleMenu.campaignInfo.OnPlayCampaignClick);
+			}
+			else if (!campaign.IsVisible)
+			{
+				Press(gui.MainMenu.WarButtonOnClick);
+			}
 		}
 
 		// The finger goes down on the battlefield for a frame, then up.
