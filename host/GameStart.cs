@@ -42,6 +42,7 @@ namespace Host
 		{
 			StandIn.Reset();
 			GSServerStandIn.Reset();
+			ReportServer.ReportServerStandIn.Start();
 
 			Directory.CreateDirectory(dataFolder);
 			StandIn.DataFolder = dataFolder;

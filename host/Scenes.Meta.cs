@@ -1,5 +1,5 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
-// manager; in the base's GUI, the news popup's page dots
+// manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots
 // and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
 // tutor's dialog with its place holders).
 using System;
@@ -26,6 +26,11 @@ namespace Host
 				SceneObjects.Add<PerformanceAnalyticsManager>(performance);
 				SceneObjects.Wire(performance);
 				roots.Add(performance);
+			}
+			else if (scene == GUICommonScene)
+			{
+				// The bug reporter, opened over any screen.
+				SceneObjects.Wire(SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow)).gameObject);
 			}
 			else if (scene == "MapDefend")
 			{

@@ -2,7 +2,8 @@
 // <WebFolder>/<host>/<path> (scheme and query stripped; file:// reads the local file); never the network. It is done on
 // the next frame: text, bytes, texture, responseHeaders, or error "404 Not Found" for a missing file. A POST is logged
 // and answered from the same place, or with an empty body; the files a POSTed form uploads are kept as files of
-// WebFolder (see StandIn.UploadTargets), so they can be downloaded afterwards, as from a file server.
+// WebFolder (see StandIn.UploadTargets), so they can be downloaded afterwards, as from a file server. A form POSTed to
+// a URL that a server stand-in serves (StandIn.FormServers) is answered by that stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +62,18 @@ namespace UnityEngine
 			}
 		}
 
+		// The form's parts by field name: a text field's text or a file's contents.
+		internal IEnumerable<KeyValuePair<string, byte[]>> Parts
+		{
+			get
+			{
+				for (int i = 0; i < m_Names.Count; i++)
+				{
+					yield return new KeyValuePair<string, byte[]>(m_Names[i], m_Data[i]);
+				}
+			}
+		}
+
 		public Dictionary<string, string> headers
 		{
 			get
@@ -112,6 +125,9 @@ namespace UnityEngine
 		// as WebFolder's file for <value><file name>). Set by the host or a test from the game's own URL table; an
 		// upload URL not listed keeps its files in its own folder.
 		public static Dictionary<string, string> UploadTargets = new Dictionary<string, string>();
+
+		// URL -> a server stand-in that answers the forms POSTed to it with the text it returns (in place of the file).
+		public static Dictionary<string, Func<WWWForm, string>> FormServers = new Dictionary<string, Func<WWWForm, string>>();
 	}
 
 	public class WWW : CustomYieldInstruction, IDisposable
@@ -126,12 +142,14 @@ namespace UnityEngine
 		Texture2D m_Texture;
 		bool m_Disposed;
 		List<KeyValuePair<string, byte[]>> m_Uploads;
+		WWWForm m_Form;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 
 		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers)
 		{
 			if (form != null) m_Uploads = new List<KeyValuePair<string, byte[]>>(form.Files);
+			m_Form = form;
 		}
 
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
@@ -198,6 +216,13 @@ namespace UnityEngine
 
 		void Complete()
 		{
+			Func<WWWForm, string> server;
+			if (m_Form != null && StandIn.FormServers.TryGetValue(m_Url, out server))
+			{
+				m_Bytes = Encoding.UTF8.GetBytes(server(m_Form));
+				m_ResponseHeaders["STATUS"] = "HTTP/1.1 200 OK";
+				return;
+			}
 			if (m_Uploads != null) KeepUploads();
 			string path = LocalPathFor(m_Url);
 			if (path != null && File.Exists(path))

@@ -1,9 +1,11 @@
-// J43 Bug reporter: ReportSender.SendReport posts the report (title, description, log) to the reports server and
-// hands its reply to the caller: success only when the server answers with result true.
+// J43 Bug reporter: the common GUI's BugReporterWindow opens with a screenshot and an empty report; SendReport posts
+// the report (title, description, screenshot, log) through ReportSender to the reports server, which keeps it, and the
+// window closes and tells the server's answer: sent, or refused (a report without a title). A reports server that
+// answers nothing is a failure.
 using System;
-using System.Collections.Generic;
-using System.IO;
+using System.Text;
 using Game.Tests.Jobs.Account;
+using ReportServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,65 +14,67 @@ namespace Game.Tests.Jobs.Meta
 	[Collection("Unity stand-in")]
 	public class BugReportTests : IDisposable
 	{
-		const string Url = "http://reports.example/api/issue/add";
-
 		readonly BaseViewGame game = new BaseViewGame();
-		readonly string web = Path.Combine(Path.GetTempPath(), "tjobsaf-web-" + Guid.NewGuid().ToString("N"));
-		readonly List<string> log = new List<string>();
-		readonly Action<string, string, LogType> onLog;
 
-		public BugReportTests()
+		BugReporterWindow OpenReporter()
 		{
-			StandIn.WebFolder = web;
-			onLog = (message, stack, type) => log.Add(message);
-			StandIn.LogMessage += onLog;
-		}
-
-		void ServerReplies(string json)
-		{
-			string file = Path.Combine(web, "reports.example", "api", "issue", "add");
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, json);
-		}
-
-		Tuple<bool, string> Send()
-		{
-			Tuple<bool, string> result = null;
-			ReportSender.SendReport("Shop freezes", "after buying gold", "log line 1\nlog line 2", null, null, (ok, errors) => result = Tuple.Create(ok, errors));
+			game.ToBase();
+			BugReporterWindow window = BugReporterWindow.instance;
+			window.Show();
 			game.Frames(3);
-			return result;
+			Assert.NotNull(window.Report);
+			return window;
 		}
 
 		[Fact]
-		public void AReportIsPostedAndTheServersAcceptanceReported()
+		public void AReportIsSentFromItsWindowAndKeptByTheServer()
 		{
-			ServerReplies("{\"result\": true, \"errors\": \"\"}");
+			BugReporterWindow window = OpenReporter();
+			window.Report.Tittle = "Shop freezes";
+			window.Report.Descrption = "after buying gold";
 
-			Tuple<bool, string> result = Send();
+			window.SendReport();
+			game.Frames(3);
 
-			Assert.Contains(log, line => line.StartsWith("WWW POST " + Url));
-			Assert.True(result.Item1);
+			var report = Assert.Single(ReportServerStandIn.Reports);
+			Assert.Equal("Shop freezes", ReportServerStandIn.Field(report, "title"));
+			Assert.EndsWith("after buying gold", ReportServerStandIn.Field(report, "description"));
+			Assert.Contains("Enter game state: PlayingGameplayState", ReportServerStandIn.Field(report, "file_log"));
+			Assert.NotEmpty(report["file_screen"]);
+			Assert.False(window.IsVisible);
+			Assert.Null(window.Report);
+			Assert.Equal(PopupCase.BugReportSendSucceded, PopupWindow.instance.CurrentPopupMessage.popupCase);
+		}
+
+		[Fact]
+		public void AReportWithoutATitleIsRefused()
+		{
+			BugReporterWindow window = OpenReporter();
+
+			window.SendReport();
+			game.Frames(3);
+
+			Assert.Empty(ReportServerStandIn.Reports);
+			Assert.Equal(PopupCase.BugReportSendFailed, PopupWindow.instance.CurrentPopupMessage.popupCase);
+		}
+
+		[Fact]
+		public void AServerThatAnswersNothingIsAFailure()
+		{
+			game.ToBase();
+			StandIn.FormServers.Remove(ReportServerStandIn.Url);
+			Tuple<bool, string> result = null;
+
+			ReportSender.SendReport("Shop freezes", "after buying gold", "log", null, null, (ok, errors) => result = Tuple.Create(ok, errors));
+			game.Frames(3);
+
+			Assert.False(result.Item1);
 			Assert.Null(GameObject.Find("Report sender"));
-		}
-
-		[Fact]
-		public void ARefusalOrAnEmptyReplyIsReportedAsAFailure()
-		{
-			ServerReplies("{\"result\": false, \"errors\": \"no title\"}");
-			Assert.Equal(Tuple.Create(false, "no title"), Send());
-
-			Directory.Delete(web, true);
-			Assert.False(Send().Item1);
 		}
 
 		public void Dispose()
 		{
-			StandIn.LogMessage -= onLog;
 			game.Dispose();
-			if (Directory.Exists(web))
-			{
-				Directory.Delete(web, true);
-			}
 		}
 	}
 }
