@@ -22,6 +22,11 @@ namespace Host
 		SkillInputController watched;
 
 		/// <summary>
+		/// The presses and taps the tutorial asks for.
+		/// </summary>
+		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
+
+		/// <summary>
 		/// The cards cast in the battles so far.
 		/// </summary>
 		public int CardsPlayed { get; private set; }
@@ -31,6 +36,10 @@ namespace Host
 		/// </summary>
 		public void Step()
 		{
+			if (Tutorial.Step())
+			{
+				return;
+			}
 			if (tapStep > 0)
 			{
 				Tap();
@@ -42,7 +51,7 @@ namespace Host
 			}
 
 			GUIGameplay gui = GUIGameplay.instance;
-			if (GameStart.IsBattleRunning && GameManager.instance.GameSetup.enemyMode == EnemyMode.Campaign && gui != null && gui.HUD != null)
+			if (GameStart.IsBattleRunning && GameManager.instance.GameSetup.enemyMode == EnemyMode.Campaign && gui != null && gui.HUD != null && !Tutorial.IsShowingCards)
 			{
 				nextPress = Time.time + PressInterval;
 				WatchCasts();

@@ -77,7 +77,18 @@ namespace Host
 			circle.circleImage = SceneObjects.ChildWith<UIPro.ProImage>(gui.circle.gameObject, "CircleImage");
 			SceneObjects.Add<WorldDecoratorController>(template);
 
+			gui.backgroundDarkBlend = SceneObjects.ChildWith<UnityEngine.UI.RawImage>(template, "BackgroundDarkBlend");
+			// Hidden until the tutorial shows them: the blend, the pointers, the tutor's dialog and its arrow.
+			gui.backgroundDarkBlend.gameObject.SetActive(false);
+			gui.finger.gameObject.SetActive(false);
+			gui.arrow.gameObject.SetActive(false);
+			gui.circle.gameObject.SetActive(false);
+
 			TutorialTutor3DController tutor = SceneObjects.Add<TutorialTutor3DController>(template);
+			tutor.dialog = SceneObjects.ChildWith<RectTransform>(template, "Dialog");
+			tutor.dialog.gameObject.SetActive(false);
+			tutor.tutorialArrow = SceneObjects.Child(template, "TutorialArrow");
+			tutor.tutorialArrow.SetActive(false);
 			foreach (TutorPositionSet position in Enum.GetValues(typeof(TutorPositionSet)))
 			{
 				TutorUIPlaceHolder holder = SceneObjects.ChildWith<TutorUIPlaceHolder>(template, "TutorPlaceHolder" + position);

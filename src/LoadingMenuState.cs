@@ -24,20 +24,20 @@ public class LoadingMenuState : GameState
 		yield return null;
 
 		User user = User.LocalUser;
+		PersistentSingleton<GameManager>.instance.SetupBuildGame();
 
 		if (!user.TutorialFinished)
 		{
 			PersistentSingleton<TutorialManager>.instance.Run();
 
-			// The tutorial's first battle sets itself up and loads its own map, so no base is
-			// loaded before it.
+			// The tutorial's first battle sets itself up (over the base's setup) and loads its own
+			// map, so no base is loaded before it.
 			if (user.TutorialStage == TutorialStageType.Start || user.TutorialStage == TutorialStageType.FirstBattle)
 			{
 				yield break;
 			}
 		}
 
-		PersistentSingleton<GameManager>.instance.SetupBuildGame();
 		GameStateManager.GoToState(GameStateType.LoadingGameplay);
 	}
 }

@@ -1,11 +1,17 @@
-// J39 Tutorial flow: TutorialManager loads the default script's data (TutorialScriptDefault.BuildData, as the server
-// keeps it; InitializingState loads it the same way once downloaded) and runs a new player's stages: for a stage
-// marked required the server gets the next stage ("SetTutorialStage") before the stage runs, for the others after it;
-// a stage the flow does not hold ends the tutorial. Skipping is refused on production builds.
+// J39 Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
+// stages as TutorialScriptDefault declares them) and runs it from the start: Start is required, so the server gets the
+// next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission and
+// the tutor's welcome waits for the player's tap. A stage the flow does not hold ends the tutorial.
 using System;
+using System.IO;
 using Assets.Scripts.Utilities.Tutorial2;
+using Core;
 using Core.Enums;
+using Core.InitData;
 using Game.Tests.Jobs.Account;
+using GameSparks.Core;
+using Host;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -15,40 +21,48 @@ namespace Game.Tests.Jobs.Meta
 	{
 		readonly BaseViewGame game = new BaseViewGame();
 
-		TutorialManager LoadDefaultTutorial(TutorialStageType userStage)
+		/// <summary>
+		/// The player the server registers, at the tutorial's stage and not past it.
+		/// </summary>
+		static void NewPlayerAt(TutorialStageType stage)
 		{
-			game.ToBase();
-			TutorialManager tutorial = TutorialManager.instance;
-			tutorial.LoadFrom(new TutorialScriptDefault().BuildData(VersionManager.VersionInfo.buildVersion));
-			User.LocalUser.TutorialFinished = false;
-			User.LocalUser.TutorialStage = userStage;
-			return tutorial;
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			answer["scriptData"]["userData"]["TutorialFinished"] = false;
+			answer["scriptData"]["userData"]["TutorialStage"] = (int)stage;
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
 		}
 
 		[Fact]
-		public void ANewPlayersTutorialSavesTheFirstStagesAndGoesOnToTheFirstBattle()
+		public void ANewPlayersTutorialStartsWithTheFirstBattleAndThePlayerTapsThroughTheWelcome()
 		{
-			TutorialManager tutorial = LoadDefaultTutorial(TutorialStageType.Start);
+			NewPlayerAt(TutorialStageType.Start);
+			game.Launch();
+			Assert.True(game.RunUntil(() => TutorialDecorator.IsReady && TutorialDecorator.instance.Tutor3D != null && TutorialDecorator.instance.Tutor3D.IsDialogVisible), "the tutor did not speak");
+
+			TutorialManager tutorial = TutorialManager.instance;
 			Assert.Equal(35, tutorial.TutorialStagesCount);
-			Assert.False(tutorial.SkipTutorial());
-
-			tutorial.Run();
-			Assert.True(game.RunUntil(() => User.LocalUser.TutorialStage == TutorialStageType.FirstBattle, 100), "the first battle's stage was not saved");
-			game.Frames(5);
-
-			// Start is required: the server had FirstBattle before Start's step ran; FirstBattle itself runs first.
+			Assert.Equal(TutorialStageType.FirstBattle, tutorial.CurrentTutorialStage.stageType);
 			Assert.Equal((int)TutorialStageType.FirstBattle, Assert.Single(BaseViewGame.Sent("SetTutorialStage")).GetInt("stage"));
+			Assert.Equal(InitDataManager.instance.CampaignSettings[0].levelCodeName, GameplayManager.instance.PlayerDefender.PlayerName);
+			Assert.True(tutorial.IsInFirstTutorialBattle);
+			Assert.Equal("TUTORIAL_V3_INTRO", TutorialDecorator.instance.Tutor3D.dialogProText.text);
+
+			Assert.True(game.RunUntil(() => !TutorialDecorator.instance.Tutor3D.IsDialogVisible, 300), "the welcome was not tapped through");
+			Assert.True(game.Start.Player.Tutorial.Taps > 0);
+			Assert.False(GameManager.isGameplayPaused);
 			Assert.False(User.LocalUser.TutorialFinished);
 		}
 
 		[Fact]
 		public void AStageOutsideTheFlowFinishesTheTutorial()
 		{
-			TutorialManager tutorial = LoadDefaultTutorial(TutorialStageType.FreeChest);
+			NewPlayerAt(TutorialStageType.FreeChest);
 			bool done = false;
-			tutorial.onTutorialDone += () => done = true;
+			game.Launch();
+			Assert.True(game.RunUntil(() => TutorialManager.instance != null));
+			TutorialManager.instance.onTutorialDone += () => done = true;
 
-			tutorial.Run();
+			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
 			game.Frames(5);
 
 			Assert.Equal((int)TutorialStageType.Finish, Assert.Single(BaseViewGame.Sent("SetTutorialStage")).GetInt("stage"));
