@@ -3,8 +3,9 @@
 // (one player id per device id, NewPlayer the first time). Each LogEvent is answered by its event key:
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
 // ({"scriptData": {...}} and/or {"error": {...}}), else success with empty script data. The player's
-// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
-// back by GetUser, so a later run logs the same player in. Every request is kept in Requests, so a run
+// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
+// tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
+// player in where the tutorial was left. Every request is kept in Requests, so a run
 // shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
 using System;
@@ -45,6 +46,7 @@ namespace GameSparks.Core
 		private const string UserIdToken = "\"$userId\"";
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
+		private const int TutorialFinishStage = 34;
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -167,6 +169,13 @@ namespace GameSparks.Core
 			if (requestType == "ChangeUserDetails" && attributes["displayName"] != null)
 			{
 				player["displayName"] = attributes["displayName"];
+				SavePlayer(player);
+			}
+			if (eventKey == "SetTutorialStage" && player["userData"] is JObject)
+			{
+				// The player's tutorial goes on from the stage saved last; its last stage (Finish) ends it.
+				player["userData"]["TutorialStage"] = attributes["stage"];
+				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
 				SavePlayer(player);
 			}
 			if (eventKey == "GetUser" && player["userData"] is JObject)

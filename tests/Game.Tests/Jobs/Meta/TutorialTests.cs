@@ -1,7 +1,8 @@
 // J39 Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
 // stages as TutorialScriptDefault declares them) and runs it from the start: Start is required, so the server gets the
 // next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission and
-// the tutor's welcome waits for the player's tap. A stage the flow does not hold ends the tutorial.
+// the tutor's welcome waits for the player's tap. A stage the flow does not hold ends the tutorial; the server keeps
+// the stage saved last, so the next run of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -12,6 +13,7 @@ using Game.Tests.Jobs.Account;
 using GameSparks.Core;
 using Host;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -54,7 +56,7 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
-		public void AStageOutsideTheFlowFinishesTheTutorial()
+		public void AStageOutsideTheFlowFinishesTheTutorialAndTheNextRunGoesStraightToTheBase()
 		{
 			NewPlayerAt(TutorialStageType.FreeChest);
 			bool done = false;
@@ -68,6 +70,13 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal((int)TutorialStageType.Finish, Assert.Single(BaseViewGame.Sent("SetTutorialStage")).GetInt("stage"));
 			Assert.True(User.LocalUser.TutorialFinished);
 			Assert.True(done);
+
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, BaseViewGame.FrameLimit), "base view not reached on the next run");
+			Assert.True(User.LocalUser.TutorialFinished);
+			Assert.Null(TutorialManager.instance.CurrentTutorialStage);
+			Assert.Empty(BaseViewGame.Sent("SetTutorialStage"));
 		}
 
 		public void Dispose()
