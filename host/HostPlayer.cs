@@ -5,6 +5,7 @@
 using System;
 using Core;
 using Core.Enums;
+using Core.InitData;
 using UnityEngine;
 
 namespace Host
@@ -22,6 +23,16 @@ namespace Host
 		SkillInputController watched;
 
 		/// <summary>
+		/// The campaign mission that the player is choosing in the campaign menu, until its Attack is pressed.
+		/// </summary>
+		public static CampaignInitData Mission;
+
+		/// <summary>
+		/// The presses and taps the tutorial asks for.
+		/// </summary>
+		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
+
+		/// <summary>
 		/// The cards cast in the battles so far.
 		/// </summary>
 		public int CardsPlayed { get; private set; }
@@ -31,6 +42,10 @@ namespace Host
 		/// </summary>
 		public void Step()
 		{
+			if (Tutorial.Step())
+			{
+				return;
+			}
 			if (tapStep > 0)
 			{
 				Tap();
@@ -40,9 +55,14 @@ namespace Host
 			{
 				return;
 			}
+			if (Mission != null)
+			{
+				ChooseMission();
+				return;
+			}
 
 			GUIGameplay gui = GUIGameplay.instance;
-			if (GameStart.IsBattleRunning && GameManager.instance.GameSetup.enemyMode == EnemyMode.Campaign && gui != null && gui.HUD != null)
+			if (GameStart.IsBattleRunning && GameManager.instance.GameSetup.enemyMode == EnemyMode.Campaign && gui != null && gui.HUD != null && !Tutorial.IsShowingCards)
 			{
 				nextPress = Time.time + PressInterval;
 				WatchCasts();
@@ -66,6 +86,37 @@ namespace Host
 				Press(ChestAndHeroHall.instance.chestGroup.OnScreenClicked);
 			}
 			if (GameStart.IsAtBaseView) claimed = false;
+		}
+
+		// The way to the mission from the base: War, Play campaign, the mission's button once the map shows it, Attack.
+		void ChooseMission()
+		{
+			GUIBuild gui = GUIBuild.instance;
+			if (gui == null || !GameStart.IsAtBaseView)
+			{
+				return;
+			}
+			nextPress = Time.time + PressInterval;
+			GUIBuildCampaignMenu campaign = gui.Campaign;
+			GUIBuildBattleMenu battleMenu = (GUIBuildBattleMenu)gui.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+			GUIBuildCampaignMission button = campaign.MissionButtonsList.Find(b => b.initData == Mission);
+			if (campaign.missionWindow.IsVisible && campaign.missionWindow.IsAvailable)
+			{
+				Mission = null;
+				Press(campaign.missionWindow.OnAttackClick);
+			}
+			else if (campaign.IsVisible && button != null)
+			{
+				Press(button.OnClick);
+			}
+			else if (battleMenu.IsVisible)
+			{
+				Press(battleMenu.campaignInfo.OnPlayCampaignClick);
+			}
+			else if (!campaign.IsVisible)
+			{
+				Press(gui.MainMenu.WarButtonOnClick);
+			}
 		}
 
 		// The finger goes down on the battlefield for a frame, then up.
