@@ -55,6 +55,7 @@ namespace Host
 				cardList.CardsCollectionMenu = gui.GetComponentInChildren<GUIBuildCardsCollectionMenu>(true);
 				CardWindow(gui.GetComponent<GUIBuild>().CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase);
 				Dragon3D(gui);
+				DeckBuilder(gui.GetComponentInChildren<GUIBuildDeckBuilderMenu>(true));
 			}
 		}
 
@@ -121,6 +122,21 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The deck builder's cards: the hero's card and the list of the deck's cards, an item shown for each card of the
+		/// deck (its card face in it).
+		/// </summary>
+		static void DeckBuilder(GUIBuildDeckBuilderMenu deckBuilder)
+		{
+			SceneObjects.Wire(SceneObjects.ChildWith<GUICardBase>(deckBuilder.heroCardGO, "Card").gameObject);
+			DeckCardList list = SceneObjects.ChildWith<DeckCardList>(deckBuilder.gameObject, "Cards");
+			list.deckBuilder = deckBuilder;
+			GameObject prefabs = SceneObjects.Child(list.gameObject, "__prefabs");
+			prefabs.SetActive(false);
+			list.itemTemplate = SceneObjects.Child(prefabs, "_Item");
+			SceneObjects.Wire(SceneObjects.ChildWith<GUICardBase>(list.itemTemplate, "Card").gameObject);
+		}
+
+		/// <summary>
 		/// The event system, kept across scenes with its input modules (the container leaves the touch module).
 		/// </summary>
 		static GameObject EventSystemRoot()
@@ -164,6 +180,28 @@ namespace Host
 			{
 				animator.ResetTrigger(trigger);
 				animator.Play(state);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The deck builder's list of cards, as the scene's list binder shows its collection: an item object for each card
+	/// the collection holds, which the card then shows itself on.
+	/// </summary>
+	public sealed class DeckCardList : MonoBehaviour
+	{
+		public GUIBuildDeckBuilderMenu deckBuilder;
+		public GameObject itemTemplate;
+
+		void Update()
+		{
+			for (int i = 0; i < deckBuilder.cards.Count; i++)
+			{
+				if (deckBuilder.cards[i].gameObject != null) continue;
+				GameObject item = Instantiate(itemTemplate, transform);
+				item.name = "_Item " + i;
+				deckBuilder.cards[i].gameObject = item;
+				deckBuilder.cards[i].Init();
 			}
 		}
 	}

@@ -1,7 +1,9 @@
-// J9 attack and defence decks and J12 hero items, through the user's settings and BackendServices' settings batch,
-// on a logged-in game.
+// J9 attack and defence decks, from the campaign mission window's deck button: the deck builder's cards, the album
+// a card is chosen in, back to the deck builder, down to BackendServices' settings batch; and J12 hero items, through
+// the user's settings, on a logged-in game.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core.Enums;
 using Core.InitData;
 using Core.Settings;
@@ -19,6 +21,79 @@ namespace Game.Tests.Jobs.Base
 		{
 			session.Frames();
 			session.Dispose();
+		}
+
+		static GUIBuildDeckBuilderMenu DeckBuilder
+		{
+			get { return GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildDeckBuilderMenu>(true); }
+		}
+
+		static List<string> Slots()
+		{
+			return DeckBuilder.cards.Select(c => c.LinkedCard.Card.codeName).ToList();
+		}
+
+		static List<CollectionCard> Listed()
+		{
+			return GUIBuild.instance.cardList.GetComponentsInChildren<CollectionCard>().Where(c => c.linkedCard != null && !c.isEmpty).ToList();
+		}
+
+		/// <summary>
+		/// The deck button of the campaign's mission window, then the menus' change of screen.
+		/// </summary>
+		void OpenDeckBuilder()
+		{
+			BaseView.Reach(session);
+			GUIBuild.instance.Campaign.missionWindow.OnDeckClick();
+			session.Wait(1.5f);
+			Assert.True(DeckBuilder.IsVisible);
+		}
+
+		[Fact]
+		public void ABuildingChosenForTheDefenceDeckIsSavedOnLeavingTheDeckBuilder()
+		{
+			OpenDeckBuilder();
+			DeckBuilder.SelectDeck(GUIBuildDeckBuilderMenu.LAST_ATTACK_DECK_INDEX + 1);
+			Assert.True(DeckBuilder.DefenceModeEnabled);
+			Assert.All(Slots(), slot => Assert.Equal("empty", slot));
+
+			DeckBuilder.cards[0].ChangeOnClick();
+			session.Wait(1.5f);
+			Assert.True(GUIBuild.instance.Cards.IsChoosingCardToDeck);
+			Assert.Equal(new[] { "SniperTower_cCard", "UndeadTower_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Listed().First(c => c.linkedCard.Card.codeName == "UndeadTower_cCard").CardOnClick();
+			session.Wait(1.5f);
+			Assert.True(DeckBuilder.IsVisible);
+			Assert.Equal("UndeadTower_cCard", Slots()[0]);
+
+			DeckBuilder.GoBack();
+			Assert.Equal(new List<string> { "UndeadTower" }, User.LocalUser.DefendSettings.GetDeck(0));
+			Assert.True(session.Start.RunUntil(() => session.Sent("UpdateSettingsBatch") != null, 30 * 70), "no batch within 70 s");
+			GSData batch = session.Sent("UpdateSettingsBatch").Attributes.GetGSData("settingsBatch").GetGSData("json");
+			Assert.Equal(new List<string> { "UndeadTower" }, batch.GetGSData("deckPackageNames").GetStringList("Deck0"));
+		}
+
+		[Fact]
+		public void ACardInTheDeckIsNotChosenAgainAndAnIncompleteDeckDoesNotGoOn()
+		{
+			OpenDeckBuilder();
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "empty", "empty", "empty", "empty", "empty", "empty" }, Slots());
+
+			// Both of the player's units are in the deck already: in the album neither can be taken for a third slot.
+			DeckBuilder.cards[2].ChangeOnClick();
+			session.Wait(1.5f);
+			Assert.All(Listed(), c => Assert.False(c.CardEnabled));
+			Listed()[0].CardOnClick();
+			session.Wait(1.5f);
+			Assert.True(GUIBuild.instance.Cards.IsVisible);
+			GUIBuild.instance.Cards.GoBack();
+			session.Wait(1.5f);
+			Assert.Equal("empty", Slots()[2]);
+
+			// Going on to the fight needs all eight slots.
+			DeckBuilder.NextButtonOnClick();
+			Assert.False(DeckBuilder.IsReadyToContinue);
+			Assert.True(DeckBuilder.IsVisible);
 		}
 
 		[Fact]
