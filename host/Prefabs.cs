@@ -109,6 +109,11 @@ namespace Host
 			{
 				Body(template, Scenes.DragonLayer, 3f);
 			}
+			// An obstacle is tapped like a building.
+			if (main is BuildableEnvironmentSkin)
+			{
+				Body(template, Scenes.BuildViewLayer, 2f);
+			}
 			GuardianInteractionEntityView toy = main as GuardianInteractionEntityView;
 			if (toy != null)
 			{

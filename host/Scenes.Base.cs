@@ -11,7 +11,7 @@ namespace Host
 	public static partial class Scenes
 	{
 		const string TerrainLayer = "Terrain";
-		const string BuildViewLayer = "BuildView";
+		internal const string BuildViewLayer = "BuildView";
 		internal const string InteractiveEntityLayer = "InteractiveEntity";
 		internal const string DragonLayer = "Dragon";
 

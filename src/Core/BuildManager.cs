@@ -847,6 +847,7 @@ namespace Core
 				if ( element.GridFieldType == MapGridFieldType.Growable )
 				{
 					Singleton<GUIBuild>.instance.editGrowablePanel.SetTarget( element );
+					Singleton<GUIBuild>.instance.editGrowablePanel.Show();
 				}
 				else
 				{

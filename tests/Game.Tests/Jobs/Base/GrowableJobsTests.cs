@@ -1,8 +1,8 @@
-// J8 clear obstacles: a growable on the base, removed through the growable edit panel and GrowableSpawnManager, down
-// to BackendServices' request; the panel sends the player to buy gold first when the removal costs more than held.
+// J8 clear obstacles: the bush that grows on a new player's base is tapped, and the growable edit panel's remove
+// button clears it through GrowableSpawnManager, down to BackendServices' request; the panel sends the player to get
+// the gold first when the removal costs more than held.
 using System;
-using Core.InitData;
-using Core.Settings;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,27 +15,27 @@ namespace Game.Tests.Jobs.Base
 
 		public void Dispose()
 		{
+			StandIn.MouseButton = false;
 			session.Frames();
 			session.Dispose();
 		}
 
 		[Fact]
-		public void RemovingAGrowablePaysForItOrAsksForTheMissingGold()
+		public void ATappedBushIsRemovedWhenItsPriceIsPaidElseTheMissingGoldIsAskedFor()
 		{
-			BaseView.Reach(session);
-			// A bush grows on the base: saved in the player's defence and placed on the grid as the defender places it.
-			GrowableInitData data = new GrowableInitData { codeName = "Bush", xGridSize = 1, yGridSize = 1, removeCostInGold = 150 };
-			InitDataManager.instance.initData.growables.Add(data);
-			Vector3 spot = new Vector3(-18f, 0f, -6f);
-			User.LocalUser.DefendSettings.Growables.Add(new BuildableEnvironmentInstance("Bush", new Vector2(spot.x, spot.z), 0f));
-			Vector2Int field = (Vector2Int)MapGrid.instance.FindClosestField(spot);
-			Growable bush = GrowableSpawnManager.instance.SpawnGrowableOnMap(data, field, spot, 0f, 1);
+			BaseView.PastTheHatchHint(session);
+			Growable bush = UnityEngine.Object.FindObjectsOfType<Growable>().Single();
+			Assert.Equal("Bush", bush.CodeName);
+			Vector2Int field = bush.MapGridPosition;
 			Assert.Same(bush, MapGrid.instance.Fields[field.x][field.y]);
-			GUIBuildEditGrowablePanel panel = GUIBuild.instance.editGrowablePanel;
-			panel.SetTarget(bush);
-			panel.Show();
 
-			User.LocalUser.Gold = 100;
+			BaseView.Tap(session.Start, bush.Position + Vector3.up * 1.5f);
+			Assert.True(bush.IsEditing);
+			GUIBuildEditGrowablePanel panel = GUIBuild.instance.editGrowablePanel;
+			Assert.StartsWith("100<", panel.RemoveCostText);
+
+			// 50 gold of the 100: the 50 missing are offered for 5 gems.
+			User.LocalUser.Gold = 50;
 			panel.OnRemoveGrowableClick();
 			Assert.StartsWith("5<", GUIBuild.instance.paymentPopups.missingGoldWindow.PriceText);
 			Assert.Null(session.Sent("RemoveGrowable"));
@@ -46,7 +46,7 @@ namespace Game.Tests.Jobs.Base
 			Assert.Equal(0, session.Sent("RemoveGrowable").Attributes.GetInt("growableListId"));
 			Assert.Empty(User.LocalUser.DefendSettings.Growables);
 			Assert.True(bush == null);
-			Assert.NotSame(bush, MapGrid.instance.Fields[field.x][field.y]);
+			Assert.True(MapGrid.instance.IsFieldFree(field));
 		}
 	}
 }
