@@ -107,7 +107,7 @@ namespace Host
 			// The guardian and its toys are taken by a tap on their bodies.
 			if (main is DragonSkin)
 			{
-				Body(template, Scenes.DragonLayer, 3f);
+				Body(template, Scenes.DragonLayer, 2f);
 			}
 			// An obstacle is tapped like a building.
 			if (main is BuildableEnvironmentSkin)
