@@ -120,6 +120,10 @@ namespace Host
 				UnityEngine.Object.DestroyImmediate(toy.colliderRef.gameObject);
 				toy.colliderRef = Body(template, Scenes.InteractiveEntityLayer, 1f);
 			}
+			if (main is UserChestSkin)
+			{
+				Scenes.ChestSkin((UserChestSkin)main);
+			}
 			return template;
 		}
 
