@@ -25,8 +25,8 @@ namespace Host
 				GUICommon common = roots[0].GetComponent<GUICommon>();
 				// The chest opening's summary lists the chest's cards.
 				// Its cards show themselves one by one.
-				SceneObjects.Add<Animator>(ListTemplate(common.chestOpeningSummary.bonusCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase)));
-				ListTemplate(common.chestOpeningSummary.guarantedCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase));
+				SceneObjects.Add<Animator>(ListTemplate(common.chestOpeningSummary.bonusCardsListPH, SceneName.Common, common.AssetList, AssetType.ChestOpeningSummaryCard, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase)));
+				ListTemplate(common.chestOpeningSummary.guarantedCardsListPH, SceneName.Common, common.AssetList, AssetType.ChestOpeningSummaryCard, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase));
 				// The flash over an evolving card in the chest's card info runs on its image.
 				foreach (EvolveFlashEffectController flash in roots[0].GetComponentsInChildren<EvolveFlashEffectController>(true))
 				{
@@ -53,6 +53,8 @@ namespace Host
 					// The star chest's offer shows only when there is one.
 					gui.StarChestWindow.transform.Find("panel").gameObject.SetActive(false);
 					Shop(gui);
+					// The achievements menu lists a panel an achievement.
+					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildAchievementMenu>(true).GetComponentInChildren<UIPro.ProListHelper>(true), SceneName.Build, gui.AssetList, AssetType.AchievementPanel, typeof(GUIBuildAchievementPanel));
 				}
 			}
 			else if (scene == ChestAndHeroHallScene)
@@ -139,10 +141,11 @@ namespace Host
 		/// A list's panel template: a prefab with the element's script in the scene's AssetList, named after the script,
 		/// which the list's helper names, with a child for each script the element looks up in its children.
 		/// </summary>
-		static GameObject ListTemplate(UIPro.ProListHelper helper, SceneName scene, AssetList assets, Type element, params Type[] children)
+		static GameObject ListTemplate(UIPro.ProListHelper helper, SceneName scene, AssetList assets, AssetType assetType, Type element, params Type[] children)
 		{
 			helper.scene = scene;
 			helper.prefabName = element.Name;
+			helper.assetType = assetType;
 			GameObject present = assets.prefabs.Find(prefab => prefab.name == element.Name);
 			if (present != null)
 			{

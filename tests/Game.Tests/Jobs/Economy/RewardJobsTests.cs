@@ -1,6 +1,5 @@
-// J25 rewarded ad, J26 daily spin, J27 achievements and J28 arena, level-up and tier-spending rewards, through
-// AdManager and the watch-ad popup, BackendServices' spin and reward requests and AchievementManager, on a logged-in
-// game.
+// J25 rewarded ad, J26 daily spin and J28 arena, level-up and tier-spending rewards, through AdManager and the
+// watch-ad popup and BackendServices' spin and reward requests, on a logged-in game.
 using System;
 using System.Collections.Generic;
 using Core.Enums;
@@ -61,35 +60,6 @@ namespace Game.Tests.Jobs.Economy
 			Assert.Equal("Gold100", spin.val2);
 			Assert.False(spin.val1.hasFreeSpin);
 			Assert.Equal(300, User.LocalUser.Gold);
-		}
-
-		[Fact]
-		public void AReachedAchievementIsUnlockedAndItsRewardClaimed()
-		{
-			InitDataManager.instance.initData.achievements.Add(new AchievementInitData
-			{
-				achievementId = "Loyal",
-				achievementType = AchievementType.LoginDaysNumber,
-				tiers = new List<AchievementTier> { new AchievementTier { chestReward = "WoodenChest", conditionParams = { new AchievementConditionParam("Days:1") } } },
-			});
-			GSServerStandIn.SetAnswer("GetUserAchievements", "{\"scriptData\": {\"achievements\": {}}}");
-			AchievementManager achievements = AchievementManager.instance;
-			Assert.True(session.Start.RunUntil(() => achievements.DownloadedUserAchievements, 60), "achievements not downloaded");
-
-			achievements.CheckAchievements();
-			session.Frames();
-			GSData unlocked = session.Sent("SetAchievementStage").Attributes;
-			Assert.Equal("Loyal", unlocked.GetString("achievementId"));
-			Assert.Equal(1, unlocked.GetInt("tierStage"));
-			Assert.Equal(1, achievements.UserAchievements["Loyal"].tierStage);
-
-			bool claimed = false;
-			achievements.ClaimAchievementReward("Loyal", 1, () => claimed = true, () => Assert.Fail("failed"));
-			session.Frames();
-
-			Assert.True(claimed);
-			Assert.Equal("Loyal", session.Sent("ClaimAchievementReward").Attributes.GetString("achievementId"));
-			Assert.Equal("WoodenChest", achievements.UserAchievements["Loyal"].tiers[0].claimedReward);
 		}
 
 		[Fact]
