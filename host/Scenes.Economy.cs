@@ -55,6 +55,7 @@ namespace Host
 					Shop(gui);
 					// The achievements menu lists a panel an achievement.
 					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildAchievementMenu>(true).GetComponentInChildren<UIPro.ProListHelper>(true), SceneName.Build, gui.AssetList, AssetType.AchievementPanel, typeof(GUIBuildAchievementPanel));
+					DailyRewards(gui);
 				}
 			}
 			else if (scene == ChestAndHeroHallScene)
@@ -122,6 +123,25 @@ namespace Host
 			SceneObjects.ChildWith<ShopperCharacterAnimationRandomizer>(merchantModel, "Randomizer");
 			merchant.shopperCamera.targetTexture = new RenderTexture(256, 256, 16);
 			SceneObjects.Add<Animator>(merchant.speechBubble.gameObject);
+		}
+
+		/// <summary>
+		/// The daily rewards menu: a tile a day's reward and a panel a friends' bonus; the wheel's highlight runs round
+		/// the tiles for a second speeding up to ten a second, a second at that speed until it is five tiles before the
+		/// reward, then slows down over five tiles in a second; the reward's popup shows over the base.
+		/// </summary>
+		static void DailyRewards(GUIBuild gui)
+		{
+			GUIBuildDailyRewardsMenu daily = gui.MainMenuController.GetComponentInChildren<GUIBuildDailyRewardsMenu>(true);
+			ListTemplate(daily.dailyRewardsPLH, SceneName.Build, gui.AssetList, AssetType.DailyRewardPrefab, typeof(GUIBuildDailyRewardsDailyRewardPanel));
+			ListTemplate(daily.friendRewardsPLH, SceneName.Build, gui.AssetList, AssetType.RewardFriendInfoPrefab, typeof(GUIBuildDailyRewardsFriendRewardInfoPanel));
+			daily.spinAnimFirstStateTimeAndSpeed = new Vector2(1f, 10f);
+			daily.spinAnimFirstStateCurve = AnimationCurve.Linear(0f, 0.1f, 1f, 1f);
+			daily.spinAnimSecondStateTimeAndSpeed = new Vector2(1f, 10f);
+			daily.spinAnimSecondStateCurve = AnimationCurve.Constant(0f, 1f, 1f);
+			daily.spinAnimThirdStateTimeAndTicks = new Vector2(1f, 5f);
+			daily.spinAnimThirdStateCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+			SceneObjects.Set(daily.rewardPopup, "popupTargetView", PopupTargetView.GUIBuild);
 		}
 
 		/// <summary>

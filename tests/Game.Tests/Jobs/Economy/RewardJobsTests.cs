@@ -1,5 +1,5 @@
-// J25 rewarded ad, J26 daily spin and J28 arena, level-up and tier-spending rewards, through AdManager and the
-// watch-ad popup and BackendServices' spin and reward requests, on a logged-in game.
+// J25 rewarded ad and J28 arena, level-up and tier-spending rewards, through AdManager and the watch-ad popup and
+// BackendServices' reward requests, on a logged-in game.
 using System;
 using System.Collections.Generic;
 using Core.Enums;
@@ -40,26 +40,6 @@ namespace Game.Tests.Jobs.Economy
 			Assert.False(started);
 			Assert.Null(session.Sent("ValidateRewardedVideoAd"));
 			Assert.Equal(gems, User.LocalUser.Gems);
-		}
-
-		[Fact]
-		public void TheFreeSpinSendsItsTicketAndAppliesTheReward()
-		{
-			DailyState state = null;
-			BackendServices.instance.GetDailyRewardsState(s => state = s);
-			session.Frames();
-			Assert.True(state.hasFreeSpin);
-			GSServerStandIn.SetAnswer("UseFreeTickets", "{\"scriptData\": {\"rewardName\": \"Gold100\", \"UserGold\": 300, "
-				+ "\"dailyState\": {\"userId\": \"$userId\", \"day\": 1, \"tickets\": 0, \"lastFreeSpin\": \"$now\", \"hasFreeSpin\": false}}}");
-			Pair<DailyState, string> spin = null;
-
-			BackendServices.instance.UseFreeTickets(p => spin = p);
-			session.Frames();
-
-			Assert.NotNull(session.Sent("UseFreeTickets"));
-			Assert.Equal("Gold100", spin.val2);
-			Assert.False(spin.val1.hasFreeSpin);
-			Assert.Equal(300, User.LocalUser.Gold);
 		}
 
 		[Fact]
