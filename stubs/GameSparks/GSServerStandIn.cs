@@ -6,8 +6,9 @@
 // that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
 // stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
 // players of its answer whose Facebook ids were sent. The player's
-// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder) and given
-// back by GetUser, so a later run logs the same player in; so is the Google Play account linked to the
+// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
+// tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
+// player in where the tutorial was left; so is the Google Play account linked to the
 // player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
 // so a run shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
@@ -53,6 +54,7 @@ namespace GameSparks.Core
 		private const string NowToken = "\"$now\"";
 		private const string FacebookIdToken = "\"$facebookId\"";
 		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
+		private const int TutorialFinishStage = 34;
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -184,6 +186,13 @@ namespace GameSparks.Core
 			if (requestType == "ChangeUserDetails" && attributes["displayName"] != null)
 			{
 				player["displayName"] = attributes["displayName"];
+				SavePlayer(player);
+			}
+			if (eventKey == "SetTutorialStage" && player["userData"] is JObject)
+			{
+				// The player's tutorial goes on from the stage saved last; its last stage (Finish) ends it.
+				player["userData"]["TutorialStage"] = attributes["stage"];
+				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
 				SavePlayer(player);
 			}
 			if (eventKey == "GetUser" && player["userData"] is JObject)
