@@ -262,21 +262,33 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void AskingForCardsAndDonatingGoToTheServer()
+		public void CardsAreAskedForFromTheChatsClanTabAndGivenToAMembersRequestThere()
 		{
-			AskForGoblins(JoinClan(ClanRoleType.Member, ClanRoleType.Member));
-			GSServerStandIn.SetAnswer("DonateCardsClan", "{\"scriptData\":{\"donatedCards\":2}}");
-			int donated = 0;
-
-			clans.RequestForCardsDonation("Goblin_cCard", () => { });
-			clans.DonateCardsToClanMember("member1", 2, n => donated = n);
+			ClanData clan = JoinClan(ClanRoleType.Member, ClanRoleType.Member);
+			ClanCardRequestData request = AskForGoblins(clan);
+			request.requestStartDate = DateTime.UtcNow;
+			request.requestFinishDate = DateTime.UtcNow.AddHours(8);
+			GUIBuildInGameChat chat = Screens.Gui.inGameChat;
+			chat.OnShowHideButtonClick();
 			session.Frames();
+			chat.OnClanButtonClick();
+			session.Frames();
+			Assert.True(chat.CanRequestDonate);
 
+			// Ask: the album opens to choose the card.
+			chat.OnDonateCardButtonClick();
+			session.Wait(1f);
+			Screens.Gui.cardList.GetComponentsInChildren<CollectionCard>().First(c => c.linkedCard.Card.codeName == "Goblin_cCard").CardOnClick();
+			session.Frames();
 			Assert.Equal("Goblin_cCard", session.Sent("DonateRequestCardsClan").Attributes.GetString("cardCodeName"));
+
+			// Give: member1's request shows in the clan's chat with its Donate button.
+			chat.GetComponentInChildren<GUIMessageContentDataHelpRequest>(true).OnDonateButtonClick();
+			session.Frames();
 			GSData sent = session.Sent("DonateCardsClan").Attributes;
 			Assert.Equal("member1", sent.GetString("memberTargetId"));
 			Assert.Equal(2, sent.GetInt("countToDonate"));
-			Assert.Equal(2, donated);
+			Assert.Equal(2, clan.clanMembers[User.LocalUser.UserId].givenCards);
 		}
 
 		[Fact]
