@@ -1,7 +1,6 @@
 // A logged-in game for the job tests: the program's start (Host.GameStart) with a returning player who has finished
-// the tutorial and seen the guardian's hatching hint (the server stand-in gives the user document back on "GetUser"),
-// run to the base view. Scene objects that a job opens and the host's scenes do not hold are added as MainScene adds
-// its managers.
+// the tutorial (the server stand-in gives the user document back on "GetUser"), run to the base view. Scene objects
+// that a job opens and the host's scenes do not hold are added as MainScene adds its managers.
 using System;
 using System.IO;
 using System.Linq;
@@ -24,10 +23,8 @@ namespace Game.Tests.Jobs
 		{
 			StandIn.Quiet = true;
 			Start = new GameStart(folder);
-			// Past the tutorial and past the guardian's hatching hint, which would otherwise hold the base for the egg.
 			string user = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
-				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true")
-				.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}");
+				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
 			GSServerStandIn.SetAnswer("GetUser", user);
 			Start.Launch();
 			Assert.True(Start.RunUntil(() => GameStart.IsAtBaseView, StartFrames), "base view not reached, state " + GameStart.CurrentState);
