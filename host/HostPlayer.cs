@@ -5,6 +5,7 @@
 using System;
 using Core;
 using Core.Enums;
+using Core.InitData;
 using UnityEngine;
 
 namespace Host
@@ -27,6 +28,11 @@ namespace Host
 		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
 
 		/// <summary>
+		/// The campaign mission that the player is choosing in the campaign menu, until its Attack is pressed.
+		/// </summary>
+		public static CampaignInitData Mission;
+
+		/// <summary>
 		/// The cards cast in the battles so far.
 		/// </summary>
 		public int CardsPlayed { get; private set; }
@@ -47,6 +53,11 @@ namespace Host
 			}
 			if (Time.time < nextPress)
 			{
+				return;
+			}
+			if (Mission != null)
+			{
+				ChooseMission();
 				return;
 			}
 
@@ -75,6 +86,37 @@ namespace Host
 				Press(ChestAndHeroHall.instance.chestGroup.OnScreenClicked);
 			}
 			if (GameStart.IsAtBaseView) claimed = false;
+		}
+
+		// The way to the mission from the base: War, Play campaign, the mission's button once the map shows it, Attack.
+		void ChooseMission()
+		{
+			GUIBuild gui = GUIBuild.instance;
+			if (gui == null || !GameStart.IsAtBaseView)
+			{
+				return;
+			}
+			nextPress = Time.time + PressInterval;
+			GUIBuildCampaignMenu campaign = gui.Campaign;
+			GUIBuildBattleMenu battleMenu = (GUIBuildBattleMenu)gui.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+			GUIBuildCampaignMission button = campaign.MissionButtonsList.Find(b => b.initData == Mission);
+			if (campaign.missionWindow.IsVisible && campaign.missionWindow.IsAvailable)
+			{
+				Mission = null;
+				Press(campaign.missionWindow.OnAttackClick);
+			}
+			else if (campaign.IsVisible && button != null)
+			{
+				Press(button.OnClick);
+			}
+			else if (battleMenu.IsVisible)
+			{
+				Press(battleMenu.campaignInfo.OnPlayCampaignClick);
+			}
+			else if (!campaign.IsVisible)
+			{
+				Press(gui.MainMenu.WarButtonOnClick);
+			}
 		}
 
 		// The finger goes down on the battlefield for a frame, then up.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -11,8 +12,8 @@ namespace Host
 	{
 		const string TerrainLayer = "Terrain";
 		const string BuildViewLayer = "BuildView";
-		const string InteractiveEntityLayer = "InteractiveEntity";
-		const string DragonLayer = "Dragon";
+		internal const string InteractiveEntityLayer = "InteractiveEntity";
+		internal const string DragonLayer = "Dragon";
 
 		const float CameraTilt = 45f;
 		const float CameraDistance = 30f;
@@ -24,7 +25,8 @@ namespace Host
 				roots.Insert(0, EventSystemRoot());
 				DragonManager dragons = roots.Find(root => root.GetComponent<DragonManager>() != null).GetComponent<DragonManager>();
 				dragons.interactiveEntityLayer = LayerMask.GetMask(InteractiveEntityLayer);
-				dragons.eggCastLayer = LayerMask.GetMask(DragonLayer);
+				// The egg is tapped also while a hint spotlights it on the tutorial's layer.
+				dragons.eggCastLayer = LayerMask.GetMask(DragonLayer, "TutorialLayer");
 			}
 			else if (scene == "MapDefend")
 			{
@@ -47,6 +49,12 @@ namespace Host
 
 				GameObject gui = roots.Find(root => root.GetComponent<GUIBuild>() != null);
 				gui.GetComponent<AssetList>().prefabs.Add(CollectionCardTemplate(gui.transform.Find("__prefabs").gameObject));
+				// The album's list of cards belongs to the album.
+				LongList cardList = gui.GetComponent<GUIBuild>().cardList;
+				UnityEngine.Object.DestroyImmediate(cardList.CardsCollectionMenu.gameObject);
+				cardList.CardsCollectionMenu = gui.GetComponentInChildren<GUIBuildCardsCollectionMenu>(true);
+				CardWindow(gui.GetComponent<GUIBuild>().CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase);
+				Dragon3D(gui);
 			}
 		}
 
@@ -61,6 +69,55 @@ namespace Host
 			SceneObjects.ChildWith<GUICardBase>(card, "Card");
 			SceneObjects.Wire(card);
 			return card;
+		}
+
+		/// <summary>
+		/// The card info, evolve and compare window: the two cards side by side and their factions, the evolve effect.
+		/// </summary>
+		static void CardWindow(GUIBuildCardInfoEvolveCompareCardPurchase window)
+		{
+			GameObject root = window.gameObject;
+			SceneObjects.ChildWith<GUICardBase>(SceneObjects.Child(root, "OldCard"), "Card");
+			SceneObjects.ChildWith<GUICardBase>(SceneObjects.Child(root, "NewCard"), "Card");
+			SceneObjects.ChildWith<GUIRPS>(root, "RPSLeft");
+			SceneObjects.ChildWith<GUIRPS>(root, "RPSRight");
+			EvolveEffectController effect = SceneObjects.ChildWith<EvolveEffectController>(root, "EvolveEffect");
+			SceneObjects.Add<CardUpgradeAnimationEventHandler>(root);
+			SceneObjects.Wire(root);
+			// The flash runs over the effect's image; the glow of its particles is the sprite of the card's kind.
+			SceneObjects.Add<Image>(effect.effectController.gameObject);
+			effect.GetComponent<SpriteAtlas>().sprites = new[] { BareSprite("cardEvolveVfx"), BareSprite("cardEvolveVfxNoMana") };
+			// Its animator plays the evolve on "start": the card grows (the cover comes), then the flash.
+			root.GetComponent<Animator>().runtimeAnimatorController = Animations(
+				Clip("Evolve", 1.5f, Event("OnEvolveScaleEffectFinished", 0.5f), Event("OnEvolveAnimationEnded", 1.5f)));
+			TriggeredState evolve = SceneObjects.Add<TriggeredState>(root);
+			evolve.trigger = "start";
+			evolve.state = "Evolve";
+		}
+
+		static Sprite BareSprite(string name)
+		{
+			Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+			sprite.name = name;
+			return sprite;
+		}
+
+		/// <summary>
+		/// The guardian's marks over the base, which follow the guardian on the base's back canvas: the cloud of what it
+		/// wants, its hearts and gems, the clock of its next meal, its effects.
+		/// </summary>
+		static void Dragon3D(GameObject gui)
+		{
+			GUIBuildDragon3D dragon = SceneObjects.ChildWith<GUIBuildDragon3D>(gui, "GUIBuildDragon3D");
+			SceneObjects.Wire(dragon.gameObject);
+			foreach (GameObject mark in new[] { dragon.cloud, dragon.hearths, dragon.gems })
+			{
+				SceneObjects.Add<Animator>(mark);
+				SceneObjects.Add<FollowTransformOnCanvas>(mark);
+			}
+			SceneObjects.Child(dragon.gems, "Gem");
+			SceneObjects.Add<FollowTransformOnCanvas>(dragon.clockCloud);
+			SceneObjects.Add<FollowTransformOnCanvas>(dragon.vfxParent);
 		}
 
 		/// <summary>
@@ -88,6 +145,26 @@ namespace Host
 			ground.center = new Vector3(mapLeftBot.x + mapSize.x / 2f, -0.5f, mapLeftBot.y + mapSize.y / 2f);
 			ground.size = new Vector3(mapSize.x, 1f, mapSize.y);
 			return terrain;
+		}
+	}
+
+	/// <summary>
+	/// The state an animator's controller goes to when its trigger is set (the stand-in's animator runs no state
+	/// machine): the state plays, and its clip's events come as its time passes.
+	/// </summary>
+	public sealed class TriggeredState : MonoBehaviour
+	{
+		public string trigger;
+		public string state;
+
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			if (animator.GetBool(trigger))
+			{
+				animator.ResetTrigger(trigger);
+				animator.Play(state);
+			}
 		}
 	}
 }

@@ -2,18 +2,24 @@
 // rebuilt): in process, it computes no game rules. Device authentication signs the device's player in
 // (one player id per device id, NewPlayer the first time). Each LogEvent is answered by its event key:
 // an answer a test set (SetAnswer), else the file data/<EventKey>.json beside this code
-// ({"scriptData": {...}} and/or {"error": {...}}), else success with empty script data. The player's
+// ({"scriptData": {...}} and/or {"error": {...}}; "$request.<name>" in it stands for what the request sent as
+// that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
+// stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
+// players of its answer whose Facebook ids were sent. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
 // tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
-// player in where the tutorial was left. Every request is kept in Requests, so a run
-// shows what the client sent. Answers and pushed messages reach the game on the next frame, when
+// player in where the tutorial was left; so is the Google Play account linked to the
+// player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
+// so a run shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using GameSparks.Api.Messages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -47,6 +53,8 @@ namespace GameSparks.Core
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
 		private const int TutorialFinishStage = 34;
+		private const string FacebookIdToken = "\"$facebookId\"";
+		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
@@ -147,7 +155,16 @@ namespace GameSparks.Core
 				attributes.Remove("eventKey");
 			}
 			requests.Add(new ReceivedRequest(eventKey, new GSData(attributes)));
-			Enqueue(() => callback(new GSData(Answer(instance, requestType, eventKey, attributes))));
+			// A device authentication signs the session in when its answer arrives. Any other request is acted on as
+			// the server gets it (a restart right after sending does not undo it); the game gets the answer, or a
+			// timeout when its session was lost meanwhile.
+			if (requestType == "DeviceAuthentication")
+			{
+				Enqueue(() => callback(new GSData(Answer(instance, requestType, eventKey, attributes))));
+				return;
+			}
+			JObject answer = Answer(instance, requestType, eventKey, attributes);
+			Enqueue(() => callback(new GSData(instance.Available ? answer : Error(new JObject { ["error"] = "timeout" }))));
 		}
 
 		private static JObject Answer(GSInstance instance, string requestType, string eventKey, JObject attributes)
@@ -183,13 +200,73 @@ namespace GameSparks.Core
 				return new JObject { ["scriptData"] = new JObject { ["userData"] = player["userData"].DeepClone() } };
 			}
 
-			JObject answer = StoredAnswer(eventKey, player);
+			if (requestType == "GooglePlayConnect" || eventKey == "AddGooglePlayIdToUser" || requestType == "SocialDisconnect")
+			{
+				return GooglePlayLink(instance, requestType, eventKey, attributes, player);
+			}
+
+			// A Facebook token that Facebook's stand-in gave its signed-in user links the player to that Facebook user;
+			// any other token gets the file's refusal.
+			Facebook.Unity.AccessToken facebook = Facebook.Unity.AccessToken.CurrentAccessToken;
+			if (requestType == "FacebookConnect" && facebook != null && (string)attributes["accessToken"] == facebook.TokenString)
+			{
+				player["facebookId"] = facebook.UserId;
+				SavePlayer(player);
+				return new JObject { ["userId"] = player["userId"], ["displayName"] = player["displayName"], ["newPlayer"] = false };
+			}
+
+			JObject answer = StoredAnswer(eventKey, player, attributes);
+			// Of the players in its answer, AddFacebookFriends finds those whose Facebook ids the request sent.
+			JArray facebookIds = attributes.SelectToken("facebookIds.json") as JArray;
+			if (eventKey == "AddFacebookFriends" && facebookIds != null && answer.SelectToken("scriptData.users") is JArray users)
+			{
+				answer["scriptData"]["users"] = new JArray(users.Where(user => facebookIds.Any(id => (string)id == (string)user["FacebookId"])));
+			}
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
 				SavePlayer(player);
 			}
 			return answer;
+		}
+
+		/// <summary>
+		/// The player's Google Play account: GooglePlayConnect links the account its code stands for (there is no
+		/// Google server to exchange the code with: the Play Games stand-in's code names the account; an empty code
+		/// is refused) and answers as an authentication of the same player; the game's AddGooglePlayIdToUser script
+		/// writes the linked account into the user's document and answers it; SocialDisconnect of "GY" unlinks both.
+		/// </summary>
+		private static JObject GooglePlayLink(GSInstance instance, string requestType, string eventKey, JObject attributes, JObject player)
+		{
+			JObject userData = player["userData"] as JObject;
+			if (requestType == "GooglePlayConnect")
+			{
+				string code = (string)attributes["code"];
+				if (string.IsNullOrEmpty(code))
+				{
+					return Error(new JObject { ["accessToken"] = "NOTAUTHENTICATED" });
+				}
+				player["googlePlayId"] = code;
+				SavePlayer(player);
+				return new JObject { ["userId"] = instance.UserId, ["displayName"] = player["displayName"], ["newPlayer"] = false, ["authToken"] = instance.authToken };
+			}
+			if (requestType == "SocialDisconnect")
+			{
+				if ((string)attributes["systemId"] == "GY")
+				{
+					player.Remove("googlePlayId");
+					if (userData != null) userData["GooglePlayId"] = null;
+					SavePlayer(player);
+				}
+				return new JObject();
+			}
+			if (userData == null || player["googlePlayId"] == null)
+			{
+				return Error(new JObject { ["error"] = "no Google Play account linked" });
+			}
+			userData["GooglePlayId"] = player["googlePlayId"];
+			SavePlayer(player);
+			return new JObject { ["scriptData"] = new JObject { ["user"] = userData.DeepClone() } };
 		}
 
 		private static JObject Authenticate(GSInstance instance, string deviceId)
@@ -214,9 +291,10 @@ namespace GameSparks.Core
 		/// <summary>
 		/// The set answer, else the file, else success with empty script data. In it the strings
 		/// "$userId" and "$displayName" stand for the signed-in player's, "$now" for the server's
-		/// clock (UTC, ISO 8601).
+		/// clock (UTC, ISO 8601), "$facebookId" for the Facebook user the player is linked to,
+		/// "$request.&lt;name&gt;" for the request's attribute of that name (null when it sent none).
 		/// </summary>
-		private static JObject StoredAnswer(string eventKey, JObject player)
+		private static JObject StoredAnswer(string eventKey, JObject player, JObject attributes)
 		{
 			string json;
 			if (!answers.TryGetValue(eventKey, out json))
@@ -230,7 +308,9 @@ namespace GameSparks.Core
 			}
 			json = json.Replace(UserIdToken, JsonConvert.ToString((string)player["userId"]))
 				.Replace(DisplayNameToken, JsonConvert.ToString((string)player["displayName"] ?? string.Empty))
+				.Replace(FacebookIdToken, player["facebookId"] != null ? JsonConvert.ToString((string)player["facebookId"]) : "null")
 				.Replace(NowToken, JsonConvert.ToString(DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture)));
+			json = RequestToken.Replace(json, m => attributes[m.Groups[1].Value] != null ? attributes[m.Groups[1].Value].ToString(Formatting.None) : "null");
 			JObject answer = GSData.ParseObject(json);
 			JToken error = answer["error"];
 			if (error != null && error.Type != JTokenType.Object)
