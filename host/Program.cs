@@ -32,7 +32,8 @@ namespace Host
 			GameStart start = new GameStart(dataFolder);
 			start.Launch();
 
-			if (!start.RunUntil(() => GameStart.IsAtBaseView, frameLimit))
+			// A new player plays the tutorial first: its stages end at the base.
+			if (!start.RunUntil(() => GameStart.IsAtBaseView && !start.Player.Tutorial.IsRunning, frameLimit))
 			{
 				return Stopped(start, "the base view was not reached");
 			}

@@ -1,8 +1,9 @@
 // The player's hands in the tutorial, as the program's start stands in for them: a player reads what the tutor says and
-// taps the screen to go on, and taps what the tutorial points at (the element it lifts above its blend). Only taps and
-// presses: what they do is the game's.
+// taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), and when asked for
+// a name has one made up and accepts it. Only taps and presses: what they do is the game's.
 using System;
 using Assets.Scripts.Utilities.Tutorial2;
+using Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -10,8 +11,9 @@ namespace Host
 {
 	public sealed class TutorialPlayer
 	{
-		// How long a player reads before tapping.
+		// How long a player reads before tapping, and takes to press again what stays shown.
 		const float ReadTime = 1f;
+		const float PressTime = 0.25f;
 
 		float nextTap;
 		bool fingerDown;
@@ -21,6 +23,14 @@ namespace Host
 		/// The tutorial's dialogs tapped through and the elements pressed.
 		/// </summary>
 		public int Taps { get; private set; }
+
+		/// <summary>
+		/// The player has a tutorial to play.
+		/// </summary>
+		public bool IsRunning
+		{
+			get { return User.LocalUser != null && !User.LocalUser.TutorialFinished; }
+		}
 
 		/// <summary>
 		/// The tutorial shows the cards of the battle one by one: the player plays only those it points at.
@@ -49,30 +59,74 @@ namespace Host
 			}
 
 			TutorialStage stage = tutorial.CurrentTutorialStage;
+			string stageName = stage != null ? stage.stageType.ToString() : string.Empty;
 			GameObject focused = stage != null ? stage.CurrentFocusedUIElement : null;
 			if (focused != null && focused != pressed && focused.activeInHierarchy)
 			{
 				// The element the tutorial points at.
 				pressed = focused;
 				Taps++;
-				Console.WriteLine("host: tutorial " + stage.stageType + ": pressing " + focused.name);
+				Console.WriteLine("host: tutorial " + stageName + ": pressing " + focused.name);
 				GameStart.Press(() => ExecuteEvents.Execute(focused, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
 				return true;
 			}
 
-			TutorialTutor3DController tutor = TutorialDecorator.instance.Tutor3D;
-			if (tutor != null && tutor.IsDialogVisible && Time.realtimeSinceStartup >= nextTap)
+			Transform pointed = PointedInWorld();
+			if (pointed != null && CameraController.instance != null && Time.realtimeSinceStartup >= nextTap)
 			{
-				// The tutor has spoken: a tap on the screen goes on.
+				// The tutorial's circle or finger follows something in the world: the player taps on it.
 				nextTap = Time.realtimeSinceStartup + ReadTime;
 				Taps++;
-				Console.WriteLine("host: tutorial " + (stage != null ? stage.stageType.ToString() : "") + ": tap on \"" + tutor.dialogProText.text + "\"");
+				Console.WriteLine("host: tutorial " + stageName + ": tap on " + pointed.name);
+				StandIn.MousePosition = CameraController.instance.Cam.WorldToScreenPoint(pointed.position);
+				StandIn.MouseButton = true;
+				fingerDown = true;
+				return true;
+			}
+
+			GUICommonChooseYourNamePopup namePopup = GUICommon.instance != null ? GUICommon.instance.chooseYourNamePopup : null;
+			if (namePopup != null && namePopup.IsVisible && Time.realtimeSinceStartup >= nextTap)
+			{
+				// The tutorial asks for a name: the player has one made up and accepts it (again while it is shown).
+				nextTap = Time.realtimeSinceStartup + PressTime;
+				Taps++;
+				GameStart.Press(namePopup.OnGenerateClicked);
+				Console.WriteLine("host: tutorial " + stageName + ": accepting the name " + namePopup.GetComponentInChildren<TMPro.TMP_InputField>(true).text);
+				GameStart.Press(namePopup.OnAcceptClicked);
+				return true;
+			}
+
+			TutorialTutor3DController tutor = TutorialDecorator.instance.Tutor3D;
+			if (tutor != null && tutor.IsDialogVisible && tutor.tutorialArrow.activeSelf && Time.realtimeSinceStartup >= nextTap)
+			{
+				// The tutor has spoken and its arrow asks for a tap on the screen to go on.
+				nextTap = Time.realtimeSinceStartup + ReadTime;
+				Taps++;
+				Console.WriteLine("host: tutorial " + stageName + ": tap on \"" + tutor.dialogProText.text + "\"");
 				StandIn.MousePosition = Vector3.zero;
 				StandIn.MouseButton = true;
 				fingerDown = true;
 				return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// What the tutorial's circle or finger shows in the world (not on the GUI), if one is shown.
+		/// </summary>
+		static Transform PointedInWorld()
+		{
+			UIDecoratorController gui = UnityEngine.Object.FindObjectOfType<UIDecoratorController>();
+			if (gui == null) return null;
+			foreach (RectTransform pointer in new[] { gui.circle, gui.finger })
+			{
+				FollowTransformOnCanvas follower = pointer.GetComponent<FollowTransformOnCanvas>();
+				if (pointer.gameObject.activeInHierarchy && follower.enabled && follower.target != null && !(follower.target is RectTransform))
+				{
+					return follower.target;
+				}
+			}
+			return null;
 		}
 	}
 }

@@ -1,8 +1,9 @@
 // J39 Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
 // stages as TutorialScriptDefault declares them) and runs it from the start: Start is required, so the server gets the
 // next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission and
-// the tutor's welcome waits for the player's tap. A stage the flow does not hold ends the tutorial; the server keeps
-// the stage saved last, so the next run of a player whose tutorial ended goes straight to the base.
+// the tutor's welcome waits for the player's tap. A player back at the nickname stage (the server keeps the stage saved
+// last) names himself, taps the guardian's egg and goes on to the second battle's setup. A stage the flow does not hold
+// ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -53,6 +54,22 @@ namespace Game.Tests.Jobs.Meta
 			Assert.True(game.Start.Player.Tutorial.Taps > 0);
 			Assert.False(GameManager.isGameplayPaused);
 			Assert.False(User.LocalUser.TutorialFinished);
+		}
+
+		[Fact]
+		public void APlayerBackAtTheNicknameStageNamesHimselfAndPetsTheGuardianUpToTheSecondBattle()
+		{
+			NewPlayerAt(TutorialStageType.NicknameSetup);
+			game.Launch();
+
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.SetupSecondBattle), "the tutorial did not reach the second battle's setup");
+
+			Assert.True(User.LocalUser.IsUserNameSet);
+			Assert.Equal(User.LocalUser.Name, BaseViewGame.Sent("UpdateUserName")[0].GetString("username"));
+			Assert.NotEmpty(BaseViewGame.Sent("FeedDragon"));
+			Assert.Equal(new[] { (int)TutorialStageType.GuardianPet, (int)TutorialStageType.GuardianPetExplain, (int)TutorialStageType.SetupSecondBattle },
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.True(GameStart.IsAtBaseView);
 		}
 
 		[Fact]
