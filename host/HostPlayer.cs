@@ -23,14 +23,14 @@ namespace Host
 		SkillInputController watched;
 
 		/// <summary>
-		/// The presses and taps the tutorial asks for.
-		/// </summary>
-		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
-
-		/// <summary>
 		/// The campaign mission that the player is choosing in the campaign menu, until its Attack is pressed.
 		/// </summary>
 		public static CampaignInitData Mission;
+
+		/// <summary>
+		/// The presses and taps the tutorial asks for.
+		/// </summary>
+		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
 
 		/// <summary>
 		/// The cards cast in the battles so far.

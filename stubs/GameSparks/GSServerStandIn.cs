@@ -52,9 +52,9 @@ namespace GameSparks.Core
 		private const string UserIdToken = "\"$userId\"";
 		private const string DisplayNameToken = "\"$displayName\"";
 		private const string NowToken = "\"$now\"";
-		private const int TutorialFinishStage = 34;
 		private const string FacebookIdToken = "\"$facebookId\"";
 		private static readonly Regex RequestToken = new Regex("\"\\$request\\.(\\w+)\"");
+		private const int TutorialFinishStage = 34;
 
 		private static readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
 		private static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
