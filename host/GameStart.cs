@@ -43,11 +43,18 @@ namespace Host
 			StandIn.Reset();
 			GSServerStandIn.Reset();
 			ReportServer.ReportServerStandIn.Start();
+			HostPlayer.Mission = null;
+			HostPlayer.Pvp = false;
+			// A start in a process that ran the game before (the tests) begins a new clock: the players' shared skill
+			// cooldown, which the game keeps as a time in a static, starts over with it as in a new process.
+			typeof(Core.InGameModels.Skills.Skill).GetProperty("LastAnyActivationByPlayer").SetValue(null, 0f);
 
 			Directory.CreateDirectory(dataFolder);
 			StandIn.DataFolder = dataFolder;
 			StandIn.WebFolder = Path.Combine(ShippedDataFolder, "web");
 			StandIn.ResourcesFolder = Path.Combine(ShippedDataFolder, "resources");
+			// The file server serves the replays uploaded to its script where the game downloads replays from.
+			StandIn.UploadTargets[URLMappings.UploadReplayScriptURL] = URLMappings.GetProdUrlForFileCategory(WWWFileCategory.Replay);
 
 			Scenes.Register();
 			Prefabs.Register();

@@ -1,10 +1,12 @@
-// The player's hands in a campaign battle, as the program's start stands in for them: every couple of seconds the first card of
-// the hand that can be played is tapped and, when it asks for a target, the battlefield is tapped in front of the
-// attacker; once the campaign's victory panel shows, its claim button is pressed and the opened chest is tapped on
-// until it closes. Only presses and taps: what they do is the game's.
+// The player's hands, as the program's start stands in for them: from the base the way to a campaign mission or to a
+// PvP opponent (the menus' buttons as each shows); in the battle the player went to (or the tutorial's), every
+// couple of seconds the first card of the hand that can be played is tapped and, when it asks for a target, the
+// battlefield is tapped in front of the attacker; once the campaign's victory panel shows, its claim button is
+// pressed and the opened chest is tapped on until it closes, then its summary; after a PvP battle an enemy's chest is tapped twice
+// (chosen, then taken) when it can be, else Return is pressed; then the player is back at the base. Only presses and
+// taps: what they do is the game's.
 using System;
 using Core;
-using Core.Enums;
 using Core.InitData;
 using UnityEngine;
 
@@ -19,7 +21,11 @@ namespace Host
 
 		float nextPress;
 		int tapStep;
+		Vector3 tapAt;
 		bool claimed;
+		// In the battle the player went to (its Attack pressed, or the tutorial's), until back at the base after it.
+		bool fighting;
+		bool leftBase;
 		SkillInputController watched;
 
 		/// <summary>
@@ -31,6 +37,11 @@ namespace Host
 		/// The presses and taps the tutorial asks for.
 		/// </summary>
 		public readonly TutorialPlayer Tutorial = new TutorialPlayer();
+
+		/// <summary>
+		/// The player is on the way to a PvP opponent, until the choose-player menu's Attack is pressed.
+		/// </summary>
+		public static bool Pvp;
 
 		/// <summary>
 		/// The cards cast in the battles so far.
@@ -60,9 +71,29 @@ namespace Host
 				ChooseMission();
 				return;
 			}
+			if (Pvp)
+			{
+				ChooseOpponent();
+				return;
+			}
+			// The tutorial's battle is the player's too.
+			fighting |= Tutorial.IsRunning && GameStart.IsBattleRunning;
+			if (!fighting)
+			{
+				return;
+			}
+			if (!GameStart.IsAtBaseView)
+			{
+				leftBase = true;
+			}
+			else if (leftBase)
+			{
+				fighting = leftBase = claimed = false;
+				return;
+			}
 
 			GUIGameplay gui = GUIGameplay.instance;
-			if (GameStart.IsBattleRunning && GameManager.instance.GameSetup.enemyMode == EnemyMode.Campaign && gui != null && gui.HUD != null && !Tutorial.IsShowingCards)
+			if (GameStart.IsBattleRunning && gui != null && gui.HUD != null && !Tutorial.IsShowingCards)
 			{
 				nextPress = Time.time + PressInterval;
 				WatchCasts();
@@ -71,21 +102,35 @@ namespace Host
 					GUIGameplayHUDSkill card = gui.HUD.HUDSkills.handSkillCards.Find(c => c.skill != null && c.Enabled);
 					if (card == null) return;
 					Press(card.SkillButtonOnClick);
+						}
+				if (SkillInputController.IsCapturing)
+				{
+					Vector3 west = GameplayManager.instance.westSpawnPoint.position;
+					TapAt(west + (GameplayManager.instance.eastSpawnPoint.position - west).normalized * AimDistance);
 				}
-				if (SkillInputController.IsCapturing) tapStep = 1;
 			}
 			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed)
 			{
 				claimed = true;
-				Console.WriteLine("host: claiming the victory");
+				DranoVia.Framework.MenuUI.GUIGameplayVictoryCampaignParameters reward = gui.victoryPanel.VictoryCampaignParameters;
+				Console.WriteLine("host: claiming the victory: " + reward.Stars + " stars, " + reward.GoldAmountToDisplay + " gold, " + reward.ExpAmountToDisplay
+					+ " exp, " + reward.CardsToDisplay.Count + " cards");
 				Press(gui.victoryPanel.campaignPanel.OnClaimButtonClick);
+			}
+			else if (gui != null && gui.victoryPanel.IsVisible && gui.victoryPanel.pvpPanel.IsVisible)
+			{
+				StealOrReturn(gui.victoryPanel.pvpPanel);
+			}
+			else if (claimed && GUICommon.instance.chestOpeningSummary.IsVisible)
+			{
+				nextPress = Time.time + ChestTapInterval;
+				Press(GUICommon.instance.chestOpeningSummary.OnScreenClicked);
 			}
 			else if (claimed && ChestAndHeroHall.instance != null && ChestAndHeroHall.instance.chestGroup.chest.IsVisible)
 			{
 				nextPress = Time.time + ChestTapInterval;
 				Press(ChestAndHeroHall.instance.chestGroup.OnScreenClicked);
 			}
-			if (GameStart.IsAtBaseView) claimed = false;
 		}
 
 		// The way to the mission from the base: War, Play campaign, the mission's button once the map shows it, Attack.
@@ -103,6 +148,7 @@ namespace Host
 			if (campaign.missionWindow.IsVisible && campaign.missionWindow.IsAvailable)
 			{
 				Mission = null;
+				fighting = true;
 				Press(campaign.missionWindow.OnAttackClick);
 			}
 			else if (campaign.IsVisible && button != null)
@@ -119,15 +165,71 @@ namespace Host
 			}
 		}
 
-		// The finger goes down on the battlefield for a frame, then up.
+		// The way to a PvP opponent from the base: War, Multiplayer once it can be pressed, then Attack once the
+		// opponent's lock has been answered (the throbber that waits for it is gone).
+		void ChooseOpponent()
+		{
+			GUIBuild gui = GUIBuild.instance;
+			if (gui == null || !GameStart.IsAtBaseView)
+			{
+				return;
+			}
+			nextPress = Time.time + PressInterval;
+			GUIBuildChoosePlayerMenu choose = gui.ChoosePlayer;
+			GUIBuildBattleMenu battleMenu = (GUIBuildBattleMenu)gui.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+			if (choose.IsVisible)
+			{
+				if (choose.IsAttackButtonEnabled && !LoadingThrobber.instance.IsVisible)
+				{
+					Pvp = false;
+					fighting = true;
+					Press(choose.OnAttackClicked);
+				}
+			}
+			else if (battleMenu.IsVisible)
+			{
+				if (battleMenu.multiplayerInfo.multiplayerButton.interactable)
+				{
+					Press(battleMenu.multiplayerInfo.OnFightIndCampaignButtonClick);
+				}
+			}
+			else
+			{
+				Press(gui.MainMenu.WarButtonOnClick);
+			}
+		}
+
+		// After a PvP battle: the first chest of the enemy's base that is not protected is tapped (the first tap chooses
+		// it, the next takes it) once chests can be tapped, else Return is pressed when it shows.
+		void StealOrReturn(GUIGameplayVictoryPvp pvp)
+		{
+			nextPress = Time.time + ChestTapInterval;
+			UserChestGameplayManager chests = UserChestGameplayManager.instance;
+			UserChestView chest = chests.EnabledChestClick ? chests.CurrentBaseView.Chests.Find(c => !c.IsBeingProtected) : null;
+			if (chest != null)
+			{
+				Console.WriteLine("host: tapping the enemy's chest in slot " + chest.SlotIndex);
+				TapAt(chest.UserChestSlot.collider.transform.position);
+			}
+			else if (pvp.returnButton.activeSelf)
+			{
+				Console.WriteLine("host: returning from the battle");
+				Press(pvp.OnReturnClick);
+			}
+		}
+
+		void TapAt(Vector3 world)
+		{
+			tapAt = world;
+			tapStep = 1;
+		}
+
+		// The finger goes down on the world point for a frame, then up.
 		void Tap()
 		{
-			GameplayManager gameplay = GameplayManager.instance;
-			if (tapStep == 1 && gameplay != null && CameraController.instance != null)
+			if (tapStep == 1 && CameraController.instance != null)
 			{
-				Vector3 west = gameplay.westSpawnPoint.position;
-				Vector3 aim = west + (gameplay.eastSpawnPoint.position - west).normalized * AimDistance;
-				StandIn.MousePosition = CameraController.instance.Cam.WorldToScreenPoint(aim);
+				StandIn.MousePosition = CameraController.instance.Cam.WorldToScreenPoint(tapAt);
 				StandIn.MouseButton = true;
 				tapStep = 2;
 				return;

@@ -1,7 +1,11 @@
 // The battle part of the scenes: in the base's GUI the battle menu that the main menu's War button opens (the
 // campaign's panel and the multiplayer panel), the campaign map's mission slots, the reward card that the
-// campaign's reward lists show (a prefab of GUIBuild's AssetList) and the scene cleaner GUIBuild leaves with.
+// campaign's reward lists show and the battle log's panel (prefabs of GUIBuild's AssetList) and the scene cleaner
+// GUIBuild leaves with; in the battle's GUI the victory's PvP panel, asleep until the battle's end, its crowns and
+// show, and the battle's build manager (not enabled); the layer of the chest slots that a tap on a base's chests
+// hits.
 using System.Collections.Generic;
+using Core;
 using UIPro;
 using UnityEngine;
 
@@ -14,11 +18,42 @@ namespace Host
 		/// </summary>
 		const int CampaignMissionSlots = 5;
 
+		/// <summary>
+		/// The crowns a battle can win, as the battle log and the PvP victory panel show them.
+		/// </summary>
+		const int Crowns = 3;
+
+		/// <summary>
+		/// The layer of the chest slots' colliders, which a tap on a base's chests raycasts against.
+		/// </summary>
+		const string UserChestLayer = "UserChest";
+
 		static partial void BattleParts(string scene, List<GameObject> roots)
 		{
+			if (scene == MainScene.Name)
+			{
+				roots.Find(r => r.GetComponent<UserChestGameplayManager>() != null).GetComponent<UserChestGameplayManager>().userChestViewMask = LayerMask.GetMask(UserChestLayer);
+				return;
+			}
 			if (scene == "MapDefend")
 			{
 				BattleBuildGUI(roots.Find(r => r.name == "GUIBuild"));
+			}
+			else if (scene == "MapAttack")
+			{
+				BattleGameplayGUI(roots.Find(r => r.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
+				// The build manager, not enabled in a battle: a tap on the enemy's chests asks it whether a building is edited.
+				GameObject build = SceneObjects.Root("BuildManager");
+				SceneObjects.Add<BuildManager>(build);
+				SceneObjects.Wire(build);
+				roots.Add(build);
+			}
+			if (scene == "MapDefend" || scene == "MapAttack")
+			{
+				foreach (UserChestSlot slot in roots.Find(r => r.GetComponent<UserChestBaseView>() != null).GetComponentsInChildren<UserChestSlot>(true))
+				{
+					slot.collider.layer = LayerMask.NameToLayer(UserChestLayer);
+				}
 			}
 		}
 
@@ -34,9 +69,21 @@ namespace Host
 			SceneObjects.Wire(rewardCard);
 			gui.GetComponent<AssetList>().prefabs.Add(rewardCard);
 
+			// The battle log's panel, one a battle, with a crown for each crown a battle can win.
+			GameObject logPanel = SceneObjects.Child(rewardCard.transform.parent.gameObject, "BattleLogPanel");
+			GUIBuildBattleLogPanel panel = SceneObjects.Add<GUIBuildBattleLogPanel>(logPanel);
+			panel.crowns = new GameObject[Crowns];
+			for (int i = 0; i < Crowns; i++)
+			{
+				panel.crowns[i] = SceneObjects.Child(logPanel, "Crown" + (i + 1));
+			}
+			SceneObjects.Wire(logPanel);
+			gui.GetComponent<AssetList>().prefabs.Add(logPanel);
+			ListOf(menus.GetComponentInChildren<GUIBuildBattlelogMenu>(true).battleLogPanelsPLH, logPanel);
+
 			// The campaign map: one part whose slots hold the mission buttons.
 			GUIBuildCampaignMenu campaign = menus.GetComponentInChildren<GUIBuildCampaignMenu>(true);
-			RewardList(campaign.missionWindow.missionRewardsPLH, rewardCard);
+			ListOf(campaign.missionWindow.missionRewardsPLH, rewardCard);
 			GUIBuildCampaignMapPart part = SceneObjects.ChildWith<GUIBuildCampaignMapPart>(campaign.gameObject, "MapPart1");
 			campaign.mapParts = new[] { part };
 			part.missionButtonDatas = new GUIBuildCampaignMapPart.MissionButtonData[CampaignMissionSlots];
@@ -54,13 +101,32 @@ namespace Host
 			battleMenu.campaignInfo = SceneObjects.ChildWith<GUIBuildBattleMenuCampaignInfo>(battle, "CampaignInfo");
 			battleMenu.multiplayerInfo = SceneObjects.ChildWith<GUIBuildBattleMenuMultiplayerInfo>(battle, "MultiplayerInfo");
 			SceneObjects.Wire(battle);
-			RewardList(battleMenu.campaignInfo.missionRewardsPLH, rewardCard);
+			ListOf(battleMenu.campaignInfo.missionRewardsPLH, rewardCard);
 		}
 
-		static void RewardList(ProListHelper list, GameObject card)
+		static void BattleGameplayGUI(GUIGameplay gui)
+		{
+			// The victory's PvP panel wakes when the battle's end shows it (its chest claim buttons read the enemy's base
+			// then); its crowns, and its show: the trophies, then the shield, after which the enemy's chests can be tapped.
+			GUIGameplayVictoryPvp pvp = gui.victoryPanel.pvpPanel;
+			pvp.gameObject.SetActive(false);
+			pvp.crownsFull = new GameObject[Crowns];
+			pvp.crownsEmpty = new GameObject[Crowns];
+			for (int i = 0; i < Crowns; i++)
+			{
+				pvp.crownsFull[i] = SceneObjects.Child(pvp.gameObject, "CrownFull" + (i + 1));
+				pvp.crownsEmpty[i] = SceneObjects.Child(pvp.gameObject, "CrownEmpty" + (i + 1));
+			}
+			pvp.Animator.runtimeAnimatorController = Animations(Clip("Show", 1f, Event("OnShowTrophies", 0.5f), Event("OnShieldShow", 1f)));
+		}
+
+		/// <summary>
+		/// A list of the base's GUI shows copies of this prefab of GUIBuild's AssetList.
+		/// </summary>
+		static void ListOf(ProListHelper list, GameObject prefab)
 		{
 			list.scene = Assets.Scripts.Utilities.Tutorial2.SceneName.Build;
-			list.prefabName = card.name;
+			list.prefabName = prefab.name;
 		}
 	}
 }

@@ -6,12 +6,13 @@
 // that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
 // stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
 // players of its answer whose Facebook ids were sent. The player's
-// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
+// document that AddUser (or a set GetUser answer) gives is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
 // tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
 // player in where the tutorial was left; so is the Google Play account linked to the
 // player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
 // so a run shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
+// The battles' answers that must follow what was sent are computed in GSServerStandIn.Battles.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,7 +27,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameSparks.Core
 {
-	public static class GSServerStandIn
+	public static partial class GSServerStandIn
 	{
 		/// <summary>
 		/// One request as the server got it: the event key (for a built-in request, its name less
@@ -215,6 +216,12 @@ namespace GameSparks.Core
 				return new JObject { ["userId"] = player["userId"], ["displayName"] = player["displayName"], ["newPlayer"] = false };
 			}
 
+			JObject computed = BattleAnswer(eventKey, attributes, player, answers.ContainsKey(eventKey));
+			if (computed != null)
+			{
+				return computed;
+			}
+
 			JObject answer = StoredAnswer(eventKey, player, attributes);
 			// Of the players in its answer, AddFacebookFriends finds those whose Facebook ids the request sent.
 			JArray facebookIds = attributes.SelectToken("facebookIds.json") as JArray;
@@ -222,7 +229,7 @@ namespace GameSparks.Core
 			{
 				answer["scriptData"]["users"] = new JArray(users.Where(user => facebookIds.Any(id => (string)id == (string)user["FacebookId"])));
 			}
-			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
+			if ((eventKey == "AddUser" || eventKey == "GetUser") && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{
 				player["userData"] = answer["scriptData"]["userData"].DeepClone();
 				SavePlayer(player);

@@ -1,8 +1,7 @@
-// J18 steal a chest after a PvP win: the won battle's victory panel offers the victim's chests and the steal posts the
-// chest to the server, whose answer hands it to the player.
+// J18 steal a chest after a PvP win: the player who wins with three crowns taps a chest of the victim's base twice
+// (chosen, then taken), the steal is posted to the server and its answer hands the chest to the player; a battle won
+// with fewer crowns offers no chest and returns to the base. On a logged-in game at the base.
 using System;
-using System.IO;
-using System.Text.RegularExpressions;
 using Core;
 using DranoVia.Framework.MenuUI;
 using GameSparks.Core;
@@ -14,8 +13,6 @@ namespace Game.Tests.Jobs.Battle
 	[Collection("Unity stand-in")]
 	public class ChestStealTests : IDisposable
 	{
-		const string Chest = "{\"chestCodeName\":\"WoodenChest\",\"gold\":20,\"exp\":5,\"gems\":0,\"chestRarity\":0,\"openTime\":60,\"createDate\":\"2026-01-01T00:00:00.000Z\"}";
-
 		readonly JobSession session = new JobSession();
 
 		public void Dispose()
@@ -24,39 +21,33 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
-		public void TheWinnerStealsTheVictimsChestAndGetsIt()
+		public void TheWinnerTapsTheVictimsChestAndGetsIt()
 		{
-			PvpBattle.ServeVictim();
-			// The victim of PvpBattle with a chest in its first slot.
-			string victim = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
-				.Replace("\"userData\"", "\"user\"").Replace("\"$userId\"", "\"v1\"").Replace("\"$displayName\"", "\"Vic\"")
-				.Replace("\"$now\"", "\"2026-01-01T00:00:00.000Z\"");
-			victim = Regex.Replace(victim, "\"Chests\": \\[\\s*null,", "\"Chests\": [" + Chest + ",");
-			GSServerStandIn.SetAnswer("FindPVPUserById", victim);
-			GSServerStandIn.SetAnswer("EndBattle", "{\"scriptData\":{\"PvpBattleScore\":{\"stars\":3,\"trophies\":10,\"finalTrophies\":10,\"finalStarsForChest\":1}}}");
-			GSServerStandIn.SetAnswer("PostBattleStealChest", "{\"scriptData\":{\"UserAddChest\":{\"chests\":[" + Chest + "],\"chestsIds\":[0]}}}");
-			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.PvP;
-			GUIBuild.ExitScene.mmData = new MatchmakingData { UserId = "v1", Name = "Vic", ChestCount = 1 };
-			GUIBuild.ExitScene.Exit();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, 30 * 60), "no battle, state " + GameStart.CurrentState);
-			UserChestGameplayManager chests = UserChestGameplayManager.instance;
-			Assert.True(session.Start.RunUntil(() => chests.CurrentBaseView != null, 30 * 5), "no chest base");
-			Assert.Single(chests.CurrentBaseView.Chests);
-
-			// GUIGameplay.Start registers the victory panel for the battle's score, but on the host it stops before (no
-			// PortalController yet when it runs); registered here as it does.
-			GUIGameplay.instance.victoryPanel.ManagerEvent(true);
-			GameplayManager.instance.FinishGame();
-			GUIGameplayVictoryPvp panel = GUIGameplay.instance.victoryPanel.pvpPanel;
-			Assert.True(session.Start.RunUntil(() => panel.TimeLeftText != null, 30 * 10), "no chest to steal offered");
-			chests.StealSelectedChest();
-			Assert.True(session.Start.RunUntil(() => session.Sent("PostBattleStealChest") != null, 30 * 5), "no steal sent");
-			session.Frames();
+			PvpBattle.GoAndFight(session);
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleFinished, PvpBattle.BattleFrames), "battle not over");
+			Assert.Equal(3, GameplayManager.CalcStarsForDestructionProgress(GameplayManager.instance.FinalDestructionProgress));
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
 
 			GSData steal = session.Sent("PostBattleStealChest").Attributes;
 			Assert.Equal(0, steal.GetInt("chestId"));
 			Assert.Equal("WoodenChest", steal.GetGSData("chest").GetGSData("json").GetString("chestCodeName"));
 			Assert.Equal("WoodenChest", User.LocalUser.Chests[0].chestCodeName);
+		}
+
+		[Fact]
+		public void ABattleLostOffersNoChestAndReturnsToTheBase()
+		{
+			PvpBattle.Attack(session);
+			GameplayManager.instance.FinishGame();
+			GUIGameplayVictoryPvp panel = GUIGameplay.instance.victoryPanel.pvpPanel;
+			Assert.True(session.Start.RunUntil(() => panel.IsVisible, PvpBattle.BattleFrames), "no victory panel");
+
+			Assert.True(panel.returnButton.activeSelf);
+			Assert.False(UserChestGameplayManager.instance.EnabledChestClick);
+			panel.OnReturnClick();
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
+			Assert.Null(session.Sent("PostBattleStealChest"));
+			Assert.Null(User.LocalUser.Chests[0]);
 		}
 	}
 }

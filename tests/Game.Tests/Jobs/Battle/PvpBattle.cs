@@ -1,7 +1,6 @@
-// The server side of a PvP attack for the battle tests: the matchmaking answers and the victim "v1" (a player with the
-// new player's document), and the attack as the base's exit to PvP starts it once a player is locked.
-using System.IO;
-using GameSparks.Core;
+// A PvP attack for the battle tests, on the server stand-in's opponent (FindPVPUserById.json's player): as the
+// player goes there from the base (HostPlayer: War, Multiplayer, Attack, then the player's cards and the chest or
+// Return), or started straight from the base's exit to PvP for the tests that drive the battle themselves.
 using Host;
 using Xunit;
 
@@ -9,26 +8,29 @@ namespace Game.Tests.Jobs.Battle
 {
 	static class PvpBattle
 	{
-		public static void ServeVictim()
+		public const string Opponent = "b07000000000000000000001";
+		public const int BattleFrames = 30 * 60 * 3;
+
+		/// <summary>
+		/// The player has won the campaign's missions that open Multiplayer, then goes to an opponent from the base and
+		/// fights; runs until the battle has started.
+		/// </summary>
+		public static void GoAndFight(JobSession session)
 		{
-			string victim = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
-				.Replace("\"userData\"", "\"user\"").Replace("\"$userId\"", "\"v1\"").Replace("\"$displayName\"", "\"Vic\"")
-				.Replace("\"$now\"", "\"2026-01-01T00:00:00.000Z\"");
-			GSServerStandIn.SetAnswer("FindUserMatchmakingList", "{\"scriptData\":{\"matchmakingList\":[{\"UserId\":\"v1\"},{\"UserId\":\"v2\"}]}}");
-			GSServerStandIn.SetAnswer("LockUserForMatchmaking", "{\"scriptData\":{\"matchmakingData\":{\"UserId\":\"v1\",\"Name\":\"Vic\",\"ChestCount\":2}}}");
-			GSServerStandIn.SetAnswer("FindPVPUserById", victim);
+			User.LocalUser.CampaignStage = Core.InitData.InitDataManager.instance.GameSettings.campaignIdFinishedForPVP + 1;
+			HostPlayer.Pvp = true;
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
 		}
 
 		/// <summary>
-		/// Attacks the victim and runs until the battle has started.
+		/// Attacks the opponent from the base's exit to PvP, with nobody playing; runs until the battle has started.
 		/// </summary>
 		public static void Attack(JobSession session)
 		{
-			ServeVictim();
 			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.PvP;
-			GUIBuild.ExitScene.mmData = new MatchmakingData { UserId = "v1", Name = "Vic", ChestCount = 2 };
+			GUIBuild.ExitScene.mmData = new MatchmakingData { UserId = Opponent, Name = "Bot", ChestCount = 1 };
 			GUIBuild.ExitScene.Exit();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, 30 * 60), "no battle, state " + GameStart.CurrentState);
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
 		}
 	}
 }

@@ -1,7 +1,8 @@
-// J17 PvP matchmaking and attack (the choose-player menu of the base) and J19 the battle log: a PvP battle is recorded
-// and its replay registered at the end; a revenge attacks the attacker back. On a logged-in game at the base.
+// J17 PvP matchmaking and attack: the battle menu's Multiplayer button (open once the campaign's missions for it are
+// won) opens the choose-player menu, whose opponent the server finds and locks; Attack checks the opponent, loads it
+// and attacks its base. A PvP battle is recorded and its replay registered at its end. On a logged-in game at the
+// base.
 using System;
-using System.Linq;
 using Core;
 using Core.Enums;
 using GameSparks.Core;
@@ -13,65 +14,56 @@ namespace Game.Tests.Jobs.Battle
 	[Collection("Unity stand-in")]
 	public class PvpTests : IDisposable
 	{
-		const int BattleFrames = 30 * 60;
-
 		readonly JobSession session = new JobSession();
-
-		public PvpTests()
-		{
-			PvpBattle.ServeVictim();
-		}
 
 		public void Dispose()
 		{
 			session.Dispose();
 		}
 
-		/// <summary>
-		/// The battle menu's Multiplayer button opens the choose-player menu; its Attack button attacks the locked player.
-		/// </summary>
-		void ChooseAndAttack()
-		{
-			GUIBuildChoosePlayerMenu choose = Singleton<GUIBuild>.instance.ChoosePlayer;
-			GUIBuild.ExitScene.exitType = GUIBuild.ExitScene.ExitType.PvP;
-			choose.ResetLastRequestForMatchmakingList();
-			choose.PreShow();
-			session.Frames();
-			choose.OnAttackClicked();
-		}
-
 		[Fact]
-		public void TheChosenPlayerIsLockedCheckedAndAttackedOnHisOwnBase()
+		public void FromTheBattleMenuAnOpponentIsFoundLockedAndAttackedOnHisBase()
 		{
-			ChooseAndAttack();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
+			PvpBattle.GoAndFight(session);
 
-			GSData locked = session.Sent("LockUserForMatchmaking").Attributes;
-			Assert.Equal(new[] { "v1", "v2" }, locked.GetStringList("uidsToCheck"));
-			Assert.True(locked.GetBoolean("isFree").Value);
-			Assert.Equal("v1", session.Sent("CheckIfCanBeAttacked").Attributes.GetString("userId"));
+			Assert.Equal(new[] { PvpBattle.Opponent }, session.Sent("LockUserForMatchmaking").Attributes.GetStringList("uidsToCheck"));
+			Assert.Equal(PvpBattle.Opponent, session.Sent("CheckIfCanBeAttacked").Attributes.GetString("userId"));
 			GSData found = session.Sent("FindPVPUserById").Attributes;
-			Assert.Equal("v1", found.GetString("userId"));
-			Assert.Equal("v1", found.GetGSData("matchmakingData").GetGSData("json").GetString("UserId"));
+			Assert.Equal(PvpBattle.Opponent, found.GetString("userId"));
+			Assert.Equal(PvpBattle.Opponent, found.GetGSData("matchmakingData").GetGSData("json").GetString("UserId"));
 			GSData init = session.Sent("InitBattle").Attributes;
 			Assert.Equal("PvP", init.GetString("enemyMode"));
-			Assert.Equal("v1", init.GetString("enemyOrCampaignId"));
+			Assert.Equal(PvpBattle.Opponent, init.GetString("enemyOrCampaignId"));
 			Assert.False(init.GetBoolean("isRevenge").Value);
 
 			GameplayManager battle = GameplayManager.instance;
 			Assert.Equal(EnemyMode.PvP, battle.GameSetup.enemyMode);
-			Assert.Equal("v1", battle.DefendSettings.GetUser().UserId);
+			Assert.Equal(PvpBattle.Opponent, battle.DefendSettings.GetUser().UserId);
 			Assert.Equal(User.LocalUser.UserId, battle.AttackSettings.GetUser().UserId);
+		}
+
+		[Fact]
+		public void MultiplayerCannotBePressedBeforeTheCampaignOpensIt()
+		{
+			GUIBuild.instance.MainMenu.WarButtonOnClick();
+			GUIBuildBattleMenu menu = (GUIBuildBattleMenu)GUIBuild.instance.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+
+			Assert.True(menu.IsVisible);
+			Assert.False(menu.multiplayerInfo.multiplayerButton.interactable);
+			User.LocalUser.CampaignStage = Core.InitData.InitDataManager.instance.GameSettings.campaignIdFinishedForPVP + 1;
+			menu.Show();
+			Assert.True(menu.multiplayerInfo.multiplayerButton.interactable);
 		}
 
 		[Fact]
 		public void APlayerWhoCannotBeAttackedIsRefusedAndTheBaseStays()
 		{
 			GSServerStandIn.SetAnswer("CheckIfCanBeAttacked", "{\"scriptData\":{\"canBeAttacked\":false}}");
-			ChooseAndAttack();
+			User.LocalUser.CampaignStage = Core.InitData.InitDataManager.instance.GameSettings.campaignIdFinishedForPVP + 1;
+			HostPlayer.Pvp = true;
+			Assert.True(session.Start.RunUntil(() => session.Sent("CheckIfCanBeAttacked") != null, PvpBattle.BattleFrames), "no attack");
 			session.Frames(30);
 
-			Assert.NotNull(session.Sent("CheckIfCanBeAttacked"));
 			Assert.Null(session.Sent("FindPVPUserById"));
 			Assert.Null(session.Sent("InitBattle"));
 			Assert.True(GameStart.IsAtBaseView);
@@ -80,8 +72,7 @@ namespace Game.Tests.Jobs.Battle
 		[Fact]
 		public void APvPBattleIsRecordedAndItsReplayRegisteredWhenItsEndIsAccepted()
 		{
-			ChooseAndAttack();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
+			PvpBattle.Attack(session);
 			Assert.NotNull(GameplayManager.instance.Recorder);
 
 			GameplayManager.instance.FinishGame();
@@ -98,8 +89,7 @@ namespace Game.Tests.Jobs.Battle
 		public void AReplayIsNotRegisteredWhenTheServerRefusesTheBattlesEnd()
 		{
 			GSServerStandIn.SetAnswer("EndBattle", "{\"error\":{\"error\":\"WrongBattle\"}}");
-			ChooseAndAttack();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
+			PvpBattle.Attack(session);
 
 			GameplayManager.instance.FinishGame();
 			session.Frames(10);
@@ -107,20 +97,6 @@ namespace Game.Tests.Jobs.Battle
 			Assert.NotNull(session.Sent("EndBattle"));
 			Assert.Null(GameplayManager.instance.Recorder);
 			Assert.Null(session.Sent("SaveReplay"));
-		}
-
-		[Fact]
-		public void ARevengeFromTheBattleLogAttacksTheAttackerBack()
-		{
-			GUIBuildBattleLogPanel panel = session.Add<GUIBuildBattleLogPanel>();
-			panel.Initialize(new DBReplayData { battleId = "b1", attackerId = "v1", attackerName = "Vic", defenderId = User.LocalUser.UserId });
-			panel.OnRevengeClick();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, BattleFrames), "no battle, state " + GameStart.CurrentState);
-
-			GSData init = session.Sent("InitBattle").Attributes;
-			Assert.Equal("v1", init.GetString("enemyOrCampaignId"));
-			Assert.True(init.GetBoolean("isRevenge").Value);
-			Assert.True(GameplayManager.instance.GameSetup.isRevenge);
 		}
 	}
 }

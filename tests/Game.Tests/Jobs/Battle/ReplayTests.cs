@@ -1,11 +1,14 @@
-// J19 the battle log's replay: a PvP battle is recorded and uploaded, then its replay is downloaded from where the game
-// downloads replays (the stand-in's file server keeps uploads where the game's URL table says replays are served),
-// deserialised and played back in its own gameplay, on a logged-in game at the base.
+// J19 the battle log and its replays: a PvP battle is recorded, uploaded (the file server serves it where the game
+// downloads replays) and registered; the battle log, opened from the battle menu, lists it from the server, and its
+// Replay downloads it and plays the recorded battle back to its end; a defence listed there is avenged by its
+// Revenge. On a logged-in game at the base.
 using System;
+using System.Linq;
 using Core;
 using Core.Enums;
+using Core.InGameModels;
+using GameSparks.Core;
 using Host;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Battle
@@ -13,9 +16,7 @@ namespace Game.Tests.Jobs.Battle
 	[Collection("Unity stand-in")]
 	public class ReplayTests : IDisposable
 	{
-		const int BattleFrames = 30 * 60;
-
-		JobSession session;
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
@@ -23,38 +24,68 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		/// <summary>
-		/// A PvP attack, ended after a second; its replay is uploaded and registered. The name it
-		/// was registered under.
+		/// The battle log opened as the battle menu's button does, once the server's list has come.
 		/// </summary>
-		string RecordABattle()
+		GUIBuildBattleLogPanel[] OpenBattleLog()
 		{
-			session = new JobSession();
-			StandIn.UploadTargets[URLMappings.UploadReplayScriptURL] = FileDownloader.GetUrlByFileCategory(WWWFileCategory.Replay);
-			PvpBattle.Attack(session);
+			GUIBuild.instance.MainMenu.WarButtonOnClick();
+			GUIBuildBattleMenu menu = (GUIBuildBattleMenu)GUIBuild.instance.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
 			session.Wait(1f);
-			GameplayManager.instance.FinishGame();
-			session.Frames(10);
-			string fileName = session.Sent("SaveReplay").Attributes.GetString("replayFileName");
-			session.Dispose();
-			return fileName;
+			menu.multiplayerInfo.OnBattleLogButtonClick();
+			GUIBuildBattlelogMenu log = GUIBuild.instance.Battlelog;
+			Assert.True(session.Start.RunUntil(() => log.ReplaysInitialized, 30 * 5), "no battle log");
+			return log.GetComponentsInChildren<GUIBuildBattleLogPanel>();
 		}
 
 		[Fact]
-		public void ARecordedBattleIsDownloadedFromTheBattleLogAndPlayedBack()
+		public void TheRecordedBattleIsListedInTheBattleLogAndItsReplayPlaysItToItsEnd()
 		{
-			string fileName = RecordABattle();
-			session = new JobSession();
+			// The units the attacker's cards bring, in the battle and in its replay.
+			int spawned = 0;
+			Core.Delegates.OnEntityEvent count = e => spawned += e.Team == Team.West && !e.IsHero ? 1 : 0;
+			Entity.onAnyEntityPostInitialized += count;
+			PvpBattle.GoAndFight(session);
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
+			int recorded = spawned;
 
-			GUIBuildBattleLogPanel panel = session.Add<GUIBuildBattleLogPanel>();
-			panel.Initialize(new DBReplayData { battleId = fileName.Replace(".rep", ""), replayFileName = fileName, attackerId = User.LocalUser.UserId, defenderId = "v1" });
+			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog());
+			Assert.Equal(3, panel.crowns.Count(c => c.activeSelf));
+			Assert.True(panel.replayButton.interactable);
+			spawned = 0;
 			panel.OnReplayClick();
-			Assert.True(session.Start.RunUntil(() => GameplayManager.instance != null && GameplayManager.instance.Playbacker != null
-				&& GameplayManager.instance.IsGameStarted, BattleFrames), "no playback, state " + GameStart.CurrentState);
+			Assert.True(session.Start.RunUntil(() => GameplayManager.instance != null && GameplayManager.instance.Playbacker != null, PvpBattle.BattleFrames), "no playback");
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "playback not over, state " + GameStart.CurrentState);
 
-			GameplayManager playback = GameplayManager.instance;
-			Assert.True(GameplayManager.IsInReplay);
-			Assert.True(GameManager.instance.GameSetup.isInPlaybackMode);
-			Assert.Equal(EnemyMode.PvP, playback.GameSetup.enemyMode);
+			Entity.onAnyEntityPostInitialized -= count;
+			// The recorded units come again, up to the replay's end (the recording ends with the battle's end).
+			Assert.InRange(spawned, 1, recorded);
+		}
+
+		[Fact]
+		public void ARevengeFromTheBattleLogAttacksTheAttackerBack()
+		{
+			// The opponent attacked the player meanwhile; the base's battle log asks for it when the base is entered again
+			// (here after a battle given up at once).
+			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[{\"battleId\":\"b1\",\"attackerId\":\"" + PvpBattle.Opponent
+				+ "\",\"attackerName\":\"Bot\",\"defenderId\":\"$userId\",\"winProgress\":0.6,\"endDate\":\"$now\"}]}}");
+			PvpBattle.Attack(session);
+			GameplayManager.instance.FinishGame();
+			GUIGameplayVictoryPvp victory = GUIGameplay.instance.victoryPanel.pvpPanel;
+			Assert.True(session.Start.RunUntil(() => victory.IsVisible, PvpBattle.BattleFrames), "no victory panel");
+			victory.OnReturnClick();
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
+
+			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog());
+			Assert.True(panel.IsDefence);
+			Assert.False(panel.replayButton.interactable);
+			Assert.Equal(1, panel.crowns.Count(c => c.activeSelf));
+
+			panel.OnRevengeClick();
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleRunning, PvpBattle.BattleFrames), "no battle, state " + GameStart.CurrentState);
+			GSData init = session.Sent("InitBattle").Attributes;
+			Assert.Equal(PvpBattle.Opponent, init.GetString("enemyOrCampaignId"));
+			Assert.True(init.GetBoolean("isRevenge").Value);
+			Assert.True(GameplayManager.instance.GameSetup.isRevenge);
 		}
 	}
 }
