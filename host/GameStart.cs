@@ -7,6 +7,7 @@ using System.IO;
 using Core;
 using Core.InitData;
 using GameSparks.Core;
+using Newtonsoft.Json;
 using UnityEngine;
 using ZenleRix;
 
@@ -119,6 +120,35 @@ namespace Host
 		public static void StartCampaignMission(CampaignInitData mission)
 		{
 			HostPlayer.Mission = mission;
+		}
+
+		/// <summary>
+		/// The balance test's settings file under Resources.
+		/// </summary>
+		public const string BalanceTestSettingsPath = "BalanceTests/BalanceTestSettings";
+
+		/// <summary>
+		/// A developer starts the balance test from the battle's scene: its runner (BalanceTestSettingsController) with
+		/// the settings file (its fights' attack and defence as the game's JSON gives them), whose defences are the
+		/// player's, with the player's guardian and arena (which a defence's JSON does not keep), and Play.
+		/// </summary>
+		public static BalanceTestSettingsController StartBalanceTest()
+		{
+			BalanceTestSettings settings = ScriptableObject.CreateInstance<BalanceTestSettings>();
+			JsonConvert.PopulateObject(Resources.Load<TextAsset>(BalanceTestSettingsPath).text, settings);
+			UserDragon guardian = User.LocalUser.DefendSettings.ToPlayerDefendSettings(User.LocalUser).dragon;
+			foreach (BalanceFightSettings fight in settings.fights)
+			{
+				fight.defendSettings.defendSettings.dragon = guardian;
+				fight.defendSettings.defendSettings.SetUser(User.LocalUser);
+			}
+			GameObject root = SceneObjects.Root("BalanceTestSettingsController");
+			BalanceTestSettingsController runner = SceneObjects.Add<BalanceTestSettingsController>(root);
+			SceneObjects.Wire(root);
+			SceneObjects.Activate(root);
+			runner.Init(settings);
+			runner.Play();
+			return runner;
 		}
 
 		/// <summary>

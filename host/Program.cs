@@ -2,8 +2,11 @@
 // with "campaign" it then plays the first campaign mission (the host plays the attacker's cards), and stops back
 // at the base. The game's own log lines are printed as they come.
 // With "demo" the build is a demo build (VersionInfo's stage DEMO): the backend is off and an offline user plays.
-//   dotnet run --project host [-- [campaign] [demo] [--data <folder>] [--frames <limit>]]
+// With "balance" the balance test runs its fights from the base and writes their CSV to BalanceTest.csv in the data
+// folder.
+//   dotnet run --project host [-- [campaign] [demo] [balance] [--data <folder>] [--frames <limit>]]
 using System;
+using System.IO;
 using Core;
 using UnityEngine;
 
@@ -15,6 +18,7 @@ namespace Host
 		{
 			bool campaign = false;
 			bool demo = false;
+			bool balance = false;
 			string dataFolder = GameStart.DefaultDataFolder;
 			int frameLimit = 30 * 60 * 15;
 
@@ -22,11 +26,12 @@ namespace Host
 			{
 				if (args[i] == "campaign") campaign = true;
 				else if (args[i] == "demo") demo = true;
+				else if (args[i] == "balance") balance = true;
 				else if (args[i] == "--data" && i + 1 < args.Length) dataFolder = args[++i];
 				else if (args[i] == "--frames" && i + 1 < args.Length) frameLimit = int.Parse(args[++i]);
 				else
 				{
-					Console.Error.WriteLine("usage: Host [campaign] [demo] [--data <folder>] [--frames <limit>]");
+					Console.Error.WriteLine("usage: Host [campaign] [demo] [balance] [--data <folder>] [--frames <limit>]");
 					return 2;
 				}
 			}
@@ -45,6 +50,10 @@ namespace Host
 				return Stopped(start, "the base view was not reached");
 			}
 			Console.WriteLine("host: base view reached after " + start.Frames + " frames (" + Time.realtimeSinceStartup.ToString("0.0") + " s), user " + User.LocalUser.UserId);
+			if (balance)
+			{
+				return BalanceTest(start, dataFolder, frameLimit);
+			}
 			if (!campaign)
 			{
 				return 0;
@@ -66,6 +75,21 @@ namespace Host
 				return Stopped(start, "the menu was not reached after the battle");
 			}
 			Console.WriteLine("host: back at the base after " + start.Frames + " frames");
+			return 0;
+		}
+
+		static int BalanceTest(GameStart start, string dataFolder, int frameLimit)
+		{
+			Console.WriteLine("host: starting the balance test");
+			BalanceTestSettingsController runner = GameStart.StartBalanceTest();
+			if (!start.RunUntil(() => runner.Progress == 1f, frameLimit))
+			{
+				return Stopped(start, "the balance test did not end");
+			}
+			string csv = Path.Combine(dataFolder, "BalanceTest.csv");
+			File.WriteAllText(csv, runner.BattleLogsToCSVFormat);
+			Console.WriteLine("host: balance test over after " + runner.battleLogs.Count + " fights, winners "
+				+ string.Join(", ", runner.battleLogs.ConvertAll(log => log.winnerTeam.ToString())) + "; CSV written to " + csv);
 			return 0;
 		}
 

@@ -2,8 +2,8 @@
 // campaign's panel and the multiplayer panel), the campaign map's mission slots, the reward card that the
 // campaign's reward lists show and the battle log's panel (prefabs of GUIBuild's AssetList) and the scene cleaner
 // GUIBuild leaves with; in the battle's GUI the victory's PvP panel, asleep until the battle's end, its crowns and
-// show, and the battle's build manager (not enabled); the layer of the chest slots that a tap on a base's chests
-// hits.
+// show, the AI's decision analytics and the battle's build manager (not enabled); the layer of the chest slots that
+// a tap on a base's chests hits.
 using System.Collections.Generic;
 using Core;
 using UIPro;
@@ -42,6 +42,11 @@ namespace Host
 			else if (scene == "MapAttack")
 			{
 				BattleGameplayGUI(roots.Find(r => r.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
+				// The AI's decision analytics, which the battle's entities register with.
+				GameObject analytic = SceneObjects.Root("AIAnalytic");
+				SceneObjects.Add<AIAnalytic>(analytic).autoInit = true;
+				SceneObjects.Wire(analytic);
+				roots.Add(analytic);
 				// The build manager, not enabled in a battle: a tap on the enemy's chests asks it whether a building is edited.
 				GameObject build = SceneObjects.Root("BuildManager");
 				SceneObjects.Add<BuildManager>(build);
