@@ -1,9 +1,9 @@
 // The battle part of the scenes: in the base's GUI the battle menu that the main menu's War button opens (the
 // campaign's panel and the multiplayer panel), the campaign map's mission slots, the reward card that the
-// campaign's reward lists show and the battle log's panel (prefabs of GUIBuild's AssetList) and the scene cleaner
-// GUIBuild leaves with; in the battle's GUI the victory's PvP panel, asleep until the battle's end, its crowns and
-// show, the AI's decision analytics and the battle's build manager (not enabled); the layer of the chest slots that
-// a tap on a base's chests hits.
+// campaign's reward lists show, the choose-player menu's opponent card and chest slots and the battle log's panel
+// (prefabs of GUIBuild's AssetList) and the scene cleaner GUIBuild leaves with; in the battle's GUI the victory's
+// PvP panel, asleep until the battle's end, its crowns and show, the AI's decision analytics and the battle's build
+// manager (not enabled); the layer of the chest slots that a tap on a base's chests hits.
 using System.Collections.Generic;
 using Core;
 using UIPro;
@@ -85,6 +85,21 @@ namespace Host
 			SceneObjects.Wire(logPanel);
 			gui.GetComponent<AssetList>().prefabs.Add(logPanel);
 			ListOf(menus.GetComponentInChildren<GUIBuildBattlelogMenu>(true).battleLogPanelsPLH, logPanel);
+
+			// The choose-player menu's opponent: the card that its defence's and its buildings' lists show, and a slot for
+			// each of its chests.
+			GameObject previewCard = SceneObjects.Child(rewardCard.transform.parent.gameObject, "ChoosePlayerPreviewCard");
+			SceneObjects.Add<GUIBuildChoosePlayerPreviewCard>(previewCard);
+			SceneObjects.Wire(previewCard);
+			gui.GetComponent<AssetList>().prefabs.Add(previewCard);
+			GUIBuildChoosePlayerPlayerPanel opponent = menus.GetComponentInChildren<GUIBuildChoosePlayerMenu>(true).playerInfo;
+			ListOf(opponent.defenseCardsListPLH, previewCard);
+			ListOf(opponent.buildingsListPLH, previewCard);
+			for (int i = 0; i < Core.InitData.ChestInitData.maxChestCount; i++)
+			{
+				SceneObjects.ChildWith<GUIBuildChoosePlayerPlayerPanelRewardsChest>(opponent.rewardsController.chestsContainer.gameObject, "Chest" + (i + 1));
+			}
+			SceneObjects.Wire(opponent.rewardsController.chestsContainer.gameObject);
 
 			// The campaign map: one part whose slots hold the mission buttons.
 			GUIBuildCampaignMenu campaign = menus.GetComponentInChildren<GUIBuildCampaignMenu>(true);
