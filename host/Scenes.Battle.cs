@@ -1,9 +1,9 @@
 // The battle part of the scenes: in the base's GUI the battle menu that the main menu's War button opens (the
 // campaign's panel and the multiplayer panel), the campaign map's mission slots, the reward card that the
 // campaign's reward lists show, the choose-player menu's opponent card and chest slots and the battle log's panel
-// (prefabs of GUIBuild's AssetList) and the scene cleaner GUIBuild leaves with; in the battle's GUI the victory's
-// PvP panel, asleep until the battle's end, its crowns and show, the AI's decision analytics and the battle's build
-// manager (not enabled); the layer of the chest slots that a tap on a base's chests hits.
+// (prefabs of GUIBuild's AssetList) and the scene cleaner GUIBuild leaves with; in the battle's GUI the HUD's star
+// places, the victory's PvP panel, asleep until the battle's end, its crowns and show, the AI's decision analytics
+// and the battle's build manager (not enabled); the layer of the chest slots that a tap on a base's chests hits.
 using System.Collections.Generic;
 using Core;
 using UIPro;
@@ -126,6 +126,12 @@ namespace Host
 
 		static void BattleGameplayGUI(GUIGameplay gui)
 		{
+			// The HUD's progress bar: a place for each star (crown) won, where the won one flies to.
+			gui.HUD.estimatedStars = new GameObject[Crowns];
+			for (int i = 0; i < Crowns; i++)
+			{
+				gui.HUD.estimatedStars[i] = SceneObjects.ChildWith<ProImage>(gui.HUD.gameObject, "EstimatedStar" + (i + 1)).gameObject;
+			}
 			// The victory's PvP panel wakes when the battle's end shows it (its chest claim buttons read the enemy's base
 			// then); its crowns, and its show: the trophies, then the shield, after which the enemy's chests can be tapped.
 			GUIGameplayVictoryPvp pvp = gui.victoryPanel.pvpPanel;
