@@ -17,7 +17,8 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class DragonJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		// A player who has not yet been shown how to feed the egg.
+		readonly JobSession session = new JobSession(user => user.Replace("\"GuardianHatch\": {\"eventStageType\": \"Finished\"}", string.Empty));
 
 		public void Dispose()
 		{

@@ -17,7 +17,7 @@ namespace Game.Tests.Jobs.Base
 
 		public GridJobsTests()
 		{
-			BaseView.PastTheHatchHint(session);
+			BaseView.Reach(session);
 		}
 
 		public void Dispose()

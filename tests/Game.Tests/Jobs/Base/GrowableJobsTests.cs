@@ -23,7 +23,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ATappedBushIsRemovedWhenItsPriceIsPaidElseTheMissingGoldIsAskedFor()
 		{
-			BaseView.PastTheHatchHint(session);
+			BaseView.Reach(session);
 			Growable bush = UnityEngine.Object.FindObjectsOfType<Growable>().Single();
 			Assert.Equal("Bush", bush.CodeName);
 			Vector2Int field = bush.MapGridPosition;
