@@ -25,8 +25,8 @@ namespace Host
 				GUICommon common = roots[0].GetComponent<GUICommon>();
 				// The chest opening's summary lists the chest's cards.
 				// Its cards show themselves one by one.
-				SceneObjects.Add<Animator>(ListTemplate(common.chestOpeningSummary.bonusCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase)));
-				ListTemplate(common.chestOpeningSummary.guarantedCardsListPH, SceneName.Common, common.AssetList, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase));
+				SceneObjects.Add<Animator>(ListTemplate(common.chestOpeningSummary.bonusCardsListPH, SceneName.Common, common.AssetList, AssetType.ChestOpeningSummaryCard, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase)));
+				ListTemplate(common.chestOpeningSummary.guarantedCardsListPH, SceneName.Common, common.AssetList, AssetType.ChestOpeningSummaryCard, typeof(GUICommonChestOpeningSummaryCard), typeof(GUICardBase));
 				// The flash over an evolving card in the chest's card info runs on its image.
 				foreach (EvolveFlashEffectController flash in roots[0].GetComponentsInChildren<EvolveFlashEffectController>(true))
 				{
@@ -53,6 +53,9 @@ namespace Host
 					// The star chest's offer shows only when there is one.
 					gui.StarChestWindow.transform.Find("panel").gameObject.SetActive(false);
 					Shop(gui);
+					// The achievements menu lists a panel an achievement.
+					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildAchievementMenu>(true).GetComponentInChildren<UIPro.ProListHelper>(true), SceneName.Build, gui.AssetList, AssetType.AchievementPanel, typeof(GUIBuildAchievementPanel));
+					DailyRewards(gui);
 				}
 			}
 			else if (scene == ChestAndHeroHallScene)
@@ -123,6 +126,25 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The daily rewards menu: a tile a day's reward and a panel a friends' bonus; the wheel's highlight runs round
+		/// the tiles for a second speeding up to ten a second, a second at that speed until it is five tiles before the
+		/// reward, then slows down over five tiles in a second; the reward's popup shows over the base.
+		/// </summary>
+		static void DailyRewards(GUIBuild gui)
+		{
+			GUIBuildDailyRewardsMenu daily = gui.MainMenuController.GetComponentInChildren<GUIBuildDailyRewardsMenu>(true);
+			ListTemplate(daily.dailyRewardsPLH, SceneName.Build, gui.AssetList, AssetType.DailyRewardPrefab, typeof(GUIBuildDailyRewardsDailyRewardPanel));
+			ListTemplate(daily.friendRewardsPLH, SceneName.Build, gui.AssetList, AssetType.RewardFriendInfoPrefab, typeof(GUIBuildDailyRewardsFriendRewardInfoPanel));
+			daily.spinAnimFirstStateTimeAndSpeed = new Vector2(1f, 10f);
+			daily.spinAnimFirstStateCurve = AnimationCurve.Linear(0f, 0.1f, 1f, 1f);
+			daily.spinAnimSecondStateTimeAndSpeed = new Vector2(1f, 10f);
+			daily.spinAnimSecondStateCurve = AnimationCurve.Constant(0f, 1f, 1f);
+			daily.spinAnimThirdStateTimeAndTicks = new Vector2(1f, 5f);
+			daily.spinAnimThirdStateCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+			SceneObjects.Set(daily.rewardPopup, "popupTargetView", PopupTargetView.GUIBuild);
+		}
+
+		/// <summary>
 		/// A chest's skin (Prefabs): the pointer over it bobs at the speed its state sets, in a tinted material; on the
 		/// base it stands, and showing a reward it opens in a second, a card coming out of it.
 		/// </summary>
@@ -139,10 +161,11 @@ namespace Host
 		/// A list's panel template: a prefab with the element's script in the scene's AssetList, named after the script,
 		/// which the list's helper names, with a child for each script the element looks up in its children.
 		/// </summary>
-		static GameObject ListTemplate(UIPro.ProListHelper helper, SceneName scene, AssetList assets, Type element, params Type[] children)
+		static GameObject ListTemplate(UIPro.ProListHelper helper, SceneName scene, AssetList assets, AssetType assetType, Type element, params Type[] children)
 		{
 			helper.scene = scene;
 			helper.prefabName = element.Name;
+			helper.assetType = assetType;
 			GameObject present = assets.prefabs.Find(prefab => prefab.name == element.Name);
 			if (present != null)
 			{
