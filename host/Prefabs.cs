@@ -107,9 +107,7 @@ namespace Host
 			// The guardian and its toys are taken by a tap on their bodies.
 			if (main is DragonSkin)
 			{
-				Body(template, Scenes.DragonLayer, 1.5f);
-				// On the base the guardian stands behind the main base, its toys about it.
-				((DragonSkin)main).buildModePositionOffset = new Vector3(0f, 0f, 4f);
+				Body(template, Scenes.DragonLayer, 1f);
 			}
 			// An obstacle is tapped like a building.
 			if (main is BuildableEnvironmentSkin)

@@ -8,6 +8,15 @@ namespace Game.Tests.Jobs.Base
 {
 	public static class BaseView
 	{
+		/// <summary>
+		/// The session's returning player, who has also been shown how to feed the guardian's egg (the hatch hint, which
+		/// holds the base until the egg is fed).
+		/// </summary>
+		public static JobSession PastTheHatchHint()
+		{
+			return new JobSession(user => user.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}"));
+		}
+
 		public static void Reach(JobSession session)
 		{
 			Reach(session.Start);
@@ -44,7 +53,7 @@ namespace Game.Tests.Jobs.Base
 		/// </summary>
 		public static Vector3 GuardianTop
 		{
-			get { return DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>().bounds.center + Vector3.up * 0.8f; }
+			get { return DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>().bounds.center + Vector3.up * 0.4f; }
 		}
 	}
 }

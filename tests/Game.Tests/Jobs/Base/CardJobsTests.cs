@@ -14,7 +14,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class CardJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		readonly JobSession session = BaseView.PastTheHatchHint();
 
 		public void Dispose()
 		{
@@ -72,8 +72,10 @@ namespace Game.Tests.Jobs.Base
 			BaseView.Reach(session);
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
-			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
-			Assert.All(Listed(), c => Assert.True(c.linkedCard.IsOwned));
+			// The player's own attack cards first, then the others of the game.
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Take(2).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.All(Listed().Take(2), c => Assert.True(c.linkedCard.IsOwned));
+			Assert.All(Listed().Skip(2), c => Assert.False(c.linkedCard.IsOwned));
 
 			Listed("Goblin_cCard").CardOnClick();
 			Listed("Goblin_cCard").InfoOnClick();

@@ -15,7 +15,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class DeckJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		readonly JobSession session = BaseView.PastTheHatchHint();
 
 		public void Dispose()
 		{
@@ -60,7 +60,7 @@ namespace Game.Tests.Jobs.Base
 			DeckBuilder.cards[0].ChangeOnClick();
 			session.Wait(1.5f);
 			Assert.True(GUIBuild.instance.Cards.IsChoosingCardToDeck);
-			Assert.Equal(new[] { "SniperTower_cCard", "UndeadTower_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.Equal(new[] { "SniperTower_cCard", "UndeadTower_cCard" }, Listed().Where(c => c.linkedCard.IsOwned).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
 			Listed().First(c => c.linkedCard.Card.codeName == "UndeadTower_cCard").CardOnClick();
 			session.Wait(1.5f);
 			Assert.True(DeckBuilder.IsVisible);
@@ -79,7 +79,7 @@ namespace Game.Tests.Jobs.Base
 			OpenDeckBuilder();
 			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "empty", "empty", "empty", "empty", "empty", "empty" }, Slots());
 
-			// Both of the player's units are in the deck already: in the album neither can be taken for a third slot.
+			// Both of the player's units are in the deck already and the others are not the player's: none can be taken for a third slot.
 			DeckBuilder.cards[2].ChangeOnClick();
 			session.Wait(1.5f);
 			Assert.All(Listed(), c => Assert.False(c.CardEnabled));

@@ -13,7 +13,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class GridJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		readonly JobSession session = BaseView.PastTheHatchHint();
 
 		public GridJobsTests()
 		{

@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class GrowableJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		readonly JobSession session = BaseView.PastTheHatchHint();
 
 		public void Dispose()
 		{
