@@ -1,5 +1,7 @@
 // The player's base as the program's start shows it (Host.GameStart.IsAtBaseView), for the jobs that start there, and
 // the player's finger on it.
+using Core;
+using Core.Enums;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -8,15 +10,6 @@ namespace Game.Tests.Jobs.Base
 {
 	public static class BaseView
 	{
-		/// <summary>
-		/// The session's returning player, who has also been shown how to feed the guardian's egg (the hatch hint, which
-		/// holds the base until the egg is fed).
-		/// </summary>
-		public static JobSession PastTheHatchHint()
-		{
-			return new JobSession(user => user.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}"));
-		}
-
 		public static void Reach(JobSession session)
 		{
 			Reach(session.Start);
@@ -54,6 +47,22 @@ namespace Game.Tests.Jobs.Base
 		public static Vector3 GuardianTop
 		{
 			get { return DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>().bounds.center + Vector3.up * 0.4f; }
+		}
+
+		/// <summary>
+		/// A player whose guardian's egg is ready is first shown how to feed it (the hatch hint, which holds the base
+		/// until then): the egg is tapped, then the screen once more to go on.
+		/// </summary>
+		public static void PastTheHatchHint(JobSession session)
+		{
+			Reach(session);
+			Assert.True(session.Start.RunUntil(() => BuildManager.instance.IsBuildModeBlockedByTutorial, 30 * 10), "the hatch hint did not start");
+			session.Wait(3f);
+			Tap(session.Start, GuardianTop);
+			Assert.True(session.Start.RunUntil(() => FTUEEventsManager.instance.GetEventStage(FTUEEventType.GuardianHatch) == FTUEEventStageType.MilestoneAchieved, 30 * 5), "the egg was not fed");
+			session.Wait(3f);
+			Tap(session.Start, MapGrid.instance.FieldCoordinatesToPos(new Vector2(2f, 2f)));
+			Assert.True(session.Start.RunUntil(() => !BuildManager.instance.IsBuildModeBlockedByTutorial, 30 * 5), "the hatch hint did not end");
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class CardJobsTests : IDisposable
 	{
-		readonly JobSession session = BaseView.PastTheHatchHint();
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
@@ -69,7 +69,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void TheAlbumListsTheCardsAndShowsOneCardsInfoAndTwoCompared()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
 			// The player's own attack cards first, then the others of the game.
@@ -97,7 +97,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardWithTheExperienceAndTheGoldEvolvesAndItsBuildingsTakeTheNextForm()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			Give("UndeadTower_cCard", 20);
 			OpenEvolve("UndeadTower_cCard");
 			Assert.True(Window.IsEvolveButtonEnabled);
@@ -118,7 +118,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardShortOfExperienceOrGoldIsNotEvolved()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			Give("UndeadTower_cCard", 19);
 			OpenEvolve("UndeadTower_cCard");
 			Assert.False(Window.IsEvolveButtonEnabled);
@@ -139,7 +139,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void TheCardsBadgeCountsCardsNotYetSeenOrReadyToEvolve()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			GUIBuildMainMenu menu = GUIBuild.instance.MainMenu;
 			CardsStatusesList statuses = CardsManager.instance.CardsStatuses;
 

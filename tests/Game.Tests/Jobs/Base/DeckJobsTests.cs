@@ -15,7 +15,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class DeckJobsTests : IDisposable
 	{
-		readonly JobSession session = BaseView.PastTheHatchHint();
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
@@ -43,7 +43,7 @@ namespace Game.Tests.Jobs.Base
 		/// </summary>
 		void OpenDeckBuilder()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			GUIBuild.instance.Campaign.missionWindow.OnDeckClick();
 			session.Wait(1.5f);
 			Assert.True(DeckBuilder.IsVisible);

@@ -13,11 +13,11 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class GridJobsTests : IDisposable
 	{
-		readonly JobSession session = BaseView.PastTheHatchHint();
+		readonly JobSession session = new JobSession();
 
 		public GridJobsTests()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 		}
 
 		public void Dispose()

@@ -11,7 +11,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class GrowableJobsTests : IDisposable
 	{
-		readonly JobSession session = BaseView.PastTheHatchHint();
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
@@ -23,7 +23,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ATappedBushIsRemovedWhenItsPriceIsPaidElseTheMissingGoldIsAskedFor()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			Growable bush = UnityEngine.Object.FindObjectsOfType<Growable>().Single();
 			Assert.Equal("Bush", bush.CodeName);
 			Vector2Int field = bush.MapGridPosition;
