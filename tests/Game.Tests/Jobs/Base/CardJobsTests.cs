@@ -72,8 +72,9 @@ namespace Game.Tests.Jobs.Base
 			BaseView.Reach(session);
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
-			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
-			Assert.All(Listed(), c => Assert.True(c.linkedCard.IsOwned));
+			// The owned cards first, then the init data's other cards.
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Take(2).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.All(Listed().Skip(2), c => Assert.False(c.linkedCard.IsOwned));
 
 			Listed("Goblin_cCard").CardOnClick();
 			Listed("Goblin_cCard").InfoOnClick();
