@@ -50,12 +50,18 @@ namespace Host
 					{
 						SceneObjects.Set(window, "popupTargetView", PopupTargetView.GUIBuild);
 					}
+					// The special offer window shows an offered card.
+					SceneObjects.Wire(SceneObjects.ChildWith<GUICardBase>(payment.specialOfferWindow.gameObject, "Card").gameObject);
 					// The star chest's offer shows only when there is one.
 					gui.StarChestWindow.transform.Find("panel").gameObject.SetActive(false);
 					Shop(gui);
 					// The achievements menu lists a panel an achievement.
 					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildAchievementMenu>(true).GetComponentInChildren<UIPro.ProListHelper>(true), SceneName.Build, gui.AssetList, AssetType.AchievementPanel, typeof(GUIBuildAchievementPanel));
 					DailyRewards(gui);
+					// The main menu's buttons of the running offers.
+					GameObject promotions = SceneObjects.Child(gui.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true).gameObject, "PromotionsButtons");
+					SceneObjects.Add<GUIBuildPromotionsButtons>(promotions);
+					SceneObjects.Wire(promotions);
 				}
 			}
 			else if (scene == ChestAndHeroHallScene)
@@ -117,6 +123,8 @@ namespace Host
 			}
 
 			GUIBuildShopCharacterController merchant = shop.shopperController;
+			// The shopkeeper's place is beside the menus, where the special offer window finds him while the shop is closed.
+			shop.shopkeeperContainer.SetParent(gui.transform, false);
 			merchant.transform.SetParent(shop.shopkeeperContainer, false);
 			GameObject merchantModel = SceneObjects.ChildWith<GUIBuildShopperCharacterAnimHelper>(merchant.shopperChatacterRoot.gameObject, "GoblinMerchant").gameObject;
 			SceneObjects.ChildWith<Animator>(merchantModel, "Model");

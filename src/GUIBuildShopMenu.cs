@@ -283,7 +283,11 @@ public class GUIBuildShopMenu : GUIBuildViewModel
 
     private void OnPromotionsListReceived(PromotionsList obj)
     {
-        InitShopCategories(PersistentSingleton<ShopManager>.instance.shopItemsList);
+        // Before the shop's items have come, their arrival fills the tabs.
+        if (PersistentSingleton<ShopManager>.instance.shopItemsList != null)
+        {
+            InitShopCategories(PersistentSingleton<ShopManager>.instance.shopItemsList);
+        }
     }
 
     protected override void OnDestroy()

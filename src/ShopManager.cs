@@ -715,7 +715,10 @@ public class ShopManager : PersistentSingleton<ShopManager>
     /// </summary>
     private void UpdateShopItemsWithPromotion(PromotionData promotionData)
     {
-        if (promotionData.IsPromotionActive)
+        // An offer can start on entering the base before the shop's items have come
+        // (IsBetterPromotionActive lets it): there is nothing to discount then, the items come
+        // with their prices.
+        if (promotionData.IsPromotionActive && shopItemsList != null)
         {
             if (promotionData.targetType == ShopPromotionTargetType.All)
             {

@@ -34,7 +34,7 @@ namespace Game.Tests.Jobs.Economy
 		/// <summary>
 		/// The server gives a chest into a slot (as the answer to a request carries it); the base shows it there.
 		/// </summary>
-		UserChestView GiveChest(int slot, float openTime)
+		internal static UserChestView GiveChest(JobSession session, int slot, float openTime)
 		{
 			GSServerStandIn.SetAnswer("CheckIfShouldGetFreeChest", "{\"scriptData\": {\"UserAddChest\": {\"chests\": [{\"chestCodeName\": \"WoodenChest\", "
 				+ "\"openTime\": " + openTime + ", \"gold\": 30, \"createDate\": \"$now\"}], \"chestsIds\": [" + slot + "]}}}");
@@ -47,7 +47,7 @@ namespace Game.Tests.Jobs.Economy
 		/// <summary>
 		/// A tap on the chest opens the chest window on it.
 		/// </summary>
-		void Tap(UserChestView chest)
+		internal static void Tap(JobSession session, UserChestView chest)
 		{
 			Window.ShowChest(chest);
 			session.Frames();
@@ -58,7 +58,7 @@ namespace Game.Tests.Jobs.Economy
 		/// The chest hall shows the opened chest: each tap sends its next card to the deck, then the summary shows,
 		/// and a tap on it closes the hall.
 		/// </summary>
-		void TapThroughTheChestHall()
+		internal static void TapThroughTheChestHall(JobSession session)
 		{
 			ChestGroup hall = ChestAndHeroHall.instance.chestGroup;
 			GUICommonChestOpeningSummary summary = GUICommon.instance.chestOpeningSummary;
@@ -80,10 +80,10 @@ namespace Game.Tests.Jobs.Economy
 		public void TheGoblinUnlocksAChestWhichFinishesAndOpensToItsSummary()
 		{
 			session = new JobSession();
-			UserChestView chest = GiveChest(1, 1f);
+			UserChestView chest = GiveChest(session, 1, 1f);
 			UserChestWorkerView goblin = Base.Workers[0];
 
-			Tap(chest);
+			Tap(session, chest);
 			Assert.True(Window.IsOpenButtonAvailable);
 			Window.OpenOnClick();
 			session.Frames();
@@ -100,7 +100,7 @@ namespace Game.Tests.Jobs.Economy
 
 			// A tap on an unlocked chest opens it.
 			chest.TryOpen(false);
-			TapThroughTheChestHall();
+			TapThroughTheChestHall(session);
 			Assert.False(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
 			Assert.Equal(230, User.LocalUser.Gold);
 			Assert.Null(User.LocalUser.Chests[1]);
@@ -117,13 +117,13 @@ namespace Game.Tests.Jobs.Economy
 			session = new JobSession();
 			Assert.Equal((int)GUIBuildViewModelType.MainMenu, GUIBuild.instance.MainMenuController.CurrentType);
 			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserExp\": 150, \"UserLevel\": 2, \"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [4]}}}");
-			UserChestView chest = GiveChest(1, 0f);
-			Tap(chest);
+			UserChestView chest = GiveChest(session, 1, 0f);
+			Tap(session, chest);
 			Window.OpenOnClick();
 			Assert.True(session.Start.RunUntil(() => chest.IsUnlocked, 30 * 60), "not unlocked");
 
 			chest.TryOpen(false);
-			TapThroughTheChestHall();
+			TapThroughTheChestHall(session);
 			session.Frames();
 
 			Assert.Equal(2, User.LocalUser.Level);
@@ -134,14 +134,14 @@ namespace Game.Tests.Jobs.Economy
 		public void AnUnlockingChestOpensAtOnceForItsGemsAndNotForWantOfThem()
 		{
 			session = new JobSession();
-			UserChestView chest = GiveChest(1, 3600f);
-			Tap(chest);
+			UserChestView chest = GiveChest(session, 1, 3600f);
+			Tap(session, chest);
 			Window.OpenOnClick();
 			session.Frames();
 
 			// The window on an unlocking chest offers the speed-up: about 36 gems for an hour at 0.01 gem a second
 			// (the server's clock and the game's may be a second apart).
-			Tap(chest);
+			Tap(session, chest);
 			Assert.True(Window.IsSpeedUpButtonAvailable);
 			Assert.False(Window.IsOpenButtonAvailable);
 			int cost = int.Parse(Window.SpeedUpCostText.Substring(0, Window.SpeedUpCostText.IndexOf('<')));
@@ -154,14 +154,14 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(chest.IsOpened);
 			Assert.False(Base.Workers[0].IsWorking);
 			Assert.InRange(records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff, -cost, 1 - cost);
-			TapThroughTheChestHall();
+			TapThroughTheChestHall(session);
 
 			// With too few gems the missing resources window shows and nothing is sent.
-			UserChestView second = GiveChest(2, 3600f);
-			Tap(second);
+			UserChestView second = GiveChest(session, 2, 3600f);
+			Tap(session, second);
 			Window.OpenOnClick();
 			session.Frames();
-			Tap(second);
+			Tap(session, second);
 			User.LocalUser.Gems = 10;
 			GSServerStandIn.Requests.Clear();
 			Window.SpeedUpOnClick();
@@ -184,7 +184,7 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(session.Start.RunUntil(() => !panel.activeSelf, 30 * 10), "the star chest panel stays");
 			Assert.NotNull(session.Sent("OpenStarChest"));
 			Assert.Equal(260, User.LocalUser.Gold);
-			TapThroughTheChestHall();
+			TapThroughTheChestHall(session);
 		}
 
 		[Fact]
@@ -212,7 +212,7 @@ namespace Game.Tests.Jobs.Economy
 			Assert.Single(Base.Chests);
 
 			chest.TryOpen(false);
-			TapThroughTheChestHall();
+			TapThroughTheChestHall(session);
 			Assert.Null(User.LocalUser.Chests[0]);
 		}
 	}
