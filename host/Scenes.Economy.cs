@@ -58,6 +58,8 @@ namespace Host
 					// The achievements menu lists a panel an achievement.
 					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildAchievementMenu>(true).GetComponentInChildren<UIPro.ProListHelper>(true), SceneName.Build, gui.AssetList, AssetType.AchievementPanel, typeof(GUIBuildAchievementPanel));
 					DailyRewards(gui);
+					// The tier-spending menu lists a panel a tier.
+					ListTemplate(gui.MainMenuController.GetComponentInChildren<GUIBuildTierSpendingMenu>(true).rewardPanelsPLH, SceneName.Build, gui.AssetList, AssetType.TierSpendingMenuRewardPanelPrefab, typeof(GUIBuildTierSpendingMenuRewardPanel));
 					// The main menu's buttons of the running offers.
 					GameObject promotions = SceneObjects.Child(gui.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true).gameObject, "PromotionsButtons");
 					SceneObjects.Add<GUIBuildPromotionsButtons>(promotions);

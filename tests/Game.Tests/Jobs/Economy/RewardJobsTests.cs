@@ -1,9 +1,7 @@
-// J25 rewarded ad and J28 arena, level-up and tier-spending rewards, through AdManager and the watch-ad popup and
-// BackendServices' reward requests, on a logged-in game.
+// J25 rewarded ad and J28 tier-spending events, through AdManager and the watch-ad popup and the server's answers, on
+// a logged-in game.
 using System;
-using System.Collections.Generic;
-using Core.Enums;
-using Core.InitData;
+using System.Linq;
 using GameSparks.Core;
 using Game.Tests.Jobs.Base;
 using Xunit;
@@ -43,30 +41,20 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		[Fact]
-		public void ClaimedRewardsAndSpendingTiersComeFromTheServersAnswers()
+		public void ASpendingEventTheServerStartsUnlocksTheTiersItsSpendingReaches()
 		{
-			GSServerStandIn.SetAnswer("TriggerReceiveReward", "{\"scriptData\": {"
-				+ "\"UserAddChest\": {\"chests\": [{\"chestCodeName\": \"WoodenChest\", \"openTime\": 10, \"createDate\": \"$now\"}], \"chestsIds\": [1]},"
+			// Gold spent in the shop starts an event for gold spending and counts toward it.
+			GSServerStandIn.SetAnswer("BuyShopItem", "{\"scriptData\": {\"UserGold\": 100, "
 				+ "\"TierSpendingCreates\": [{\"tierSpendingId\": \"Spend1\", \"currencyType\": 1, \"exp\": 0, \"tiers\": [{\"trigger\": 10, \"reward\": \"WoodenChest\"}, {\"trigger\": 50, \"reward\": \"StarChest\"}]}],"
 				+ "\"TierSpendingExpAdds\": [{\"value\": 20, \"currencyType\": 1}]}}");
-			bool claimed = false;
 
-			BackendServices.instance.TriggerReceiveReward("Arena2Reward", () => claimed = true);
+			BackendServices.instance.BuyShopItem("WoodenChestItem", () => { });
 			session.Frames();
 
-			Assert.True(claimed);
-			Assert.Equal("Arena2Reward", session.Sent("TriggerReceiveReward").Attributes.GetString("triggeredRewardId"));
-			Assert.Equal("WoodenChest", User.LocalUser.Chests[1].chestCodeName);
-			TierSpendingData spending = User.LocalUser.TierSpendings.Find(t => t.tierSpendingId == "Spend1");
+			TierSpendingData spending = User.LocalUser.TierSpendings.Single(t => t.tierSpendingId == "Spend1");
 			Assert.Equal(20, spending.exp);
 			Assert.True(spending.tiers[0].isUnlocked);
 			Assert.False(spending.tiers[1].isUnlocked);
-
-			BackendServices.instance.RedeemTier("Spend1", 0, () => { });
-			session.Frames();
-			GSData redeem = session.Sent("RedeemTier").Attributes;
-			Assert.Equal("Spend1", redeem.GetString("tierSpendingId"));
-			Assert.Equal(0, redeem.GetInt("tierId"));
 		}
 	}
 }

@@ -1,0 +1,93 @@
+// J28 arena and tier-spending rewards at the player's base, as the host's scenes hold them: trophies won in a PvP battle
+// take the player to the next arena, whose window shows back at the base and claims the arena's triggered reward; a
+// running tier-spending event's news opens its menu, a panel a tier, whose reached tier is claimed.
+using System;
+using System.Linq;
+using Core;
+using Game.Tests.Jobs.Battle;
+using GameSparks.Core;
+using Host;
+using Xunit;
+
+namespace Game.Tests.Jobs.Economy
+{
+	[Collection("Unity stand-in")]
+	public class ArenaJobsTests : IDisposable
+	{
+		JobSession session;
+
+		public void Dispose()
+		{
+			session.Frames();
+			session.Dispose();
+		}
+
+		[Fact]
+		public void TrophiesWonInABattleUnlockTheNextArenaWhoseRewardIsClaimedInItsWindow()
+		{
+			session = new JobSession();
+			GSServerStandIn.SetAnswer("EndBattle", "{\"scriptData\": {\"PvpBattleScore\": {\"stars\": 3, \"trophies\": 110, \"finalTrophies\": 110, \"finalStarsForChest\": 1}, \"OnUserTrophiesChange\": 110}}");
+			PvpBattle.Attack(session);
+			GameplayManager.instance.FinishGame();
+			GUIGameplayVictoryPvp panel = GUIGameplay.instance.victoryPanel.pvpPanel;
+			Assert.True(session.Start.RunUntil(() => panel.IsVisible, 30 * 10), "no victory panel");
+			Assert.Equal(110, User.LocalUser.Trophies);
+			panel.OnReturnClick();
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, 30 * 60), "not back at the base");
+
+			GUIBuildArenaChangedWindow window = GUIBuild.instance.arenaChangedWindow;
+			Assert.True(session.Start.RunUntil(() => window.IsVisible, 30 * 5), "no arena window");
+			Assert.Equal("Arena2", User.LocalUser.GetCurrentArena().arenaCodeName);
+			Assert.Equal("Mines", User.LocalUser.GetCurrentArena().mapRegionName);
+			Assert.True(window.RewardGained);
+
+			window.OnClaimButtonClick();
+			session.Frames();
+
+			Assert.Equal("Arena2_Unlock", session.Sent("TriggerReceiveReward").Attributes.GetString("triggeredRewardId"));
+			Assert.Equal("StarChest", User.LocalUser.TriggeredRewards["Arena2_Unlock"].chestRewardCodeName);
+			Assert.Equal("StarChest", User.LocalUser.Chests[2].chestCodeName);
+			Assert.False(window.IsVisible);
+		}
+
+		[Fact]
+		public void ATierSpendingEventsNewsOpensItsMenuWhoseReachedTierIsClaimed()
+		{
+			// The player spent 120 gold in an event whose tiers give 100 gold at 100 and a star chest at 500; the news
+			// tells of it.
+			session = new JobSession(user =>
+			{
+				GSServerStandIn.SetAnswer("GetNews", "{\"scriptData\": {\"news\": [{\"newsType\": \"TierSpending\", \"codeName\": \"Spend\", "
+					+ "\"startDateISO\": \"2020-01-01T00:00:00.000Z\", \"endDateISO\": \"2099-01-01T00:00:00.000Z\", \"inputs\": {\"TierSpendingId\": \"Spend1\"}}]}}");
+				return user.Replace("\"TierSpendings\": []", "\"TierSpendings\": [{\"tierSpendingId\": \"Spend1\", \"endRoundDate\": \"2099-01-01T00:00:00.000Z\", "
+					+ "\"endDate\": \"2099-01-01T00:00:00.000Z\", \"currencyType\": \"Gold\", \"exp\": 120, \"roundsLeft\": 1, \"currentRoundId\": \"1\", "
+					+ "\"tiers\": [{\"trigger\": 100, \"reward\": \"Gold100\"}, {\"trigger\": 500, \"reward\": \"StarChest\"}]}]");
+			});
+			Assert.True(session.Start.RunUntil(() => NewsManager.instance.IsNewsReloaded, 30 * 10), "no news");
+			GUIBuild.instance.MainMenu.OnNewsButtonClick();
+			session.Frames();
+			GUIBuild.instance.newsPopup.newsPanel.GetComponentInChildren<GUIBuildNewsPopupNewsPanelNewsButton>().OnButtonClick();
+			session.Frames();
+
+			Assert.Equal((int)GUIBuildViewModelType.TierSpendingMenu, GUIBuild.instance.MainMenuController.CurrentType);
+			GUIBuildTierSpendingMenu menu = GUIBuild.instance.MainMenuController.GetComponentInChildren<GUIBuildTierSpendingMenu>();
+			GUIBuildTierSpendingMenuRewardPanel[] panels = menu.GetComponentsInChildren<GUIBuildTierSpendingMenuRewardPanel>();
+			Assert.Equal(2, panels.Length);
+			Assert.True(panels[0].claimButton.Interactable);
+			Assert.False(panels[1].claimButton.Interactable);
+
+			// The tier not reached is not claimed; the reached one is.
+			panels[1].OnClaimButtonClick();
+			session.Frames();
+			Assert.Null(session.Sent("RedeemTier"));
+			panels[0].OnClaimButtonClick();
+			session.Frames();
+
+			GSData redeem = session.Sent("RedeemTier").Attributes;
+			Assert.Equal("Spend1", redeem.GetString("tierSpendingId"));
+			Assert.Equal(0, redeem.GetInt("tierId"));
+			Assert.True(User.LocalUser.TierSpendings.Single().tiers[0].isRedeemed);
+			Assert.True(menu.GetComponentsInChildren<GUIBuildTierSpendingMenuRewardPanel>()[0].claimedIndicator.gameObject.activeSelf);
+		}
+	}
+}
