@@ -1,8 +1,9 @@
-// J23 in-app purchase: the shop's real-money item -> ShopManager.BuyItem -> PurchaseManager -> the store platform,
-// whose billing answers unpaid.
+// J23 in-app purchase and restore at the player's base: the shop's real-money item -> ShopManager.BuyItem ->
+// PurchaseManager -> the store platform (Google Play's, the build's platform), whose billing answers unpaid; the
+// settings menu's Restore -> PurchaseManager -> the same platform.
 using System;
+using System.Reflection;
 using GameSparks.Core;
-using Game.Tests.Jobs.Base;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -10,23 +11,28 @@ namespace Game.Tests.Jobs.Economy
 	[Collection("Unity stand-in")]
 	public class StoreJobsTests : IDisposable
 	{
-		readonly StoreSession session = new StoreSession();
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
+			session.Frames();
 			session.Dispose();
+		}
+
+		static BasePaymentPlatform Platform
+		{
+			get { return PurchaseManager.instance.CurrentPlatform; }
 		}
 
 		[Fact]
 		public void AnUnpaidStorePurchaseFailsAndGrantsNothing()
 		{
-			BaseView.Reach(session.Start);
 			// The shop's real-money item, pressed on its tile and confirmed.
 			GUIBuild.instance.MainMenu.ShopButtonOnClick();
 			Assert.True(session.Start.RunUntil(() => GUIBuild.instance.Shop.IsInitialized, 30), "the shop is not shown");
 			GUIBuildShopItem pack = GUIBuild.instance.Shop.shopCategoriesContainer.FindGuiBuildShopItem("GemsPack1");
 			Assert.Equal("gems_pack_1", pack.ShopItemData.googlePlayId);
-			Assert.True(session.Purchases.IsAvailable);
+			Assert.True(PurchaseManager.instance.IsAvailable);
 			int gems = User.LocalUser.Gems;
 			string billed = null;
 			UnityEngine.Purchasing.UnityPurchasing.TestPurchaseReceipt = product => { billed = product.definition.id; return null; };
@@ -38,9 +44,25 @@ namespace Game.Tests.Jobs.Economy
 
 			UnityEngine.Purchasing.UnityPurchasing.TestPurchaseReceipt = null;
 			Assert.Equal("GemsPack1", billed);
-			Assert.False(session.Purchases.CurrentPlatform.InTransaction);
+			Assert.False(Platform.InTransaction);
 			Assert.DoesNotContain(GSServerStandIn.Requests, r => r.EventKey == "ValidateGooglePlayPurchase" || r.EventKey == "BuyShopItem");
 			Assert.Equal(gems, User.LocalUser.Gems);
+		}
+
+		[Fact]
+		public void TheSettingsRestoreReachesTheStorePlatform()
+		{
+			GUIBuild.instance.MainMenu.OnSettingsButtonClick();
+			MobileSettingsPanel panel = GUIBuild.instance.MainMenuController.GetComponentInChildren<MobileSettingsPanel>();
+			Assert.IsType<GooglePlayPaymentPlatform>(Platform);
+			Assert.True(Platform.CanMakePayments);
+
+			panel.OnRestoreButtonClick();
+			session.Frames();
+
+			// The platform keeps the restore's callback for the store's answer.
+			Assert.NotNull(typeof(BasePaymentPlatform).GetField("restoreCompleteCallback", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Platform));
+			Assert.DoesNotContain(GSServerStandIn.Requests, r => r.EventKey == "ValidateGooglePlayPurchase");
 		}
 	}
 }
