@@ -3,6 +3,7 @@
 // whose cards go to the deck on taps until the summary shows; the star chest and the free chest.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Core.Enums;
 using GameSparks.Core;
 using UnityEngine;
@@ -214,6 +215,19 @@ namespace Game.Tests.Jobs.Economy
 			chest.TryOpen(false);
 			TapThroughTheChestHall(session);
 			Assert.Null(User.LocalUser.Chests[0]);
+		}
+
+		[Fact]
+		public void AFreeChestTheServerPushesLandsAloneInTheEmptyFirstSlot()
+		{
+			session = new JobSession();
+			GSServerStandIn.Push("UserAddFreeChest", "{\"UserAddFreeChest\": {\"chest\": {\"chestCodeName\": \"WoodenChest\", \"chestRarity\": 0, \"gold\": 20, "
+				+ "\"exp\": 5, \"openTime\": 0, \"createDate\": \"" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ", CultureInfo.InvariantCulture) + "\"}}}");
+			Assert.True(session.Start.RunUntil(() => Base.Chests.Count > 0 && Base.Chests[0].Skin != null, 60), "no free chest");
+
+			Assert.Single(Base.Chests);
+			Assert.Equal(0, Base.Chests[0].SlotIndex);
+			Assert.Equal("WoodenChest", User.LocalUser.Chests[0].chestCodeName);
 		}
 	}
 }
