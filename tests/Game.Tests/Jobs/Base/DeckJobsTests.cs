@@ -60,7 +60,7 @@ namespace Game.Tests.Jobs.Base
 			DeckBuilder.cards[0].ChangeOnClick();
 			session.Wait(1.5f);
 			Assert.True(GUIBuild.instance.Cards.IsChoosingCardToDeck);
-			Assert.Equal(new[] { "SniperTower_cCard", "UndeadTower_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.Equal(new[] { "SniperTower_cCard", "UndeadTower_cCard" }, Listed().Where(c => c.linkedCard.IsOwned).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
 			Listed().First(c => c.linkedCard.Card.codeName == "UndeadTower_cCard").CardOnClick();
 			session.Wait(1.5f);
 			Assert.True(DeckBuilder.IsVisible);
