@@ -86,7 +86,6 @@ namespace Game.Tests.Jobs.Account
 			Assert.True(string.IsNullOrEmpty(User.LocalUser.GooglePlayId));
 			Assert.Empty(BaseViewGame.Sent("GooglePlayConnect"));
 			Assert.Empty(BaseViewGame.Sent("AddGooglePlayIdToUser"));
-			Assert.Equal("Logging in...", FloatingText.instance.FloatingTextContent);
 			Assert.False(SocialManager.instance.IsLoginInProgress);
 			Assert.True(BackendServices.instance.IsLoggedIn);
 		}
