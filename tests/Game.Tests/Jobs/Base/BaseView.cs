@@ -46,7 +46,7 @@ namespace Game.Tests.Jobs.Base
 		/// </summary>
 		public static Vector3 GuardianTop
 		{
-			get { return DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>().bounds.center + Vector3.up; }
+			get { return DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>().bounds.center + Vector3.up * 0.4f; }
 		}
 
 		/// <summary>

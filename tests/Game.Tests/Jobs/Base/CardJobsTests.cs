@@ -69,11 +69,13 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void TheAlbumListsTheCardsAndShowsOneCardsInfoAndTwoCompared()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
-			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
-			Assert.All(Listed(), c => Assert.True(c.linkedCard.IsOwned));
+			// The player's own attack cards first, then the others of the game.
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Take(2).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.All(Listed().Take(2), c => Assert.True(c.linkedCard.IsOwned));
+			Assert.All(Listed().Skip(2), c => Assert.False(c.linkedCard.IsOwned));
 
 			Listed("Goblin_cCard").CardOnClick();
 			Listed("Goblin_cCard").InfoOnClick();
@@ -95,7 +97,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardWithTheExperienceAndTheGoldEvolvesAndItsBuildingsTakeTheNextForm()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			Give("UndeadTower_cCard", 20);
 			OpenEvolve("UndeadTower_cCard");
 			Assert.True(Window.IsEvolveButtonEnabled);
@@ -116,7 +118,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardShortOfExperienceOrGoldIsNotEvolved()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			Give("UndeadTower_cCard", 19);
 			OpenEvolve("UndeadTower_cCard");
 			Assert.False(Window.IsEvolveButtonEnabled);
@@ -137,7 +139,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void TheCardsBadgeCountsCardsNotYetSeenOrReadyToEvolve()
 		{
-			BaseView.Reach(session);
+			BaseView.PastTheHatchHint(session);
 			GUIBuildMainMenu menu = GUIBuild.instance.MainMenu;
 			CardsStatusesList statuses = CardsManager.instance.CardsStatuses;
 
