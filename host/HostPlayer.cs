@@ -1,7 +1,8 @@
 // The player's hands in a campaign battle, as the program's start stands in for them: every couple of seconds the first card of
 // the hand that can be played is tapped and, when it asks for a target, the battlefield is tapped in front of the
 // attacker; once the campaign's victory panel shows, its claim button is pressed and the opened chest is tapped on
-// until it closes. Only presses and taps: what they do is the game's.
+// until it closes, and the summary of what it gave is tapped away. In the tutorial the tutor points at the claim of a
+// battle won outright. Only presses and taps: what they do is the game's.
 using System;
 using Core;
 using Core.Enums;
@@ -74,11 +75,16 @@ namespace Host
 				}
 				if (SkillInputController.IsCapturing) tapStep = 1;
 			}
-			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed)
+			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed && (!Tutorial.IsRunning || GameplayManager.instance.FinalDestructionProgress < 1f))
 			{
 				claimed = true;
 				Console.WriteLine("host: claiming the victory");
 				Press(gui.victoryPanel.campaignPanel.OnClaimButtonClick);
+			}
+			else if (claimed && GUICommon.instance.chestOpeningSummary.IsVisible)
+			{
+				nextPress = Time.time + ChestTapInterval;
+				Press(GUICommon.instance.chestOpeningSummary.OnScreenClicked);
 			}
 			else if (claimed && ChestAndHeroHall.instance != null && ChestAndHeroHall.instance.chestGroup.chest.IsVisible)
 			{

@@ -97,12 +97,25 @@ namespace Host
 			if (skin != null)
 			{
 				skin.animSettings.attackViews = AttackViews(name, template);
+				// A cast is let go half a second into its animation, which lasts a second.
+				skin.animSettings.castTimeDelay = 0.5f;
+				skin.animSettings.castDuration = 1f;
 			}
 			SceneObjects.Wire(template);
 			if (skin != null)
 			{
 				// The model's extent: a building's view sizes the collider a tap hits by it.
 				SceneObjects.Add<MeshFilter>(skin.rendererSettings.mainRenderer.gameObject).sharedMesh = ModelBox();
+			}
+			// A barracks' spawn raises what it spawns along its position-Y animation.
+			foreach (ScriptedAnimationData animation in template.GetComponentsInChildren<ScriptedAnimationData>(true))
+			{
+				if (animation.name.StartsWith("positionY", StringComparison.Ordinal)) animation.property = ScriptedAnimationProperty.PositionY;
+			}
+			// The hero attacks the unit or building a tap hits in battle.
+			if (main is Entity)
+			{
+				Body(template, "Default", 2f);
 			}
 			// The guardian and its toys are taken by a tap on their bodies.
 			if (main is DragonSkin)
@@ -249,7 +262,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A skill's package names the script of its prefab.
+		/// A skill's package names the script of its prefab; a unit's spawn card (Spawn&lt;Unit&gt;) carries the spawning
+		/// script.
 		/// </summary>
 		static Type SkillScript(string package)
 		{
@@ -260,7 +274,7 @@ namespace Host
 					return t;
 				}
 			}
-			return null;
+			return package.StartsWith("Spawn", StringComparison.Ordinal) ? typeof(Core.InGameModels.Skills.ScriptableSkills.SpawnEntity) : null;
 		}
 	}
 }

@@ -1,7 +1,9 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
 // manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots
 // and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
-// tutor's dialog with its place holders).
+// tutor's dialog with its place holders); in the battle, the camera's view of the battlefield and what the tutorial
+// finds in the battle's GUI by its path (the hero's health bar, the mana globe, the victory's claim button) or by
+// the card a button shows (the hand's cards and the hero's card).
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -36,6 +38,57 @@ namespace Host
 			{
 				NewsPopup(roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().newsPopup);
 			}
+			else if (scene == "MapAttack")
+			{
+				// The battle's camera looks down on the map from behind its path, so that the battlefield is on screen.
+				Transform camera = roots.Find(root => root.name == "CameraContainer").transform.GetChild(0);
+				camera.localPosition = new Vector3(0f, 20f, -20f);
+				camera.localRotation = Quaternion.Euler(45f, 0f, 0f);
+				BattleHUD(roots.Find(root => root.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
+			}
+		}
+
+		/// <summary>
+		/// The battle's HUD on the GUI's canvas, under its root: the health bars at the top (the hero's bar among them) and
+		/// the mana globe at the bottom, where the tutorial points at them. Each card of the hand, and the hero's card
+		/// beside it, is a button over the card it shows (its binding context holds the card).
+		/// </summary>
+		static void BattleHUD(GUIGameplay gui)
+		{
+			gui.canvas.name = "Canvas";
+			GUIGameplayHUD hud = gui.HUD;
+			Transform root = SceneObjects.Child(gui.canvas.gameObject, "Root").transform;
+			hud.transform.SetParent(root, false);
+			hud.healthBars.name = "HealthBars";
+			hud.healthBars.transform.SetParent(SceneObjects.Child(hud.gameObject, "TopPart").transform, false);
+			hud.healthBars.transform.Find("heroBarParentRect").name = "HeroHealthBar";
+			hud.manaPanel.name = "Mana";
+			hud.manaPanel.transform.SetParent(SceneObjects.Child(hud.gameObject, "BottomPart").transform, false);
+
+			// The victory panel over the HUD, whose campaign part claims the chest with its claim button.
+			gui.victoryPanel.name = "VictoryPanel";
+			gui.victoryPanel.transform.SetParent(root, false);
+			gui.victoryPanel.campaignPanel.name = "Campaign";
+			GameObject claim = SceneObjects.Child(SceneObjects.Child(gui.victoryPanel.campaignPanel.gameObject, "DoneBUtton"), "claimButtonC");
+			Button(claim, gui.victoryPanel.campaignPanel.OnClaimButtonClick);
+
+			GUIGameplayHUDSkills skills = hud.HUDSkills;
+			SceneObjects.Add<Animator>(skills.heroSkillSlot.gameObject);
+			SceneObjects.Wire(SceneObjects.ChildWith<GUICardBase>(skills.heroSkillSlot.gameObject, "Card").gameObject);
+			foreach (GUIGameplayHUDSkillAnimHelper slot in new List<GUIGameplayHUDSkillAnimHelper>(skills.cardSlots) { skills.heroSkillSlot })
+			{
+				SceneObjects.Add<Foundation.Databinding.BindingContext>(slot.gameObject).DataType = typeof(GUIGameplayHUDSkill);
+				Button(slot.gameObject, () => slot.Skill.SkillButtonOnClick());
+			}
+		}
+
+		/// <summary>
+		/// A button of the GUI as the scene binds it: the element a tap lands on, whose click calls the handler.
+		/// </summary>
+		static void Button(GameObject button, UnityEngine.Events.UnityAction handler)
+		{
+			SceneObjects.Add<UIPro.InteractableElement>(button);
+			SceneObjects.Add<UnityEngine.UI.Button>(button).onClick.AddListener(handler);
 		}
 
 		/// <summary>

@@ -325,8 +325,7 @@ namespace Host
 			}
 			else
 			{
-				// The battle's GUI: the HUD's hand of card slots, each showing a card. No hero skill slot: the hand's
-				// code leaves the hero's card out without one.
+				// The battle's GUI: the HUD's hand of card slots, each showing a card.
 				GameObject gui = SceneObjects.Root("GUIGameplay", true);
 				GUIGameplay guiGameplay = SceneObjects.Add<GUIGameplay>(gui);
 				SceneObjects.Add<SceneCleaner>(gui);
@@ -345,7 +344,6 @@ namespace Host
 					SceneObjects.ChildWith<GUICardBase>(skills.cardSlots[i].gameObject, "Card");
 				}
 				SceneObjects.Wire(gui);
-				skills.heroSkillSlot = null;
 				// Its scripts start once the battle's players and the attacker's portal exist, which they read.
 				GameObject loader = SceneObjects.Root("GUIGameplayLoader");
 				SceneObjects.Add<GUIGameplayLoader>(loader).gui = gui;

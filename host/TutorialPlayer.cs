@@ -1,5 +1,5 @@
 // The player's hands in the tutorial, as the program's start stands in for them: a player reads what the tutor says and
-// taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), and when asked for
+// taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), taps an opened chest, and when asked for
 // a name has one made up and accepts it. Only taps and presses: what they do is the game's.
 using System;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -81,6 +81,20 @@ namespace Host
 				StandIn.MousePosition = CameraController.instance.Cam.WorldToScreenPoint(pointed.position);
 				StandIn.MouseButton = true;
 				fingerDown = true;
+				return true;
+			}
+
+			ChestAndHeroHall hall = ChestAndHeroHall.instance;
+			GUICommonChestOpeningSummary summary = GUICommon.instance != null ? GUICommon.instance.chestOpeningSummary : null;
+			bool isSummaryShown = summary != null && summary.IsVisible;
+			if ((isSummaryShown || hall != null && hall.chestGroup.chest.IsVisible) && Time.realtimeSinceStartup >= nextTap)
+			{
+				// A chest is opened for the player: a tap opens it, shows each card and puts it away; a tap on the summary
+				// of what it gave closes it.
+				nextTap = Time.realtimeSinceStartup + ReadTime;
+				Taps++;
+				Console.WriteLine("host: tutorial " + stageName + ": tap on the chest" + (isSummaryShown ? "'s summary" : string.Empty));
+				GameStart.Press(isSummaryShown ? (Action)summary.OnScreenClicked : hall.chestGroup.OnScreenClicked);
 				return true;
 			}
 

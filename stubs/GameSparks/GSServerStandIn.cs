@@ -5,7 +5,8 @@
 // ({"scriptData": {...}} and/or {"error": {...}}; "$request.<name>" in it stands for what the request sent as
 // that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
 // stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
-// players of its answer whose Facebook ids were sent. The player's
+// players of its answer whose Facebook ids were sent; EndBattle's campaign score names the level whose battle the
+// last InitBattle opened. The player's
 // document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
 // tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
 // player in where the tutorial was left; so is the Google Play account linked to the
@@ -221,6 +222,12 @@ namespace GameSparks.Core
 			if (eventKey == "AddFacebookFriends" && facebookIds != null && answer.SelectToken("scriptData.users") is JArray users)
 			{
 				answer["scriptData"]["users"] = new JArray(users.Where(user => facebookIds.Any(id => (string)id == (string)user["FacebookId"])));
+			}
+			// The campaign score is the level's whose battle InitBattle opened last.
+			ReceivedRequest battle = requests.LastOrDefault(r => r.EventKey == "InitBattle");
+			if (eventKey == "EndBattle" && answer.SelectToken("scriptData.campaignScore") is JObject score && battle != null && battle.Attributes.GetString("enemyMode") == "PvE")
+			{
+				score["campaignId"] = battle.Attributes.GetString("enemyOrCampaignId");
 			}
 			if (eventKey == "AddUser" && answer["scriptData"] is JObject && answer["scriptData"]["userData"] is JObject)
 			{

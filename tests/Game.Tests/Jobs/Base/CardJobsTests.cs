@@ -73,8 +73,8 @@ namespace Game.Tests.Jobs.Base
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
 			// The owned cards first, then the init data's other cards.
-			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard" }, Listed().Take(2).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
-			Assert.All(Listed().Skip(2), c => Assert.False(c.linkedCard.IsOwned));
+			Assert.Equal(new[] { "Goblin_cCard", "LightingStorm_cCard", "UndeadArcher_cCard" }, Listed().Take(3).Select(c => c.linkedCard.Card.codeName).OrderBy(n => n));
+			Assert.All(Listed().Skip(3), c => Assert.False(c.linkedCard.IsOwned));
 
 			Listed("Goblin_cCard").CardOnClick();
 			Listed("Goblin_cCard").InfoOnClick();
@@ -142,10 +142,10 @@ namespace Game.Tests.Jobs.Base
 			GUIBuildMainMenu menu = GUIBuild.instance.MainMenu;
 			CardsStatusesList statuses = CardsManager.instance.CardsStatuses;
 
-			// A returning player on a new device has seen none of the five cards besides the main base.
+			// A returning player on a new device has seen none of the six cards besides the main base.
 			menu.UpdateCardsLevelUpIndicator();
 			Assert.True(menu.IsCardsLevelUpIndicatorVisible);
-			Assert.Equal(5, menu.CardsLevelUpIndicatorValue);
+			Assert.Equal(6, menu.CardsLevelUpIndicatorValue);
 
 			// Looked at in the album, as selecting a card there marks it.
 			foreach (KeyValuePair<string, LinkedCard> card in BackendServices.instance.GetOwnedLinkedCards())

@@ -77,10 +77,10 @@ namespace Game.Tests.Jobs.Base
 		public void ACardInTheDeckIsNotChosenAgainAndAnIncompleteDeckDoesNotGoOn()
 		{
 			OpenDeckBuilder();
-			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "empty", "empty", "empty", "empty", "empty", "empty" }, Slots());
+			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "LightingStorm_cCard", "empty", "empty", "empty", "empty", "empty" }, Slots());
 
-			// Both of the player's units are in the deck already: in the album neither can be taken for a third slot.
-			DeckBuilder.cards[2].ChangeOnClick();
+			// All of the player's units and spells are in the deck already: in the album none can be taken for a fourth slot.
+			DeckBuilder.cards[3].ChangeOnClick();
 			session.Wait(1.5f);
 			Assert.All(Listed(), c => Assert.False(c.CardEnabled));
 			Listed()[0].CardOnClick();
@@ -88,7 +88,7 @@ namespace Game.Tests.Jobs.Base
 			Assert.True(GUIBuild.instance.Cards.IsVisible);
 			GUIBuild.instance.Cards.GoBack();
 			session.Wait(1.5f);
-			Assert.Equal("empty", Slots()[2]);
+			Assert.Equal("empty", Slots()[3]);
 
 			// Going on to the fight needs all eight slots.
 			DeckBuilder.NextButtonOnClick();

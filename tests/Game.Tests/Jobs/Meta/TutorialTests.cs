@@ -1,7 +1,8 @@
 // J39 Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
 // stages as TutorialScriptDefault declares them) and runs it from the start: Start is required, so the server gets the
-// next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission and
-// the tutor's welcome waits for the player's tap. A player back at the nickname stage (the server keeps the stage saved
+// next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission, the
+// tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
+// chest and opens it. A player back at the nickname stage (the server keeps the stage saved
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup. A stage the flow does not hold
 // ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
 using System;
@@ -54,6 +55,14 @@ namespace Game.Tests.Jobs.Meta
 			Assert.True(game.Start.Player.Tutorial.Taps > 0);
 			Assert.False(GameManager.isGameplayPaused);
 			Assert.False(User.LocalUser.TutorialFinished);
+
+			// The player targets the goblin, uses the hero's skill, summons goblins and strikes the barracks with
+			// lightning as the tutor asks, wins, claims the chest and opens it.
+			Assert.True(game.RunUntil(() => User.LocalUser.TutorialStage == TutorialStageType.NicknameSetup), "the first battle's stages did not end");
+			Assert.Equal(new[] { (int)TutorialStageType.FirstBattle, (int)TutorialStageType.FirstVictoryScreen, (int)TutorialStageType.FirstChestOpening, (int)TutorialStageType.NicknameSetup },
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.Single(BaseViewGame.Sent("EndBattle"));
+			Assert.True(User.LocalUser.Cards["Goblin"].Experience > 0, "the chest's goblin card was not given");
 		}
 
 		[Fact]

@@ -27,10 +27,11 @@ namespace Assets.Scripts.Utilities.Tutorial2
         {
             if (x.Interactable == false) return false;
 
-            // With Undefined as the category the check runs even before the first cards are drawn;
-            // any other category waits for that draw.
+            // With Undefined as the category, or Special (the hero's card, which is not drawn), the
+            // check runs even before the first cards are drawn; any other category waits for that
+            // draw.
             if (Singleton<GUIGameplay>.instance != null
-                && (cardCategory == SkillCategory.Undefined || Singleton<GUIGameplay>.instance.HUD.HUDSkills.IsFirstCardsDrawn == true))
+                && (cardCategory == SkillCategory.Undefined || cardCategory == SkillCategory.Special || Singleton<GUIGameplay>.instance.HUD.HUDSkills.IsFirstCardsDrawn == true))
             {
                 var e = x.GetComponent<BindingContext>();
                 if (e != null && e.DataType == typeof(GUIGameplayHUDSkill))

@@ -78,8 +78,9 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 //Select Correct Skill Card and unfreeze Time a little bit, but keep the input blocked
                 if (isHeroSkill)
                 {
-                    // Hero skills are picked by the Simple category and not by package name.
-                    yield return new PlayerTapOnCardBySkillCategory(SkillCategory.Simple, guiPointerOnSkill).Run();
+                    // Hero skills are picked by their Special category (the hero's card) and not by
+                    // package name.
+                    yield return new PlayerTapOnCardBySkillCategory(SkillCategory.Special, guiPointerOnSkill).Run();
                 }
                 else
                 {
