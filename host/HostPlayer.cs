@@ -2,9 +2,10 @@
 // PvP opponent (the menus' buttons as each shows); in the battle the player went to (or the tutorial's), every
 // couple of seconds the first card of the hand that can be played is tapped and, when it asks for a target, the
 // battlefield is tapped in front of the attacker; once the campaign's victory panel shows, its claim button is
-// pressed and the opened chest is tapped on until it closes, then its summary; after a PvP battle an enemy's chest is tapped twice
-// (chosen, then taken) when it can be, else Return is pressed; then the player is back at the base. Only presses and
-// taps: what they do is the game's.
+// pressed and the opened chest is tapped on until it closes, then its summary; after a PvP battle an enemy's chest
+// is tapped twice (chosen, then taken) when it can be, else Return is pressed; then the player is back at the base.
+// In the tutorial the tutor points at the claim of a battle won outright. Only presses and taps: what they do is the
+// game's.
 using System;
 using Core;
 using Core.InitData;
@@ -102,14 +103,14 @@ namespace Host
 					GUIGameplayHUDSkill card = gui.HUD.HUDSkills.handSkillCards.Find(c => c.skill != null && c.Enabled);
 					if (card == null) return;
 					Press(card.SkillButtonOnClick);
-						}
+				}
 				if (SkillInputController.IsCapturing)
 				{
 					Vector3 west = GameplayManager.instance.westSpawnPoint.position;
 					TapAt(west + (GameplayManager.instance.eastSpawnPoint.position - west).normalized * AimDistance);
 				}
 			}
-			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed)
+			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed && (!Tutorial.IsRunning || GameplayManager.instance.FinalDestructionProgress < 1f))
 			{
 				claimed = true;
 				DranoVia.Framework.MenuUI.GUIGameplayVictoryCampaignParameters reward = gui.victoryPanel.VictoryCampaignParameters;
