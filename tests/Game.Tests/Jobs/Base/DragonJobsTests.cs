@@ -149,6 +149,14 @@ namespace Game.Tests.Jobs.Base
 			Vector3 to = BaseView.Screen(DragonView.lastDragonView.Position + offset);
 			BaseView.Finger(game.Start, from, true);
 			BaseView.Finger(game.Start, from, true);
+			for (int tries = 0; tries < 3 && DragonManager.instance.CurrentPickedUpInteractiveEntity != toy; tries++)
+			{
+				// A sheep walked in front of the toy as the finger went down: the player lets it go and takes the toy.
+				BaseView.Finger(game.Start, from, false);
+				from = BaseView.Screen(Seen(toy.colliderRef));
+				BaseView.Finger(game.Start, from, true);
+				BaseView.Finger(game.Start, from, true);
+			}
 			Assert.Same(toy, DragonManager.instance.CurrentPickedUpInteractiveEntity);
 			for (int i = 1; i <= 10; i++)
 			{
@@ -183,6 +191,21 @@ namespace Game.Tests.Jobs.Base
 			Carry(Toy(GuardianInteractionEntityView.IType.Fitness), new Vector3(1f, 0f, 2f));
 			Assert.Empty(BaseViewGame.Sent("TrainingDragon"));
 			Assert.Null(DragonManager.instance.CurrentPickedUpInteractiveEntity);
+		}
+
+		/// <summary>
+		/// Fed and trained full, and played with up to 9 of 10 an hour ago: past the level-up trigger (0.8 of each),
+		/// so the play it wants now brings the level-up.
+		/// </summary>
+		[Fact]
+		public void AGuardianCaredForPastTheTriggerLevelsUpAtItsNextPlay()
+		{
+			JObject guardian = Guardian(10, 10, 9);
+			guardian["lastHappinessDate"] = Ago(61);
+			ReachTheBaseWith(guardian);
+			Carry(Toy(GuardianInteractionEntityView.IType.Happiness), new Vector3(1f, 0f, 2f));
+			Assert.Single(BaseViewGame.Sent("HappinessDragon"));
+			Assert.Single(BaseViewGame.Sent("LevelUpDragon"));
 		}
 
 		[Fact]
