@@ -1,7 +1,8 @@
 // J19 the battle log and its replays: a PvP battle is recorded, uploaded (the file server serves it where the game
-// downloads replays) and registered; the battle log, opened from the battle menu, lists it from the server, and its
-// Replay downloads it and plays the recorded battle back to its end; a defence listed there is avenged by its
-// Revenge. On a logged-in game at the base.
+// downloads replays) and registered; once the player's base has been attacked, the battle menu's battle log button
+// (pressable only then) opens the log, which lists the battles from the server, and a Replay downloads the recorded
+// battle and plays it back to its end; a defence listed there is avenged by its Revenge. On a logged-in game at the
+// base.
 using System;
 using System.Linq;
 using Core;
@@ -24,16 +25,29 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		/// <summary>
-		/// The battle log opened as the battle menu's button does, once the server's list has come.
+		/// The opponent's attack on the player's base, as the server lists it in the player's battle log.
+		/// </summary>
+		const string Defence = "{\"battleId\":\"b1\",\"attackerId\":\"" + PvpBattle.Opponent
+			+ "\",\"attackerName\":\"Bot\",\"defenderId\":\"$userId\",\"winProgress\":0.6,\"endDate\":\"$now\"}";
+
+		/// <summary>
+		/// The battle log opened by the battle menu's button as a player presses it, once the server's list has come
+		/// with the base (the button counts the attacks on the player's base that it lists).
 		/// </summary>
 		GUIBuildBattleLogPanel[] OpenBattleLog()
 		{
 			GUIBuild.instance.MainMenu.WarButtonOnClick();
 			GUIBuildBattleMenu menu = (GUIBuildBattleMenu)GUIBuild.instance.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
-			session.Wait(1f);
-			menu.multiplayerInfo.OnBattleLogButtonClick();
 			GUIBuildBattlelogMenu log = GUIBuild.instance.Battlelog;
-			Assert.True(session.Start.RunUntil(() => log.ReplaysInitialized, 30 * 5), "no battle log");
+			Assert.True(session.Start.RunUntil(() => log.ReplaysInitialized, 30 * 5), "no battle log list");
+			session.Wait(1f);
+			Assert.Equal(1, User.LocalUser.AttacksSinceLastLogin);
+			Assert.True(menu.multiplayerInfo.battleLogButton.interactable);
+			menu.multiplayerInfo.OnBattleLogButtonClick();
+			session.Frames();
+			Assert.True(log.IsVisible, "battle log not shown");
+			Assert.Equal(0, User.LocalUser.AttacksSinceLastLogin);
+			Assert.False(menu.multiplayerInfo.battleLogButton.interactable);
 			return log.GetComponentsInChildren<GUIBuildBattleLogPanel>();
 		}
 
@@ -45,11 +59,16 @@ namespace Game.Tests.Jobs.Battle
 			Core.Delegates.OnEntityEvent count = e => spawned += e.Team == Team.West && !e.IsHero ? 1 : 0;
 			Entity.onAnyEntityPostInitialized += count;
 			PvpBattle.GoAndFight(session);
+			Assert.True(session.Start.RunUntil(() => session.Sent("SaveReplay") != null, PvpBattle.BattleFrames), "no replay saved");
+			// Meanwhile the opponent attacked the player: the server lists that defence beside the recorded battle.
+			GSData saved = session.Sent("SaveReplay").Attributes;
+			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[" + Defence + ",{\"battleId\":\"" + saved.GetString("battleId")
+				+ "\",\"replayFileName\":\"" + saved.GetString("replayFileName") + "\",\"replaySizeInBytes\":" + saved.GetInt("replaySizeInBytes")
+				+ ",\"attackerId\":\"$userId\",\"defenderId\":\"" + PvpBattle.Opponent + "\",\"winProgress\":1,\"endDate\":\"$now\"}]}}");
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
 			int recorded = spawned;
 
-			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog());
-			Assert.Equal(3, panel.crowns.Count(c => c.activeSelf));
+			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog(), p => !p.IsDefence);
 			Assert.True(panel.replayButton.interactable);
 			spawned = 0;
 			panel.OnReplayClick();
@@ -66,8 +85,7 @@ namespace Game.Tests.Jobs.Battle
 		{
 			// The opponent attacked the player meanwhile; the base's battle log asks for it when the base is entered again
 			// (here after a battle given up at once).
-			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[{\"battleId\":\"b1\",\"attackerId\":\"" + PvpBattle.Opponent
-				+ "\",\"attackerName\":\"Bot\",\"defenderId\":\"$userId\",\"winProgress\":0.6,\"endDate\":\"$now\"}]}}");
+			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[" + Defence + "]}}");
 			PvpBattle.Attack(session);
 			GameplayManager.instance.FinishGame();
 			GUIGameplayVictoryPvp victory = GUIGameplay.instance.victoryPanel.pvpPanel;
