@@ -5,7 +5,7 @@ namespace Core.Enums
 {
 	/// <summary>
 	/// Rarity helpers. A card code name carries its rarity as the letter after the underscore
-	/// ("Archery_CCard" is Common); each rarity has its own first letter.
+	/// ("Archery_cCard" is Common); each rarity has its own first letter.
 	/// </summary>
 	public static class RarityExtension
 	{
@@ -19,7 +19,7 @@ namespace Core.Enums
 
 		public static char ToLetter(this Rarity rarity)
 		{
-			return rarity.ToString()[0];
+			return char.ToLowerInvariant(rarity.ToString()[0]);
 		}
 
 		/// <summary>

@@ -1,14 +1,17 @@
 // J15 the campaign mission and J16 its battle: from the base's main menu (War, then Play campaign in the battle menu)
 // the campaign map's mission button opens the mission window with the mission's rewards, and its Attack starts the
 // battle against the mission's level, which the player's cards win; the server's end of the battle gives the
-// reward, the victory shows it and the claim goes back to the base. A retreat ends a battle with no stars. On a
+// reward, the victory shows it and the claim opens its chest (a card new to the player shows as new, once, however
+// the player taps) and goes back to the base. A retreat ends a battle with no stars. On a
 // logged-in game at the base.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Core;
 using Core.InitData;
 using DranoVia.Framework.MenuUI;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Battle
@@ -49,7 +52,19 @@ namespace Game.Tests.Jobs.Battle
 			Assert.Equal("Goblin_cCard", Assert.Single(shown.CardsToDisplay).GameCardFromChest.codeName);
 			Assert.Equal(new[] { gold + 50, exp + 10, 1 }, new[] { user.Gold, user.Experience, user.CampaignStage });
 			Assert.Equal(cardExp + 2, user.Cards["Goblin"].Experience);
+
+			// The claim opens the chest, whose card the player had no experience in yet.
+			Assert.Equal(0d, cardExp);
+			List<string> thrown = new List<string>();
+			Action<string, string, LogType> onLog = (message, stack, type) =>
+			{
+				if (type == LogType.Exception) thrown.Add(message);
+			};
+			StandIn.LogMessage += onLog;
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, BattleFrames), "base not reached, state " + GameStart.CurrentState);
+			StandIn.LogMessage -= onLog;
+			Assert.Empty(thrown);
+			Assert.Equal("Goblin_cCard", GUICommon.instance.chestOpeningCardInfo.DataModel.CardCodeName);
 		}
 
 		[Fact]
