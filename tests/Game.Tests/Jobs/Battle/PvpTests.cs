@@ -1,6 +1,7 @@
 // J17 PvP matchmaking and attack: the battle menu's Multiplayer button (open once the campaign's missions for it are
 // won) opens the choose-player menu, whose opponent the server finds and locks; Attack checks the opponent, loads it
-// and attacks its base. A PvP battle is recorded and its replay registered at its end. On a logged-in game at the
+// and attacks its base. A PvP battle is recorded and its replay registered at its end. The menu's crown chest shows
+// the arena's star chest. On a logged-in game at the
 // base.
 using System;
 using Core;
@@ -53,6 +54,20 @@ namespace Game.Tests.Jobs.Battle
 			User.LocalUser.CampaignStage = Core.InitData.InitDataManager.instance.GameSettings.campaignIdFinishedForPVP + 1;
 			menu.Show();
 			Assert.True(menu.multiplayerInfo.multiplayerButton.interactable);
+		}
+
+		[Fact]
+		public void TheBattleMenusCrownChestPreviewsTheArenasStarChest()
+		{
+			GUIBuild.instance.MainMenu.WarButtonOnClick();
+			GUIBuildBattleMenu menu = (GUIBuildBattleMenu)GUIBuild.instance.MainMenuController.MenuViewModels[(int)GUIBuildViewModelType.BattleMenu];
+			menu.multiplayerInfo.OnCrownChestClick();
+
+			// It shows once the start's splash is over.
+			GUIBuildChestPreviewPopup preview = GUIBuild.instance.chestPreviewPopup;
+			Assert.True(session.Start.RunUntil(() => preview.IsVisible, 30 * 10), "no chest preview");
+			Assert.Equal("Arena1_Star", User.LocalUser.GetCurrentArena().starPointsChestCodeName);
+			Assert.Equal("40-80", preview.GoldRange);
 		}
 
 		[Fact]

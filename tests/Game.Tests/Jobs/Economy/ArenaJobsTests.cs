@@ -45,8 +45,8 @@ namespace Game.Tests.Jobs.Economy
 			session.Frames();
 
 			Assert.Equal("Arena2_Unlock", session.Sent("TriggerReceiveReward").Attributes.GetString("triggeredRewardId"));
-			Assert.Equal("StarChest", User.LocalUser.TriggeredRewards["Arena2_Unlock"].chestRewardCodeName);
-			Assert.Equal("StarChest", User.LocalUser.Chests[2].chestCodeName);
+			Assert.Equal("Arena2_Star", User.LocalUser.TriggeredRewards["Arena2_Unlock"].chestRewardCodeName);
+			Assert.Equal("Arena2_Star", User.LocalUser.Chests[2].chestCodeName);
 			Assert.False(window.IsVisible);
 		}
 
@@ -61,7 +61,7 @@ namespace Game.Tests.Jobs.Economy
 					+ "\"startDateISO\": \"2020-01-01T00:00:00.000Z\", \"endDateISO\": \"2099-01-01T00:00:00.000Z\", \"inputs\": {\"TierSpendingId\": \"Spend1\"}}]}}");
 				return user.Replace("\"TierSpendings\": []", "\"TierSpendings\": [{\"tierSpendingId\": \"Spend1\", \"endRoundDate\": \"2099-01-01T00:00:00.000Z\", "
 					+ "\"endDate\": \"2099-01-01T00:00:00.000Z\", \"currencyType\": \"Gold\", \"exp\": 120, \"roundsLeft\": 1, \"currentRoundId\": \"1\", "
-					+ "\"tiers\": [{\"trigger\": 100, \"reward\": \"Gold100\"}, {\"trigger\": 500, \"reward\": \"StarChest\"}]}]");
+					+ "\"tiers\": [{\"trigger\": 100, \"reward\": \"Gold100\"}, {\"trigger\": 500, \"reward\": \"Arena1_Star\"}]}]");
 			});
 			Assert.True(session.Start.RunUntil(() => NewsManager.instance.IsNewsReloaded, 30 * 10), "no news");
 			GUIBuild.instance.MainMenu.OnNewsButtonClick();

@@ -45,7 +45,7 @@ namespace Game.Tests.Jobs.Economy
 		{
 			// Gold spent in the shop starts an event for gold spending and counts toward it.
 			GSServerStandIn.SetAnswer("BuyShopItem", "{\"scriptData\": {\"UserGold\": 100, "
-				+ "\"TierSpendingCreates\": [{\"tierSpendingId\": \"Spend1\", \"currencyType\": 1, \"exp\": 0, \"tiers\": [{\"trigger\": 10, \"reward\": \"WoodenChest\"}, {\"trigger\": 50, \"reward\": \"StarChest\"}]}],"
+				+ "\"TierSpendingCreates\": [{\"tierSpendingId\": \"Spend1\", \"currencyType\": 1, \"exp\": 0, \"tiers\": [{\"trigger\": 10, \"reward\": \"WoodenChest\"}, {\"trigger\": 50, \"reward\": \"Arena1_Star\"}]}],"
 				+ "\"TierSpendingExpAdds\": [{\"value\": 20, \"currencyType\": 1}]}}");
 
 			BackendServices.instance.BuyShopItem("WoodenChestItem", () => { });
