@@ -1,7 +1,7 @@
 // The prefabs a Unity project keeps under Resources, which the stand-in cannot read from files: for a path the code
 // loads, a bare template object with the script the prefab carries (an entity's model class follows from the kind
-// of its init data; a skill's script is the class its package names), no art. Templates sit under an inactive root
-// kept across scene loads, so only their copies run.
+// of its init data; a skill's script is the class its package names), no art; a gameplay icon is a blank texture.
+// Templates sit under an inactive root kept across scene loads, so only their copies run.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -29,6 +29,11 @@ namespace Host
 
 		static UnityEngine.Object Load(string path, Type type)
 		{
+			// A gameplay icon's art is missing: a blank texture stands in for it.
+			if (path.StartsWith(AssetPath.GameplayIconsPath, StringComparison.Ordinal) && type.IsAssignableFrom(typeof(Texture2D)))
+			{
+				return new Texture2D(1, 1);
+			}
 			GameObject template;
 			if (!templates.TryGetValue(path, out template) || template == null)
 			{

@@ -1,9 +1,9 @@
 // J15 the campaign mission and J16 its battle: from the base's main menu (War, then Play campaign in the battle menu)
 // the campaign map's mission button opens the mission window with the mission's rewards, and its Attack starts the
-// battle against the mission's level, which the player's cards win; the server's end of the battle gives the
-// reward, the victory shows it and the claim opens its chest (a card new to the player shows as new, once, however
-// the player taps) and goes back to the base. A retreat ends a battle with no stars. On a
-// logged-in game at the base.
+// battle against the mission's level, which the player's cards win (its HUD shows the hero's and the guardian's
+// icons); the server's end of the battle gives the reward, the victory shows it and the claim opens its chest (a
+// card new to the player shows as new, once, however the player taps) and goes back to the base. A retreat ends a
+// battle with no stars. On a logged-in game at the base.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,13 @@ namespace Game.Tests.Jobs.Battle
 			User user = User.LocalUser;
 			int gold = user.Gold, exp = user.Experience;
 			double cardExp = user.Cards["Goblin"].Experience;
+			// Nothing of the battle, its HUD (the hero's and the guardian's icons) or its chest throws.
+			List<string> thrown = new List<string>();
+			Action<string, string, LogType> onLog = (message, stack, type) =>
+			{
+				if (type == LogType.Exception) thrown.Add(message);
+			};
+			StandIn.LogMessage += onLog;
 			GameStart.StartCampaignMission(mission);
 			GUIBuildCampaignMissionWindow window = GUIBuild.instance.Campaign.missionWindow;
 			Assert.True(session.Start.RunUntil(() => window.IsVisible, BattleFrames), "no mission window");
@@ -55,12 +62,6 @@ namespace Game.Tests.Jobs.Battle
 
 			// The claim opens the chest, whose card the player had no experience in yet.
 			Assert.Equal(0d, cardExp);
-			List<string> thrown = new List<string>();
-			Action<string, string, LogType> onLog = (message, stack, type) =>
-			{
-				if (type == LogType.Exception) thrown.Add(message);
-			};
-			StandIn.LogMessage += onLog;
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, BattleFrames), "base not reached, state " + GameStart.CurrentState);
 			StandIn.LogMessage -= onLog;
 			Assert.Empty(thrown);
