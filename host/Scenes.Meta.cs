@@ -19,6 +19,11 @@ namespace Host
 		const int NewsButtons = 5;
 		const int NewsPageDots = 3;
 
+		/// <summary>
+		/// The layer of the chest slots' colliders, which a tap on a chest of the base hits.
+		/// </summary>
+		const string UserChestLayer = "UserChest";
+
 		static partial void MetaParts(string scene, List<GameObject> roots)
 		{
 			if (scene == MainScene.Name)
@@ -28,15 +33,26 @@ namespace Host
 				SceneObjects.Add<PerformanceAnalyticsManager>(performance);
 				SceneObjects.Wire(performance);
 				roots.Add(performance);
+				// A tap on a chest slot of the base hits the slot's collider on the chests' layer.
+				roots.Find(root => root.GetComponent<UserChestGameplayManager>() != null).GetComponent<UserChestGameplayManager>().userChestViewMask = LayerMask.GetMask(UserChestLayer);
 			}
 			else if (scene == GUICommonScene)
 			{
 				// The bug reporter, opened over any screen.
 				SceneObjects.Wire(SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow)).gameObject);
 			}
-			else if (scene == "MapDefend")
+			if (scene == "MapDefend" || scene == "MapAttack")
 			{
-				NewsPopup(roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().newsPopup);
+				foreach (UserChestSlot slot in roots.Find(root => root.GetComponent<UserChestBaseView>() != null).GetComponentsInChildren<UserChestSlot>(true))
+				{
+					slot.collider.layer = LayerMask.NameToLayer(UserChestLayer);
+				}
+			}
+			if (scene == "MapDefend")
+			{
+				GUIBuild build = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>();
+				NewsPopup(build.newsPopup);
+				BaseGUIPaths(build);
 			}
 			else if (scene == "MapAttack")
 			{
@@ -46,6 +62,78 @@ namespace Host
 				camera.localRotation = Quaternion.Euler(45f, 0f, 0f);
 				BattleHUD(roots.Find(root => root.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
 			}
+		}
+
+		/// <summary>
+		/// The base's GUI as the tutorial finds it by path: the menus on the back canvas (the main menu with its bottom
+		/// and top buttons, the battle menu's campaign button), and the mission window on the campaign menu's front
+		/// canvas with its attack button.
+		/// </summary>
+		static void BaseGUIPaths(GUIBuild build)
+		{
+			build.backcanvas.name = "BackCanvas";
+			GUIBuildMainMenuController menus = build.MainMenuController;
+			menus.name = "MainMenus";
+			menus.transform.SetParent(build.backcanvas.transform, false);
+			GUIBuildMainMenu main = build.MainMenuController.GetComponentInChildren<GUIBuildMainMenu>(true);
+			main.name = "MainMenu";
+			Button(Path(main.gameObject, "BottomButtons/War"), main.WarButtonOnClick);
+			Button(Path(main.gameObject, "BottomButtons/Chests"), main.OnChestsButtonClick);
+			Button(Path(main.gameObject, "BottomButtons/Cards"), main.CardsButtonOnClick);
+			Button(Path(main.gameObject, "BottomButtons/Storage"), main.StorageButtonOnClick);
+			Button(Path(main.gameObject, "TopButtons/RightPanelButtons/AchievementsButton"), main.OnAchievementsButtonClick);
+
+			GUIBuildBattleMenu battle = menus.GetComponentInChildren<GUIBuildBattleMenu>(true);
+			Button(Path(battle.campaignInfo.gameObject, "CampaignMap/CampaignButton"), battle.campaignInfo.OnPlayCampaignClick);
+
+			// The campaign's and the choose-player menu's front parts on the front canvas of the campaign's menus.
+			build.frontCanvas.name = "CampaignMenuFrontCanvas";
+			Transform front = Path(build.frontCanvas.gameObject, "Panel00 (2)").transform;
+			build.frontCanvas.campaignMap.name = "CampaignMenuFront";
+			build.frontCanvas.campaignMap.SetParent(front, false);
+			build.frontCanvas.choosePlayerMenu.name = "ChoosePlayerMenuFront";
+			build.frontCanvas.choosePlayerMenu.SetParent(front, false);
+			GUIBuildCampaignMissionWindow mission = menus.GetComponentInChildren<GUIBuildCampaignMenu>(true).missionWindow;
+			mission.name = "MissionWindow";
+			mission.transform.SetParent(build.frontCanvas.campaignMap, false);
+			Button(Path(mission.gameObject, "AttackButton"), mission.OnAttackClick);
+
+			// The windows and popups on the GUI's front canvas, with the buttons the tutorial presses.
+			GameObject windows = Path(build.gameObject, "FrontCanvas");
+			Window(windows, build.ChestOpenWindow, "ChestOpenWindow");
+			Button(Path(build.ChestOpenWindow.gameObject, "Panel/ButtonOpen"), build.ChestOpenWindow.OpenOnClick);
+			Button(Path(build.ChestOpenWindow.gameObject, "Panel/ButtonSpeedUp"), build.ChestOpenWindow.SpeedUpOnClick);
+			Window(windows, build.levelUpWindow, "LevelUpWindow");
+			Button(Path(build.levelUpWindow.gameObject, "Panel/OkButton"), build.levelUpWindow.OnOKButtonClick);
+			Window(windows, build.CardPreviewAndUpgradeWindows, "CardPreviewAndUpgrade");
+			GUIBuildCardInfoEvolveCompareCardPurchase evolve = build.CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase;
+			evolve.name = "CardInfoEvolveCompare";
+			Button(Path(evolve.gameObject, "Stats/Buttons/EvolveButton"), evolve.OnUpgradeClick);
+			Window(windows, build.dragonEvolveWindow, "DragonEvolveWindow");
+			Button(Path(build.dragonEvolveWindow.gameObject, "Content/ButtonPrefab"), build.dragonEvolveWindow.OnOkClicked);
+			Window(windows, build.ftueChestOpeningClaimChestPopup, "FTUEChestOpeningClaimChestPopup");
+			Button(Path(build.ftueChestOpeningClaimChestPopup.gameObject, "Panel/ClaimButton"), build.ftueChestOpeningClaimChestPopup.Hide);
+			Window(windows, build.BuildViewButtons, "BuildViewButtons_FollowingButtons");
+			Button(Path(build.BuildViewButtons.gameObject, "ConfirmButton"), build.BuildViewButtons.OnConfirm);
+		}
+
+		static void Window(GameObject canvas, Component window, string name)
+		{
+			window.name = name;
+			window.transform.SetParent(canvas.transform, false);
+		}
+
+		/// <summary>
+		/// The object at the path below the parent, made where it is missing.
+		/// </summary>
+		static GameObject Path(GameObject parent, string path)
+		{
+			foreach (string name in path.Split('/'))
+			{
+				Transform child = parent.transform.Find(name);
+				parent = child != null ? child.gameObject : SceneObjects.Child(parent, name);
+			}
+			return parent;
 		}
 
 		/// <summary>

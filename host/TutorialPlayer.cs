@@ -17,7 +17,7 @@ namespace Host
 
 		float nextTap;
 		bool fingerDown;
-		GameObject pressed;
+		GameObject pointedAt;
 
 		/// <summary>
 		/// The tutorial's dialogs tapped through and the elements pressed.
@@ -61,13 +61,22 @@ namespace Host
 			TutorialStage stage = tutorial.CurrentTutorialStage;
 			string stageName = stage != null ? stage.stageType.ToString() : string.Empty;
 			GameObject focused = stage != null ? stage.CurrentFocusedUIElement : null;
-			if (focused != null && focused != pressed && focused.activeInHierarchy)
+			if (focused != null && focused.activeInHierarchy && focused.GetComponentInParent<UIDecoratorController>() != null)
 			{
-				// The element the tutorial points at.
-				pressed = focused;
-				Taps++;
-				Console.WriteLine("host: tutorial " + stageName + ": pressing " + focused.name);
-				GameStart.Press(() => ExecuteEvents.Execute(focused, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
+				// The element the tutorial points at, lifted above its blend until it is pressed: the player looks at it
+				// first (the menus it comes with finish showing), then presses it.
+				if (focused != pointedAt)
+				{
+					pointedAt = focused;
+					nextTap = Time.realtimeSinceStartup + ReadTime;
+				}
+				if (Time.realtimeSinceStartup >= nextTap)
+				{
+					nextTap = Time.realtimeSinceStartup + ReadTime;
+					Taps++;
+					Console.WriteLine("host: tutorial " + stageName + ": pressing " + focused.name);
+					GameStart.Press(() => ExecuteEvents.Execute(focused, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
+				}
 				return true;
 			}
 

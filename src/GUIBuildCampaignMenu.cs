@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Core.InitData;
 using UnityEngine;
@@ -64,7 +65,8 @@ public class GUIBuildCampaignMenu : GUIBuildViewModel
 
 	/// <summary>
 	/// Makes sure the campaign's defending bases (which the mission window lists) and the campaign
-	/// scores are loaded and the map is built from them, then calls back (to open the menu).
+	/// scores are loaded and the map is built from them, then calls back (to open the menu) once its
+	/// buttons hold their missions.
 	/// </summary>
 	public void PreShow(Action callback = null)
 	{
@@ -77,10 +79,17 @@ public class GUIBuildCampaignMenu : GUIBuildViewModel
 				BuildMissions();
 				if (callback != null)
 				{
-					callback();
+					// A new mission button takes its mission at the end of the frame it is made in.
+					Singleton<GUIBuild>.instance.StartCoroutine(CallAtEndOfFrame(callback));
 				}
 			}, false, true);
 		});
+	}
+
+	private static IEnumerator CallAtEndOfFrame(Action callback)
+	{
+		yield return new WaitForEndOfFrame();
+		callback();
 	}
 
 	public override void Show()

@@ -6,11 +6,11 @@
 // that attribute), else success with empty script data. FacebookConnect accepts the token that the Facebook
 // stand-in gave its signed-in user, and links the player to that user; AddFacebookFriends answers only the
 // players of its answer whose Facebook ids were sent; EndBattle's campaign score names the level whose battle the
-// last InitBattle opened. The player's
-// document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
-// tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same
-// player in where the tutorial was left; so is the Google Play account linked to the
-// player (GooglePlayConnect, AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
+// last InitBattle opened; SetTutorialStage is answered with its file's answer for the stage it sent (if any). The
+// player's document that AddUser answers is kept (a plain store under UnityEngine.StandIn.DataFolder), with the
+// tutorial stage that SetTutorialStage saves, and given back by GetUser, so a later run logs the same player in
+// where the tutorial was left; so is the Google Play account linked to the player (GooglePlayConnect,
+// AddGooglePlayIdToUser, SocialDisconnect). Every request is kept in Requests,
 // so a run shows what the client sent. Answers and pushed messages reach the game on the next frame, when
 // GameSparksUnity's Update calls Deliver (tests without that component call Deliver themselves).
 using System;
@@ -195,6 +195,8 @@ namespace GameSparks.Core
 				player["userData"]["TutorialStage"] = attributes["stage"];
 				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
 				SavePlayer(player);
+				// What the server gives on reaching a stage is the file's answer for that stage (by its number).
+				return StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
 			}
 			if (eventKey == "GetUser" && player["userData"] is JObject)
 			{

@@ -3,10 +3,12 @@
 // next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission, the
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
 // chest and opens it. A player back at the nickname stage (the server keeps the stage saved
-// last) names himself, taps the guardian's egg and goes on to the second battle's setup. A stage the flow does not hold
+// last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
+// the second battle, gets and opens the free chest and levels up. A stage the flow does not hold
 // ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
+using System.Linq;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
 using Core.Enums;
@@ -24,6 +26,12 @@ namespace Game.Tests.Jobs.Meta
 	public class TutorialTests : IDisposable
 	{
 		readonly BaseViewGame game = new BaseViewGame();
+
+		public TutorialTests()
+		{
+			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
+			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
+		}
 
 		/// <summary>
 		/// The player the server registers, at the tutorial's stage and not past it.
@@ -58,7 +66,7 @@ namespace Game.Tests.Jobs.Meta
 
 			// The player targets the goblin, uses the hero's skill, summons goblins and strikes the barracks with
 			// lightning as the tutor asks, wins, claims the chest and opens it.
-			Assert.True(game.RunUntil(() => User.LocalUser.TutorialStage == TutorialStageType.NicknameSetup), "the first battle's stages did not end");
+			Assert.True(game.RunUntil(() => User.LocalUser.TutorialStage == TutorialStageType.NicknameSetup, BaseViewGame.FrameLimit * 2), "the first battle's stages did not end");
 			Assert.Equal(new[] { (int)TutorialStageType.FirstBattle, (int)TutorialStageType.FirstVictoryScreen, (int)TutorialStageType.FirstChestOpening, (int)TutorialStageType.NicknameSetup },
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 			Assert.Single(BaseViewGame.Sent("EndBattle"));
@@ -79,6 +87,23 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal(new[] { (int)TutorialStageType.GuardianPet, (int)TutorialStageType.GuardianPetExplain, (int)TutorialStageType.SetupSecondBattle },
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 			Assert.True(GameStart.IsAtBaseView);
+		}
+
+		[Fact]
+		public void APlayerBackAtTheSecondBattlesSetupWinsItOpensTheFreeChestAndLevelsUp()
+		{
+			NewPlayerAt(TutorialStageType.SetupSecondBattle);
+			game.Launch();
+
+			// War, the campaign and the second mission's Attack as the tutor points at them; the battle won, its chest
+			// claimed and opened; the free chest the server gives unlocked and sped up with gems; the level-up shown.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.EvolveCard, BaseViewGame.FrameLimit * 3), "the tutorial did not reach the evolve card stage");
+			Assert.Equal(InitDataManager.instance.CampaignSettings[1].levelCodeName, Assert.Single(BaseViewGame.Sent("InitBattle")).GetString("enemyOrCampaignId"));
+			Assert.Single(BaseViewGame.Sent("StartChestUnlocking"));
+			Assert.True(Assert.Single(BaseViewGame.Sent("OpenChest")).GetBoolean("forceOpenByGems"));
+			Assert.Equal(2, User.LocalUser.Level);
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.SecondBattle, (int)TutorialStageType.EvolveCard - (int)TutorialStageType.SecondBattle + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 		}
 
 		[Fact]
@@ -108,6 +133,10 @@ namespace Game.Tests.Jobs.Meta
 		public void Dispose()
 		{
 			game.Dispose();
+			// A tutorial left part-way keeps the input it blocked blocked; the next start is a new program.
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
+			GUIGameplayHUDSkill.isDraggingBlocked = false;
+			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
 		}
 	}
 }
