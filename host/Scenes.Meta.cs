@@ -19,11 +19,6 @@ namespace Host
 		const int NewsButtons = 5;
 		const int NewsPageDots = 3;
 
-		/// <summary>
-		/// The layer of the chest slots' colliders, which a tap on a chest of the base hits.
-		/// </summary>
-		const string UserChestLayer = "UserChest";
-
 		static partial void MetaParts(string scene, List<GameObject> roots)
 		{
 			if (scene == MainScene.Name)
@@ -33,20 +28,11 @@ namespace Host
 				SceneObjects.Add<PerformanceAnalyticsManager>(performance);
 				SceneObjects.Wire(performance);
 				roots.Add(performance);
-				// A tap on a chest slot of the base hits the slot's collider on the chests' layer.
-				roots.Find(root => root.GetComponent<UserChestGameplayManager>() != null).GetComponent<UserChestGameplayManager>().userChestViewMask = LayerMask.GetMask(UserChestLayer);
 			}
 			else if (scene == GUICommonScene)
 			{
 				// The bug reporter, opened over any screen.
 				SceneObjects.Wire(SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow)).gameObject);
-			}
-			if (scene == "MapDefend" || scene == "MapAttack")
-			{
-				foreach (UserChestSlot slot in roots.Find(root => root.GetComponent<UserChestBaseView>() != null).GetComponentsInChildren<UserChestSlot>(true))
-				{
-					slot.collider.layer = LayerMask.NameToLayer(UserChestLayer);
-				}
 			}
 			if (scene == "MapDefend")
 			{
