@@ -186,7 +186,7 @@ namespace Host
 
 	/// <summary>
 	/// The deck builder's list of cards, as the scene's list binder shows its collection: an item object for each card
-	/// the collection holds, which the card then shows itself on.
+	/// the collection holds (its binding context holding the card), which the card then shows itself on.
 	/// </summary>
 	public sealed class DeckCardList : MonoBehaviour
 	{
@@ -201,6 +201,8 @@ namespace Host
 				GameObject item = Instantiate(itemTemplate, transform);
 				item.name = "_Item " + i;
 				deckBuilder.cards[i].gameObject = item;
+				Foundation.Databinding.BindingContext context = item.GetComponent<Foundation.Databinding.BindingContext>();
+				if (context != null) context.DataInstance = deckBuilder.cards[i];
 				deckBuilder.cards[i].Init();
 			}
 		}

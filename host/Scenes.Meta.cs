@@ -1,7 +1,8 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
 // manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots
 // and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
-// tutor's dialog with its place holders); in the battle, the camera's view of the battlefield and what the tutorial
+// tutor's dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by
+// their path (each card's binding context holds it, and its buttons call the card's commands); in the battle, the camera's view of the battlefield and what the tutorial
 // finds in the battle's GUI by its path (the hero's health bar, the mana globe, the victory's claim button) or by
 // the card a button shows (the hand's cards and the hero's card).
 using System;
@@ -39,6 +40,7 @@ namespace Host
 				GUIBuild build = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>();
 				NewsPopup(build.newsPopup);
 				BaseGUIPaths(build);
+				TutorialAlbumAndDecks(build);
 			}
 			else if (scene == "MapAttack")
 			{
@@ -234,6 +236,60 @@ namespace Host
 			GameObject pointer = SceneObjects.Child(canvas, name);
 			SceneObjects.Add<FollowTransformOnCanvas>(pointer);
 			return pointer.GetComponent<RectTransform>();
+		}
+
+		/// <summary>
+		/// The album and the deck builder as the tutorial finds them by path: the album on the middle canvases with its
+		/// deck tab and its list, whose columns of two cards show each card's buttons (evolve) once it is tapped; the
+		/// deck builder's cards, each showing its change button once tapped, and its exit.
+		/// </summary>
+		static void TutorialAlbumAndDecks(GUIBuild build)
+		{
+			build.middleCanvas.name = "CampaignMenuMiddleCanvas";
+			build.middleCanvas.cardsCollectionMenu.name = "CardsCollectionMenu";
+			build.middleCanvas.cardsCollectionMenu.SetParent(Path(build.middleCanvas.gameObject, "Panel00").transform, false);
+			Button(Path(build.middleCanvas.cardsCollectionMenu.gameObject, "Cards/CardsList/WoodenWindow/BottomPanelTabs/Tabs/decksTab"),
+				() => build.MainMenuController.GoToMenu(GUIBuildViewModelType.DeckBuilderMenu, new GUIBuildDeckBuilderMenu.DeckBuilderWindowModeParameters(GUIBuildDeckBuilderMenu.WindowMode.ShowFromCardsCollection, GUIBuildDeckBuilderMenu.DeckType.Attack)));
+			build.middleOfMidAndFrontCanvas.name = "CampaignMenuMiddleOfMiddleAndFront";
+			RectTransform album = build.middleOfMidAndFrontCanvas.cardsCollectionMenu;
+			album.name = "CardsCollectionMenu";
+			album.SetParent(Path(build.middleOfMidAndFrontCanvas.gameObject, "Panel00 (1)").transform, false);
+			build.cardList.name = "CardsList";
+			build.cardList.transform.SetParent(Path(album.gameObject, "Cards").transform, false);
+			build.cardList.content.name = "ElementsParent";
+			build.cardList.templatePrefab.name = "DoubleCardTemplate";
+			SceneObjects.Add<UnityEngine.UI.VerticalLayoutGroup>(build.cardList.templatePrefab);
+			GameObject card = build.GetComponent<AssetList>().prefabs.Find(prefab => prefab.GetComponent<CollectionCard>() != null);
+			CollectionCard collectionCard = card.GetComponent<CollectionCard>();
+			SceneObjects.Set(SceneObjects.Add<Foundation.Databinding.BindingContext>(card), "viewModel", collectionCard);
+			Bound(card, "CardOnClick");
+			// The card's buttons show once it is tapped.
+			collectionCard.buttonsContainer.name = "Buttons";
+			collectionCard.buttonsContainer.gameObject.SetActive(false);
+			SceneObjects.Add<UnityEngine.UI.VerticalLayoutGroup>(collectionCard.buttonsContainer.gameObject);
+			Bound(Path(collectionCard.buttonsContainer.gameObject, "LevelUp"), "LevelUpOnClick");
+
+			GUIBuildDeckBuilderMenu decks = build.MainMenuController.GetComponentInChildren<GUIBuildDeckBuilderMenu>(true);
+			decks.name = "DeckBuilderMenu";
+			Transform deckCards = decks.transform.Find("Cards");
+			deckCards.SetParent(Path(decks.gameObject, "CardsContainer/CardsContainer2").transform, false);
+			SceneObjects.Add<UnityEngine.UI.GridLayoutGroup>(deckCards.gameObject);
+			GameObject item = deckCards.Find("__prefabs/_Item").gameObject;
+			SceneObjects.Add<Foundation.Databinding.BindingContext>(item);
+			Bound(item, "CardOnClick");
+			SceneObjects.Add<UnityEngine.UI.VerticalLayoutGroup>(Path(item, "Buttons"));
+			Bound(Path(item, "Buttons/Change"), "ChangeOnClick");
+			Button(Path(decks.gameObject, "ExitButton"), build.ShowMainMenu);
+		}
+
+		/// <summary>
+		/// A button of an item the code makes from a template, as the scene binds it: the element a tap lands on, whose
+		/// click calls the command of the model its binding context holds.
+		/// </summary>
+		static void Bound(GameObject button, string command)
+		{
+			SceneObjects.Add<UIPro.InteractableElement>(button);
+			SceneObjects.Add<Foundation.Databinding.InteractableElementBinder>(button).CreateInputEventBindingInfo(UIPro.InteractableElement.InputEvent.OnClick).bindingInfo.MemberName = command;
 		}
 	}
 }

@@ -60,8 +60,8 @@ namespace Host
 
 			TutorialStage stage = tutorial.CurrentTutorialStage;
 			string stageName = stage != null ? stage.stageType.ToString() : string.Empty;
-			GameObject focused = stage != null ? stage.CurrentFocusedUIElement : null;
-			if (focused != null && focused.activeInHierarchy && focused.GetComponentInParent<UIDecoratorController>() != null)
+			GameObject focused = Lifted();
+			if (focused != null)
 			{
 				// The element the tutorial points at, lifted above its blend until it is pressed: the player looks at it
 				// first (the menus it comes with finish showing), then presses it.
@@ -132,6 +132,23 @@ namespace Host
 				return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The element of the GUI that the tutorial lifts above its blend to be pressed, if one is.
+		/// </summary>
+		static GameObject Lifted()
+		{
+			UIDecoratorController gui = UnityEngine.Object.FindObjectOfType<UIDecoratorController>();
+			if (gui == null) return null;
+			foreach (Transform element in gui.uiRoot)
+			{
+				if (element.gameObject.activeInHierarchy && element.GetComponent<UIPro.InteractableElement>() != null)
+				{
+					return element.gameObject;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Foundation databinding library for Unity (Foundation.Databinding): BindingContext, the component
-// that holds the model (DataInstance, of DataType) for the binders on its object and below. It listens to the model's
-// PropertyChanged and hands each change to the binders bound to that member; it finds members by name through
-// reflection (property, field, or command method).
+// that holds the model (DataInstance, of DataType; the scene may give it a view model) for the binders on its object
+// and below. It listens to the model's PropertyChanged and hands each change to the binders bound to that member; it
+// finds members by name through reflection (property, field, or command method).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -16,6 +16,9 @@ namespace Foundation.Databinding
 		readonly List<BindingBase> binders = new List<BindingBase>();
 
 		object dataInstance;
+
+		/// <summary>The model the scene gives the context (a view model of its object), held until code gives another.</summary>
+		[SerializeField] MonoBehaviour viewModel;
 
 		/// <summary>The type of model this context holds: set with the context, else taken from the first model given.</summary>
 		public Type DataType { get; set; }
@@ -45,6 +48,14 @@ namespace Foundation.Databinding
 				{
 					binder.ModelChanged();
 				}
+			}
+		}
+
+		void Awake()
+		{
+			if (dataInstance == null && viewModel != null)
+			{
+				DataInstance = viewModel;
 			}
 		}
 

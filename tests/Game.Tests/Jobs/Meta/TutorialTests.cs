@@ -4,8 +4,10 @@
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
 // chest and opens it. A player back at the nickname stage (the server keeps the stage saved
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
-// the second battle, gets and opens the free chest and levels up. A stage the flow does not hold
-// ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
+// the second battle, gets and opens the free chest and levels up; one back at the evolve card stage evolves the card,
+// swaps it into the deck in the deck builder, wins the third battle (fought again when lost) and opens its chest. A
+// stage the flow does not hold ends the tutorial, and the next run of a player whose tutorial ended goes straight to
+// the base.
 using System;
 using System.IO;
 using System.Linq;
@@ -31,6 +33,8 @@ namespace Game.Tests.Jobs.Meta
 		{
 			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
 			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
+			// A first-time hint that another run left part-way keeps the input it blocked blocked.
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
 		}
 
 		/// <summary>
@@ -104,6 +108,32 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal(2, User.LocalUser.Level);
 			Assert.Equal(Enumerable.Range((int)TutorialStageType.SecondBattle, (int)TutorialStageType.EvolveCard - (int)TutorialStageType.SecondBattle + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+		}
+
+		[Fact]
+		public void APlayerBackAtTheEvolveCardStageEvolvesTheCardSwapsItIntoTheDeckAndWinsTheThirdBattle()
+		{
+			// The player has reached the second level and got the elf archer's card with the experience to evolve it.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			answer["scriptData"]["userData"]["TutorialFinished"] = false;
+			answer["scriptData"]["userData"]["TutorialStage"] = (int)TutorialStageType.EvolveCard;
+			answer["scriptData"]["userData"]["Level"] = 2;
+			answer["scriptData"]["userData"]["Cards"]["ElfArcher"] = new JObject { ["CodeName"] = "ElfArcher_cCard", ["Experience"] = 20 };
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The album's card, its evolve button and the window's; the deck's first card changed for it; back to the
+			// main menu, then war, the campaign and the third mission, won and its chest opened.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.GuardianHatch, BaseViewGame.FrameLimit * 3), "the tutorial did not reach the guardian's hatching");
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.EvolveCardExplain, (int)TutorialStageType.GuardianHatch - (int)TutorialStageType.EvolveCardExplain + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.Equal("ElfArcher_cCard", Assert.Single(BaseViewGame.Sent("EvolveUserGameCard")).GetString("cardCodeName"));
+			Assert.Equal("ElfArcher_nCard", User.LocalUser.Cards["ElfArcher"].CodeName);
+			Assert.Equal("ElfArcher_nCard", User.LocalUser.AttackSettings[0].Deck[0]);
+			Assert.Contains("ElfArcher_nCard", Assert.Single(BaseViewGame.Sent("UpdateSettingsBatch")).JSON);
+			// A battle lost is set up and fought again until it is won.
+			Assert.All(BaseViewGame.Sent("InitBattle"), r => Assert.Equal(InitDataManager.instance.CampaignSettings[2].levelCodeName, r.GetString("enemyOrCampaignId")));
+			Assert.True(BaseViewGame.Sent("EndBattle").Last().GetGSData("endBattleData").GetGSData("json").GetFloat("winProgress") >= 0.5f, "the third battle was not won");
 		}
 
 		[Fact]

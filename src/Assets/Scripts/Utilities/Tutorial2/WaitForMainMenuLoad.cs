@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace Assets.Scripts.Utilities.Tutorial2
 {
 	/// <summary>
-	/// Waits until the base is up with its main menu on top and the loading screen gone.
+	/// Waits until the base is up with its menus (whichever is open) and the loading screen gone.
 	/// </summary>
 	[Serializable]
 	public class WaitForMainMenuLoad : Task
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 		private static bool IsMainMenuLoaded()
 		{
 			GUIBuild guiBuild = Singleton<GUIBuild>.instance;
-			if (guiBuild == null || guiBuild.MainMenuController == null || !guiBuild.MainMenuController.IsInMainMenu)
+			if (guiBuild == null || guiBuild.MainMenuController == null)
 			{
 				return false;
 			}
