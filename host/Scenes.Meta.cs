@@ -39,6 +39,7 @@ namespace Host
 				GUIBuild build = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>();
 				NewsPopup(build.newsPopup);
 				BaseGUIPaths(build);
+				TutorialHeroAndPvp(build);
 			}
 			else if (scene == "MapAttack")
 			{
@@ -234,6 +235,21 @@ namespace Host
 			GameObject pointer = SceneObjects.Child(canvas, name);
 			SceneObjects.Add<FollowTransformOnCanvas>(pointer);
 			return pointer.GetComponent<RectTransform>();
+		}
+
+		/// <summary>
+		/// What the tutorial finds by path on the way to its versus battle: the battle menu's multiplayer button on its
+		/// globe, and the choose-player menu's attack button on its front part.
+		/// </summary>
+		static void TutorialHeroAndPvp(GUIBuild build)
+		{
+			GUIBuildBattleMenuMultiplayerInfo multiplayer = build.MainMenuController.GetComponentInChildren<GUIBuildBattleMenu>(true).multiplayerInfo;
+			multiplayer.multiplayerButton.name = "MultiplayerButton";
+			multiplayer.multiplayerButton.transform.SetParent(Path(multiplayer.gameObject, "MultiplayerGlobe").transform, false);
+			// A ProButton: its element's click calls the handler.
+			SceneObjects.Add<UIPro.InteractableElement>(multiplayer.multiplayerButton.gameObject).eventPointerClick += (data, isMainPointer) => multiplayer.OnFightIndCampaignButtonClick();
+			GUIBuildChoosePlayerMenu choosePlayer = build.MainMenuController.GetComponentInChildren<GUIBuildChoosePlayerMenu>(true);
+			Button(Path(build.frontCanvas.choosePlayerMenu.gameObject, "AttackButton"), choosePlayer.OnAttackClicked);
 		}
 	}
 }

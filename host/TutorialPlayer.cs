@@ -119,6 +119,17 @@ namespace Host
 				return true;
 			}
 
+			GUICommonHeroSelection heroes = GUICommon.instance != null ? GUICommon.instance.heroSelectionUI : null;
+			if (heroes != null && heroes.IsVisible && !heroes.IsBlockingInput && hall != null && Time.realtimeSinceStartup >= nextTap)
+			{
+				// The tutorial shows the heroes to choose from: the player takes the one in front.
+				nextTap = Time.realtimeSinceStartup + ReadTime;
+				Taps++;
+				Console.WriteLine("host: tutorial " + stageName + ": choosing the hero " + hall.heroGroup.FrontSlot.HeroCodeName);
+				GameStart.Press(heroes.OnConfirmButtonClicked);
+				return true;
+			}
+
 			TutorialTutor3DController tutor = TutorialDecorator.instance.Tutor3D;
 			if (tutor != null && tutor.IsDialogVisible && tutor.tutorialArrow.activeSelf && Time.realtimeSinceStartup >= nextTap)
 			{

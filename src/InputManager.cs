@@ -12,6 +12,8 @@ public class InputManager : PersistentSingleton<InputManager>
 	private Action escAction;
 	private bool isGUIBlocked;
 	private bool isTotalBlock;
+	// EventSystem.current names only an enabled event system: the one a block disabled is kept to enable again.
+	private EventSystem blockedEventSystem;
 
 	public bool IsEscButtonBlocked { get; set; }
 
@@ -63,10 +65,11 @@ public class InputManager : PersistentSingleton<InputManager>
 	/// </summary>
 	private void ApplyGUIBlock()
 	{
-		EventSystem eventSystem = EventSystem.current;
+		EventSystem eventSystem = EventSystem.current != null ? EventSystem.current : blockedEventSystem;
 		if (eventSystem != null)
 		{
 			eventSystem.enabled = !(isGUIBlocked || isTotalBlock);
+			blockedEventSystem = eventSystem.enabled ? null : eventSystem;
 		}
 	}
 }

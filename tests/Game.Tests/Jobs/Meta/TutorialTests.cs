@@ -4,7 +4,8 @@
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
 // chest and opens it. A player back at the nickname stage (the server keeps the stage saved
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
-// the second battle, gets and opens the free chest and levels up. A stage the flow does not hold
+// the second battle, gets and opens the free chest and levels up; one back at the hero selection chooses a hero,
+// attacks the tutorial's bot from the multiplayer menu, wins and opens the achievements. A stage the flow does not hold
 // ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
@@ -103,6 +104,42 @@ namespace Game.Tests.Jobs.Meta
 			Assert.True(Assert.Single(BaseViewGame.Sent("OpenChest")).GetBoolean("forceOpenByGems"));
 			Assert.Equal(2, User.LocalUser.Level);
 			Assert.Equal(Enumerable.Range((int)TutorialStageType.SecondBattle, (int)TutorialStageType.EvolveCard - (int)TutorialStageType.SecondBattle + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+		}
+
+		[Fact]
+		public void APlayerBackAtTheHeroSelectionChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
+		{
+			// A player past the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
+			// guardian hatched, the elf archer's evolved card in the attack deck and the tower on the base.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken user = answer["scriptData"]["userData"];
+			user["TutorialFinished"] = false;
+			user["TutorialStage"] = (int)TutorialStageType.HeroSelection;
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
+			user["Dragons"]["Red"]["nickName"] = "Ember";
+			user["Cards"]["HeroDruid"] = new JObject { ["CodeName"] = "HeroDruid_lCard", ["Experience"] = 0 };
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The hero in front chosen; war, multiplayer and the tutorial's bot attacked as the tutor points at them; the
+			// battle won and an enemy's chest taken; back at the base, the achievements button.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialFinished, BaseViewGame.FrameLimit * 3), "the tutorial did not finish");
+			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
+			Assert.Equal("HeroDruid_lCard", Assert.Single(BaseViewGame.Sent("AddUserStartHero")).GetString("heroCardCodeName"));
+			Assert.False(User.LocalUser.Cards.ContainsKey("HeroLich"));
+			Assert.NotEmpty(BaseViewGame.Sent("LockPvpBotForTutorial"));
+			GSData battle = Assert.Single(BaseViewGame.Sent("InitBattle"));
+			Assert.Equal("PvP", battle.GetString("enemyMode"));
+			Assert.Equal("b07000000000000000000001", battle.GetString("enemyOrCampaignId"));
+			Assert.Single(BaseViewGame.Sent("EndBattle"));
+			Assert.Equal((int)GUIBuildViewModelType.AchievementMenu, GUIBuild.instance.MainMenuController.CurrentType);
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.SetupPVPBattle, (int)TutorialStageType.Finish - (int)TutorialStageType.SetupPVPBattle + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 		}
 
