@@ -105,6 +105,11 @@ namespace Host
 				// A cast is let go half a second into its animation, which lasts a second.
 				skin.animSettings.castTimeDelay = 0.5f;
 				skin.animSettings.castDuration = 1f;
+				// A hero's skin also stands in the hero selection, with its lobby animations.
+				if (InitDataManager.instance.Heroes.Exists(hero => hero.skinNames.Contains(name)))
+				{
+					SceneObjects.Add<LobbyAnimatorContainer>(template).controller = new RuntimeAnimatorController();
+				}
 			}
 			SceneObjects.Wire(template);
 			if (skin != null)

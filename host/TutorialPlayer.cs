@@ -1,6 +1,6 @@
 // The player's hands in the tutorial, as the program's start stands in for them: a player reads what the tutor says and
-// taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), taps an opened chest, and when asked for
-// a name has one made up and accepts it. Only taps and presses: what they do is the game's.
+// taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), taps an opened chest, when asked for
+// a name has one made up and accepts it, and when shown the heroes takes the one in front. Only taps and presses: what they do is the game's.
 using System;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;

@@ -123,7 +123,6 @@ namespace Game.Tests.Jobs.Meta
 			user["Dragons"]["Red"]["level"] = 2;
 			user["Dragons"]["Red"]["stage"] = 2;
 			user["Dragons"]["Red"]["nickName"] = "Ember";
-			user["Cards"]["HeroDruid"] = new JObject { ["CodeName"] = "HeroDruid_lCard", ["Experience"] = 0 };
 			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
 			game.Launch();
 
@@ -132,7 +131,7 @@ namespace Game.Tests.Jobs.Meta
 			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialFinished, BaseViewGame.FrameLimit * 3), "the tutorial did not finish");
 			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
 			Assert.Equal("HeroDruid_lCard", Assert.Single(BaseViewGame.Sent("AddUserStartHero")).GetString("heroCardCodeName"));
-			Assert.False(User.LocalUser.Cards.ContainsKey("HeroLich"));
+			Assert.True(User.LocalUser.Cards.ContainsKey("HeroDruid"), "the chosen hero's card was not given");
 			Assert.NotEmpty(BaseViewGame.Sent("LockPvpBotForTutorial"));
 			GSData battle = Assert.Single(BaseViewGame.Sent("InitBattle"));
 			Assert.Equal("PvP", battle.GetString("enemyMode"));
