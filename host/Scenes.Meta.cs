@@ -48,6 +48,7 @@ namespace Host
 				camera.localRotation = Quaternion.Euler(45f, 0f, 0f);
 				BattleHUD(roots.Find(root => root.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
 			}
+			TutorialGuardianAndTower(scene, roots);
 		}
 
 		/// <summary>
@@ -234,6 +235,29 @@ namespace Host
 			GameObject pointer = SceneObjects.Child(canvas, name);
 			SceneObjects.Add<FollowTransformOnCanvas>(pointer);
 			return pointer.GetComponent<RectTransform>();
+		}
+
+		/// <summary>
+		/// What the guardian's hatch, its feeding and the gifted tower's placing read: the guardian's evolve camera's
+		/// place and viewport for each stage past the egg, and the layers its toys are taken on; the guardian's rename
+		/// popup's name field.
+		/// </summary>
+		static void TutorialGuardianAndTower(string scene, List<GameObject> roots)
+		{
+			if (scene == MainScene.Name)
+			{
+				DragonManager dragons = roots.Find(root => root.GetComponent<DragonManager>() != null).GetComponent<DragonManager>();
+				SceneObjects.Set(dragons, "offsetForEachStage", new[] { new Vector3(0f, 4f, -10f) });
+				SceneObjects.Set(dragons, "viewportYForEachStage", new[] { 0f });
+				// A toy is taken up also while the tutorial focuses it on its layer.
+				dragons.interactiveEntityLayer |= LayerMask.GetMask("TutorialLayer");
+			}
+			else if (scene == "MapDefend")
+			{
+				// The hatched guardian's name is typed into the rename popup's field.
+				GUIBuildChangeDragonNamePopup rename = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().changeDragonNamePopup;
+				rename.GetComponentInChildren<TMPro.TMP_InputField>(true).onValueChanged.AddListener(rename.OnInputNameChanged);
+			}
 		}
 	}
 }

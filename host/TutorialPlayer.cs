@@ -1,6 +1,7 @@
 // The player's hands in the tutorial, as the program's start stands in for them: a player reads what the tutor says and
 // taps the screen to go on, taps what the tutorial points at (the element it lifts above its blend), taps an opened chest, and when asked for
-// a name has one made up and accepts it. Only taps and presses: what they do is the game's.
+// a name (his own or the hatched guardian's) has one made up and accepts it, and carries the guardian's toy that the
+// tutorial points at to the guardian. Only taps, presses and that drag: what they do is the game's.
 using System;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core;
@@ -15,8 +16,12 @@ namespace Host
 		const float ReadTime = 1f;
 		const float PressTime = 0.25f;
 
+		// How far a finger carries a guardian's toy each second, in pixels.
+		const float DragSpeed = 400f;
+
 		float nextTap;
 		bool fingerDown;
+		bool holding;
 		GameObject pointedAt;
 
 		/// <summary>
@@ -60,6 +65,27 @@ namespace Host
 
 			TutorialStage stage = tutorial.CurrentTutorialStage;
 			string stageName = stage != null ? stage.stageType.ToString() : string.Empty;
+			if (holding)
+			{
+				// The finger holds a guardian's toy: it carries the toy to the guardian and lets go there.
+				GuardianInteractionEntityView toy = DragonManager.instance.CurrentPickedUpInteractiveEntity;
+				if (toy == null && Time.realtimeSinceStartup < nextTap)
+				{
+					// The toy is taken up a moment after the finger lands on it.
+					return true;
+				}
+				if (toy == null || DragonManager.instance.IsSheepCloseToDragon)
+				{
+					Console.WriteLine("host: tutorial " + stageName + ": letting go" + (toy != null ? " of " + toy.name + " by the guardian" : string.Empty));
+					StandIn.MouseButton = false;
+					holding = false;
+					return true;
+				}
+				Vector3 guardian = DragonView.lastDragonView.Position;
+				Vector3 target = CameraController.instance.Cam.WorldToScreenPoint(new Vector3(guardian.x, toy.fingerKeepPoint.position.y, guardian.z));
+				StandIn.MousePosition = Vector3.MoveTowards(StandIn.MousePosition, target, DragSpeed * Time.deltaTime);
+				return true;
+			}
 			GameObject focused = stage != null ? stage.CurrentFocusedUIElement : null;
 			if (focused != null && focused.activeInHierarchy && focused.GetComponentInParent<UIDecoratorController>() != null)
 			{
@@ -89,7 +115,9 @@ namespace Host
 				Console.WriteLine("host: tutorial " + stageName + ": tap on " + pointed.name);
 				StandIn.MousePosition = CameraController.instance.Cam.WorldToScreenPoint(pointed.position);
 				StandIn.MouseButton = true;
-				fingerDown = true;
+				// A guardian's toy is held, to be carried; anything else is tapped.
+				holding = pointed.GetComponentInParent<GuardianInteractionEntityView>() != null;
+				fingerDown = !holding;
 				return true;
 			}
 
@@ -116,6 +144,18 @@ namespace Host
 				GameStart.Press(namePopup.OnGenerateClicked);
 				Console.WriteLine("host: tutorial " + stageName + ": accepting the name " + namePopup.GetComponentInChildren<TMPro.TMP_InputField>(true).text);
 				GameStart.Press(namePopup.OnAcceptClicked);
+				return true;
+			}
+
+			GUIBuildChangeDragonNamePopup guardianNamePopup = GUIBuild.instance != null ? GUIBuild.instance.changeDragonNamePopup : null;
+			if (guardianNamePopup != null && guardianNamePopup.IsVisible && Time.realtimeSinceStartup >= nextTap)
+			{
+				// The hatched guardian asks for a name: the player has one made up and accepts it.
+				nextTap = Time.realtimeSinceStartup + ReadTime;
+				Taps++;
+				GameStart.Press(guardianNamePopup.OnGenerateClicked);
+				Console.WriteLine("host: tutorial " + stageName + ": naming the guardian " + guardianNamePopup.GetComponentInChildren<TMPro.TMP_InputField>(true).text);
+				GameStart.Press(guardianNamePopup.OnAcceptClicked);
 				return true;
 			}
 

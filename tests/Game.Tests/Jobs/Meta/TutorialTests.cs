@@ -4,7 +4,8 @@
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
 // chest and opens it. A player back at the nickname stage (the server keeps the stage saved
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
-// the second battle, gets and opens the free chest and levels up. A stage the flow does not hold
+// the second battle, gets and opens the free chest and levels up. A player back at the guardian's hatch (past the third
+// battle) names the hatched guardian, carries a sheep to it and claims the gifted tower's card. A stage the flow does not hold
 // ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
@@ -104,6 +105,35 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal(2, User.LocalUser.Level);
 			Assert.Equal(Enumerable.Range((int)TutorialStageType.SecondBattle, (int)TutorialStageType.EvolveCard - (int)TutorialStageType.SecondBattle + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+		}
+
+		[Fact]
+		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndGetsTheGiftedTower()
+		{
+			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
+			// hatched by that battle (stage 2), unnamed and hungry.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken user = answer["scriptData"]["userData"];
+			user["TutorialFinished"] = false;
+			user["TutorialStage"] = (int)TutorialStageType.GuardianHatch;
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
+			// to the hungry guardian; the gifted tower's card is claimed.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.PlaceTower, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the tower's placing");
+
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.PlaceTower - (int)TutorialStageType.GuardianFeed + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.False(string.IsNullOrEmpty(User.LocalUser.GetCurrentDragon().nickName));
+			Assert.Single(BaseViewGame.Sent("RenameDragon"));
+			Assert.Single(BaseViewGame.Sent("FeedDragon"));
 		}
 
 		[Fact]
