@@ -49,6 +49,7 @@ namespace Host
 				camera.localRotation = Quaternion.Euler(45f, 0f, 0f);
 				BattleHUD(roots.Find(root => root.GetComponent<GUIGameplayLoader>() != null).GetComponent<GUIGameplayLoader>().gui.GetComponent<GUIGameplay>());
 			}
+			TutorialGuardianAndTower(scene, roots);
 		}
 
 		/// <summary>
@@ -250,6 +251,29 @@ namespace Host
 			SceneObjects.Add<UIPro.InteractableElement>(multiplayer.multiplayerButton.gameObject).eventPointerClick += (data, isMainPointer) => multiplayer.OnFightIndCampaignButtonClick();
 			GUIBuildChoosePlayerMenu choosePlayer = build.MainMenuController.GetComponentInChildren<GUIBuildChoosePlayerMenu>(true);
 			Button(Path(build.frontCanvas.choosePlayerMenu.gameObject, "AttackButton"), choosePlayer.OnAttackClicked);
+		}
+
+		/// <summary>
+		/// What the guardian's hatch, its feeding and the gifted tower's placing read: the guardian's evolve camera's
+		/// place and viewport for each stage past the egg, and the layers its toys are taken on; the guardian's rename
+		/// popup's name field.
+		/// </summary>
+		static void TutorialGuardianAndTower(string scene, List<GameObject> roots)
+		{
+			if (scene == MainScene.Name)
+			{
+				DragonManager dragons = roots.Find(root => root.GetComponent<DragonManager>() != null).GetComponent<DragonManager>();
+				SceneObjects.Set(dragons, "offsetForEachStage", new[] { new Vector3(0f, 4f, -10f) });
+				SceneObjects.Set(dragons, "viewportYForEachStage", new[] { 0f });
+				// A toy is taken up also while the tutorial focuses it on its layer.
+				dragons.interactiveEntityLayer |= LayerMask.GetMask("TutorialLayer");
+			}
+			else if (scene == "MapDefend")
+			{
+				// The hatched guardian's name is typed into the rename popup's field.
+				GUIBuildChangeDragonNamePopup rename = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().changeDragonNamePopup;
+				rename.GetComponentInChildren<TMPro.TMP_InputField>(true).onValueChanged.AddListener(rename.OnInputNameChanged);
+			}
 		}
 	}
 }
