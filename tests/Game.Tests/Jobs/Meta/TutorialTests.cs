@@ -6,8 +6,10 @@
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
 // the second battle, gets and opens the free chest and levels up; one back at the evolve card stage evolves the card,
 // swaps it into the deck in the deck builder, wins the third battle (fought again when lost) and opens its chest. A
-// stage the flow does not hold ends the tutorial, and the next run of a player whose tutorial ended goes straight to
-// the base.
+// player back at the guardian's hatch (past the third battle) names the hatched guardian, carries a sheep to it and
+// claims the gifted tower's card; one back at the hero selection chooses a hero, attacks the tutorial's bot from the
+// multiplayer menu, wins and opens the achievements. A stage the flow does not hold ends the tutorial, and the next run
+// of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
 using System.Linq;
@@ -134,6 +136,70 @@ namespace Game.Tests.Jobs.Meta
 			// A battle lost is set up and fought again until it is won.
 			Assert.All(BaseViewGame.Sent("InitBattle"), r => Assert.Equal(InitDataManager.instance.CampaignSettings[2].levelCodeName, r.GetString("enemyOrCampaignId")));
 			Assert.True(BaseViewGame.Sent("EndBattle").Last().GetGSData("endBattleData").GetGSData("json").GetFloat("winProgress") >= 0.5f, "the third battle was not won");
+		}
+
+		[Fact]
+		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndGetsTheGiftedTower()
+		{
+			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
+			// hatched by that battle (stage 2), unnamed and hungry.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken user = answer["scriptData"]["userData"];
+			user["TutorialFinished"] = false;
+			user["TutorialStage"] = (int)TutorialStageType.GuardianHatch;
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
+			// to the hungry guardian; the gifted tower's card is claimed.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.PlaceTower, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the tower's placing");
+
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.PlaceTower - (int)TutorialStageType.GuardianFeed + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.False(string.IsNullOrEmpty(User.LocalUser.GetCurrentDragon().nickName));
+			Assert.Single(BaseViewGame.Sent("RenameDragon"));
+			Assert.Single(BaseViewGame.Sent("FeedDragon"));
+		}
+
+		[Fact]
+		public void APlayerBackAtTheHeroSelectionChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
+		{
+			// A player past the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
+			// guardian hatched, the elf archer's evolved card in the attack deck and the tower on the base.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken user = answer["scriptData"]["userData"];
+			user["TutorialFinished"] = false;
+			user["TutorialStage"] = (int)TutorialStageType.HeroSelection;
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
+			user["Dragons"]["Red"]["nickName"] = "Ember";
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The hero in front chosen; war, multiplayer and the tutorial's bot attacked as the tutor points at them; the
+			// battle won and an enemy's chest taken; back at the base, the achievements button.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialFinished, BaseViewGame.FrameLimit * 3), "the tutorial did not finish");
+			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
+			Assert.Equal("HeroDruid_lCard", Assert.Single(BaseViewGame.Sent("AddUserStartHero")).GetString("heroCardCodeName"));
+			Assert.True(User.LocalUser.Cards.ContainsKey("HeroDruid"), "the chosen hero's card was not given");
+			Assert.NotEmpty(BaseViewGame.Sent("LockPvpBotForTutorial"));
+			GSData battle = Assert.Single(BaseViewGame.Sent("InitBattle"));
+			Assert.Equal("PvP", battle.GetString("enemyMode"));
+			Assert.Equal("b07000000000000000000001", battle.GetString("enemyOrCampaignId"));
+			Assert.Single(BaseViewGame.Sent("EndBattle"));
+			Assert.Equal((int)GUIBuildViewModelType.AchievementMenu, GUIBuild.instance.MainMenuController.CurrentType);
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.SetupPVPBattle, (int)TutorialStageType.Finish - (int)TutorialStageType.SetupPVPBattle + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 		}
 
 		[Fact]
