@@ -68,6 +68,8 @@ namespace Game.Tests.Jobs
 		{
 			StandIn.Reset();
 			GSServerStandIn.Reset();
+			// A hint left part-way (the guardian's hatch hint) keeps the input it blocked blocked; the next start is a new program.
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
 			StandIn.Quiet = false;
 			if (Directory.Exists(folder))
 			{

@@ -98,6 +98,8 @@ namespace Game.Tests.Jobs.Account
 			}
 			StandIn.Reset();
 			GSServerStandIn.Reset();
+			// A hint left part-way keeps the input it blocked blocked; the next start is a new program.
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
 			StandIn.Platform = platform;
 			StandIn.Quiet = false;
 			if (Directory.Exists(folder))
