@@ -312,7 +312,7 @@ namespace Host
 		/// <summary>
 		/// What the guardian's hatch, its feeding and the gifted tower's placing read: the guardian's evolve camera's
 		/// place and viewport for each stage past the egg, and the layers its toys are taken on; the guardian's rename
-		/// popup's name field.
+		/// popup's name field; the storage card's place button.
 		/// </summary>
 		static void TutorialGuardianAndTower(string scene, List<GameObject> roots)
 		{
@@ -326,9 +326,15 @@ namespace Host
 			}
 			else if (scene == "MapDefend")
 			{
+				GUIBuild build = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>();
 				// The hatched guardian's name is typed into the rename popup's field.
-				GUIBuildChangeDragonNamePopup rename = roots.Find(root => root.GetComponent<GUIBuild>() != null).GetComponent<GUIBuild>().changeDragonNamePopup;
+				GUIBuildChangeDragonNamePopup rename = build.changeDragonNamePopup;
 				rename.GetComponentInChildren<TMPro.TMP_InputField>(true).onValueChanged.AddListener(rename.OnInputNameChanged);
+				// A building's card in the storage shows its place button among the card's buttons.
+				CollectionCard card = build.GetComponent<AssetList>().prefabs.Find(prefab => prefab.GetComponent<CollectionCard>() != null).GetComponent<CollectionCard>();
+				card.placeButton.name = "Place";
+				card.placeButton.transform.SetParent(card.buttonsContainer, false);
+				Bound(card.placeButton.gameObject, "PlaceOnClick");
 			}
 		}
 	}

@@ -6,8 +6,8 @@
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
 // the second battle, gets and opens the free chest and levels up; one back at the evolve card stage evolves the card,
 // swaps it into the deck in the deck builder, wins the third battle (fought again when lost) and opens its chest. A
-// player back at the guardian's hatch (past the third battle) names the hatched guardian, carries a sheep to it and
-// claims the gifted tower's card; one back at the hero selection chooses a hero, attacks the tutorial's bot from the
+// player back at the guardian's hatch (past the third battle) names the hatched guardian, carries a sheep to it,
+// claims the gifted tower's card and places the tower from the storage where the tutor shows; one back at the hero selection chooses a hero, attacks the tutorial's bot from the
 // multiplayer menu, wins and opens the achievements. A stage the flow does not hold ends the tutorial, and the next run
 // of a player whose tutorial ended goes straight to the base.
 using System;
@@ -139,7 +139,7 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
-		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndGetsTheGiftedTower()
+		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndPlacesTheGiftedTower()
 		{
 			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
 			// hatched by that battle (stage 2), unnamed and hungry.
@@ -157,14 +157,21 @@ namespace Game.Tests.Jobs.Meta
 			game.Launch();
 
 			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
-			// to the hungry guardian; the gifted tower's card is claimed.
-			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.PlaceTower, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the tower's placing");
+			// to the hungry guardian; the gifted tower's card is claimed and the tower placed from the storage where the
+			// tutor shows.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.HeroSelection, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the hero selection");
 
-			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.PlaceTower - (int)TutorialStageType.GuardianFeed + 1),
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.HeroSelection - (int)TutorialStageType.GuardianFeed + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 			Assert.False(string.IsNullOrEmpty(User.LocalUser.GetCurrentDragon().nickName));
 			Assert.Single(BaseViewGame.Sent("RenameDragon"));
 			Assert.Single(BaseViewGame.Sent("FeedDragon"));
+			// The tower stands on the field the tutor chose, and the server gets it with the base's next settings.
+			Vector3 field = MapGrid.instance.FieldCoordinatesToPos(new Vector2(3, 3));
+			Assert.Contains(User.LocalUser.DefendSettings.Entities, e => e.CodeName == "UndeadTower_c" && e.Position2D == new Vector2(field.x, field.z));
+			Assert.True(game.RunUntil(() => BaseViewGame.Sent("UpdateSettingsBatch").Count > 0), "the base's settings were not sent");
+			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName),
+				BaseViewGame.Sent("UpdateSettingsBatch")[0].GetGSData("settingsBatch").GetGSData("json").GetGSDataList("defendSettingsEntities").Select(e => e.GetString("CodeName")));
 		}
 
 		[Fact]
