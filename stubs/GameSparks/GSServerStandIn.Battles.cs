@@ -3,7 +3,8 @@
 // and enemy or campaign level) is kept for the player. EndBattle gives the stars for the progress sent, as the game
 // counts them (GameplayManager.CalcStarsForDestructionProgress): for a PvP battle the PvP score, for a campaign level
 // its score and, on a win, what is left of the level's reward in the init data the game downloads (gold, gems, exp,
-// cards), added to the player's document and sent as its changes. The campaign scores are kept for
+// cards), added to the player's document and sent as its changes; the win that opens versus mode hatches the player's
+// guardian if it is still an egg (the next stage of its dragon in that init data). The campaign scores are kept for
 // GetUserCampaignScoresList. A chest stolen after a PvP win (PostBattleStealChest) goes into the player's first free
 // chest slot. A replay saved (SaveReplay) is kept with its battle (who fought it, the progress its end sent, when it
 // was saved); GetReplaysList lists the player's kept replays, whichever side the player was on (the request's
@@ -130,7 +131,13 @@ namespace GameSparks.Core
 					scriptData["UserCardExpChange"] = new JObject { ["codeNames"] = cards, ["exps"] = exps };
 				}
 				user["CampaignStars"] = (int)user["CampaignStars"] + Math.Max(0, stars - (int)kept["stars"]);
-				user["CampaignStage"] = Math.Max((int)user["CampaignStage"], (int)level["stage"] + 1);
+				int stageBefore = (int)user["CampaignStage"];
+				user["CampaignStage"] = Math.Max(stageBefore, (int)level["stage"] + 1);
+				int versus = (int)InitData()["gameSettings"]["campaignIdFinishedForPVP"] + 1;
+				if (stageBefore < versus && (int)user["CampaignStage"] >= versus)
+				{
+					HatchGuardian(user, scriptData);
+				}
 				kept["stars"] = Math.Max(stars, (int)kept["stars"]);
 			}
 			JObject score = (JObject)kept.DeepClone();
@@ -177,11 +184,32 @@ namespace GameSparks.Core
 			SavePlayer(player);
 		}
 
+		/// <summary>
+		/// The win that opens versus mode hatches the player's guardian if it is still an egg: it becomes the next stage
+		/// of its dragon in the init data, sent as the guardian's level-up.
+		/// </summary>
+		private static void HatchGuardian(JObject user, JObject scriptData)
+		{
+			JObject guardian = user["Dragons"].Children<JProperty>().Select(d => (JObject)d.Value).FirstOrDefault(d => (int)d["dragonCategory"] == (int)user["UsedDragon"]);
+			if (guardian == null || (int)guardian["stage"] != 1) return;
+			JArray dragons = (JArray)InitData()["dragons"];
+			int egg = dragons.IndexOf(dragons.FirstOrDefault(d => (string)d["entityCodeName"] == (string)guardian["codeName"]));
+			if (egg < 0 || egg + 1 >= dragons.Count) return;
+			guardian["codeName"] = dragons[egg + 1]["entityCodeName"];
+			guardian["stage"] = dragons[egg + 1]["stage"];
+			guardian["level"] = (int)guardian["level"] + 1;
+			scriptData["UserDragonLevelUp"] = guardian.DeepClone();
+		}
+
 		private static JObject CampaignLevel(string campaignId)
 		{
+			return InitData()["campaignSettings"].Children<JObject>().FirstOrDefault(c => (string)c["levelCodeName"] == campaignId);
+		}
+
+		private static JObject InitData()
+		{
 			string path = Path.Combine(UnityEngine.StandIn.WebFolder, Path.Combine(InitDataPath));
-			JObject initData = GSData.ParseObject(File.ReadAllText(path));
-			return initData["campaignSettings"].Children<JObject>().FirstOrDefault(c => (string)c["levelCodeName"] == campaignId);
+			return GSData.ParseObject(File.ReadAllText(path));
 		}
 
 		private static JObject Script(JObject scriptData)
