@@ -35,8 +35,6 @@ namespace Game.Tests.Jobs.Meta
 		{
 			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
 			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
-			// A first-time hint that another run left part-way keeps the input it blocked blocked.
-			UIPro.InteractableElement.ignoreAnyInteraction = false;
 		}
 
 		/// <summary>
