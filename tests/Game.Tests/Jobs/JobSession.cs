@@ -24,8 +24,7 @@ namespace Game.Tests.Jobs
 		{
 			StandIn.Quiet = true;
 			Start = new GameStart(folder);
-			string document = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
-				.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
+			string document = Account.BaseViewGame.PlayerPastTheTutorial;
 			GSServerStandIn.SetAnswer("GetUser", user != null ? user(document) : document);
 			Start.Launch();
 			Assert.True(Start.RunUntil(() => GameStart.IsAtBaseView, StartFrames), "base view not reached, state " + GameStart.CurrentState);

@@ -1,4 +1,5 @@
-// The program's start as the host joins it: from the first scene to the player's base, and a campaign battle played
+// The program's start as the host joins it: from the first scene to the base of a player the server registers past the
+// tutorial (a new player's tutorial is in Jobs/Meta/TutorialTests.cs), and a campaign battle played
 // to its end and back to the base. Each test runs on a fresh Unity stand-in with its own data folder.
 using System;
 using System.IO;
@@ -35,6 +36,7 @@ namespace Game.Tests.Start
 		GameStart StartToBaseView()
 		{
 			GameStart start = new GameStart(dataFolder);
+			GSServerStandIn.SetAnswer("AddUser", Jobs.Account.BaseViewGame.PlayerPastTheTutorial);
 			start.Launch();
 			Assert.True(start.RunUntil(() => GameStart.IsAtBaseView, FrameLimit), "base view not reached, state " + GameStart.CurrentState);
 			return start;

@@ -30,6 +30,20 @@ namespace Game.Tests.Jobs.Account
 		{
 			StandIn.Quiet = true;
 			Start = new GameStart(folder);
+			GSServerStandIn.SetAnswer("AddUser", PlayerPastTheTutorial);
+		}
+
+		/// <summary>
+		/// The document of a player who is past the tutorial, as the server registers him (a new player starts it).
+		/// </summary>
+		public static string PlayerPastTheTutorial
+		{
+			get
+			{
+				return File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
+					.Replace("\"TutorialStage\": 0,", "\"TutorialStage\": " + (int)Core.Enums.TutorialStageType.Finish + ",")
+					.Replace("\"TutorialFinished\": false", "\"TutorialFinished\": true");
+			}
 		}
 
 		public void Launch()

@@ -97,7 +97,7 @@ namespace Game.Tests.Jobs.Base
 
 		void ReachTheBaseWith(JObject dragon)
 		{
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JObject answer = JObject.Parse(BaseViewGame.PlayerPastTheTutorial);
 			answer["scriptData"]["userData"]["Dragons"]["Red"] = dragon;
 			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
 			game.ToBase();

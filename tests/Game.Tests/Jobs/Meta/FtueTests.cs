@@ -25,9 +25,8 @@ namespace Game.Tests.Jobs.Meta
 		/// </summary>
 		static void PlayerAt(int campaignStage, string ftueEvents = "{}")
 		{
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JObject answer = JObject.Parse(BaseViewGame.PlayerPastTheTutorial);
 			JObject user = (JObject)answer["scriptData"]["userData"];
-			user["TutorialFinished"] = true;
 			user["CampaignStage"] = campaignStage;
 			user["FTUEEvents"] = JObject.Parse(ftueEvents);
 			GSServerStandIn.SetAnswer("AddUser", answer.ToString());

@@ -29,7 +29,7 @@ namespace Game.Tests.Jobs.Meta
 			onLog = (message, stack, type) => log.Add(message);
 			StandIn.LogMessage += onLog;
 			// A returning player who has hatched the guardian.
-			string user = File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json"))
+			string user = BaseViewGame.PlayerPastTheTutorial
 				.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}");
 			GSServerStandIn.SetAnswer("GetUser", user);
 		}
