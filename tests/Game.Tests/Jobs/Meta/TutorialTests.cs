@@ -32,6 +32,18 @@ namespace Game.Tests.Jobs.Meta
 		{
 			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
 			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
+			// Another run's hint (FTUE) left part-way keeps the input it blocked blocked.
+			UnblockInput();
+		}
+
+		/// <summary>
+		/// A tutorial or hint left part-way keeps the input it blocked blocked; a start is a new program.
+		/// </summary>
+		static void UnblockInput()
+		{
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
+			GUIGameplayHUDSkill.isDraggingBlocked = false;
+			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
 		}
 
 		/// <summary>
@@ -169,10 +181,7 @@ namespace Game.Tests.Jobs.Meta
 		public void Dispose()
 		{
 			game.Dispose();
-			// A tutorial left part-way keeps the input it blocked blocked; the next start is a new program.
-			UIPro.InteractableElement.ignoreAnyInteraction = false;
-			GUIGameplayHUDSkill.isDraggingBlocked = false;
-			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
+			UnblockInput();
 		}
 	}
 }
