@@ -4,9 +4,12 @@
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the
 // chest and opens it. A player back at the nickname stage (the server keeps the stage saved
 // last) names himself, taps the guardian's egg and goes on to the second battle's setup; one back at that setup wins
-// the second battle, gets and opens the free chest and levels up; one back at the hero selection chooses a hero,
-// attacks the tutorial's bot from the multiplayer menu, wins and opens the achievements. A stage the flow does not hold
-// ends the tutorial, and the next run of a player whose tutorial ended goes straight to the base.
+// the second battle, gets and opens the free chest and levels up; one back at the evolve card stage evolves the card,
+// swaps it into the deck in the deck builder, wins the third battle (fought again when lost) and opens its chest. A
+// player back at the guardian's hatch (past the third battle) names the hatched guardian, carries a sheep to it and
+// claims the gifted tower's card; one back at the hero selection chooses a hero, attacks the tutorial's bot from the
+// multiplayer menu, wins and opens the achievements. A stage the flow does not hold ends the tutorial, and the next run
+// of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
 using System.Linq;
@@ -32,18 +35,8 @@ namespace Game.Tests.Jobs.Meta
 		{
 			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
 			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
-			// Another run's hint (FTUE) left part-way keeps the input it blocked blocked.
-			UnblockInput();
-		}
-
-		/// <summary>
-		/// A tutorial or hint left part-way keeps the input it blocked blocked; a start is a new program.
-		/// </summary>
-		static void UnblockInput()
-		{
+			// A first-time hint that another run left part-way keeps the input it blocked blocked.
 			UIPro.InteractableElement.ignoreAnyInteraction = false;
-			GUIGameplayHUDSkill.isDraggingBlocked = false;
-			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
 		}
 
 		/// <summary>
@@ -120,6 +113,61 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void APlayerBackAtTheEvolveCardStageEvolvesTheCardSwapsItIntoTheDeckAndWinsTheThirdBattle()
+		{
+			// The player has reached the second level and got the elf archer's card with the experience to evolve it.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			answer["scriptData"]["userData"]["TutorialFinished"] = false;
+			answer["scriptData"]["userData"]["TutorialStage"] = (int)TutorialStageType.EvolveCard;
+			answer["scriptData"]["userData"]["Level"] = 2;
+			answer["scriptData"]["userData"]["Cards"]["ElfArcher"] = new JObject { ["CodeName"] = "ElfArcher_cCard", ["Experience"] = 20 };
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The album's card, its evolve button and the window's; the deck's first card changed for it; back to the
+			// main menu, then war, the campaign and the third mission, won and its chest opened.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.GuardianHatch, BaseViewGame.FrameLimit * 3), "the tutorial did not reach the guardian's hatching");
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.EvolveCardExplain, (int)TutorialStageType.GuardianHatch - (int)TutorialStageType.EvolveCardExplain + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.Equal("ElfArcher_cCard", Assert.Single(BaseViewGame.Sent("EvolveUserGameCard")).GetString("cardCodeName"));
+			Assert.Equal("ElfArcher_nCard", User.LocalUser.Cards["ElfArcher"].CodeName);
+			Assert.Equal("ElfArcher_nCard", User.LocalUser.AttackSettings[0].Deck[0]);
+			Assert.Contains("ElfArcher_nCard", Assert.Single(BaseViewGame.Sent("UpdateSettingsBatch")).JSON);
+			// A battle lost is set up and fought again until it is won.
+			Assert.All(BaseViewGame.Sent("InitBattle"), r => Assert.Equal(InitDataManager.instance.CampaignSettings[2].levelCodeName, r.GetString("enemyOrCampaignId")));
+			Assert.True(BaseViewGame.Sent("EndBattle").Last().GetGSData("endBattleData").GetGSData("json").GetFloat("winProgress") >= 0.5f, "the third battle was not won");
+		}
+
+		[Fact]
+		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndGetsTheGiftedTower()
+		{
+			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
+			// hatched by that battle (stage 2), unnamed and hungry.
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken user = answer["scriptData"]["userData"];
+			user["TutorialFinished"] = false;
+			user["TutorialStage"] = (int)TutorialStageType.GuardianHatch;
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			game.Launch();
+
+			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
+			// to the hungry guardian; the gifted tower's card is claimed.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.PlaceTower, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the tower's placing");
+
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.PlaceTower - (int)TutorialStageType.GuardianFeed + 1),
+				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
+			Assert.False(string.IsNullOrEmpty(User.LocalUser.GetCurrentDragon().nickName));
+			Assert.Single(BaseViewGame.Sent("RenameDragon"));
+			Assert.Single(BaseViewGame.Sent("FeedDragon"));
+		}
+
+		[Fact]
 		public void APlayerBackAtTheHeroSelectionChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
 		{
 			// A player past the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
@@ -181,7 +229,10 @@ namespace Game.Tests.Jobs.Meta
 		public void Dispose()
 		{
 			game.Dispose();
-			UnblockInput();
+			// A tutorial left part-way keeps the input it blocked blocked; the next start is a new program.
+			UIPro.InteractableElement.ignoreAnyInteraction = false;
+			GUIGameplayHUDSkill.isDraggingBlocked = false;
+			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
 		}
 	}
 }
