@@ -7,8 +7,9 @@
 // the second battle, gets and opens the free chest and levels up; one back at the evolve card stage evolves the card,
 // swaps it into the deck in the deck builder, wins the third battle (fought again when lost) and opens its chest. A
 // player back at the guardian's hatch (past the third battle) names the hatched guardian, carries a sheep to it,
-// claims the gifted tower's card and places the tower from the storage where the tutor shows; one back at the hero selection chooses a hero, attacks the tutorial's bot from the
-// multiplayer menu, wins and opens the achievements. A stage the flow does not hold ends the tutorial, and the next run
+// claims the gifted tower's card; one back at the tower's placing places it from the storage where the tutor shows,
+// chooses a hero, has the main menu again, attacks the tutorial's bot from the multiplayer menu, wins and opens the
+// achievements. A stage the flow does not hold ends the tutorial, and the next run
 // of a player whose tutorial ended goes straight to the base.
 using System;
 using System.IO;
@@ -137,7 +138,7 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
-		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndPlacesTheGiftedTower()
+		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndClaimsTheGiftedTower()
 		{
 			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
 			// hatched by that battle (stage 2), unnamed and hungry.
@@ -155,32 +156,25 @@ namespace Game.Tests.Jobs.Meta
 			game.Launch();
 
 			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
-			// to the hungry guardian; the gifted tower's card is claimed and the tower placed from the storage where the
-			// tutor shows.
-			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.HeroSelection, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the hero selection");
+			// to the hungry guardian; the gifted tower's card is claimed.
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialStage == TutorialStageType.PlaceTower, BaseViewGame.FrameLimit * 2), "the tutorial did not reach the tower's placing");
 
-			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.HeroSelection - (int)TutorialStageType.GuardianFeed + 1),
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.GuardianFeed, (int)TutorialStageType.PlaceTower - (int)TutorialStageType.GuardianFeed + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 			Assert.False(string.IsNullOrEmpty(User.LocalUser.GetCurrentDragon().nickName));
 			Assert.Single(BaseViewGame.Sent("RenameDragon"));
 			Assert.Single(BaseViewGame.Sent("FeedDragon"));
-			// The tower stands on the field the tutor chose, and the server gets it with the base's next settings.
-			Vector3 field = MapGrid.instance.FieldCoordinatesToPos(new Vector2(3, 3));
-			Assert.Contains(User.LocalUser.DefendSettings.Entities, e => e.CodeName == "UndeadTower_c" && e.Position2D == new Vector2(field.x, field.z));
-			Assert.True(game.RunUntil(() => BaseViewGame.Sent("UpdateSettingsBatch").Count > 0), "the base's settings were not sent");
-			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName),
-				BaseViewGame.Sent("UpdateSettingsBatch")[0].GetGSData("settingsBatch").GetGSData("json").GetGSDataList("defendSettingsEntities").Select(e => e.GetString("CodeName")));
 		}
 
 		[Fact]
-		public void APlayerBackAtTheHeroSelectionChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
+		public void APlayerBackAtTheTowersPlacingPlacesItChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
 		{
-			// A player past the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
-			// guardian hatched, the elf archer's evolved card in the attack deck and the tower on the base.
+			// A player at the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
+			// guardian hatched and named, the gifted tower's card in the storage.
 			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
 			JToken user = answer["scriptData"]["userData"];
 			user["TutorialFinished"] = false;
-			user["TutorialStage"] = (int)TutorialStageType.HeroSelection;
+			user["TutorialStage"] = (int)TutorialStageType.PlaceTower;
 			user["IsUserNameSet"] = true;
 			user["Level"] = 2;
 			user["CampaignStage"] = 3;
@@ -191,10 +185,17 @@ namespace Game.Tests.Jobs.Meta
 			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
 			game.Launch();
 
-			// The hero in front chosen; war, multiplayer and the tutorial's bot attacked as the tutor points at them; the
+			// The tower placed from the storage where the tutor shows, which leaves the menus hidden; the hero in front
+			// chosen; the main menu shown again, and war, multiplayer and the tutorial's bot attacked as the tutor points at them; the
 			// battle won and an enemy's chest taken; back at the base, the achievements button.
 			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialFinished, BaseViewGame.FrameLimit * 3), "the tutorial did not finish");
 			Assert.True(game.RunUntil(() => GameStart.IsAtBaseView), "base view not reached");
+			// The tower stands on the field the tutor chose, and the server gets it with the base's next settings.
+			Vector3 field = MapGrid.instance.FieldCoordinatesToPos(new Vector2(3, 3));
+			Assert.Contains(User.LocalUser.DefendSettings.Entities, e => e.CodeName == "UndeadTower_c" && e.Position2D == new Vector2(field.x, field.z));
+			Assert.True(game.RunUntil(() => BaseViewGame.Sent("UpdateSettingsBatch").Count > 0), "the base's settings were not sent");
+			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName),
+				BaseViewGame.Sent("UpdateSettingsBatch")[0].GetGSData("settingsBatch").GetGSData("json").GetGSDataList("defendSettingsEntities").Select(e => e.GetString("CodeName")));
 			Assert.Equal("HeroDruid_lCard", Assert.Single(BaseViewGame.Sent("AddUserStartHero")).GetString("heroCardCodeName"));
 			Assert.True(User.LocalUser.Cards.ContainsKey("HeroDruid"), "the chosen hero's card was not given");
 			Assert.NotEmpty(BaseViewGame.Sent("LockPvpBotForTutorial"));
@@ -203,7 +204,7 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal("b07000000000000000000001", battle.GetString("enemyOrCampaignId"));
 			Assert.Single(BaseViewGame.Sent("EndBattle"));
 			Assert.Equal((int)GUIBuildViewModelType.AchievementMenu, GUIBuild.instance.MainMenuController.CurrentType);
-			Assert.Equal(Enumerable.Range((int)TutorialStageType.SetupPVPBattle, (int)TutorialStageType.Finish - (int)TutorialStageType.SetupPVPBattle + 1),
+			Assert.Equal(Enumerable.Range((int)TutorialStageType.HeroSelection, (int)TutorialStageType.Finish - (int)TutorialStageType.HeroSelection + 1),
 				BaseViewGame.Sent("SetTutorialStage").ConvertAll(r => (int)r.GetInt("stage")));
 		}
 

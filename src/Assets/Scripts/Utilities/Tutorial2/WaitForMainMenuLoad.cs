@@ -5,7 +5,8 @@ using Newtonsoft.Json;
 namespace Assets.Scripts.Utilities.Tutorial2
 {
 	/// <summary>
-	/// Waits until the base is up with its menus (whichever is open) and the loading screen gone.
+	/// Waits until the base is up with its menus (whichever is open) and the loading screen gone; where every menu was
+	/// hidden (a building placed from the storage leaves them so), the main menu is shown again.
 	/// </summary>
 	[Serializable]
 	public class WaitForMainMenuLoad : Task
@@ -37,7 +38,17 @@ namespace Assets.Scripts.Utilities.Tutorial2
 				return false;
 			}
 
-			return LoadingScreen.instance == null || !LoadingScreen.instance.IsVisible;
+			if (LoadingScreen.instance != null && LoadingScreen.instance.IsVisible)
+			{
+				return false;
+			}
+			if (!guiBuild.IsAnyMenuVisible)
+			{
+				// Refused while a menu's hide animation runs: tried again on the next frame.
+				guiBuild.ShowMainMenu();
+				return false;
+			}
+			return true;
 		}
 	}
 }
