@@ -251,6 +251,10 @@ public class SkillInputController : DestroyableSingleton<SkillInputController>
 	{
 		yield return new WaitForEndOfFrame();
 
+		// A capture cancelled in the frame it began has already unregistered: nothing is aimed.
+		if (targetSkill == null)
+			yield break;
+
 		PointerController.instance.eventMainPointerUp -= OnPointerUp;
 		PointerController.instance.eventMainPointerUp += OnPointerUp;
 		PointerController.instance.eventMainPointerDown -= OnPointerDown;
