@@ -228,7 +228,7 @@ public class FTUEEventsManager : PersistentSingleton<FTUEEventsManager>
 	/// Runs only once per initialisation. Config types with no handler class are dropped, and saved
 	/// data for unknown types is ignored.
 	/// </summary>
-	void Init()
+	public void Init()
 	{
 		if (isInit) { return; }
 		ftueEvents = new Dictionary<FTUEEventType, FTUEEvent>();

@@ -70,6 +70,13 @@ public class InitializingState : GameState
         user.DefendSettings = UserDefendSettings.FromPlayerDefendSettings(DummyDataManager.LoadDefenderPlayerSettings());
 
         BackendServices.instance.User = user;
+
+        // What a login and the user's load do online: the init data from memory (rarities per
+        // arena, linked cards), the hero from the campaign stage and the FTUE events.
+        InitDataManager.instance.downloadFromBackend = false;
+        InitDataManager.instance.OnLoginSuccess();
+        user.OnLoadedFromDB();
+        FTUEEventsManager.instance.Init();
     }
 
     private IEnumerator LoadCommon_Coroutine()

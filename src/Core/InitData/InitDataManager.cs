@@ -540,7 +540,7 @@ namespace Core.InitData
 			BackendServices.instance.onLoginSuccess += OnLoginSuccess;
 		}
 
-		private void OnLoginSuccess()
+		public void OnLoginSuccess()
 		{
 			try
 			{

@@ -1,6 +1,7 @@
 // J2 offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
 // the local user with DummyDataManager's card book and decks, and the start goes on to the base view with no server.
 using System;
+using Core.InitData;
 using Host;
 using Xunit;
 
@@ -27,8 +28,11 @@ namespace Game.Tests.Jobs.Account
 			Assert.Empty(BaseViewGame.Sent("DeviceAuthentication"));
 			Assert.Contains("HeroShaman", User.LocalUser.Cards.Keys);
 			Assert.All(User.LocalUser.Cards.Values, card => Assert.NotNull(card.InitData));
-			// The attack deck in the first slot, with no hero chosen.
-			Assert.Equal(string.Empty, User.LocalUser.AttackSettings[0].HeroId);
+			// The attack deck in the first slot, its hero set from the campaign stage as a loaded user's is; the linked
+			// cards and the FTUE events set up as after a login.
+			Assert.Equal(InitDataManager.instance.TutorialSettings.campaignHeroes[0], User.LocalUser.AttackSettings[0].HeroId);
+			Assert.Contains("HeroLich", BackendServices.instance.LinkedCards.Keys);
+			Assert.True(FTUEEventsManager.instance.IsInit);
 
 			// With no server there is no connection to lose: no reconnect or network error popup comes.
 			game.Seconds(70);
