@@ -32,21 +32,31 @@ namespace Game.Tests.Jobs.Meta
 	{
 		readonly BaseViewGame game = new BaseViewGame();
 
-		public TutorialTests()
+		/// <summary>
+		/// The player the server registers, at the tutorial's stage and not past it, with what else he has by then.
+		/// </summary>
+		static void NewPlayerAt(TutorialStageType stage, Action<JToken> user = null)
 		{
-			// The last card another run played is timed by that run's clock, which would hold the hero's card back.
-			typeof(Core.InGameModels.Skills.Skill).GetProperty(nameof(Core.InGameModels.Skills.Skill.LastAnyActivationByPlayer)).SetValue(null, 0f);
+			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			JToken userData = answer["scriptData"]["userData"];
+			userData["TutorialFinished"] = false;
+			userData["TutorialStage"] = (int)stage;
+			user?.Invoke(userData);
+			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
 		}
 
 		/// <summary>
-		/// The player the server registers, at the tutorial's stage and not past it.
+		/// A player past the third battle: level 2, named, the campaign's third mission won (versus mode open), the
+		/// guardian hatched by that battle (stage 2).
 		/// </summary>
-		static void NewPlayerAt(TutorialStageType stage)
+		static void PastTheThirdBattle(JToken user)
 		{
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
-			answer["scriptData"]["userData"]["TutorialFinished"] = false;
-			answer["scriptData"]["userData"]["TutorialStage"] = (int)stage;
-			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			user["IsUserNameSet"] = true;
+			user["Level"] = 2;
+			user["CampaignStage"] = 3;
+			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
+			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["stage"] = 2;
 		}
 
 		[Fact]
@@ -115,12 +125,11 @@ namespace Game.Tests.Jobs.Meta
 		public void APlayerBackAtTheEvolveCardStageEvolvesTheCardSwapsItIntoTheDeckAndWinsTheThirdBattle()
 		{
 			// The player has reached the second level and got the elf archer's card with the experience to evolve it.
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
-			answer["scriptData"]["userData"]["TutorialFinished"] = false;
-			answer["scriptData"]["userData"]["TutorialStage"] = (int)TutorialStageType.EvolveCard;
-			answer["scriptData"]["userData"]["Level"] = 2;
-			answer["scriptData"]["userData"]["Cards"]["ElfArcher"] = new JObject { ["CodeName"] = "ElfArcher_cCard", ["Experience"] = 20 };
-			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			NewPlayerAt(TutorialStageType.EvolveCard, user =>
+			{
+				user["Level"] = 2;
+				user["Cards"]["ElfArcher"] = new JObject { ["CodeName"] = "ElfArcher_cCard", ["Experience"] = 20 };
+			});
 			game.Launch();
 
 			// The album's card, its evolve button and the window's; the deck's first card changed for it; back to the
@@ -140,19 +149,8 @@ namespace Game.Tests.Jobs.Meta
 		[Fact]
 		public void APlayerBackAtTheGuardiansHatchNamesItFeedsItAndClaimsTheGiftedTower()
 		{
-			// A player past the third battle: level 2, the campaign's third mission won (versus mode open), the guardian
-			// hatched by that battle (stage 2), unnamed and hungry.
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
-			JToken user = answer["scriptData"]["userData"];
-			user["TutorialFinished"] = false;
-			user["TutorialStage"] = (int)TutorialStageType.GuardianHatch;
-			user["IsUserNameSet"] = true;
-			user["Level"] = 2;
-			user["CampaignStage"] = 3;
-			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
-			user["Dragons"]["Red"]["level"] = 2;
-			user["Dragons"]["Red"]["stage"] = 2;
-			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			// A player past the third battle, his guardian unnamed and hungry.
+			NewPlayerAt(TutorialStageType.GuardianHatch, PastTheThirdBattle);
 			game.Launch();
 
 			// The egg standing in for the guardian hatches and the player names it; the sheep the tutor shows is carried
@@ -169,20 +167,13 @@ namespace Game.Tests.Jobs.Meta
 		[Fact]
 		public void APlayerBackAtTheTowersPlacingPlacesItChoosesAHeroWinsAVersusBattleAndFinishesTheTutorialAtTheAchievements()
 		{
-			// A player at the tower's placing: level 2, named, the campaign's third mission won (versus mode open), the
-			// guardian hatched and named, the gifted tower's card in the storage.
-			JObject answer = JObject.Parse(File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
-			JToken user = answer["scriptData"]["userData"];
-			user["TutorialFinished"] = false;
-			user["TutorialStage"] = (int)TutorialStageType.PlaceTower;
-			user["IsUserNameSet"] = true;
-			user["Level"] = 2;
-			user["CampaignStage"] = 3;
-			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
-			user["Dragons"]["Red"]["level"] = 2;
-			user["Dragons"]["Red"]["stage"] = 2;
-			user["Dragons"]["Red"]["nickName"] = "Ember";
-			GSServerStandIn.SetAnswer("AddUser", answer.ToString());
+			// A player past the third battle at the tower's placing, his guardian named, the gifted tower's card in the
+			// storage.
+			NewPlayerAt(TutorialStageType.PlaceTower, user =>
+			{
+				PastTheThirdBattle(user);
+				user["Dragons"]["Red"]["nickName"] = "Ember";
+			});
 			game.Launch();
 
 			// The tower placed from the storage where the tutor shows, which leaves the menus hidden; the hero in front
@@ -235,8 +226,8 @@ namespace Game.Tests.Jobs.Meta
 		public void Dispose()
 		{
 			game.Dispose();
-			// A tutorial left part-way keeps the input it blocked blocked; the next start is a new program.
-			UIPro.InteractableElement.ignoreAnyInteraction = false;
+			// A tutorial left part-way keeps the battle's input it blocked blocked (BaseViewGame frees the GUI's); the next
+			// start is a new program.
 			GUIGameplayHUDSkill.isDraggingBlocked = false;
 			GUIGameplayHUDSkills.isUsingSkillsBlocked = false;
 		}
