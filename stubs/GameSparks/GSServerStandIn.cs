@@ -218,13 +218,19 @@ namespace GameSparks.Core
 				return new JObject { ["userId"] = player["userId"], ["displayName"] = player["displayName"], ["newPlayer"] = false };
 			}
 
-			JObject computed = BattleAnswer(eventKey, attributes, player, answers.ContainsKey(eventKey));
+			bool setAnswer = answers.ContainsKey(eventKey);
+			JObject computed = BattleAnswer(eventKey, attributes, player, setAnswer)
+				?? PlayerAnswer(requestType, eventKey, attributes, player, setAnswer)
+				?? EconomyAnswer(eventKey, attributes, player, setAnswer)
+				?? GuardianAnswer(eventKey, attributes, player, setAnswer)
+				?? ClanAnswer(eventKey, attributes, player, setAnswer);
 			if (computed != null)
 			{
 				return computed;
 			}
 
 			JObject answer = StoredAnswer(eventKey, player, attributes);
+			KeepChanges(eventKey, player, answer);
 			// Of the players in its answer, AddFacebookFriends finds those whose Facebook ids the request sent.
 			JArray facebookIds = attributes.SelectToken("facebookIds.json") as JArray;
 			if (eventKey == "AddFacebookFriends" && facebookIds != null && answer.SelectToken("scriptData.users") is JArray users)
@@ -327,6 +333,38 @@ namespace GameSparks.Core
 				answer["error"] = new JObject { ["error"] = error };
 			}
 			return answer;
+		}
+
+		/// <summary>
+		/// Adds exp to the player's total (UserExp); the level follows the init data's player levels, the highest whose
+		/// expRequired the total reaches (UserLevel, when it rises). The new totals go into scriptData.
+		/// </summary>
+		internal static void GainExp(JObject user, int exp, JObject scriptData)
+		{
+			user["Experience"] = (int)user["Experience"] + exp;
+			scriptData["UserExp"] = user["Experience"];
+			int level = InitData()["playerLevels"].Where(l => (int)l["expRequired"] <= (int)user["Experience"]).Select(l => (int)l["level"]).DefaultIfEmpty(1).Max();
+			if (level > (int)user["Level"])
+			{
+				user["Level"] = level;
+				scriptData["UserLevel"] = level;
+			}
+		}
+
+		/// <summary>
+		/// Adds amount (less than 0 takes it) to the player's field (Gold, Gems, ...) and puts the new total into scriptData
+		/// under change (UserGold, UserGems, ...); false, changing nothing, when the player has less than is taken.
+		/// </summary>
+		internal static bool AddTo(JObject user, string field, int amount, string change, JObject scriptData)
+		{
+			int total = (int)user[field] + amount;
+			if (total < 0)
+			{
+				return false;
+			}
+			user[field] = total;
+			scriptData[change] = total;
+			return true;
 		}
 
 		private static JObject Error(JObject error)

@@ -1,0 +1,24 @@
+// Stand-in for the game's GameSparks server (part of GSServerStandIn): the answers of its player requests that must
+// follow what was sent and the player's document.
+using Newtonsoft.Json.Linq;
+
+namespace GameSparks.Core
+{
+	public static partial class GSServerStandIn
+	{
+		/// <summary>
+		/// The computed answer, or null to answer the request as any other.
+		/// </summary>
+		private static JObject PlayerAnswer(string requestType, string eventKey, JObject attributes, JObject player, bool setAnswer)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Keeps in the player's document what an answer file's script data changes for the player.
+		/// </summary>
+		private static void KeepChanges(string eventKey, JObject player, JObject answer)
+		{
+		}
+	}
+}
