@@ -1,7 +1,8 @@
 using GameSparks.Api.Responses;
 
 /// <summary>
-/// Backend "FeedDragon": feeds the guardian (or its egg).
+/// Backend "FeedDragon": feeds the guardian (or its egg); its new state (the answer's "dragon") is the user's
+/// before the caller's callback, which tries the level-up it may allow.
 /// </summary>
 public class FeedDragonRequest : Request
 {
@@ -12,6 +13,7 @@ public class FeedDragonRequest : Request
 	protected override void SuccessCallback(LogEventResponse response)
 	{
 		AnalyticsManager.RegisterAnalyticsEventInstance(eventKey);
+		User.LocalUser.HandleOnUserDragonChangeFromDB(response.ScriptData.GetGSData("dragon"));
 		base.SuccessCallback(response);
 	}
 }

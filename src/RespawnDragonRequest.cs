@@ -1,7 +1,7 @@
 using GameSparks.Api.Responses;
 
 /// <summary>
-/// Backend "RespawnDragon": brings a stunned guardian back.
+/// Backend "RespawnDragon": brings a stunned guardian back (the answer's "dragon" is the user's).
 /// </summary>
 public class RespawnDragonRequest : Request
 {
@@ -12,6 +12,7 @@ public class RespawnDragonRequest : Request
 	protected override void SuccessCallback(LogEventResponse response)
 	{
 		AnalyticsManager.RegisterAnalyticsEventInstance(eventKey);
+		User.LocalUser.HandleOnUserDragonChangeFromDB(response.ScriptData.GetGSData("dragon"));
 		base.SuccessCallback(response);
 	}
 }

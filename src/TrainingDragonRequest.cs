@@ -1,7 +1,8 @@
 using GameSparks.Api.Responses;
 
 /// <summary>
-/// Backend "TrainingDragon": trains the guardian.
+/// Backend "TrainingDragon": trains the guardian; its new state (the answer's "dragon") is the user's before the
+/// caller's callback, which tries the level-up it may allow.
 /// </summary>
 public class TrainingDragonRequest : Request
 {
@@ -12,6 +13,7 @@ public class TrainingDragonRequest : Request
 	protected override void SuccessCallback(LogEventResponse response)
 	{
 		AnalyticsManager.RegisterAnalyticsEventInstance(eventKey);
+		User.LocalUser.HandleOnUserDragonChangeFromDB(response.ScriptData.GetGSData("dragon"));
 		base.SuccessCallback(response);
 	}
 }

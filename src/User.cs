@@ -947,6 +947,15 @@ public class User
         usedDragon.lastFeedDate = dragon.lastFeedDate;
     }
 
+    /// <summary>
+    /// A guardian care request's answer: the dragon's new state goes into the dragon the user holds, which the views and
+    /// the defend settings hold too.
+    /// </summary>
+    public void HandleOnUserDragonChangeFromDB(GameSparks.Core.GSData dragon)
+    {
+        JsonConvert.PopulateObject(dragon.JSON, GetCurrentDragon());
+    }
+
     public void HandleOnUserClanUpdate(ClanData clanData)
     {
         // A null clan means leaving, so the stored id and avatar become empty strings. ClanName is

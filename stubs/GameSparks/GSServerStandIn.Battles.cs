@@ -185,20 +185,18 @@ namespace GameSparks.Core
 		}
 
 		/// <summary>
-		/// The win that opens versus mode hatches the player's guardian if it is still an egg: it becomes the next stage
-		/// of its dragon in the init data, sent as the guardian's level-up.
+		/// The win that opens versus mode hatches the player's guardian if it is still an egg: it takes the first level of
+		/// the init data's dragonLevels past the egg's stage, sent as the guardian's level-up. As after the game's own
+		/// hatch, the player's first-time hint of the hatch is done (FTUEEvents, as SetFTUEData keeps it).
 		/// </summary>
 		private static void HatchGuardian(JObject user, JObject scriptData)
 		{
-			JObject guardian = user["Dragons"].Children<JProperty>().Select(d => (JObject)d.Value).FirstOrDefault(d => (int)d["dragonCategory"] == (int)user["UsedDragon"]);
+			JObject guardian = Guardian(user);
 			if (guardian == null || (int)guardian["stage"] != 1) return;
-			JArray dragons = (JArray)InitData()["dragons"];
-			int egg = dragons.IndexOf(dragons.FirstOrDefault(d => (string)d["entityCodeName"] == (string)guardian["codeName"]));
-			if (egg < 0 || egg + 1 >= dragons.Count) return;
-			guardian["codeName"] = dragons[egg + 1]["entityCodeName"];
-			guardian["stage"] = dragons[egg + 1]["stage"];
-			guardian["level"] = (int)guardian["level"] + 1;
+			JArray levels = (JArray)InitData()["dragonLevels"];
+			RaiseGuardian(guardian, levels.IndexOf(levels.First(l => (int)l["stage"] > 1)) + 1);
 			scriptData["UserDragonLevelUp"] = guardian.DeepClone();
+			user["FTUEEvents"]["GuardianHatch"] = JObject.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(new FTUEData { eventStageType = global::Core.Enums.FTUEEventStageType.Finished }));
 		}
 
 		private static JObject CampaignLevel(string campaignId)
