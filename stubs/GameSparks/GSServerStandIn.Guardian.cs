@@ -4,7 +4,7 @@
 // server's clock, and the player gets the gems that level names for it (UserGems); the guardian comes back whole
 // ("dragon", which the request gives the user's dragon before its caller tries the level-up). LevelUpDragon, once
 // each need with a most above 0 reaches the init data's dragonLevelUpTrigger of it, raises the guardian to its next
-// level with that level's stage (a new stage is the next dragon in the init data's dragons), its points 0 and hungry,
+// level with that level's stage (a new stage is the next dragon in the init data's dragons, hungry) and its points 0,
 // sent as its level-up (UserDragonLevelUp). RespawnDragon brings the stunned guardian back ("dragon"); RenameDragon
 // keeps the name sent.
 using System;
@@ -92,8 +92,8 @@ namespace GameSparks.Core
 		}
 
 		/// <summary>
-		/// The guardian at this level of the init data's dragonLevels, with its stage (a new stage is the next dragon in
-		/// the init data's dragons), its points 0 and hungry (the level-up's feed date, which the game takes).
+		/// The guardian at this level of the init data's dragonLevels, with its stage and its points 0; at a new stage it
+		/// is the next dragon in the init data's dragons, hungry (no feed date, which the game takes from a level-up).
 		/// </summary>
 		private static void RaiseGuardian(JObject guardian, int level)
 		{
@@ -103,6 +103,7 @@ namespace GameSparks.Core
 			{
 				JArray dragons = (JArray)initData["dragons"];
 				guardian["codeName"] = dragons[dragons.IndexOf(dragons.First(d => (string)d["entityCodeName"] == (string)guardian["codeName"])) + 1]["entityCodeName"];
+				guardian.Remove("lastFeedDate");
 			}
 			guardian["stage"] = stage;
 			guardian["level"] = level;
@@ -110,7 +111,6 @@ namespace GameSparks.Core
 			{
 				guardian[need.ToLowerInvariant() + "Points"] = 0;
 			}
-			guardian.Remove("lastFeedDate");
 		}
 	}
 }

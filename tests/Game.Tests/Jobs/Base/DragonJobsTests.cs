@@ -1,13 +1,16 @@
 // J14 dragon (guardian) care at the player's base: taps on the egg or the guardian and its toys carried to it go
 // through the pointer, DragonManager and the guardian's marks over the base (GUIBuildDragon3D) to BackendServices'
-// requests; renaming through DragonManager as the dragon's windows call it.
+// requests, whose answers (the server stand-in's, from the player's guardian and the init data's dragonLevels) move
+// the guardian's points and level; renaming through DragonManager as the dragon's windows call it, kept for the next
+// start.
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
+using System.Threading;
 using Core.Enums;
+using Core.InitData;
 using Game.Tests.Jobs.Account;
 using GameSparks.Core;
+using Host;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,8 +20,8 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class DragonJobsTests : IDisposable
 	{
-		// A player who has not yet been shown how to feed the egg.
-		readonly JobSession session = new JobSession(user => user.Replace("\"GuardianHatch\": {\"eventStageType\": \"Finished\"}", string.Empty));
+		// A player past the tutorial who has not yet been shown how to feed the egg.
+		readonly JobSession session = new JobSession();
 
 		public void Dispose()
 		{
@@ -28,9 +31,11 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		[Fact]
-		public void TheReadyEggIsFedByATapAsTheHatchHintShows()
+		public void TheReadyEggIsFedByATapAsTheHatchHintShowsAndTakesItsNextLevel()
 		{
 			BaseView.Reach(session);
+			UserDragon egg = User.LocalUser.GetCurrentDragon();
+			int level = egg.level, gems = User.LocalUser.Gems;
 			Assert.True(session.Start.RunUntil(() => FTUEEventsManager.instance.GetEventStage(FTUEEventType.GuardianHatch) == FTUEEventStageType.Started, 30 * 10), "no hatch hint");
 			session.Wait(3f);
 			Assert.Null(session.Sent("FeedDragon"));
@@ -39,13 +44,18 @@ namespace Game.Tests.Jobs.Base
 			session.Frames();
 			Assert.NotNull(session.Sent("FeedDragon"));
 			Assert.Equal(FTUEEventStageType.MilestoneAchieved, FTUEEventsManager.instance.GetEventStage(FTUEEventType.GuardianHatch));
+			// Fed full, it gets the level's gems and takes the init data's next level, an egg still.
+			Assert.NotNull(session.Sent("LevelUpDragon"));
+			Assert.Equal(gems + InitDataManager.instance.DragonLevels[level - 1].gemsForFeed, User.LocalUser.Gems);
+			Assert.Equal(level + 1, egg.level);
+			Assert.Equal(1, egg.stage);
 			// The hearts come up over the guardian.
 			session.Wait(2f);
 			Assert.True(GUIBuildDragon3D.instance.hearths.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Show"));
 		}
 
 		[Fact]
-		public void RenamingTheGuardianSendsTheNameAndGivesItToTheDragon()
+		public void TheGuardiansNewNameIsKeptForTheNextStart()
 		{
 			string heard = null;
 			bool done = false;
@@ -58,12 +68,17 @@ namespace Game.Tests.Jobs.Base
 			Assert.Equal("Smaug", session.Sent("RenameDragon").Attributes.GetString("nickName"));
 			Assert.Equal("Smaug", heard);
 			Assert.Equal("Smaug", User.LocalUser.GetCurrentDragon().nickName);
+
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal("Smaug", User.LocalUser.GetCurrentDragon().nickName);
 		}
 	}
 
 	/// <summary>
-	/// A new player whose guardian has hatched (stage 2): its toys are on the base and it wants to be fed, trained and
-	/// played with, in that order.
+	/// A player whose guardian has just hatched (the first level of stage 2 in the init data, no need met yet): its toys
+	/// are on the base and it wants to be fed, trained and played with, in that order.
 	/// </summary>
 	[Collection("Unity stand-in")]
 	public class GrownDragonJobsTests : IDisposable
@@ -76,23 +91,13 @@ namespace Game.Tests.Jobs.Base
 			game.Dispose();
 		}
 
-		static string Ago(int minutes)
+		static JObject Hatched(bool stunned = false)
 		{
-			return DateTime.UtcNow.AddMinutes(-minutes).ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
-		}
-
-		static JObject Guardian(int feed, int training, int happiness, bool stunned = false)
-		{
-			JObject dragon = new JObject
+			return new JObject
 			{
-				["codeName"] = "DragonRed_2", ["dragonCategory"] = 0, ["nickName"] = "Smaug", ["level"] = 2, ["stage"] = 2,
-				["feedPoints"] = feed, ["trainingPoints"] = training, ["happinessPoints"] = happiness, ["createDate"] = Ago(600), ["isStunned"] = stunned,
+				["codeName"] = "DragonRed_2", ["dragonCategory"] = 0, ["nickName"] = "Smaug", ["level"] = 3, ["stage"] = 2,
+				["feedPoints"] = 0, ["trainingPoints"] = 0, ["happinessPoints"] = 0, ["createDate"] = "2026-01-01T00:00:00.000Z", ["isStunned"] = stunned,
 			};
-			// A need met ten minutes ago is not wanted again yet.
-			if (feed > 0) dragon["lastFeedDate"] = Ago(10);
-			if (training > 0) dragon["lastTrainingDate"] = Ago(10);
-			if (happiness > 0) dragon["lastHappinessDate"] = Ago(10);
-			return dragon;
 		}
 
 		void ReachTheBaseWith(JObject dragon)
@@ -169,53 +174,69 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		/// <summary>
-		/// Hungry, it is fed a sheep; fed, it is trained with the dummy; fed and trained, it plays with the ball.
+		/// The guardian rests between two needs met (on the real clock, as the game counts it).
 		/// </summary>
-		[Theory]
-		[InlineData(0, 0, GuardianInteractionEntityView.IType.Feed, "FeedDragon")]
-		[InlineData(10, 0, GuardianInteractionEntityView.IType.Fitness, "TrainingDragon")]
-		[InlineData(10, 10, GuardianInteractionEntityView.IType.Happiness, "HappinessDragon")]
-		public void TheGuardianTakesTheToyOfWhatItWantsFirst(int feed, int training, GuardianInteractionEntityView.IType toy, string request)
+		static void Rest()
 		{
-			ReachTheBaseWith(Guardian(feed, training, 0));
-			Carry(Toy(toy), new Vector3(1f, 0f, 2f));
-			Assert.Single(BaseViewGame.Sent(request));
-			Assert.Null(DragonManager.instance.CurrentPickedUpInteractiveEntity);
+			Thread.Sleep(TimeSpan.FromSeconds(User.LocalUser.GetCurrentDragon().DragonPlaysCooldownLeft + 0.5f));
+		}
+
+		/// <summary>
+		/// Hungry, it eats a sheep and a second one no more; fed, it is trained with the dummy; trained, it plays with the
+		/// ball. Each need met fills its points and gives the level's gems, and with all three past the trigger the
+		/// guardian takes the init data's next level.
+		/// </summary>
+		[Fact]
+		public void FedTrainedAndPlayedWithTheGuardianTakesItsNextLevel()
+		{
+			ReachTheBaseWith(Hatched());
+			UserDragon guardian = User.LocalUser.GetCurrentDragon();
+			DragonLevelInitData level = guardian.GetCurrentLevelInitData();
+			int levelBefore = guardian.level, gems = User.LocalUser.Gems;
+
+			GuardianInteractionEntityView sheep = Toy(GuardianInteractionEntityView.IType.Feed);
+			Carry(sheep, new Vector3(1f, 0f, 2f));
+			Assert.Single(BaseViewGame.Sent("FeedDragon"));
+			Assert.Equal(level.maxFeedPoints, guardian.feedPoints);
+			Assert.Equal(gems + level.gemsForFeed, User.LocalUser.Gems);
+			Rest();
+			Carry(DragonManager.instance.InteractiveEntities.First(e => e.Type == GuardianInteractionEntityView.IType.Feed && e != sheep), new Vector3(1f, 0f, 2f));
+			Assert.Single(BaseViewGame.Sent("FeedDragon"));
+
+			Carry(Toy(GuardianInteractionEntityView.IType.Fitness), new Vector3(1f, 0f, 2f));
+			Assert.Single(BaseViewGame.Sent("TrainingDragon"));
+			Assert.Equal(level.maxTrainingPoints, guardian.trainingPoints);
+			Assert.Empty(BaseViewGame.Sent("LevelUpDragon"));
+			Rest();
+			Carry(Toy(GuardianInteractionEntityView.IType.Happiness), new Vector3(1f, 0f, 2f));
+			Assert.Single(BaseViewGame.Sent("HappinessDragon"));
+
+			Assert.Single(BaseViewGame.Sent("LevelUpDragon"));
+			Assert.Equal(levelBefore + 1, guardian.level);
+			Assert.Equal(InitDataManager.instance.DragonLevels[levelBefore].stage, guardian.stage);
+			Assert.Equal(new[] { 0, 0, 0 }, new[] { guardian.feedPoints, guardian.trainingPoints, guardian.happinessPoints });
+			Assert.Equal(gems + level.gemsForFeed + level.gemsForTraining + level.gemsForHappiness, User.LocalUser.Gems);
 		}
 
 		[Fact]
 		public void AToyTheGuardianDoesNotWantYetIsJustPutDown()
 		{
-			ReachTheBaseWith(Guardian(0, 0, 0));
+			ReachTheBaseWith(Hatched());
 			// Hungry, it is not trained.
 			Carry(Toy(GuardianInteractionEntityView.IType.Fitness), new Vector3(1f, 0f, 2f));
 			Assert.Empty(BaseViewGame.Sent("TrainingDragon"));
 			Assert.Null(DragonManager.instance.CurrentPickedUpInteractiveEntity);
 		}
 
-		/// <summary>
-		/// Fed and trained full, and played with up to 9 of 10 an hour ago: past the level-up trigger (0.8 of each),
-		/// so the play it wants now brings the level-up.
-		/// </summary>
-		[Fact]
-		public void AGuardianCaredForPastTheTriggerLevelsUpAtItsNextPlay()
-		{
-			JObject guardian = Guardian(10, 10, 9);
-			guardian["lastHappinessDate"] = Ago(61);
-			ReachTheBaseWith(guardian);
-			Carry(Toy(GuardianInteractionEntityView.IType.Happiness), new Vector3(1f, 0f, 2f));
-			Assert.Single(BaseViewGame.Sent("HappinessDragon"));
-			Assert.Single(BaseViewGame.Sent("LevelUpDragon"));
-		}
-
 		[Fact]
 		public void AStunnedGuardianIsBroughtBackByATap()
 		{
-			ReachTheBaseWith(Guardian(0, 0, 0, true));
+			ReachTheBaseWith(Hatched(true));
 			BaseView.Tap(game.Start, Seen(DragonView.lastDragonView.DragonSkin.GetComponentInChildren<BoxCollider>()));
 			game.Frames(3);
 			Assert.Single(BaseViewGame.Sent("RespawnDragon"));
 			Assert.False(DragonView.lastDragonView.GetComponentInChildren<Animator>().GetBool("isStunned"));
+			Assert.False(User.LocalUser.GetCurrentDragon().isStunned);
 		}
 	}
 }

@@ -1,14 +1,16 @@
 // J38 Push and local notifications, on the Android build's platform under the notification manager
-// (GCMNotificationPlatform on the device's push and notification service, Prime31's plugins): once a returning
-// player who has hatched the guardian is idle at the base, NotificationManager.TryTriggerRegister registers the
-// device -> the token goes to the server ("PushRegistration") -> the daily reminder is scheduled on the device. A
-// reminder the player opened the game from is handed to the game when it checks at its start.
+// (GCMNotificationPlatform on the device's push and notification service, Prime31's plugins): a new player plays the
+// tutorial through (the campaign's win that opens versus mode hatches his guardian, which leaves the guardian's hatch
+// hint done); at his next start, idle at the base, NotificationManager.TryTriggerRegister registers the device -> the
+// token goes to the server ("PushRegistration") -> the daily reminder is scheduled on the device. A reminder the
+// player opened the game from is handed to the game when it checks at its start.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game.Tests.Jobs.Account;
 using GameSparks.Core;
+using Host;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -28,10 +30,6 @@ namespace Game.Tests.Jobs.Meta
 			EtceteraAndroid.StandInReset();
 			onLog = (message, stack, type) => log.Add(message);
 			StandIn.LogMessage += onLog;
-			// A returning player who has hatched the guardian.
-			string user = BaseViewGame.PlayerPastTheTutorial
-				.Replace("\"FTUEEvents\": {}", "\"FTUEEvents\": {\"GuardianHatch\": {\"eventStageType\": \"Finished\"}}");
-			GSServerStandIn.SetAnswer("GetUser", user);
 		}
 
 		static EtceteraAndroid.ScheduledNotification DailyReminder
@@ -40,10 +38,18 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
-		public void AnIdlePlayerAtTheBaseIsRegisteredOnceAndTheDailyReminderScheduled()
+		public void APlayerWhoseGuardianHatchedInTheTutorialIsRegisteredOnceAtHisNextStartAndTheDailyReminderScheduled()
 		{
-			game.ToBase();
-			Assert.True(game.RunUntil(() => NotificationManager.instance.IsRegistered, 100), "not registered");
+			// A new player, as the server registers him.
+			GSServerStandIn.SetAnswer("AddUser", File.ReadAllText(Path.Combine(GSServerStandIn.AnswersFolder, "AddUser.json")));
+			game.Launch();
+			Assert.True(game.RunUntil(() => User.LocalUser != null && User.LocalUser.TutorialFinished && GameStart.IsAtBaseView, BaseViewGame.FrameLimit * 4), "the tutorial did not finish");
+			Assert.True(User.LocalUser.GetCurrentDragon().stage > 1, "the guardian did not hatch");
+			Assert.Empty(BaseViewGame.Sent("PushRegistration"));
+
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView && NotificationManager.instance.IsRegistered, BaseViewGame.FrameLimit), "not registered");
 
 			NotificationManager.instance.TryTriggerRegister();
 			NotificationManager.instance.Register();
