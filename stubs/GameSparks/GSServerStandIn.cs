@@ -194,9 +194,11 @@ namespace GameSparks.Core
 				// The player's tutorial goes on from the stage saved last; its last stage (Finish) ends it.
 				player["userData"]["TutorialStage"] = attributes["stage"];
 				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
-				SavePlayer(player);
 				// What the server gives on reaching a stage is the file's answer for that stage (by its number).
-				return StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
+				JObject stageAnswer = StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
+				KeepTutorialGifts(player, stageAnswer);
+				SavePlayer(player);
+				return stageAnswer;
 			}
 			if (eventKey == "GetUser" && player["userData"] is JObject)
 			{

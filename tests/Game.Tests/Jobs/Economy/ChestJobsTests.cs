@@ -5,7 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Core.Enums;
+using Core.InitData;
 using GameSparks.Core;
+using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,16 +36,38 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		/// <summary>
-		/// The server gives a chest into a slot (as the answer to a request carries it); the base shows it there.
+		/// The player's document, as the server keeps it, holding in the slot a wooden chest won before, with its gold
+		/// and exp.
 		/// </summary>
-		internal static UserChestView GiveChest(JobSession session, int slot, float openTime)
+		internal static string WithChest(string user, int slot, float openTime, int gold, int exp)
 		{
-			GSServerStandIn.SetAnswer("CheckIfShouldGetFreeChest", "{\"scriptData\": {\"UserAddChest\": {\"chests\": [{\"chestCodeName\": \"WoodenChest\", "
-				+ "\"openTime\": " + openTime + ", \"gold\": 30, \"createDate\": \"$now\"}], \"chestsIds\": [" + slot + "]}}}");
-			BackendServices.instance.CheckIfShouldGetFreeChest(() => { });
+			JObject document = JObject.Parse(user);
+			document["scriptData"]["userData"]["Chests"][slot] = new JObject { ["chestCodeName"] = "WoodenChest", ["gold"] = gold, ["exp"] = exp,
+				["openTime"] = openTime, ["createDate"] = "$now", ["startUnlockDate"] = null };
+			return document.ToString();
+		}
+
+		/// <summary>
+		/// The base shows the player's chest in its slot.
+		/// </summary>
+		internal static UserChestView ChestIn(JobSession session, int slot)
+		{
 			UserChestView chest = null;
 			Assert.True(session.Start.RunUntil(() => (chest = Base.Chests.Find(c => c.SlotIndex == slot)) != null && chest.Skin != null, 60), "no chest in slot " + slot);
 			return chest;
+		}
+
+		/// <summary>
+		/// The cards a wooden chest gives, as the init data's chest names them: its first card of the rarity counted, by
+		/// the least count.
+		/// </summary>
+		static KeyValuePair<string, int> WoodenChestCard
+		{
+			get
+			{
+				ChestInitData wooden = InitDataManager.instance.Chests.Find(c => c.chestCodeName == "WoodenChest");
+				return new KeyValuePair<string, int>(Card.CardToBaseCodeName(wooden.cardWeights[0].cardCodeName), wooden.raritiesCounts[0].countMin);
+			}
 		}
 
 		/// <summary>
@@ -78,11 +103,13 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		[Fact]
-		public void TheGoblinUnlocksAChestWhichFinishesAndOpensToItsSummary()
+		public void TheGoblinUnlocksAChestWhichFinishesAndOpensToItsGoldExpAndCards()
 		{
-			session = new JobSession();
-			UserChestView chest = GiveChest(session, 1, 1f);
+			session = new JobSession(user => WithChest(user, 1, 1f, 30, 5));
+			UserChestView chest = ChestIn(session, 1);
 			UserChestWorkerView goblin = Base.Workers[0];
+			KeyValuePair<string, int> card = WoodenChestCard;
+			int gold = User.LocalUser.Gold, exp = User.LocalUser.Experience, cardExp = (int)User.LocalUser.Cards[card.Key].Experience;
 
 			Tap(session, chest);
 			Assert.True(Window.IsOpenButtonAvailable);
@@ -99,11 +126,13 @@ namespace Game.Tests.Jobs.Economy
 			Assert.False(goblin.IsWorking);
 			Assert.Equal(-1, User.LocalUser.ChestGoblins[0].workingAtChest);
 
-			// A tap on an unlocked chest opens it.
+			// A tap on an unlocked chest opens it: its own gold and exp, and the wooden chest's cards.
 			chest.TryOpen(false);
 			TapThroughTheChestHall(session);
 			Assert.False(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
-			Assert.Equal(230, User.LocalUser.Gold);
+			Assert.Equal(gold + 30, User.LocalUser.Gold);
+			Assert.Equal(exp + 5, User.LocalUser.Experience);
+			Assert.Equal(cardExp + card.Value, User.LocalUser.Cards[card.Key].Experience);
 			Assert.Null(User.LocalUser.Chests[1]);
 			Assert.True(session.Start.RunUntil(() => !Base.Chests.Contains(chest), 60), "the opened chest stays on its slot");
 		}
@@ -115,10 +144,10 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void ALevelReachedAtTheBaseShowsTheLevelUpWindow()
 		{
-			session = new JobSession();
+			session = new JobSession(user => WithChest(user, 1, 0f, 0, 100));
+			Assert.Equal(InitDataManager.instance.PlayerLevels.Find(l => l.level == 2).expRequired, User.LocalUser.Experience + 100);
 			Assert.Equal((int)GUIBuildViewModelType.MainMenu, GUIBuild.instance.MainMenuController.CurrentType);
-			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserExp\": 150, \"UserLevel\": 2, \"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [4]}}}");
-			UserChestView chest = GiveChest(session, 1, 0f);
+			UserChestView chest = ChestIn(session, 1);
 			Tap(session, chest);
 			Window.OpenOnClick();
 			Assert.True(session.Start.RunUntil(() => chest.IsUnlocked, 30 * 60), "not unlocked");
@@ -134,8 +163,8 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void AnUnlockingChestOpensAtOnceForItsGemsAndNotForWantOfThem()
 		{
-			session = new JobSession();
-			UserChestView chest = GiveChest(session, 1, 3600f);
+			session = new JobSession(user => WithChest(WithChest(user, 1, 3600f, 20, 5), 2, 3600f, 20, 5));
+			UserChestView chest = ChestIn(session, 1);
 			Tap(session, chest);
 			Window.OpenOnClick();
 			session.Frames();
@@ -147,6 +176,7 @@ namespace Game.Tests.Jobs.Economy
 			Assert.False(Window.IsOpenButtonAvailable);
 			int cost = int.Parse(Window.SpeedUpCostText.Substring(0, Window.SpeedUpCostText.IndexOf('<')));
 			Assert.InRange(cost, 36, 37);
+			int gems = User.LocalUser.Gems;
 			List<RequestAndGlobalResponse> records = new List<RequestAndGlobalResponse>();
 			RequestsAndGlobalResponsesManager.instance.onNewRGR += r => records.Add(r);
 			Window.SpeedUpOnClick();
@@ -155,37 +185,60 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(chest.IsOpened);
 			Assert.False(Base.Workers[0].IsWorking);
 			Assert.InRange(records.Find(r => r.Request == RequestType.FakeForceOpenChest).globalResponses[0].valueDiff, -cost, 1 - cost);
+			Assert.InRange(User.LocalUser.Gems, gems - cost, gems - cost + 1);
 			TapThroughTheChestHall(session);
 
 			// With too few gems the missing resources window shows and nothing is sent.
-			UserChestView second = GiveChest(session, 2, 3600f);
+			UserChestView second = ChestIn(session, 2);
 			Tap(session, second);
 			Window.OpenOnClick();
 			session.Frames();
 			Tap(session, second);
-			User.LocalUser.Gems = 10;
+			Assert.True(Window.IsSpeedUpButtonAvailable);
+			gems = User.LocalUser.Gems;
 			GSServerStandIn.Requests.Clear();
 			Window.SpeedUpOnClick();
 			session.Frames();
 			Assert.Equal("NOT ENOUGH GEMS!", GUIBuild.instance.paymentPopups.missingResourcesWindow.TitleText);
 			Assert.Null(session.Sent("OpenChest"));
+
+			// Nor does the server open it for gems the player no longer has (as when the game still counts gems spent
+			// elsewhere): the chest stays.
+			GUIBuild.instance.paymentPopups.missingResourcesWindow.Hide();
+			User.LocalUser.Gems = 100;
+			Tap(session, second);
+			Window.SpeedUpOnClick();
+			session.Frames();
+			Assert.NotNull(session.Sent("OpenChest"));
 			Assert.False(second.IsOpened);
+			Assert.NotNull(User.LocalUser.Chests[2]);
+			Assert.Equal(100, User.LocalUser.Gems);
 		}
 
 		[Fact]
-		public void TheStarChestIsOfferedWithTenStarsAndOpens()
+		public void TheStarChestIsOfferedWithTenStarsAndOpensOnceToTheArenasStarChest()
 		{
 			session = new JobSession(user => user.Replace("\"StarsForChest\": 0", "\"StarsForChest\": 10")
 				.Replace("\"LastStarChestOpenDate\": \"$now\"", "\"LastStarChestOpenDate\": \"2000-01-01T00:00:00.000Z\""));
 			GUIBuildStarChestWindow window = GUIBuild.instance.StarChestWindow;
 			GameObject panel = window.transform.Find("panel").gameObject;
 			Assert.True(panel.activeSelf);
+			ChestInitData star = InitDataManager.instance.Chests.Find(c => c.chestCodeName == User.LocalUser.GetCurrentArena().starPointsChestCodeName);
+			int gold = User.LocalUser.Gold;
 
 			window.OpenNowOnClick();
 			Assert.True(session.Start.RunUntil(() => !panel.activeSelf, 30 * 10), "the star chest panel stays");
 			Assert.NotNull(session.Sent("OpenStarChest"));
-			Assert.Equal(260, User.LocalUser.Gold);
+			Assert.Equal(gold + star.goldMin, User.LocalUser.Gold);
 			TapThroughTheChestHall(session);
+
+			// The next start finds the stars spent and the chest opened today: it is not offered again.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, 30 * 60 * 5), "base view not reached on the next start");
+			Assert.Equal(0, User.LocalUser.StarsForChest);
+			Assert.Equal(gold + star.goldMin, User.LocalUser.Gold);
+			Assert.False(GUIBuild.instance.StarChestWindow.transform.Find("panel").gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -212,8 +265,15 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(chest.UserChestSlot.freeChestSlot);
 			Assert.Single(Base.Chests);
 
+			int gold = User.LocalUser.Gold;
 			chest.TryOpen(false);
 			TapThroughTheChestHall(session);
+			Assert.Null(User.LocalUser.Chests[0]);
+			Assert.Equal(gold + chest.UserChest.gold, User.LocalUser.Gold);
+
+			// Asked again a minute later, the server gives none: the free chest was opened now.
+			Assert.True(session.Start.RunUntil(() => GSServerStandIn.Requests.FindAll(r => r.EventKey == "CheckIfShouldGetFreeChest").Count == 2, 30 * 70), "not asked again");
+			session.Frames();
 			Assert.Null(User.LocalUser.Chests[0]);
 		}
 

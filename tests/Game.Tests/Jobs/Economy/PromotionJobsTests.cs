@@ -12,7 +12,7 @@ namespace Game.Tests.Jobs.Economy
 	[Collection("Unity stand-in")]
 	public class PromotionJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession(user => user.Replace("\"CampaignStage\": 0", "\"CampaignStage\": 2"));
+		readonly JobSession session = new JobSession(user => ChestJobsTests.WithChest(user.Replace("\"CampaignStage\": 0", "\"CampaignStage\": 2"), 1, 0f, 0, 100));
 
 		public void Dispose()
 		{
@@ -31,12 +31,11 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		/// <summary>
-		/// A chest unlocked and opened at the base whose experience raises the player's level.
+		/// The player's chest unlocked and opened at the base, whose experience raises his level.
 		/// </summary>
 		void LevelUp()
 		{
-			GSServerStandIn.SetAnswer("OpenChest", "{\"scriptData\": {\"UserExp\": 150, \"UserLevel\": 2, \"UserCardExpChange\": {\"codeNames\": [\"Goblin_cCard\"], \"exps\": [4]}}}");
-			UserChestView chest = ChestJobsTests.GiveChest(session, 1, 0f);
+			UserChestView chest = ChestJobsTests.ChestIn(session, 1);
 			ChestJobsTests.Tap(session, chest);
 			GUIBuild.instance.ChestOpenWindow.OpenOnClick();
 			Assert.True(session.Start.RunUntil(() => chest.IsUnlocked, 30 * 60), "not unlocked");

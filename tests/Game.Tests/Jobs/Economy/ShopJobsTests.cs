@@ -1,8 +1,10 @@
 // J22 shop at the player's base, as the host's scenes hold it: the main menu's shop button opens the shop on the
 // server's items, an item's tile opens the confirmation window whose button buys it, the cards tab rerolls its cards,
-// and a price in gold the player lacks opens the missing gold window, which buys the gold for gems and then the item.
+// and a price in gold the player lacks opens the missing gold window, which buys the gold for gems and then the item;
+// the server takes each price and gives what the item holds.
 using System;
 using Core.Enums;
+using Core.InitData;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -41,11 +43,12 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		[Fact]
-		public void AShopItemIsBoughtThroughItsTileAndTheConfirmation()
+		public void AShopItemIsBoughtThroughItsTileAndTheConfirmationForItsPrice()
 		{
 			OpenShop();
 			Assert.NotNull(session.Sent("GetShopItemsList"));
 			GUIBuildShopItem pack = Tile("GoldPack1");
+			int gold = User.LocalUser.Gold, gems = User.LocalUser.Gems;
 
 			pack.OnClick();
 			session.Frames();
@@ -53,9 +56,11 @@ namespace Game.Tests.Jobs.Economy
 			Popups.shopConfirmationWindow.OnConfirmationClicked();
 			session.Frames();
 
+			// The shop list's price in gems, for the init data's gold of the pack.
 			Assert.Equal("GoldPack1", session.Sent("BuyShopItem").Attributes.GetString("itemId"));
-			Assert.Equal(30, User.LocalUser.Gems);
-			Assert.Equal(300, User.LocalUser.Gold);
+			Assert.Equal(CurrencyType.Gems, pack.ShopItemData.priceData.priceCurrency);
+			Assert.Equal(gems - (int)pack.ShopItemData.priceData.price, User.LocalUser.Gems);
+			Assert.Equal(gold + InitDataManager.instance.ShopItems.Find(i => i.itemId == "GoldPack1").resourceValue, User.LocalUser.Gold);
 		}
 
 		[Fact]
@@ -65,21 +70,28 @@ namespace Game.Tests.Jobs.Economy
 			Shop.ShowCategoryTab(ShopCategoryType.Cards);
 			Assert.True(Shop.IsReloadButtonVisible);
 			GameSparks.Core.GSServerStandIn.Requests.Clear();
+			int gems = User.LocalUser.Gems;
 
 			Shop.OnReloadButtonClicked();
 			session.Frames(6);
 
 			Assert.NotNull(session.Sent("RerollCards"));
 			Assert.NotNull(session.Sent("GetShopItemsList"));
-			Assert.Equal(40, User.LocalUser.Gems);
+			Assert.Equal(gems - (int)InitDataManager.instance.GameSettings.cardsRerollCostInGems, User.LocalUser.Gems);
 		}
 
 		[Fact]
-		public void TooLittleGoldOpensTheMissingGoldWindowWhichBuysItThenTheItem()
+		public void TooLittleGoldOpensTheMissingGoldWindowWhichBuysItThenTheChestWithItsCards()
 		{
 			OpenShop();
 			// 500 gold asked, 200 held: the 300 missing cost 30 gems.
-			Tile("WoodenChestItem").OnClick();
+			int gold = User.LocalUser.Gold, gems = User.LocalUser.Gems;
+			GUIBuildShopItem tile = Tile("WoodenChestItem");
+			int price = (int)tile.ShopItemData.priceData.price;
+			ChestInitData wooden = InitDataManager.instance.Chests.Find(c => c.chestCodeName == "WoodenChest");
+			string card = Card.CardToBaseCodeName(wooden.cardWeights[0].cardCodeName);
+			int cardExp = (int)User.LocalUser.Cards[card].Experience;
+			tile.OnClick();
 			session.Frames();
 			Popups.shopConfirmationWindow.OnConfirmationClicked();
 			session.Frames();
@@ -89,10 +101,16 @@ namespace Game.Tests.Jobs.Economy
 
 			Popups.missingGoldWindow.OnAcceptClicked();
 			session.Frames(6);
-			GameSparks.Core.GSData gold = session.Sent("BuyGold").Attributes;
-			Assert.Equal(30, gold.GetInt("gemsToSpent"));
-			Assert.Equal(300, gold.GetInt("expectedGold"));
+			GameSparks.Core.GSData bought = session.Sent("BuyGold").Attributes;
+			Assert.Equal(30, bought.GetInt("gemsToSpent"));
+			Assert.Equal(price - gold, bought.GetInt("expectedGold"));
 			Assert.Equal("WoodenChestItem", session.Sent("BuyShopItem").Attributes.GetString("itemId"));
+
+			// The chest opens in the chest hall with the init data's wooden chest's least gold and its cards.
+			ChestJobsTests.TapThroughTheChestHall(session);
+			Assert.Equal(gems - 30, User.LocalUser.Gems);
+			Assert.Equal(wooden.goldMin, User.LocalUser.Gold);
+			Assert.Equal(cardExp + wooden.raritiesCounts[0].countMin, User.LocalUser.Cards[card].Experience);
 		}
 
 		[Fact]
