@@ -1947,7 +1947,7 @@ public class GUIBuildCardInfoEvolveCompareCardPurchase : GUIBasePopupWindow
 
         // At max rarity the card is compared with itself, so every difference is zero and no
         // coloured change is appended to any row.
-        GameCard newGameCard = !firstCard.IsMaxRarity() ? InitDataManager.instance.FindGameCard(firstCard.GetGameCard().NextLevelCardName()) : oldGameCard;
+        GameCard newGameCard = !firstCard.IsMaxRarity() ? InitDataManager.instance.FindGameCard(firstCard.GetGameCard().NextLevelCardName() ?? string.Empty) : oldGameCard;
 
         // Cost, rarity and experience texts are already written at this point. Only the stat rows
         // are skipped when the next level card is missing.

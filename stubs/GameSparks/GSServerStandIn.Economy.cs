@@ -3,18 +3,19 @@
 // refused when those gems are fewer than the game's price for that gold (gemsToGoldMultiplier) or than the player
 // holds. A shop item (BuyShopItem) costs its price in the shop list this stand-in serves (GetShopItemsList) and gives
 // what the init data's shop item names: its resource, its card's experience, or its chest opened at once. A reroll
-// costs the init data's cardsRerollCostInGems. A chest in a slot of the document unlocks from when
-// StartChestUnlocking sets its date, its goblin working on it till FinishChestUnlocking; opened (OpenChest) it gives
-// its own gold, gems and exp and the cards of its chest in the init data, and the slot is emptied (for gems, the time
-// left at timeToOpenChestToGemsCost a second is taken first, free at the tutorial's speed-up as in the game). A chest
-// opened from the data (bought, redeemed, the star chest) gives its least gold, gems and exp. A chest's cards: for each
-// of its raritiesCounts, as many as its draws, the first cards of its cardWeights of that rarity in turn, each its
-// countMin of experience. The free chest comes into the first slot once freeChestSpawnInterval has passed since the
-// last was opened; the star chest is the arena's, and resets the stars and the date. A daily spin gives the reward its
-// answer file names, the chest's most times the friends' multiplier, as the wheel shows it; the spins and tickets are
-// kept for GetDailyRewardsState. A tier redeemed gives its reward chest; a triggered reward puts its chest into the
-// first free slot after the free chest's. An evolve takes the card to the next rarity the init data holds a card of,
-// for that rarity's xpCardCosts gold, refused when the card's experience is short of it or the gold is.
+// costs the init data's cardsRerollCostInGems. A price paid counts toward the player's tier-spending events of its
+// currency. A chest in a slot of the document unlocks from when StartChestUnlocking sets its date, its goblin working
+// on it till FinishChestUnlocking; opened (OpenChest) it gives its own gold, gems and exp and the cards of its chest in
+// the init data, and the slot is emptied (for gems, the time left at timeToOpenChestToGemsCost a second is taken first,
+// free at the tutorial's speed-up as in the game). A chest opened from the data (bought, redeemed, the star chest)
+// gives its least gold, gems and exp. A chest's cards: for each of its raritiesCounts, as many as its draws, the first
+// cards of its cardWeights of that rarity in turn, each its countMin of experience. The free chest comes into the first
+// slot once freeChestSpawnInterval has passed since the last was opened; the star chest is the arena's, and resets the
+// stars and the date. A daily spin gives the reward its answer file names, the chest's most times the friends'
+// multiplier, as the wheel shows it; the spins and tickets are kept for GetDailyRewardsState. A tier redeemed gives its
+// reward chest; a triggered reward puts its chest into the first free slot after the free chest's. An evolve takes the
+// card to the next rarity the init data holds a card of, for that rarity's xpCardCosts gold, refused when the card's
+// experience is short of it or the gold is.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -114,6 +115,7 @@ namespace GameSparks.Core
 			{
 				return "notEnough" + currency;
 			}
+			CountSpending(user, currency, (int)price["price"], scriptData);
 			switch ((string)item["itemType"])
 			{
 				case "Resource":
@@ -128,6 +130,23 @@ namespace GameSparks.Core
 					break;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// What is spent counts toward the player's tier-spending events of that currency; the tiers it reaches unlock.
+		/// </summary>
+		private static void CountSpending(JObject user, string currency, int spent, JObject scriptData)
+		{
+			int type = (int)Enum.Parse(typeof(global::Core.Enums.CurrencyType), currency);
+			foreach (JObject spending in user["TierSpendings"].Children<JObject>().Where(t => (int)Enum.Parse(typeof(global::Core.Enums.CurrencyType), (string)t["currencyType"]) == type))
+			{
+				spending["exp"] = (int)spending["exp"] + spent;
+				foreach (JObject tier in spending["tiers"].Children<JObject>().Where(t => (int)t["trigger"] <= (int)spending["exp"]))
+				{
+					tier["isUnlocked"] = true;
+				}
+				scriptData["TierSpendingExpAdds"] = new JArray(new JObject { ["value"] = spent, ["currencyType"] = type });
+			}
 		}
 
 		private static string StartChestUnlocking(int slot, JObject user, JObject scriptData)

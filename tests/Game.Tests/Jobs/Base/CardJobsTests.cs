@@ -1,12 +1,16 @@
 // J10 card album (the cards listed, info, compare, "new card" and "can evolve" badges) and J11 evolve a card, from the
 // base's main menu: the album's cards, the card window's buttons, BackendServices' request and the server's answer,
-// down to the building's model on the base; and the experience and gold a card needs to evolve.
+// down to the building's model on the base; and the experience and gold a card needs to evolve, which the server takes
+// or refuses.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Core;
 using Core.Enums;
 using Core.InitData;
+using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Base
@@ -14,7 +18,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class CardJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		JobSession session;
 
 		public void Dispose()
 		{
@@ -46,6 +50,14 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		/// <summary>
+		/// The player's document, as the server keeps it, with the card's experience gathered before.
+		/// </summary>
+		static JobSession WithCardExp(string cardCodeName, int exp)
+		{
+			return new JobSession(user => Regex.Replace(user, "(\"" + cardCodeName + "\",\\s*\"Experience\": )0", "${1}" + exp));
+		}
+
+		/// <summary>
 		/// The window shows once the start's splash is over.
 		/// </summary>
 		void AwaitWindow()
@@ -54,12 +66,13 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		/// <summary>
-		/// The album on the defence tab, the card selected and its evolve button pressed.
+		/// The album on the defence tab (or the attack tab), the card selected and its evolve button pressed.
 		/// </summary>
-		void OpenEvolve(string cardCodeName)
+		void OpenEvolve(string cardCodeName, bool attack = false)
 		{
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
-			GUIBuild.instance.Cards.OnDefenceTabClick();
+			if (attack) GUIBuild.instance.Cards.OnAttackTabClick();
+			else GUIBuild.instance.Cards.OnDefenceTabClick();
 			session.Frames();
 			Listed(cardCodeName).CardOnClick();
 			Listed(cardCodeName).LevelUpOnClick();
@@ -69,6 +82,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void TheAlbumListsTheCardsAndShowsOneCardsInfoAndTwoCompared()
 		{
+			session = new JobSession();
 			BaseView.PastTheHatchHint(session);
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			session.Frames();
@@ -97,8 +111,9 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardWithTheExperienceAndTheGoldEvolvesAndItsBuildingsTakeTheNextForm()
 		{
+			session = WithCardExp("UndeadTower_cCard", 20);
 			BaseView.PastTheHatchHint(session);
-			Give("UndeadTower_cCard", 20);
+			int gold = User.LocalUser.Gold;
 			OpenEvolve("UndeadTower_cCard");
 			Assert.True(Window.IsEvolveButtonEnabled);
 
@@ -107,17 +122,26 @@ namespace Game.Tests.Jobs.Base
 			Assert.Equal("UndeadTower_cCard", session.Sent("EvolveUserGameCard").Attributes.GetString("cardCodeName"));
 			Assert.Equal(Rarity.Normal, BackendServices.instance.LinkedCards["UndeadTower"].Card.rarity);
 			Assert.Equal("UndeadTower_n", BuildManager.instance.BuildViewList.Single(v => v.Entity.PackageName == "UndeadTower").Entity.CodeName);
+			Assert.Equal(gold - InitDataManager.instance.XpCardCosts[(int)Rarity.Normal].evolveGoldCost, User.LocalUser.Gold);
 
 			// The effect plays out, then the window closes.
 			Assert.True(Window.IsEvolving);
 			Assert.True(session.Start.RunUntil(() => !Window.IsEvolving, 30 * 5), "the evolve effect did not end");
 			Window.Hide();
 			Assert.False(Window.IsVisible);
+
+			// The next start gives the evolved card back.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal("UndeadTower_nCard", User.LocalUser.Cards["UndeadTower"].CodeName);
+			Assert.Equal(gold - InitDataManager.instance.XpCardCosts[(int)Rarity.Normal].evolveGoldCost, User.LocalUser.Gold);
 		}
 
 		[Fact]
 		public void ACardShortOfExperienceOrGoldIsNotEvolved()
 		{
+			session = new JobSession();
 			BaseView.PastTheHatchHint(session);
 			Give("UndeadTower_cCard", 19);
 			OpenEvolve("UndeadTower_cCard");
@@ -137,8 +161,28 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		[Fact]
+		public void TheServerRefusesToEvolveACardWhoseNextRarityTheDataLacks()
+		{
+			// The goblin has the experience, but the init data holds no goblin card above the common one.
+			session = WithCardExp("Goblin_cCard", 20);
+			BaseView.PastTheHatchHint(session);
+			Assert.Null(InitDataManager.instance.FindGameCard("Goblin_nCard", false));
+			int gold = User.LocalUser.Gold;
+			OpenEvolve("Goblin_cCard", true);
+			Assert.True(Window.IsEvolveButtonEnabled);
+
+			Window.OnUpgradeClick();
+			Assert.True(session.Start.RunUntil(() => !Window.IsVisible, 30 * 5), "the window stays");
+
+			Assert.NotNull(session.Sent("EvolveUserGameCard"));
+			Assert.Equal("Goblin_cCard", User.LocalUser.Cards["Goblin"].CodeName);
+			Assert.Equal(gold, User.LocalUser.Gold);
+		}
+
+		[Fact]
 		public void TheCardsBadgeCountsCardsNotYetSeenOrReadyToEvolve()
 		{
+			session = new JobSession();
 			BaseView.PastTheHatchHint(session);
 			GUIBuildMainMenu menu = GUIBuild.instance.MainMenu;
 			CardsStatusesList statuses = CardsManager.instance.CardsStatuses;
@@ -164,6 +208,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void EvolvingNeedsTheExperienceOfTheNextRarity()
 		{
+			session = new JobSession();
 			// From Common to Normal a card needs the Normal row's 20 experience.
 			Give("Goblin_cCard", 19);
 			LinkedCard goblin = BackendServices.instance.LinkedCards["Goblin"];

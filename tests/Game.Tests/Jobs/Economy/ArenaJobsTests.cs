@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using Core;
+using Core.InitData;
 using Game.Tests.Jobs.Battle;
 using GameSparks.Core;
 using Host;
@@ -46,7 +47,7 @@ namespace Game.Tests.Jobs.Economy
 
 			Assert.Equal("Arena2_Unlock", session.Sent("TriggerReceiveReward").Attributes.GetString("triggeredRewardId"));
 			Assert.Equal("Arena2_Star", User.LocalUser.TriggeredRewards["Arena2_Unlock"].chestRewardCodeName);
-			Assert.Equal("Arena2_Star", User.LocalUser.Chests[2].chestCodeName);
+			Assert.Equal("Arena2_Star", User.LocalUser.Chests[1].chestCodeName);
 			Assert.False(window.IsVisible);
 		}
 
@@ -80,6 +81,7 @@ namespace Game.Tests.Jobs.Economy
 			panels[1].OnClaimButtonClick();
 			session.Frames();
 			Assert.Null(session.Sent("RedeemTier"));
+			int gold = User.LocalUser.Gold;
 			panels[0].OnClaimButtonClick();
 			session.Frames();
 
@@ -87,6 +89,7 @@ namespace Game.Tests.Jobs.Economy
 			Assert.Equal("Spend1", redeem.GetString("tierSpendingId"));
 			Assert.Equal(0, redeem.GetInt("tierId"));
 			Assert.True(User.LocalUser.TierSpendings.Single().tiers[0].isRedeemed);
+			Assert.Equal(gold + InitDataManager.instance.ChestsDict["Gold100"].goldMin, User.LocalUser.Gold);
 			Assert.True(menu.GetComponentsInChildren<GUIBuildTierSpendingMenuRewardPanel>()[0].claimedIndicator.gameObject.activeSelf);
 		}
 	}

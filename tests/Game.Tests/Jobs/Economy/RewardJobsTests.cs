@@ -1,8 +1,7 @@
-// J25 rewarded ad and J28 tier-spending events, through AdManager and the watch-ad popup and the server's answers, on
-// a logged-in game.
+// J25 rewarded ad and J28 tier-spending events, through AdManager and the watch-ad popup and the shop, on a logged-in
+// game.
 using System;
 using System.Linq;
-using GameSparks.Core;
 using Game.Tests.Jobs.Base;
 using Xunit;
 
@@ -11,7 +10,7 @@ namespace Game.Tests.Jobs.Economy
 	[Collection("Unity stand-in")]
 	public class RewardJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		JobSession session;
 
 		public void Dispose()
 		{
@@ -22,6 +21,7 @@ namespace Game.Tests.Jobs.Economy
 		[Fact]
 		public void WithNoAdTheWatchAdPopupOffersNothingToWatchOrClaim()
 		{
+			session = new JobSession();
 			BaseView.Reach(session);
 			int gems = User.LocalUser.Gems;
 			GUIBuildWatchAdPopup popup = GUIBuild.instance.watchAdPopup;
@@ -41,18 +41,23 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		[Fact]
-		public void ASpendingEventTheServerStartsUnlocksTheTiersItsSpendingReaches()
+		public void GemsSpentInTheShopCountTowardASpendingEventAndUnlockTheTiersTheyReach()
 		{
-			// Gold spent in the shop starts an event for gold spending and counts toward it.
-			GSServerStandIn.SetAnswer("BuyShopItem", "{\"scriptData\": {\"UserGold\": 100, "
-				+ "\"TierSpendingCreates\": [{\"tierSpendingId\": \"Spend1\", \"currencyType\": 1, \"exp\": 0, \"tiers\": [{\"trigger\": 10, \"reward\": \"WoodenChest\"}, {\"trigger\": 50, \"reward\": \"Arena1_Star\"}]}],"
-				+ "\"TierSpendingExpAdds\": [{\"value\": 20, \"currencyType\": 1}]}}");
+			// The player takes part in an event for gems spent, whose tiers are at 20 and 50 gems.
+			session = new JobSession(user => user.Replace("\"TierSpendings\": []", "\"TierSpendings\": [{\"tierSpendingId\": \"Spend1\", "
+				+ "\"endRoundDate\": \"2099-01-01T00:00:00.000Z\", \"endDate\": \"2099-01-01T00:00:00.000Z\", \"currencyType\": \"Gems\", \"exp\": 0, \"roundsLeft\": 1, "
+				+ "\"currentRoundId\": \"1\", \"tiers\": [{\"trigger\": 20, \"reward\": \"Gold100\"}, {\"trigger\": 50, \"reward\": \"Arena1_Star\"}]}]"));
+			GUIBuild.instance.MainMenu.ShopButtonOnClick();
+			Assert.True(session.Start.RunUntil(() => GUIBuild.instance.Shop.IsInitialized, 30), "the shop is not shown");
+			GUIBuildShopItem pack = GUIBuild.instance.Shop.shopCategoriesContainer.FindGuiBuildShopItem("GoldPack1");
 
-			BackendServices.instance.BuyShopItem("WoodenChestItem", () => { });
+			pack.OnClick();
+			session.Frames();
+			GUIBuild.instance.paymentPopups.shopConfirmationWindow.OnConfirmationClicked();
 			session.Frames();
 
 			TierSpendingData spending = User.LocalUser.TierSpendings.Single(t => t.tierSpendingId == "Spend1");
-			Assert.Equal(20, spending.exp);
+			Assert.Equal((int)pack.ShopItemData.priceData.price, spending.exp);
 			Assert.True(spending.tiers[0].isUnlocked);
 			Assert.False(spending.tiers[1].isUnlocked);
 		}
