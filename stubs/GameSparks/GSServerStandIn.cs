@@ -194,7 +194,8 @@ namespace GameSparks.Core
 				// The player's tutorial goes on from the stage saved last; its last stage (Finish) ends it.
 				player["userData"]["TutorialStage"] = attributes["stage"];
 				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
-				// What the server gives on reaching a stage is the file's answer for that stage (by its number).
+				// What the server gives on reaching a stage is the file's answer for that stage (by its number); the chests
+				// and cards it gives are kept.
 				JObject stageAnswer = StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
 				KeepTutorialGifts(player, stageAnswer);
 				SavePlayer(player);
