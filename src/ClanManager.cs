@@ -390,6 +390,30 @@ public class ClanManager : PersistentSingleton<ClanManager>
             {
                 doRemoveThrobber = true;
 
+                // The server keeps the details sent; the clan held takes them too, so the screens
+                // showing it show them.
+                if (recrutationType != null)
+                {
+                    LocalUserClan.recrutationType = recrutationType.Value;
+                }
+                if (requiredMemberTrophies != null)
+                {
+                    LocalUserClan.requiredMemberTrophies = requiredMemberTrophies.Value;
+                }
+                if (!string.IsNullOrEmpty(description))
+                {
+                    LocalUserClan.description = description;
+                }
+                if (!string.IsNullOrEmpty(avatarCode))
+                {
+                    LocalUserClan.avatar = avatarCode;
+                    User.LocalUser.ClanAvatar = avatarCode;
+                }
+                if (location != null)
+                {
+                    LocalUserClan.location = location.Value;
+                }
+
                 successCallback?.Invoke();
             },
             () =>
