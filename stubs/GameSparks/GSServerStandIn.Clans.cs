@@ -61,8 +61,9 @@ namespace GameSparks.Core
 				return null;
 			}
 			JObject clans = Clans();
-			JObject clan = FindClan(clans, (string)user["Clan"]);
 			string userId = (string)player["userId"];
+			// A player of a file is in the clan that names him a member.
+			JObject clan = FindClan(clans, (string)user["Clan"]) ?? KnownClans(clans).FirstOrDefault(c => !PlayerExists(userId) && c["clanMembers"]?[userId] != null);
 			switch (eventKey)
 			{
 				case "GetProjectionOfUserData":
@@ -483,7 +484,7 @@ namespace GameSparks.Core
 				scriptData["matchmakingData"] = new JObject
 				{
 					["UserId"] = locked["UserId"], ["Name"] = locked["Name"], ["Gold"] = locked["Gold"], ["Level"] = locked["Level"],
-					["Trophies"] = locked["Trophies"], ["Wins"] = locked["Wins"], ["WinsAttacks"] = locked["WinsAttacks"], ["Clan"] = locked["Clan"],
+					["Trophies"] = locked["Trophies"], ["Wins"] = locked["Wins"], ["WinsAttacks"] = locked["WinsAttacks"], ["Clan"] = locked["ClanName"],
 					["BuildingsCounts"] = buildings, ["ChestCount"] = chests.Count(c => c.Type != JTokenType.Null), ["Chests"] = chests.DeepClone(),
 					["DefendDeck"] = defence["Deck" + ((int?)defence["UsedDeckId"] ?? 0)]?.DeepClone() ?? new JArray()
 				};

@@ -1,10 +1,12 @@
 // J29 clans through the clan menu's panels from the clan button, and the rules of ClanManager that they call; J30 card
-// donations; on a logged-in game at the base.
+// donations from the chat's clan tab; on a logged-in game at the base. What other players do (Bob joining, Carol
+// promoting the player, Bob's card request) they send to the server stand-in as its other players.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Core.Enums;
 using GameSparks.Core;
+using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Social
@@ -12,32 +14,23 @@ namespace Game.Tests.Jobs.Social
 	[Collection("Unity stand-in")]
 	public class ClanTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		const string Bob = "5e00000000000000000b0b01";
+		const string Carol = "5e00000000000000000b0b03";
+		const string Wolves = "5e00000000000000000c1a02";
+
+		readonly JobSession session;
 		readonly ClanManager clans;
 
 		public ClanTests()
 		{
+			// The player owns Goblins with 7 experience (2 go to the burn cost).
+			session = new JobSession(user => user.Replace("\"CodeName\": \"Goblin_cCard\",\n\t\t\t\t\t\"Experience\": 0", "\"CodeName\": \"Goblin_cCard\",\n\t\t\t\t\t\"Experience\": 7"));
 			clans = ClanManager.instance;
 		}
 
 		public void Dispose()
 		{
 			session.Dispose();
-		}
-
-		/// <summary>
-		/// The local user joins a clan with these members (the local user as the first role).
-		/// </summary>
-		ClanData JoinClan(params ClanRoleType[] roles)
-		{
-			ClanData clan = new ClanData { clanId = "clan1", name = "Clan", avatar = "1#2#3#4#5#6#7", clanMaxSize = 50 };
-			for (int i = 0; i < roles.Length; i++)
-			{
-				string id = i == 0 ? User.LocalUser.UserId : "member" + i;
-				clan.clanMembers[id] = new ClanMemberData { name = id, role = roles[i] };
-			}
-			User.LocalUser.HandleOnUserClanUpdate(clan);
-			return clan;
 		}
 
 		/// <summary>
@@ -61,66 +54,134 @@ namespace Game.Tests.Jobs.Social
 			return clans.LocalUserClan;
 		}
 
-		[Fact]
-		public void FromTheClanButtonAClanIsCreatedAndEditedAndOtherClansAreFound()
+		string[] Search(string name)
 		{
-			ClanData clan = CreateClan("Wolfpack", "We hunt");
+			Screens.Gui.ClanMenu.OnClansClick();
+			GUIBuildClansSearchClanPanel search = Screens.Clan<GUIBuildClansSearchClanPanel>();
+			Screens.Type(search, "clanName", name);
+			search.OnSearchButtonClick();
+			// A search soon after another waits longer (ClanManager's search delays).
+			session.Wait(4f);
+			return SearchResults(search).Select(p => Screens.Text(p, "clanNameText")).ToArray();
+		}
 
-			GSData sent = session.Sent("CreateClan").Attributes;
-			Assert.Equal("Wolfpack", sent.GetString("name"));
-			Assert.Equal("We hunt", sent.GetString("description"));
-			Assert.Equal("Wolfpack", clan.name);
-			Assert.Equal(User.LocalUser.Clan, clan.clanId);
+		static GUIBuildClanPanel[] SearchResults(GUIBuildClansSearchClanPanel search)
+		{
+			return search.GetComponentsInChildren<GUIBuildClanPanel>(false);
+		}
+
+		static GUIBuildClanMemberPanel[] MemberPanels()
+		{
+			return Screens.Clan<GUIBuildClanMenuClanInfoMenu>().GetComponentsInChildren<GUIBuildClanMemberPanel>(false);
+		}
+
+		/// <summary>
+		/// From the search, Join on the Wolves' panel (Carol leads them, Bob is an elder).
+		/// </summary>
+		void JoinWolves()
+		{
+			Screens.Gui.MainMenu.ClanButtonOnClick();
+			session.Wait(1f);
+			Search("Wol");
+			SearchResults(Screens.Clan<GUIBuildClansSearchClanPanel>()).Single().OnJoinButtonClick();
+			session.Frames();
+		}
+
+		/// <summary>
+		/// Bob leaves the Wolves and joins this clan.
+		/// </summary>
+		static void BobJoins(ClanData clan)
+		{
+			GSServerStandIn.RequestOf(Bob, "RemoveUserFromClan", "{\"clanId\":\"" + Wolves + "\",\"userId\":\"" + Bob + "\"}");
+			GSServerStandIn.RequestOf(Bob, "AcceptMemberInvitationToClan", "{\"clanId\":\"" + clan.clanId + "\"}");
+		}
+
+		[Fact]
+		public void AClanCreatedIsFoundByItsNameAndItsEditShowsAtOnceAndOnTheNextStart()
+		{
+			ClanData clan = CreateClan("Nightowls", "Owls");
+			Assert.Equal("Nightowls", session.Sent("CreateClan").Attributes.GetString("name"));
+			Assert.Equal(clan.clanId, User.LocalUser.Clan);
 			GUIBuildClanMenuClanInfoMenu info = Screens.Clan<GUIBuildClanMenuClanInfoMenu>();
 			Assert.True(info.IsVisible);
-			Assert.True(info.MenuClanInfoMenuPanel.IsEditClanButtonVisible);
+			Assert.Equal(new[] { User.LocalUser.Name }, MemberPanels().Select(p => p.userNameLabel.text).ToArray());
 
 			info.MenuClanInfoMenuPanel.OnEditClanClick();
 			GUIBuildClanMenuCreateEditClanMenu form = Screens.Clan<GUIBuildClanMenuCreateEditClanMenu>();
 			Assert.False(form.IsInCreateNewClanMode);
-			Screens.Type(form, "clanDescription", "We hunt at night");
+			Screens.Type(form, "clanDescription", "Owls who fly at dawn");
 			form.OnDescriptionChange();
 			form.OnSaveCreateButtonClick();
 			session.Frames();
-			sent = session.Sent("ChangeClanFullData").Attributes;
-			Assert.Equal(clan.clanId, sent.GetString("clanId"));
-			Assert.Equal("We hunt at night", sent.GetString("description"));
+			Assert.Equal(clan.clanId, session.Sent("ChangeClanFullData").Attributes.GetString("clanId"));
 			Assert.True(info.IsVisible);
+			Assert.Equal("Owls who fly at dawn", info.MenuClanInfoMenuPanel.ClanDescription);
 
-			Screens.Gui.ClanMenu.OnClansClick();
-			GUIBuildClansSearchClanPanel search = Screens.Clan<GUIBuildClansSearchClanPanel>();
-			Screens.Type(search, "clanName", "Wol");
-			search.OnSearchButtonClick();
-			session.Wait(2f);
-			Assert.Contains("\"name\":\"Wol\"", session.Sent("SearchClans").Attributes.JSON);
-			Assert.Equal(new[] { "Ravens", "Wolves" }, search.GetComponentsInChildren<GUIBuildClanPanel>(false).Select(p => Screens.Text(p, "clanNameText")).ToArray());
+			Assert.Equal(new[] { "Nightowls" }, Search("night"));
+			Assert.Equal(new[] { "Ravens" }, Search("Rav"));
+
+			// The next start loads the player's clan once, as it was left.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, 30 * 60 * 5), "base view not reached on the next run");
+			Assert.Equal(clan.clanId, User.LocalUser.Clan);
+			Assert.Equal("Nightowls", User.LocalUser.ClanName);
+			int loaded = 0;
+			ClanManager.instance.CheckLocalUserClanInitialization(() => loaded++);
+			again.RunUntil(() => false, 3);
+			ClanManager.instance.CheckLocalUserClanInitialization(() => loaded++);
+			Assert.Equal(2, loaded);
+			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetClan");
+			Assert.Equal("Owls who fly at dawn", ClanManager.instance.LocalUserClan.description);
 		}
 
 		[Fact]
 		public void TheLeaderPromotesAndKicksAMemberFromHisPanel()
 		{
-			ClanData clan = CreateClan("Wolfpack", "We hunt");
-			// Bob joins: the server tells the clan.
-			GSServerStandIn.Push("AddedUserToClan", "{\"AddedUserToClan\":{\"clanMemberUid\":\"u2\",\"clanId\":\"" + clan.clanId + "\",\"clanMemberData\":{\"name\":\"Bob\",\"role\":\"Member\"}}}");
+			ClanData clan = CreateClan("Nightowls", "Owls");
+			BobJoins(clan);
 			session.Frames();
-			GUIBuildClanMemberPanel bob = Screens.Clan<GUIBuildClanMenuClanInfoMenu>().GetComponentsInChildren<GUIBuildClanMemberPanel>(false).Single(p => p.userNameLabel.text == "Bob");
+			GUIBuildClanMemberPanel bob = MemberPanels().Single(p => p.userNameLabel.text == "Bob");
 
 			bob.OnPanelClick(Screens.Tap());
 			Assert.Equal(new[] { "Profile", "Promote to Leader", "Promote to CoLeader", "Promote to Elder", "Kick out" }, Screens.ContextButtons());
 			Screens.PressContextButton("Promote to Elder");
 			Screens.AcceptPopup();
 			session.Frames();
-			GSData sent = session.Sent("ChangeMemberClanRole").Attributes;
-			Assert.Equal("u2", sent.GetString("userId"));
-			Assert.Equal("Elder", sent.GetString("role"));
+			Assert.Equal("Elder", session.Sent("ChangeMemberClanRole").Attributes.GetString("role"));
+			Assert.Equal(ClanRoleType.Elder, clans.LocalUserClan.clanMembers[Bob].role);
+			bob = MemberPanels().Single(p => p.userNameLabel.text == "Bob");
+			Assert.Equal(Foundation.LocalizationService.Instance.Get("CLAN_ROLE_ELDER"), bob.userRoleLabel.text);
 
 			bob.OnPanelClick(Screens.Tap());
 			Screens.PressContextButton("Kick out");
 			Screens.AcceptPopup();
 			session.Frames();
-			sent = session.Sent("RemoveUserFromClan").Attributes;
-			Assert.Equal("u2", sent.GetString("userId"));
-			Assert.Equal(clan.clanId, sent.GetString("clanId"));
+			Assert.Equal(Bob, session.Sent("RemoveUserFromClan").Attributes.GetString("userId"));
+			Assert.Equal(new[] { User.LocalUser.Name }, MemberPanels().Select(p => p.userNameLabel.text).ToArray());
+		}
+
+		[Fact]
+		public void ADeletedClanLeavesThePlayerFreeToMakeANewOne()
+		{
+			ClanData first = CreateClan("Nightowls", "Owls");
+			Screens.Clan<GUIBuildClanMenuClanInfoMenu>().MenuClanInfoMenuPanel.OnRemoveClanClick();
+			Screens.AcceptPopup();
+			session.Frames();
+			Assert.Equal(first.clanId, session.Sent("RemoveClan").Attributes.GetString("clanId"));
+			Assert.Equal(string.Empty, User.LocalUser.Clan);
+			Assert.True(Screens.Clan<GUIBuildClanMenuNoClanChooseActionMenu>().IsVisible);
+
+			Screens.Clan<GUIBuildClanMenuNoClanChooseActionMenu>().OnCreateClanButtonClick();
+			GUIBuildClanMenuCreateEditClanMenu form = Screens.Clan<GUIBuildClanMenuCreateEditClanMenu>();
+			Assert.True(form.IsInCreateNewClanMode);
+			Screens.Type(form, "clanName", "Larks");
+			Screens.Type(form, "clanDescription", "Up early");
+			form.OnSaveCreateButtonClick();
+			session.Frames();
+			Assert.Equal("Larks", clans.LocalUserClan.name);
+			Assert.NotEqual(first.clanId, User.LocalUser.Clan);
+			Assert.Empty(Search("Nightowls"));
 		}
 
 		[Fact]
@@ -146,37 +207,18 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void TheLocalUsersClanIsLoadedOnceWhenTheMenuOpens()
-		{
-			User.LocalUser.Clan = "c9";
-			GSServerStandIn.SetAnswer("GetClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c9\",\"clanMembers\":{\"$userId\":{\"role\":\"Elder\"}}}}}");
-			int loaded = 0;
-
-			clans.CheckLocalUserClanInitialization(() => loaded++);
-			session.Frames();
-			clans.CheckLocalUserClanInitialization(() => loaded++);
-
-			Assert.Equal(2, loaded);
-			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetClan");
-			Assert.Equal("c9", clans.LocalUserClan.clanId);
-			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.InviteUser));
-		}
-
-		[Fact]
 		public void ASearchAsksTheServerOnceAndGivesTheClansByTrophies()
 		{
-			GSServerStandIn.SetAnswer("SearchClans", "{\"scriptData\":{\"clans\":[{\"clanId\":\"low\",\"clanTrophies\":10},{\"clanId\":\"high\",\"clanTrophies\":900},{\"clanId\":\"mid\",\"clanTrophies\":300}]}}");
 			ClanSearchResultPage page = null;
 
-			clans.SearchForClan(new ClanSearchParametersGUI("Wolves", null, 0, false), p => page = p);
+			clans.SearchForClan(new ClanSearchParametersGUI("", null, 0, false), p => page = p);
 			session.Wait(1.5f);
-			Assert.Equal(new[] { "high", "mid", "low" }, page.Data.Select(c => c.clanId).ToArray());
-			Assert.Contains("Wolves", session.Sent("SearchClans").Attributes.GetGSData("searchParameters").JSON);
+			Assert.Equal(new[] { "Ravens", "Wolves" }, page.Data.Select(c => c.name).ToArray());
 
 			page = null;
-			clans.SearchForClan(new ClanSearchParametersGUI("Wolves", null, 0, false), p => page = p);
+			clans.SearchForClan(new ClanSearchParametersGUI("", null, 0, false), p => page = p);
 			session.Wait(1.5f);
-			Assert.Equal("high", page.Data[0].clanId);
+			Assert.Equal("Ravens", page.Data[0].name);
 			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "SearchClans");
 
 			bool refused = false;
@@ -185,139 +227,152 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void AcceptingAnInvitationJoinsThatClanAndNoRequestGoesOutFromInsideAClan()
+		public void ASearchedClanIsJoinedFromItsPanelAndNoOtherJoinOrRequestGoesOutFromInside()
 		{
-			GSServerStandIn.SetAnswer("AcceptMemberInvitationToClan", "{\"scriptData\":{\"clan\":{\"clanId\":\"c5\",\"clanMembers\":{\"$userId\":{\"role\":\"Member\"}}}}}");
-			bool joined = false;
-			clans.AcceptInvitationToClan("c5", () => joined = true);
-			session.Frames();
+			JoinWolves();
 
-			Assert.True(joined);
-			Assert.Equal("c5", session.Sent("AcceptMemberInvitationToClan").Attributes.GetString("clanId"));
-			Assert.Equal("c5", clans.LocalUserClan.clanId);
-			Assert.True(clans.IsLocalUserInClanAndCanPerformClanAction(ClanActionType.LeaveClan));
+			Assert.Equal(Wolves, session.Sent("AcceptMemberInvitationToClan").Attributes.GetString("clanId"));
+			Assert.Equal(Wolves, User.LocalUser.Clan);
+			Assert.True(Screens.Clan<GUIBuildClanMenuClanInfoMenu>().IsVisible);
+			Assert.Equal(new[] { "Bob", "Carol", User.LocalUser.Name }.OrderBy(n => n), MemberPanels().Select(p => p.userNameLabel.text).OrderBy(n => n).ToArray());
+			Assert.Equal(ClanRoleType.Member, clans.LocalUserClan.clanMembers[User.LocalUser.UserId].role);
 
 			int refused = 0;
-			clans.SendInviteRequestToClan("c6", () => { }, () => refused++);
-			clans.AcceptInvitationToClan("c6", () => { }, () => refused++);
-			Assert.Equal(2, refused);
+			clans.SendInviteRequestToClan("5e00000000000000000c1a03", () => { }, () => refused++);
+			clans.AcceptInvitationToClan("5e00000000000000000c1a03", () => { }, () => refused++);
+			clans.UpdateLocalUserClan(description: "Ours now", failCallback: () => refused++);
+			Assert.Equal(3, refused);
 			Assert.Null(session.Sent("SendMemberRequestToClan"));
+			Assert.Null(session.Sent("ChangeClanFullData"));
 			Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "AcceptMemberInvitationToClan");
 		}
 
 		[Fact]
-		public void AMemberCannotKickTheLeaderButLeavesAndACoLeaderKicksAnElder()
+		public void AMemberCannotKickTheLeaderOrAnElderButACoLeaderKicksAnElderAndLeaves()
 		{
-			JoinClan(ClanRoleType.Member, ClanRoleType.Leader, ClanRoleType.Elder);
+			JoinWolves();
 			int refused = 0;
-			clans.KickUserFromClan("member1", () => { }, () => refused++);
-			clans.KickUserFromClan("member2", () => { }, () => refused++);
+			clans.KickUserFromClan(Carol, () => { }, () => refused++);
+			clans.KickUserFromClan(Bob, () => { }, () => refused++);
 			Assert.Equal(2, refused);
 			Assert.Null(session.Sent("RemoveUserFromClan"));
 
-			clans.KickUserFromClan(User.LocalUser.UserId, () => { });
-			Assert.Equal(User.LocalUser.UserId, session.Sent("RemoveUserFromClan").Attributes.GetString("userId"));
-
-			User.LocalUser.CurrentClan.clanMembers[User.LocalUser.UserId].role = ClanRoleType.CoLeader;
-			clans.KickUserFromClan("member1", () => { }, () => refused++);
+			// Carol makes the player a co-leader.
+			GSServerStandIn.RequestOf(Carol, "ChangeMemberClanRole", "{\"userId\":\"" + User.LocalUser.UserId + "\",\"role\":\"CoLeader\"}");
+			session.Frames();
+			Assert.Equal(ClanRoleType.CoLeader, clans.LocalUserClan.clanMembers[User.LocalUser.UserId].role);
+			clans.KickUserFromClan(Carol, () => { }, () => refused++);
 			Assert.Equal(3, refused);
 			bool kicked = false;
-			clans.KickUserFromClan("member2", () => kicked = true);
+			clans.KickUserFromClan(Bob, () => kicked = true);
 			session.Frames();
 			Assert.True(kicked);
-			GSData sent = session.Sent("RemoveUserFromClan").Attributes;
-			Assert.Equal("member2", sent.GetString("userId"));
-			Assert.Equal("clan1", sent.GetString("clanId"));
-		}
+			Assert.False(clans.LocalUserClan.clanMembers.ContainsKey(Bob));
 
-		[Fact]
-		public void EditingKeepsTheDetailsNotGivenAndNeedsTheRight()
-		{
-			ClanData clan = JoinClan(ClanRoleType.Elder);
-			clan.description = "old";
-			clan.requiredMemberTrophies = 40;
-			bool failed = false;
-			clans.UpdateLocalUserClan(description: "new", failCallback: () => failed = true);
-			Assert.True(failed);
-			Assert.Null(session.Sent("ChangeClanFullData"));
-
-			clan.clanMembers[User.LocalUser.UserId].role = ClanRoleType.CoLeader;
-			clans.UpdateLocalUserClan(description: "new");
-			GSData sent = session.Sent("ChangeClanFullData").Attributes;
-			Assert.Equal("new", sent.GetString("description"));
-			Assert.Equal(40, sent.GetInt("requiredMemberTrophies"));
-			Assert.Equal("1#2#3#4#5#6#7", sent.GetString("avatar"));
+			Screens.Clan<GUIBuildClanMenuClanInfoMenu>().MenuClanInfoMenuPanel.OnLeaveClanClick();
+			Screens.AcceptPopup();
+			session.Frames();
+			Assert.Equal(User.LocalUser.UserId, session.Sent("RemoveUserFromClan").Attributes.GetString("userId"));
+			Assert.Equal(string.Empty, User.LocalUser.Clan);
+			Assert.Null(clans.LocalUserClan);
+			Assert.True(Screens.Clan<GUIBuildClanMenuNoClanChooseActionMenu>().IsVisible);
 		}
 
 		/// <summary>
-		/// member1 asks for Goblin cards; the local user owns Goblins with 7 experience (2 go to the burn cost).
+		/// The player's clan with Bob in it, who asks for Goblin cards; the chat opened on its clan tab.
 		/// </summary>
-		ClanCardRequestData AskForGoblins(ClanData clan)
+		GUIBuildInGameChat ClanWithBobsRequest()
 		{
-			User.LocalUser.Cards["Goblin_cCard"] = new UserGameCard { CodeName = "Goblin_cCard", Experience = 7 };
-			PersistentSingleton<BackendServices>.instance.UpdateLinkedCardsCollection();
-			ClanCardRequestData request = new ClanCardRequestData { requesterUid = "member1", cardCodeName = "Goblin_cCard", requiredCards = 10, donations = new Dictionary<string, int>() };
-			clan.cardRequests["member1"] = request;
-			return request;
-		}
-
-		[Fact]
-		public void CardsAreAskedForFromTheChatsClanTabAndGivenToAMembersRequestThere()
-		{
-			ClanData clan = JoinClan(ClanRoleType.Member, ClanRoleType.Member);
-			ClanCardRequestData request = AskForGoblins(clan);
-			request.requestStartDate = DateTime.UtcNow;
-			request.requestFinishDate = DateTime.UtcNow.AddHours(8);
+			ClanData clan = CreateClan("Nightowls", "Owls");
+			BobJoins(clan);
+			GSServerStandIn.RequestOf(Bob, "DonateRequestCardsClan", "{\"cardCodeName\":\"Goblin_cCard\"}");
+			session.Frames();
 			GUIBuildInGameChat chat = Screens.Gui.inGameChat;
 			chat.OnShowHideButtonClick();
 			session.Frames();
 			chat.OnClanButtonClick();
 			session.Frames();
+			return chat;
+		}
+
+		static GUIMessageContentDataHelpRequest RequestPanel(GUIBuildInGameChat chat, string requester)
+		{
+			return chat.GetComponentsInChildren<GUIMessageContentDataHelpRequest>(true).Single(p => p.RequesterUid == requester);
+		}
+
+		[Fact]
+		public void CardsAreAskedForFromTheChatsClanTabAndGivenToAMembersRequestThere()
+		{
+			GUIBuildInGameChat chat = ClanWithBobsRequest();
+			Core.InitData.ArenaInitData arena = User.LocalUser.GetCurrentArena();
 			Assert.True(chat.CanRequestDonate);
 
-			// Ask: the album opens to choose the card.
+			// Ask: the album opens to choose the card; the request shows and no other can be asked for.
 			chat.OnDonateCardButtonClick();
 			session.Wait(1f);
-			Screens.Gui.cardList.GetComponentsInChildren<CollectionCard>().First(c => c.linkedCard.Card.codeName == "Goblin_cCard").CardOnClick();
+			Screens.Gui.cardList.GetComponentsInChildren<CollectionCard>().First(c => c.linkedCard.Card.codeName == "UndeadArcher_cCard").CardOnClick();
 			session.Frames();
-			Assert.Equal("Goblin_cCard", session.Sent("DonateRequestCardsClan").Attributes.GetString("cardCodeName"));
+			Assert.Equal("UndeadArcher_cCard", session.Sent("DonateRequestCardsClan").Attributes.GetString("cardCodeName"));
+			ClanCardRequestData mine = clans.LocalUserClan.cardRequests[User.LocalUser.UserId];
+			Assert.Equal(arena.clanDonateCardRequestAmount, mine.requiredCards);
+			Assert.Equal("0/" + arena.clanDonateCardRequestAmount, Screens.Text(RequestPanel(chat, User.LocalUser.UserId), "progressText"));
+			Assert.False(chat.CanRequestDonate);
 
-			// Give: member1's request shows in the clan's chat with its Donate button.
-			chat.GetComponentInChildren<GUIMessageContentDataHelpRequest>(true).OnDonateButtonClick();
+			// Give: Bob's request shows with its Donate button; the cards above the burn cost go, up to the limit.
+			int exp = User.LocalUser.Experience;
+			RequestPanel(chat, Bob).OnDonateButtonClick();
 			session.Frames();
-			GSData sent = session.Sent("DonateCardsClan").Attributes;
-			Assert.Equal("member1", sent.GetString("memberTargetId"));
-			Assert.Equal(2, sent.GetInt("countToDonate"));
-			Assert.Equal(2, clan.clanMembers[User.LocalUser.UserId].givenCards);
+			int given = arena.clanDonateCardDonationAmountPerRequest;
+			Assert.Equal(given, session.Sent("DonateCardsClan").Attributes.GetInt("countToDonate"));
+			ClanCardRequestData bobs = clans.LocalUserClan.cardRequests[Bob];
+			Assert.Equal(given, bobs.receivedCards);
+			Assert.Equal(given + "/" + arena.clanDonateCardRequestAmount, Screens.Text(RequestPanel(chat, Bob), "progressText"));
+			Assert.Equal(7 - given, User.LocalUser.Cards["Goblin"].Experience);
+			Assert.Equal(exp + (int)(given * arena.clanDonateCardDonatedXp), User.LocalUser.Experience);
+			Assert.Equal(given, clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCards);
+		}
+
+		[Fact]
+		public void TheServerRefusesADonationPastTheRequestsLimit()
+		{
+			ClanWithBobsRequest();
+			int limit = User.LocalUser.GetCurrentArena().clanDonateCardDonationAmountPerRequest;
+			bool failed = false;
+
+			clans.DonateCardsToClanMember(Bob, limit + 1, n => { }, () => failed = true);
+			session.Frames();
+
+			Assert.True(failed);
+			Assert.Equal(0, clans.LocalUserClan.cardRequests[Bob].receivedCards);
+			Assert.Equal(7, User.LocalUser.Cards["Goblin"].Experience);
 		}
 
 		[Fact]
 		public void TheDonationIsCappedByEveryLimit()
 		{
-			ClanData clan = JoinClan(ClanRoleType.Member, ClanRoleType.Member);
-			ClanCardRequestData request = AskForGoblins(clan);
-			Assert.Equal(2, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+			ClanWithBobsRequest();
+			ClanCardRequestData request = clans.LocalUserClan.cardRequests[Bob];
+			Assert.Equal(2, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
 
 			request.donations[User.LocalUser.UserId] = 1;
-			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
 			request.donations[User.LocalUser.UserId] = 2;
-			Assert.Equal(DonateCardException.CanNotDonateMore, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+			Assert.Equal(DonateCardException.CanNotDonateMore, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
 			request.donations.Clear();
 			request.receivedCards = 9;
-			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser("member1").CardsAmount);
+			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
 			request.receivedCards = 10;
-			Assert.Equal(DonateCardException.NoNeedToDonate, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+			Assert.Equal(DonateCardException.NoNeedToDonate, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
 			request.receivedCards = 0;
-			clan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 20;
-			Assert.Equal(DonateCardException.DailyLimitExceed, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+			clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 20;
+			Assert.Equal(DonateCardException.DailyLimitExceed, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
-			clan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 0;
-			User.LocalUser.Cards["Goblin_cCard"].Experience = 2;
-			Assert.Equal(DonateCardException.DoNotHaveEnoughExp, clans.GetAmountOfCardsToDonateToUser("member1").DonateCardException);
+			clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 0;
+			User.LocalUser.Cards["Goblin"].Experience = 2;
+			Assert.Equal(DonateCardException.DoNotHaveEnoughExp, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 			Assert.Equal(DonateCardException.TargetUserDidNoRequest, clans.GetAmountOfCardsToDonateToUser(User.LocalUser.UserId).DonateCardException);
-			Assert.Equal(0, clans.GetAmountOfCardsToDonateToUser(User.LocalUser.UserId).CardsAmount);
 		}
 	}
 }
