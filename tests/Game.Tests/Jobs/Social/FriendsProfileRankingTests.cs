@@ -37,14 +37,22 @@ namespace Game.Tests.Jobs.Social
 			Assert.NotNull(session.Sent("GetFriends"));
 			Assert.Equal(new[] { "Bob", "Ann", "Carol" }, Panels(menu).Select(p => p.UserData.NickName).ToArray());
 
-			// Ann came by the player's invite: her panel shows the reward's claim.
+			// Ann came by the player's invite: her panel shows the reward's claim, the gems of the referral reward's chest.
 			GUIFriendDataPanel ann = Panels(menu).Single(p => p.UserData.NickName == "Ann");
 			Assert.Equal(1, FriendsManager.instance.AchievedRewardsCount);
+			Core.InitData.InitDataManager data = Core.InitData.InitDataManager.instance;
+			int reward = data.ChestsDict[data.GameSettings.referralLevelRewardId].gemsMax;
+			int gems = User.LocalUser.Gems;
 			ann.OnClaimButtonClick();
 			session.Frames();
 			Assert.Equal("5e00000000000000000b0b02", session.Sent("InviteRewardCollect").Attributes.GetString("inviteId"));
-			Assert.Equal(60, User.LocalUser.Gems);
+			Assert.Equal(gems + reward, User.LocalUser.Gems);
 			Assert.Equal(0, FriendsManager.instance.AchievedRewardsCount);
+
+			// Collected once: a second claim is refused.
+			FriendsManager.instance.GSClaimInviteReward("5e00000000000000000b0b02", () => { });
+			session.Frames();
+			Assert.Equal(gems + reward, User.LocalUser.Gems);
 		}
 
 		[Fact]
@@ -106,23 +114,24 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
-		public void AProfileIsAskedForOnceWhileFreshAndTheLocalUsersNever()
+		public void AProfileShowsThePlayerAskedForAndIsAskedForOnceWhileFreshAndTheLocalUsersNever()
 		{
-			GSServerStandIn.SetAnswer("GetProjectionOfUserData", "{\"scriptData\":{\"user\":{\"Name\":\"Bob\",\"Trophies\":120},\"clanMember\":{\"role\":\"Elder\"}}}");
+			const string Ann = "5e00000000000000000b0b02";
 			UserProfile profile = null;
 
-			UserProfileManager.instance.GetUserProfile("u2", p => profile = p);
+			UserProfileManager.instance.GetUserProfile(Ann, p => profile = p);
 			session.Frames();
-			UserProfileManager.instance.GetUserProfile("u2", p => profile = p);
+			UserProfileManager.instance.GetUserProfile(Ann, p => profile = p);
 			UserProfileManager.instance.GetUserProfile(User.LocalUser.UserId, p => profile = null);
 
 			GSData sent = Assert.Single(GSServerStandIn.Requests, r => r.EventKey == "GetProjectionOfUserData").Attributes;
-			Assert.Equal("u2", sent.GetString("userId"));
+			Assert.Equal(Ann, sent.GetString("userId"));
 			Assert.Contains("Name", sent.GetStringList("fields"));
-			Assert.Equal("u2", profile.User.UserId);
-			Assert.Equal("Bob", profile.User.Name);
+			Assert.Equal(Ann, profile.User.UserId);
+			Assert.Equal("Ann", profile.User.Name);
 			Assert.Equal(120, profile.User.Trophies);
-			Assert.Equal(Core.Enums.ClanRoleType.Elder, profile.ClanMemberData.role);
+			Assert.Equal("Ravens", profile.User.ClanName);
+			Assert.Equal(Core.Enums.ClanRoleType.Leader, profile.ClanMemberData.role);
 		}
 
 		GUIBuildRankingMenu OpenRanking()
