@@ -1,4 +1,4 @@
-// A PvP attack for the battle tests, on the server stand-in's opponent (FindPVPUserById.json's player): as the
+// A PvP attack for the battle tests, on the server stand-in's first opponent (the first of FindPVPUserById.json's players): as the
 // player goes there from the base (HostPlayer: War, Multiplayer, Attack, then the player's cards and the chest or
 // Return), or started straight from the base's exit to PvP for the tests that drive the battle themselves.
 using Host;

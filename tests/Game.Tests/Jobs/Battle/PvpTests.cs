@@ -27,7 +27,7 @@ namespace Game.Tests.Jobs.Battle
 		{
 			PvpBattle.GoAndFight(session);
 
-			Assert.Equal(new[] { PvpBattle.Opponent }, session.Sent("LockUserForMatchmaking").Attributes.GetStringList("uidsToCheck"));
+			Assert.Equal(PvpBattle.Opponent, session.Sent("LockUserForMatchmaking").Attributes.GetStringList("uidsToCheck")[0]);
 			Assert.Equal(PvpBattle.Opponent, session.Sent("CheckIfCanBeAttacked").Attributes.GetString("userId"));
 			GSData found = session.Sent("FindPVPUserById").Attributes;
 			Assert.Equal(PvpBattle.Opponent, found.GetString("userId"));
