@@ -35,6 +35,12 @@ namespace GameSparks.Core
 		/// </summary>
 		private static readonly string[] ClanEvents = { "ChangeClanFullData", "ChangeMemberClanRole", "RemoveUserFromClan", "RemoveClan", "DonateRequestCardsClan", "DonateCardsClan" };
 
+		/// <summary>
+		/// The other requests answered here.
+		/// </summary>
+		private static readonly string[] OtherEvents = { "GetProjectionOfUserData", "FindPVPUserById", "FindUserMatchmakingList", "LockUserForMatchmaking",
+			"InviteRewardCollect", "GetInvites", "GetClan", "SearchClans", "CreateClan", "AcceptMemberInvitationToClan" };
+
 		private static string ClansPath
 		{
 			get { return Path.Combine(PlayersFolder, "clans.json"); }
@@ -56,7 +62,7 @@ namespace GameSparks.Core
 		private static JObject ClanAnswer(string eventKey, JObject attributes, JObject player, bool setAnswer)
 		{
 			JObject user = player["userData"] as JObject;
-			if (setAnswer || user == null)
+			if (setAnswer || user == null || !(ClanEvents.Contains(eventKey) || OtherEvents.Contains(eventKey)))
 			{
 				return null;
 			}
@@ -119,10 +125,6 @@ namespace GameSparks.Core
 					Members(joined)[userId] = Member(user, ClanRoleType.Member);
 					joined["clanSize"] = (int)joined["clanSize"] + 1;
 					return Joined(clans, joined, player);
-			}
-			if (!ClanEvents.Contains(eventKey))
-			{
-				return null;
 			}
 			JObject me = clan != null ? Members(clan)[userId] as JObject : null;
 			if (me == null || (attributes["clanId"] != null && (string)attributes["clanId"] != (string)clan["clanId"]))

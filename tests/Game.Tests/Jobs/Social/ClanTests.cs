@@ -352,25 +352,27 @@ namespace Game.Tests.Jobs.Social
 		{
 			ClanWithBobsRequest();
 			ClanCardRequestData request = clans.LocalUserClan.cardRequests[Bob];
-			Assert.Equal(2, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
+			Core.InitData.ArenaInitData arena = User.LocalUser.GetCurrentArena();
+			int perRequest = arena.clanDonateCardDonationAmountPerRequest;
+			Assert.Equal(perRequest, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
 
-			request.donations[User.LocalUser.UserId] = 1;
+			request.donations[User.LocalUser.UserId] = perRequest - 1;
 			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
-			request.donations[User.LocalUser.UserId] = 2;
+			request.donations[User.LocalUser.UserId] = perRequest;
 			Assert.Equal(DonateCardException.CanNotDonateMore, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
 			request.donations.Clear();
-			request.receivedCards = 9;
+			request.receivedCards = request.requiredCards - 1;
 			Assert.Equal(1, clans.GetAmountOfCardsToDonateToUser(Bob).CardsAmount);
-			request.receivedCards = 10;
+			request.receivedCards = request.requiredCards;
 			Assert.Equal(DonateCardException.NoNeedToDonate, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
 			request.receivedCards = 0;
-			clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 20;
+			clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCardsDaily = arena.clanDonateCardDonationAmountPerDay;
 			Assert.Equal(DonateCardException.DailyLimitExceed, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 
 			clans.LocalUserClan.clanMembers[User.LocalUser.UserId].givenCardsDaily = 0;
-			User.LocalUser.Cards["Goblin"].Experience = 2;
+			User.LocalUser.Cards["Goblin"].Experience = Core.InitData.InitDataManager.instance.XpCardCosts[(int)Rarity.Common].xpForBurn;
 			Assert.Equal(DonateCardException.DoNotHaveEnoughExp, clans.GetAmountOfCardsToDonateToUser(Bob).DonateCardException);
 			Assert.Equal(DonateCardException.TargetUserDidNoRequest, clans.GetAmountOfCardsToDonateToUser(User.LocalUser.UserId).DonateCardException);
 		}
