@@ -1,18 +1,24 @@
 // Stand-in for the game's GameSparks server, its battles (part of GSServerStandIn): the answers that must follow
 // what was sent. InitBattle opens a battle with a new id, which LoadBattle names again; the battle (its enemy mode
-// and enemy or campaign level) is kept for the player. EndBattle gives the stars for the progress sent, as the game
-// counts them (GameplayManager.CalcStarsForDestructionProgress): for a PvP battle the PvP score, for a campaign level
-// its score and, on a win, what is left of the level's reward in the init data the game downloads (gold, gems, exp,
-// cards), added to the player's document and sent as its changes; the win that opens versus mode hatches the player's
-// guardian if it is still an egg (the next stage of its dragon in that init data). The campaign scores are kept for
-// GetUserCampaignScoresList. A chest stolen after a PvP win (PostBattleStealChest) goes into the player's first free
-// chest slot. A replay saved (SaveReplay) is kept with its battle (who fought it, the progress its end sent, when it
-// was saved); GetReplaysList lists the player's kept replays, whichever side the player was on (the request's
+// and enemy or campaign level, and for a PvP battle the opponent's matchmaking data that the game sent with
+// FindPVPUserById, as the lock gave it) is kept for the player. EndBattle gives the stars for the progress sent, as the
+// game counts them (GameplayManager.CalcStarsForDestructionProgress): for a PvP battle the PvP score, a win adding the
+// trophies that the opponent's matchmaking data names for it (TrophiesToWin) to the player's trophies; for a campaign
+// level its score and, on a win, what is left of the level's reward in the init data the game downloads (gold, gems,
+// exp, cards), added to the player's document and sent as its changes: a card the player finds (one he lacks or has
+// no exp in, or of a higher rarity) also gives him the player exp of its rarities (the init data's xpCardCosts), as
+// the game counts it out of the exp sent, and the level follows the exp (GainExp); the win that opens versus mode
+// hatches the player's guardian if it is still an egg (the next stage of its dragon in that init data). The campaign
+// scores are kept for GetUserCampaignScoresList. A chest stolen after a PvP win (PostBattleStealChest) goes into the
+// player's first free chest slot past the first, which the game keeps for the free chest. A replay saved (SaveReplay)
+// is kept with its battle (who fought it, the opponent's or the campaign level's name, the progress its end sent, when
+// it was saved); GetReplaysList lists the player's kept replays, whichever side the player was on (the request's
 // filters are not applied).
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Core.Enums;
 using Newtonsoft.Json.Linq;
 
 namespace GameSparks.Core
@@ -34,6 +40,10 @@ namespace GameSparks.Core
 			{
 				player["battle"] = attributes.DeepClone();
 				player["battle"]["battleId"] = Guid.NewGuid().ToString("N").Substring(0, 24);
+				if ((string)attributes["enemyMode"] == "PvP" && player["opponent"] is JObject opponent && (string)opponent["UserId"] == (string)attributes["enemyOrCampaignId"])
+				{
+					player["battle"]["opponent"] = opponent;
+				}
 				return setAnswer ? null : Script(new JObject { ["battleId"] = player["battle"]["battleId"] });
 			}
 			else if (eventKey == "LoadBattle" && !setAnswer && player["battle"] is JObject)
@@ -48,6 +58,11 @@ namespace GameSparks.Core
 				{
 					return EndBattle((JObject)player["battle"], winProgress, player);
 				}
+			}
+			else if (eventKey == "FindPVPUserById")
+			{
+				// The opponent as the lock gave him to the game, which sends it along to attack him.
+				player["opponent"] = attributes["matchmakingData"]?["json"];
 			}
 			else if (eventKey == "SaveReplay" && player["battle"] is JObject)
 			{
@@ -75,11 +90,20 @@ namespace GameSparks.Core
 			JObject scriptData = new JObject();
 			if ((string)battle["enemyMode"] == "PvP")
 			{
+				int trophies = stars > 0 ? (int?)battle["opponent"]?["TrophiesToWin"] ?? 0 : 0;
 				if (stars > 0)
 				{
 					user["StarsForChest"] = (int)user["StarsForChest"] + stars;
 				}
-				scriptData["PvpBattleScore"] = new JObject { ["stars"] = stars, ["trophies"] = 0, ["finalTrophies"] = user["Trophies"], ["finalStarsForChest"] = user["StarsForChest"] };
+				// The win and loss counts as the game keeps them from the score (GlobalResponse's PvpBattleScore).
+				AddOne(user, stars > 0 ? new[] { "Wins", "WinsAttacks", "WinsAttacksInRow" } : new[] { "Loses", "LosesAttacks", "LosesAttacksInRow" });
+				user[stars > 0 ? "LosesAttacksInRow" : "WinsAttacksInRow"] = 0;
+				scriptData["PvpBattleScore"] = new JObject { ["stars"] = stars, ["trophies"] = trophies, ["finalTrophies"] = (int)user["Trophies"] + trophies, ["finalStarsForChest"] = user["StarsForChest"] };
+				if (trophies != 0)
+				{
+					AddTo(user, "Trophies", trophies, "OnUserTrophiesChange", scriptData);
+					user["MaxTrophies"] = Math.Max((int)user["MaxTrophies"], (int)user["Trophies"]);
+				}
 			}
 			else
 			{
@@ -110,9 +134,15 @@ namespace GameSparks.Core
 			if (level != null)
 			{
 				JObject user = (JObject)player["userData"];
-				Earn(user, kept, level, "goldToEarn", "earnedGold", "Gold", "UserGold", scriptData);
-				Earn(user, kept, level, "gemsToEarn", "earnedGems", "Gems", "UserGems", scriptData);
-				Earn(user, kept, level, "expToEarn", "earnedExp", "Experience", "UserExp", scriptData);
+				int gold = Earn(kept, level, "goldToEarn", "earnedGold"), gems = Earn(kept, level, "gemsToEarn", "earnedGems"), exp = Earn(kept, level, "expToEarn", "earnedExp");
+				if (gold > 0)
+				{
+					AddTo(user, "Gold", gold, "UserGold", scriptData);
+				}
+				if (gems > 0)
+				{
+					AddTo(user, "Gems", gems, "UserGems", scriptData);
+				}
 				JArray cards = new JArray(), exps = new JArray();
 				JArray counts = (JArray)level["cardsToEarnCounts"];
 				int i = 0;
@@ -120,11 +150,21 @@ namespace GameSparks.Core
 				{
 					int count = (int)counts[i++];
 					JObject owned = user["Cards"][Card.CardToBaseCodeName(card)] as JObject;
-					if (count <= 0 || ((JArray)kept["earnedCards"]).Values<string>().Contains(card) || owned == null) continue;
+					if (count <= 0 || ((JArray)kept["earnedCards"]).Values<string>().Contains(card)) continue;
+					exp += FoundCardExp(owned, card);
+					if (owned == null)
+					{
+						// A card the player lacks is added to his cards, as the game adds it.
+						user["Cards"][Card.CardToBaseCodeName(card)] = owned = new JObject { ["CodeName"] = card, ["Experience"] = 0 };
+					}
 					owned["Experience"] = (int)owned["Experience"] + count;
 					((JArray)kept["earnedCards"]).Add(card);
 					cards.Add(card);
 					exps.Add(count);
+				}
+				if (exp > 0)
+				{
+					GainExp(user, exp, scriptData);
 				}
 				if (cards.Count > 0)
 				{
@@ -145,20 +185,41 @@ namespace GameSparks.Core
 			return score;
 		}
 
-		// The part of the level's reward not earned before goes to the player.
-		private static void Earn(JObject user, JObject kept, JObject level, string toEarn, string earned, string userField, string change, JObject scriptData)
+		// The part of the level's reward not earned before, which goes to the player (0 when it was earned).
+		private static int Earn(JObject kept, JObject level, string toEarn, string earned)
 		{
-			int more = (int)level[toEarn] - (int)kept[earned];
-			if (more <= 0) return;
-			kept[earned] = (int)level[toEarn];
-			user[userField] = (int)user[userField] + more;
-			scriptData[change] = user[userField];
+			int more = Math.Max(0, (int)level[toEarn] - (int)kept[earned]);
+			kept[earned] = (int)kept[earned] + more;
+			return more;
+		}
+
+		/// <summary>
+		/// The player exp that a card given to the player brings as the game counts it (LinkedCardsCache): the exp for
+		/// the player of each rarity up to the card's (the init data's xpCardCosts) when he lacks the card or has no exp
+		/// in it, else of each rarity above his card's up to the given card's.
+		/// </summary>
+		internal static int FoundCardExp(JObject owned, string card)
+		{
+			JObject init = InitData();
+			Func<string, int> rarity = code => (int)Enum.Parse<Rarity>((string)init["gameCards"].First(c => (string)c["codeName"] == code)["rarity"]);
+			int above = owned == null || (double)owned["Experience"] < 0.1 ? -1 : rarity((string)owned["CodeName"]);
+			int upTo = rarity(card);
+			return init["xpCardCosts"].Where(c => (int)Enum.Parse<Rarity>((string)c["rarity"]) > above && (int)Enum.Parse<Rarity>((string)c["rarity"]) <= upTo).Sum(c => (int)c["expRewardForPlayer"]);
+		}
+
+		private static void AddOne(JObject user, string[] fields)
+		{
+			foreach (string field in fields)
+			{
+				user[field] = (int)user[field] + 1;
+			}
 		}
 
 		private static JObject StealChest(JObject chest, JObject player)
 		{
+			// The first slot is the free chest's: the game asks for the free chest while it is empty.
 			JArray chests = (JArray)player["userData"]["Chests"];
-			int slot = chests.IndexOf(chests.FirstOrDefault(c => c.Type == JTokenType.Null));
+			int slot = chests.IndexOf(chests.Skip(1).FirstOrDefault(c => c.Type == JTokenType.Null));
 			if (slot < 0)
 			{
 				return Script(new JObject());
@@ -174,6 +235,7 @@ namespace GameSparks.Core
 			replay["attackerId"] = player["userId"];
 			replay["attackerName"] = player["userData"] != null ? player["userData"]["Name"] : null;
 			replay["defenderId"] = battle["enemyOrCampaignId"];
+			replay["defenderName"] = (string)battle["enemyMode"] == "PvP" ? battle["opponent"]?["Name"] : CampaignLevel((string)battle["enemyOrCampaignId"])?["levelName"];
 			replay["winProgress"] = battle["winProgress"];
 			replay["endDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
 			if (!(player["replays"] is JArray))

@@ -2,8 +2,9 @@
 // the campaign map's mission button opens the mission window with the mission's rewards, and its Attack starts the
 // battle against the mission's level, which the player's cards win (its HUD shows the hero's and the guardian's
 // icons); the server's end of the battle gives the reward, the victory shows it and the claim opens its chest (a
-// card new to the player shows as new, once, however the player taps) and goes back to the base. A retreat ends a
-// battle with no stars. On a logged-in game at the base.
+// card new to the player shows as new, once, however the player taps, and brings him the player exp of its rarity)
+// and goes back to the base. A player back after the tutorial (its three missions won) wins the next mission's
+// reward. A retreat ends a battle with no stars. On a logged-in game at the base.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,7 @@ using Core;
 using Core.InitData;
 using DranoVia.Framework.MenuUI;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +23,7 @@ namespace Game.Tests.Jobs.Battle
 	{
 		const int BattleFrames = 30 * 60 * 3;
 
-		readonly JobSession session = new JobSession();
+		JobSession session;
 
 		public void Dispose()
 		{
@@ -31,7 +33,9 @@ namespace Game.Tests.Jobs.Battle
 		[Fact]
 		public void TheMissionIsChosenOnTheMapWonAndItsRewardReceivedAndShown()
 		{
+			session = new JobSession();
 			CampaignInitData mission = GameStart.FirstCampaignMission;
+			int missionGold = (int)mission.goldToEarn, missionExp = (int)mission.expToEarn;
 			User user = User.LocalUser;
 			int gold = user.Gold, exp = user.Experience;
 			double cardExp = user.Cards["Goblin"].Experience;
@@ -47,18 +51,21 @@ namespace Game.Tests.Jobs.Battle
 			Assert.True(session.Start.RunUntil(() => window.IsVisible, BattleFrames), "no mission window");
 
 			// Gold, exp, then the card with its count.
-			Assert.Equal(new[] { "50", "10", "x2" }, window.GetComponentsInChildren<GUIBuildCampaignMissionRewardCard>().Select(c => c.amountLabel.text));
+			Assert.Equal(new[] { missionGold + "", missionExp + "", "x" + mission.cardsToEarnCounts[0] }, window.GetComponentsInChildren<GUIBuildCampaignMissionRewardCard>().Select(c => c.amountLabel.text));
 			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleFinished, BattleFrames), "battle not over, state " + GameStart.CurrentState);
 			Assert.Equal(mission.levelCodeName, session.Sent("InitBattle").Attributes.GetString("enemyOrCampaignId"));
 			Assert.True(session.Start.Player.CardsPlayed > 0);
 			Assert.Equal(1f, session.Sent("EndBattle").Attributes.GetGSData("endBattleData").GetGSData("json").GetFloat("winProgress"));
 
+			// The victory shows the mission's reward; the card found (the player had no exp in it) brings the player
+			// the exp of its rarity besides.
 			GUIGameplayVictoryCampaignParameters shown = GUIGameplay.instance.victoryPanel.VictoryCampaignParameters;
-			Assert.True(session.Start.RunUntil(() => shown.IsSet, 30 * 10), "no score");
-			Assert.Equal(new[] { 3, 50, 10 }, new[] { shown.Stars, shown.GoldAmountToDisplay, shown.ExpAmountToDisplay });
-			Assert.Equal("Goblin_cCard", Assert.Single(shown.CardsToDisplay).GameCardFromChest.codeName);
-			Assert.Equal(new[] { gold + 50, exp + 10, 1 }, new[] { user.Gold, user.Experience, user.CampaignStage });
-			Assert.Equal(cardExp + 2, user.Cards["Goblin"].Experience);
+			Assert.True(session.Start.RunUntil(() => GUIGameplay.instance.victoryPanel.campaignPanel.IsVisible, 30 * 10), "no victory");
+			Assert.Equal(new[] { 3, missionGold, missionExp }, new[] { shown.Stars, shown.GoldAmountToDisplay, shown.ExpAmountToDisplay });
+			Assert.Equal(mission.cardsToEarn[0], Assert.Single(shown.CardsToDisplay).GameCardFromChest.codeName);
+			int found = InitDataManager.instance.XpCardCosts.Find(c => c.rarity == Core.Enums.Rarity.Common).expRewardForPlayer;
+			Assert.Equal(new[] { gold + missionGold, exp + missionExp + found, 1 }, new[] { user.Gold, user.Experience, user.CampaignStage });
+			Assert.Equal(cardExp + mission.cardsToEarnCounts[0], user.Cards["Goblin"].Experience);
 
 			// The claim opens the chest, whose card the player had no experience in yet.
 			Assert.Equal(0d, cardExp);
@@ -69,8 +76,38 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
+		public void APlayerBackAfterTheTutorialWinsTheNextMissionsReward()
+		{
+			// The tutorial won the first three missions (the third's card and a chest's gave him exp in the archer's card).
+			session = new JobSession(document =>
+			{
+				JObject answer = JObject.Parse(document);
+				answer["scriptData"]["userData"]["CampaignStage"] = 3;
+				answer["scriptData"]["userData"]["Cards"]["UndeadArcher"]["Experience"] = 2;
+				return answer.ToString();
+			});
+			User user = User.LocalUser;
+			CampaignInitData mission = InitDataManager.instance.CampaignSettings[user.CampaignStage];
+			int missionGold = (int)mission.goldToEarn, missionExp = (int)mission.expToEarn;
+			int gold = user.Gold, exp = user.Experience;
+			double cardExp = user.Cards["UndeadArcher"].Experience;
+			Assert.Equal(2d, cardExp);
+
+			GameStart.StartCampaignMission(mission);
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleFinished, BattleFrames), "battle not over, state " + GameStart.CurrentState);
+			Assert.True(session.Start.RunUntil(() => GUIGameplay.instance.victoryPanel.campaignPanel.IsVisible, 30 * 10), "no victory");
+
+			Assert.Equal(mission.levelCodeName, session.Sent("InitBattle").Attributes.GetString("enemyOrCampaignId"));
+			GUIGameplayVictoryCampaignParameters shown = GUIGameplay.instance.victoryPanel.VictoryCampaignParameters;
+			Assert.Equal(new[] { missionGold, missionExp }, new[] { shown.GoldAmountToDisplay, shown.ExpAmountToDisplay });
+			Assert.Equal(new[] { gold + missionGold, exp + missionExp, mission.stage + 1 }, new[] { user.Gold, user.Experience, user.CampaignStage });
+			Assert.Equal(cardExp + mission.cardsToEarnCounts[0], user.Cards[Card.CardToBaseCodeName(mission.cardsToEarn[0])].Experience);
+		}
+
+		[Fact]
 		public void ARetreatEndsTheBattleWithNoStarsAndNoReward()
 		{
+			session = new JobSession();
 			int gold = User.LocalUser.Gold;
 			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
 			// Once the hero is out of the portal and the battle's time runs.
@@ -90,6 +127,7 @@ namespace Game.Tests.Jobs.Battle
 		[Fact]
 		public void ACampaignBattleAfterAPvPBattleInTheSameRunPlaysItsCards()
 		{
+			session = new JobSession();
 			PvpBattle.GoAndFight(session);
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, BattleFrames), "base not reached, state " + GameStart.CurrentState);
 			int played = session.Start.Player.CardsPlayed;
