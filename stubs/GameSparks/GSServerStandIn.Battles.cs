@@ -13,7 +13,7 @@
 // player's first free chest slot past the first, which the game keeps for the free chest. A replay saved (SaveReplay)
 // is kept with its battle (who fought it, the opponent's or the campaign level's name, the progress its end sent, when
 // it was saved); GetReplaysList lists the player's kept replays, whichever side the player was on (the request's
-// filters are not applied).
+// filters are not applied), and beside them those of a set answer (other players' battles against him).
 using System;
 using System.Globalization;
 using System.IO;
@@ -32,7 +32,8 @@ namespace GameSparks.Core
 
 		/// <summary>
 		/// The computed answer to a battle's request, or null to answer it as any other. A set answer (setAnswer) wins:
-		/// then the battle, its progress and its replay are still kept, and nothing else is computed.
+		/// then the battle, its progress and its replay are still kept, and nothing else is computed; GetReplaysList's
+		/// adds its replays to the kept ones.
 		/// </summary>
 		private static JObject BattleAnswer(string eventKey, JObject attributes, JObject player, bool setAnswer)
 		{
@@ -68,9 +69,15 @@ namespace GameSparks.Core
 			{
 				KeepReplay(attributes, (JObject)player["battle"], player);
 			}
-			else if (eventKey == "GetReplaysList" && !setAnswer)
+			else if (eventKey == "GetReplaysList")
 			{
-				return Script(new JObject { ["replays"] = player["replays"] ?? new JArray() });
+				// A set answer names the other players' battles against the player (the world outside), listed beside his own.
+				JArray replays = new JArray((player["replays"] as JArray ?? new JArray()).Children());
+				if (setAnswer)
+				{
+					replays.Add(StoredAnswer(eventKey, player, attributes).SelectToken("scriptData.replays").Children());
+				}
+				return Script(new JObject { ["replays"] = replays });
 			}
 			else if (eventKey == "PostBattleStealChest" && !setAnswer && player["userData"] is JObject)
 			{

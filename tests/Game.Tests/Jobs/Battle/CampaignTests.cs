@@ -78,18 +78,20 @@ namespace Game.Tests.Jobs.Battle
 		[Fact]
 		public void APlayerBackAfterTheTutorialWinsTheNextMissionsReward()
 		{
-			// The tutorial won the first three missions (the third's card and a chest's gave him exp in the archer's card).
+			// The tutorial won the first three missions (a chest gave him exp in the archer's card); the mission's exp takes
+			// him to the next level.
 			session = new JobSession(document =>
 			{
 				JObject answer = JObject.Parse(document);
 				answer["scriptData"]["userData"]["CampaignStage"] = 3;
+				answer["scriptData"]["userData"]["Experience"] = 90;
 				answer["scriptData"]["userData"]["Cards"]["UndeadArcher"]["Experience"] = 2;
 				return answer.ToString();
 			});
 			User user = User.LocalUser;
 			CampaignInitData mission = InitDataManager.instance.CampaignSettings[user.CampaignStage];
 			int missionGold = (int)mission.goldToEarn, missionExp = (int)mission.expToEarn;
-			int gold = user.Gold, exp = user.Experience;
+			int gold = user.Gold, exp = user.Experience, level = user.Level;
 			double cardExp = user.Cards["UndeadArcher"].Experience;
 			Assert.Equal(2d, cardExp);
 
@@ -102,6 +104,8 @@ namespace Game.Tests.Jobs.Battle
 			Assert.Equal(new[] { missionGold, missionExp }, new[] { shown.GoldAmountToDisplay, shown.ExpAmountToDisplay });
 			Assert.Equal(new[] { gold + missionGold, exp + missionExp, mission.stage + 1 }, new[] { user.Gold, user.Experience, user.CampaignStage });
 			Assert.Equal(cardExp + mission.cardsToEarnCounts[0], user.Cards[Card.CardToBaseCodeName(mission.cardsToEarn[0])].Experience);
+			Assert.Equal(InitDataManager.instance.PlayerLevels.Where(l => l.expRequired <= user.Experience).Max(l => l.level), user.Level);
+			Assert.True(user.Level > level);
 		}
 
 		[Fact]

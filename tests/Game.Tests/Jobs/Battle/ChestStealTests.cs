@@ -1,6 +1,7 @@
 // J18 steal a chest after a PvP win: the player who wins with three crowns taps a chest of the victim's base twice
-// (chosen, then taken), the steal is posted to the server and its answer hands the chest to the player; a battle won
-// with fewer crowns offers no chest and returns to the base. On a logged-in game at the base.
+// (chosen, then taken), the steal is posted to the server and its answer hands the chest to the player, in a slot
+// past the free chest's; a battle won with fewer crowns offers no chest and returns to the base. On a logged-in game
+// at the base.
 using System;
 using Core;
 using DranoVia.Framework.MenuUI;
@@ -31,7 +32,9 @@ namespace Game.Tests.Jobs.Battle
 			GSData steal = session.Sent("PostBattleStealChest").Attributes;
 			Assert.Equal(0, steal.GetInt("chestId"));
 			Assert.Equal("WoodenChest", steal.GetGSData("chest").GetGSData("json").GetString("chestCodeName"));
-			Assert.Equal("WoodenChest", User.LocalUser.Chests[0].chestCodeName);
+			// The player had no chest: it goes into the first slot past the free chest's, which stays free for it.
+			Assert.Null(User.LocalUser.Chests[0]);
+			Assert.Equal("WoodenChest", User.LocalUser.Chests[1].chestCodeName);
 		}
 
 		[Fact]

@@ -1,8 +1,8 @@
 // J19 the battle log and its replays: a PvP battle is recorded, uploaded (the file server serves it where the game
 // downloads replays) and registered; once the player's base has been attacked, the battle menu's battle log button
-// (pressable only then) opens the log, which lists the battles from the server, and a Replay downloads the recorded
-// battle and plays it back to its end; a defence listed there is avenged by its Revenge. On a logged-in game at the
-// base.
+// (pressable only then) opens the log, which lists the battles from the server, each naming the opponent, and a
+// Replay downloads the recorded battle and plays it back to its end; a defence listed there is avenged by its
+// Revenge. On a logged-in game at the base.
 using System;
 using System.Linq;
 using Core;
@@ -52,23 +52,23 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
-		public void TheRecordedBattleIsListedInTheBattleLogAndItsReplayPlaysItToItsEnd()
+		public void TheRecordedBattleIsListedInTheBattleLogWithItsOpponentAndItsReplayPlaysItToItsEnd()
 		{
+			// The opponent attacks the player meanwhile: the server lists that defence beside the player's battles.
+			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[" + Defence + "]}}");
 			// The units the attacker's cards bring, in the battle and in its replay.
 			int spawned = 0;
 			Core.Delegates.OnEntityEvent count = e => spawned += e.Team == Team.West && !e.IsHero ? 1 : 0;
 			Entity.onAnyEntityPostInitialized += count;
 			PvpBattle.GoAndFight(session);
+			string opponent = BackendServices.instance.TryGetPvpLockCacheForUid(PvpBattle.Opponent).Name;
 			Assert.True(session.Start.RunUntil(() => session.Sent("SaveReplay") != null, PvpBattle.BattleFrames), "no replay saved");
-			// Meanwhile the opponent attacked the player: the server lists that defence beside the recorded battle.
-			GSData saved = session.Sent("SaveReplay").Attributes;
-			GSServerStandIn.SetAnswer("GetReplaysList", "{\"scriptData\":{\"replays\":[" + Defence + ",{\"battleId\":\"" + saved.GetString("battleId")
-				+ "\",\"replayFileName\":\"" + saved.GetString("replayFileName") + "\",\"replaySizeInBytes\":" + saved.GetInt("replaySizeInBytes")
-				+ ",\"attackerId\":\"$userId\",\"defenderId\":\"" + PvpBattle.Opponent + "\",\"winProgress\":1,\"endDate\":\"$now\"}]}}");
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
 			int recorded = spawned;
 
 			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog(), p => !p.IsDefence);
+			Assert.False(string.IsNullOrEmpty(opponent));
+			Assert.Equal(opponent, panel.opponentNameLabel.text);
 			Assert.True(panel.replayButton.interactable);
 			spawned = 0;
 			panel.OnReplayClick();
@@ -93,8 +93,7 @@ namespace Game.Tests.Jobs.Battle
 			victory.OnReturnClick();
 			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
 
-			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog());
-			Assert.True(panel.IsDefence);
+			GUIBuildBattleLogPanel panel = Assert.Single(OpenBattleLog(), p => p.IsDefence);
 			Assert.False(panel.replayButton.interactable);
 			Assert.Equal(1, panel.crowns.Count(c => c.activeSelf));
 

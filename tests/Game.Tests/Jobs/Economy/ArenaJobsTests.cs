@@ -1,12 +1,14 @@
-// J28 arena and tier-spending rewards at the player's base, as the host's scenes hold them: trophies won in a PvP battle
-// take the player to the next arena, whose window shows back at the base and claims the arena's triggered reward; a
-// running tier-spending event's news opens its menu, a panel a tier, whose reached tier is claimed.
+// J28 arena and tier-spending rewards at the player's base, as the host's scenes hold them: the trophies that a PvP
+// win against the locked opponent brings (as his matchmaking data names them) take the player to the next arena,
+// whose window shows back at the base and claims the arena's triggered reward; a running tier-spending event's news
+// opens its menu, a panel a tier, whose reached tier is claimed.
 using System;
 using System.Linq;
 using Core;
 using Game.Tests.Jobs.Battle;
 using GameSparks.Core;
 using Host;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -23,17 +25,24 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		[Fact]
-		public void TrophiesWonInABattleUnlockTheNextArenaWhoseRewardIsClaimedInItsWindow()
+		public void APvPWinAddsTheTrophiesItNamedWhichUnlockTheNextArenaWhoseRewardIsClaimedInItsWindow()
 		{
-			session = new JobSession();
-			GSServerStandIn.SetAnswer("EndBattle", "{\"scriptData\": {\"PvpBattleScore\": {\"stars\": 3, \"trophies\": 110, \"finalTrophies\": 110, \"finalStarsForChest\": 1}, \"OnUserTrophiesChange\": 110}}");
-			PvpBattle.Attack(session);
-			GameplayManager.instance.FinishGame();
-			GUIGameplayVictoryPvp panel = GUIGameplay.instance.victoryPanel.pvpPanel;
-			Assert.True(session.Start.RunUntil(() => panel.IsVisible, 30 * 10), "no victory panel");
-			Assert.Equal(110, User.LocalUser.Trophies);
-			panel.OnReturnClick();
-			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, 30 * 60), "not back at the base");
+			// A trophy short of the second arena, the player wins against the opponent the choose-player menu locked.
+			session = new JobSession(document =>
+			{
+				JObject answer = JObject.Parse(document);
+				answer["scriptData"]["userData"]["Trophies"] = 99;
+				answer["scriptData"]["userData"]["MaxTrophies"] = 99;
+				return answer.ToString();
+			});
+			int trophies = User.LocalUser.Trophies;
+			PvpBattle.GoAndFight(session);
+			MatchmakingData opponent = BackendServices.instance.TryGetPvpLockCacheForUid(PvpBattle.Opponent);
+			Assert.True(opponent.TrophiesToWin > 0);
+			Assert.True(session.Start.RunUntil(() => GameStart.IsBattleFinished, PvpBattle.BattleFrames), "battle not over");
+			Assert.Equal(3, GameplayManager.CalcStarsForDestructionProgress(GameplayManager.instance.FinalDestructionProgress));
+			Assert.True(session.Start.RunUntil(() => GameStart.IsAtBaseView, PvpBattle.BattleFrames), "base not reached, state " + GameStart.CurrentState);
+			Assert.Equal(new[] { trophies + opponent.TrophiesToWin, trophies + opponent.TrophiesToWin }, new[] { User.LocalUser.Trophies, User.LocalUser.MaxTrophies });
 
 			GUIBuildArenaChangedWindow window = GUIBuild.instance.arenaChangedWindow;
 			Assert.True(session.Start.RunUntil(() => window.IsVisible, 30 * 5), "no arena window");
