@@ -71,11 +71,17 @@ namespace GameSparks.Core
 			}
 			else if (eventKey == "GetReplaysList")
 			{
-				// A set answer names the other players' battles against the player (the world outside), listed beside his own.
-				JArray replays = new JArray((player["replays"] as JArray ?? new JArray()).Children());
-				if (setAnswer)
+				// A set answer names the other players' battles against the player (the world outside), listed beside his
+				// own; a set refusal is given as it is.
+				JObject set = setAnswer ? StoredAnswer(eventKey, player, attributes) : new JObject();
+				if (set["error"] != null)
 				{
-					replays.Add(StoredAnswer(eventKey, player, attributes).SelectToken("scriptData.replays").Children());
+					return null;
+				}
+				JArray replays = new JArray((player["replays"] as JArray ?? new JArray()).Children());
+				if (set.SelectToken("scriptData.replays") is JArray others)
+				{
+					replays.Add(others.Children());
 				}
 				return Script(new JObject { ["replays"] = replays });
 			}
