@@ -12,7 +12,7 @@
 // The players it knows are the registered ones and those of its files (the opponents of FindPVPUserById.json, the
 // players of GetProjectionOfUserData.json): GetProjectionOfUserData and FindPVPUserById answer the one asked for (his
 // clan is the one he is a member of), FindUserMatchmakingList lists its file's opponents and the registered players
-// past the tutorial, LockUserForMatchmaking locks the first of those sent that it knows and takes the price of a paid
+// past the tutorial, LockUserForMatchmaking locks the first of those sent that it knows (with the trophies its entry names for a win or a loss) and takes the price of a paid
 // lock (the arena's matchmakingLockPrices) from the player's gold. InviteRewardCollect adds to the player's gems the
 // gems the game shows for an invite's reward (gemsMax of the referral reward's chest), once for each invite of
 // GetInvites.json that achieved its reward; GetInvites leaves the collected ones out.
@@ -486,7 +486,7 @@ namespace GameSparks.Core
 				scriptData["matchmakingData"] = new JObject
 				{
 					["UserId"] = locked["UserId"], ["Name"] = locked["Name"], ["Gold"] = locked["Gold"], ["Level"] = locked["Level"],
-					["Trophies"] = locked["Trophies"], ["Wins"] = locked["Wins"], ["WinsAttacks"] = locked["WinsAttacks"], ["Clan"] = locked["ClanName"],
+					["Trophies"] = locked["Trophies"], ["TrophiesToWin"] = locked["TrophiesToWin"], ["TrophiesToLose"] = locked["TrophiesToLose"], ["Wins"] = locked["Wins"], ["WinsAttacks"] = locked["WinsAttacks"], ["Clan"] = locked["ClanName"],
 					["BuildingsCounts"] = buildings, ["ChestCount"] = chests.Count(c => c.Type != JTokenType.Null), ["Chests"] = chests.DeepClone(),
 					["DefendDeck"] = defence["Deck" + ((int?)defence["UsedDeckId"] ?? 0)]?.DeepClone() ?? new JArray()
 				};
