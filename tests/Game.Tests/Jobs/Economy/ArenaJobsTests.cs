@@ -51,12 +51,14 @@ namespace Game.Tests.Jobs.Economy
 			Assert.Equal("Mines", User.LocalUser.GetCurrentArena().mapRegionName);
 			Assert.True(window.RewardGained);
 
+			// The reward's chest goes into the first free slot after the free chest's.
+			int slot = User.LocalUser.Chests.FindIndex(1, chest => chest == null);
 			window.OnClaimButtonClick();
 			session.Frames();
 
 			Assert.Equal("Arena2_Unlock", session.Sent("TriggerReceiveReward").Attributes.GetString("triggeredRewardId"));
 			Assert.Equal("Arena2_Star", User.LocalUser.TriggeredRewards["Arena2_Unlock"].chestRewardCodeName);
-			Assert.Equal("Arena2_Star", User.LocalUser.Chests[1].chestCodeName);
+			Assert.Equal("Arena2_Star", User.LocalUser.Chests[slot].chestCodeName);
 			Assert.False(window.IsVisible);
 		}
 
