@@ -184,7 +184,7 @@ namespace GameSparks.Core
 			}
 
 			JObject player = Player(instance.UserId);
-			if (requestType == "ChangeUserDetails" && attributes["displayName"] != null)
+			if (requestType == "ChangeUserDetails" && attributes["displayName"] != null && !answers.ContainsKey(eventKey))
 			{
 				player["displayName"] = attributes["displayName"];
 				SavePlayer(player);
@@ -195,8 +195,10 @@ namespace GameSparks.Core
 				player["userData"]["TutorialStage"] = attributes["stage"];
 				player["userData"]["TutorialFinished"] = (int)attributes["stage"] == TutorialFinishStage;
 				SavePlayer(player);
-				// What the server gives on reaching a stage is the file's answer for that stage (by its number).
-				return StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
+				// What the server gives on reaching a stage is the file's answer for that stage (by its number), kept for the player.
+				JObject stageAnswer = StoredAnswer(eventKey, player, attributes)[(string)attributes["stage"]] as JObject ?? new JObject { ["scriptData"] = new JObject() };
+				KeepChanges(eventKey, player, stageAnswer);
+				return stageAnswer;
 			}
 			if (eventKey == "GetUser" && player["userData"] is JObject)
 			{
