@@ -1,10 +1,11 @@
 // J7 build and edit the base on the grid, from the player's base: the storage's cards, taps and drags of the finger
 // on the buildings (the pointer, the camera, BuildManager, the entities' build views and the grid) and the build view
-// buttons, down to BackendServices' settings batch.
+// buttons, down to BackendServices' settings batch, which the server keeps for the next start.
 using System;
 using System.Linq;
 using Core;
 using GameSparks.Core;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -109,8 +110,18 @@ namespace Game.Tests.Jobs.Base
 			Assert.True(MapGrid.instance.IsFieldFree(start));
 			Vector3 moved = tower.Entity.Position;
 			Assert.Equal(new Vector2(moved.x, moved.z), SavedPosition(tower));
-			GSData sent = Batch().GetGSData("entityInstancesUpdates").GetGSData("Instance" + tower.Entity.DefendSettingsInstanceId);
+			int id = tower.Entity.DefendSettingsInstanceId;
+			GSData sent = Batch().GetGSData("entityInstancesUpdates").GetGSData("Instance" + id);
 			Assert.Equal(moved.x, sent.GetGSData("Position2D").GetFloat("x").Value, 3);
+
+			// The next start has the tower where it was moved.
+			session.Frames();
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal(moved.x, User.LocalUser.DefendSettings.Entities[id].Position2D.x, 3);
+			Assert.Equal(moved.z, User.LocalUser.DefendSettings.Entities[id].Position2D.y, 3);
+			Assert.Equal(free, ViewOf("UndeadTower").TakenFieldCoordinates);
 		}
 
 		[Fact]
