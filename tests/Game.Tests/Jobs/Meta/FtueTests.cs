@@ -1,7 +1,7 @@
 // J40 First-time hints: the init data turns the hints on (FTUEEventsManager takes them at login). A player who has
 // finished the tutorial and is at campaign stage 3 gets the first level-up hint when the base's loading ends: its
-// milestone and its end are saved on the server ("SetFTUEData"), once. A hint left at its milestone is finished at
-// the next login; one whose conditions do not hold, or that is turned off, does not run.
+// milestone and its end are saved on the server ("SetFTUEData"), once, and the next start has it done. A hint left at
+// its milestone is finished at the next login; one whose conditions do not hold, or that is turned off, does not run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +11,7 @@ using Game.Tests.Jobs.Account;
 using GameSparks.Core;
 using Host;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -52,6 +53,15 @@ namespace Game.Tests.Jobs.Meta
 			FTUEEventFirstLevelUp.TryTrigger();
 			game.Frames(5);
 			Assert.Equal(2, SavedStages(FTUEEventType.FirstLevelUp).Count);
+
+			// The next start has the hint done: it is neither shown nor saved again.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, BaseViewGame.FrameLimit), "base view not reached on the next start");
+			game.Frames(10);
+			Assert.Equal(FTUEEventStageType.Finished, User.LocalUser.FTUEEvents[FTUEEventType.FirstLevelUp].eventStageType);
+			Assert.True(FTUEEventsManager.instance.GetDoneStatus(FTUEEventType.FirstLevelUp));
+			Assert.Empty(SavedStages(FTUEEventType.FirstLevelUp));
 		}
 
 		[Fact]
