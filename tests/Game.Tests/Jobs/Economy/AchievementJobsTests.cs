@@ -1,12 +1,16 @@
 // J27 achievements at the player's base, as the host's scenes hold them: a card evolved in the album reaches the
-// evolver achievement's first tier, which the server is told of; the main menu's achievements button opens the menu on
-// it with its reward waiting, and its panel's claim button claims it; a refused claim and claiming all of an
-// achievement's rewards at once.
+// evolver achievement's first tier, which the server is told of and keeps; the main menu's achievements button opens
+// the menu on it with its reward waiting, and its panel's claim button claims it: the server gives the tier's chest
+// that the init data names into a free chest slot, and the next start has the stage, the claim and the chest. With no
+// free chest slot the claim, and claiming all of the achievement's rewards at once, are refused.
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using Core.InitData;
 using GameSparks.Core;
 using Game.Tests.Jobs.Base;
+using Host;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Economy
@@ -38,11 +42,25 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		/// <summary>
-		/// The album's evolve of a card with the experience and the gold for it, then its window closed.
+		/// A player past the tutorial whose undead tower's card holds the experience for its evolve, and what else he has.
+		/// </summary>
+		static Func<string, string> PlayerWhoCanEvolve(Action<JToken> more = null)
+		{
+			return user =>
+			{
+				JObject document = JObject.Parse(user);
+				JToken userData = document["scriptData"]["userData"];
+				userData["Cards"]["UndeadTower"]["Experience"] = 20;
+				more?.Invoke(userData);
+				return document.ToString();
+			};
+		}
+
+		/// <summary>
+		/// The album's evolve of the card, then its window closed.
 		/// </summary>
 		void EvolveACard()
 		{
-			GlobalResponse.OnUserCardExpChangeLocalHandle(new List<string> { "UndeadTower_cCard" }, new List<int> { 20 });
 			GUIBuild.instance.MainMenu.CardsButtonOnClick();
 			GUIBuild.instance.Cards.OnDefenceTabClick();
 			session.Frames();
@@ -56,29 +74,39 @@ namespace Game.Tests.Jobs.Economy
 			Assert.True(session.Start.RunUntil(() => !window.IsEvolving, 30 * 5), "the evolve effect did not end");
 			window.Hide();
 			session.Frames();
-		}
-
-		[Fact]
-		public void AnEvolvedCardReachesTheEvolverAchievementWhoseRewardIsClaimedInTheMenu()
-		{
-			session = new JobSession();
-			BaseView.Reach(session);
-			Assert.True(Achievements.DownloadedUserAchievements);
-			Assert.Empty(Achievements.UserAchievements);
-
-			EvolveACard();
 			Assert.Equal("Evolver", session.Sent("SetAchievementStage").Attributes.GetString("achievementId"));
 			Assert.Equal(1, session.Sent("SetAchievementStage").Attributes.GetInt("tierStage"));
 			Assert.Equal(1, Achievements.UserAchievements["Evolver"].tierStage);
+		}
 
+		/// <summary>
+		/// The main menu's achievements button, and the evolver's panel with its reward waiting.
+		/// </summary>
+		GUIBuildAchievementPanel EvolverWithItsRewardWaiting()
+		{
 			GUIBuild.instance.MainMenu.OnAchievementsButtonClick();
 			session.Frames();
 			Assert.Equal((int)GUIBuildViewModelType.AchievementMenu, GUIBuild.instance.MainMenuController.CurrentType);
 			GUIBuildAchievementPanel evolver = Panel("Evolver");
 			Assert.True(evolver.claimButton.interactable);
+			Assert.Equal("1/1", evolver.progressLabel.text);
+			return evolver;
+		}
+
+		[Fact]
+		public void AnEvolvedCardReachesTheEvolverAchievementWhoseChestIsClaimedInTheMenuAndKept()
+		{
+			session = new JobSession(PlayerWhoCanEvolve());
+			BaseView.Reach(session);
+			Assert.True(Achievements.DownloadedUserAchievements);
+			Assert.Empty(Achievements.UserAchievements);
+
+			EvolveACard();
+			GUIBuildAchievementPanel evolver = EvolverWithItsRewardWaiting();
 			Assert.False(Panel("Loyal").claimButton.interactable);
 			Assert.Equal(1, GUIBuild.instance.achiPlateController.IndicatorValue);
-			Assert.Equal("1/1", evolver.progressLabel.text);
+			string reward = InitDataManager.instance.GetAchievementData("Evolver").tiers[0].chestReward;
+			int slot = User.LocalUser.Chests.IndexOf(null);
 
 			evolver.OnClaimClick();
 			session.Frames();
@@ -86,46 +114,45 @@ namespace Game.Tests.Jobs.Economy
 			GSData claim = session.Sent("ClaimAchievementReward").Attributes;
 			Assert.Equal("Evolver", claim.GetString("achievementId"));
 			Assert.Equal(1, claim.GetInt("tierStage"));
-			Assert.Equal("WoodenChest", Achievements.UserAchievements["Evolver"].tiers[0].claimedReward);
+			Assert.Equal(reward, Achievements.UserAchievements["Evolver"].tiers[0].claimedReward);
+			Assert.Equal(reward, User.LocalUser.Chests[slot].chestCodeName);
 			// The panel goes on to the next tier, three evolutions, not reached yet.
 			Assert.False(evolver.claimButton.interactable);
 			Assert.Equal("1/3", evolver.progressLabel.text);
+
+			// The next start has the stage, the claim and the chest.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal(1, Achievements.UserAchievements["Evolver"].tierStage);
+			Assert.Equal(reward, Achievements.UserAchievements["Evolver"].tiers[0].claimedReward);
+			Assert.Equal(reward, User.LocalUser.Chests[slot].chestCodeName);
 		}
 
 		[Fact]
-		public void ARefusedClaimLeavesTheRewardWaitingAndClaimingAllKeepsEarlierClaims()
+		public void AClaimWithNoFreeChestSlotIsRefusedAndTheRewardWaits()
 		{
-			// The server keeps the player's achievements: the evolver's two tiers reached, the first one's reward claimed.
-			session = new JobSession(user =>
+			// Every chest slot of the player holds a chest.
+			session = new JobSession(PlayerWhoCanEvolve(user =>
 			{
-				GSServerStandIn.SetAnswer("GetUserAchievements", "{\"scriptData\": {\"achievements\": {\"Evolver\": {\"achievementId\": \"Evolver\", \"tierStage\": 2, "
-					+ "\"tiers\": [{\"claimedReward\": \"WoodenChest\", \"claimDate\": \"2020-01-01T00:00:00.000Z\"}, {\"claimedReward\": \"\", \"claimDate\": \"\"}]}}}}");
-				return user;
-			});
-			GUIBuild.instance.MainMenu.OnAchievementsButtonClick();
-			session.Frames();
-			// The panel tracks the second tier, reached, whose reward waits.
-			GUIBuildAchievementPanel evolver = Panel("Evolver");
-			Assert.Equal(2, evolver.AchiDataModel.CurrentTrackedTierNo);
-			Assert.True(evolver.claimButton.interactable);
-			Assert.Equal("3/3", evolver.progressLabel.text);
+				JObject chest = JObject.Parse("{\"chestCodeName\": \"WoodenChest\", \"chestRarity\": 0, \"gold\": 20, \"exp\": 5, \"openTime\": 10, \"createDate\": \"2020-01-01T00:00:00.000Z\", \"startUnlockDate\": null}");
+				user["Chests"] = new JArray(chest, chest, chest);
+			}));
+			BaseView.Reach(session);
+			EvolveACard();
+			GUIBuildAchievementPanel evolver = EvolverWithItsRewardWaiting();
 
-			GSServerStandIn.SetAnswer("ClaimAchievementReward", "{\"error\": \"refused\"}");
 			evolver.OnClaimClick();
 			session.Frames();
 			Assert.NotNull(session.Sent("ClaimAchievementReward"));
-			Assert.True(string.IsNullOrEmpty(Achievements.UserAchievements["Evolver"].tiers[1].claimedReward));
+			Assert.True(string.IsNullOrEmpty(Achievements.UserAchievements["Evolver"].tiers[0].claimedReward));
 			Assert.True(evolver.claimButton.interactable);
 
-			bool claimed = false;
-			Achievements.ClaimAllAchievementAvailableRewards("Evolver", () => claimed = true, () => Assert.Fail("refused"));
+			bool refused = false;
+			Achievements.ClaimAllAchievementAvailableRewards("Evolver", () => Assert.Fail("claimed"), () => refused = true);
 			session.Frames();
-			Assert.True(claimed);
-			Assert.Equal("Evolver", session.Sent("ClaimAchievementAllRewards").Attributes.GetString("achievementId"));
-			List<AchievementTierUserData> tiers = Achievements.UserAchievements["Evolver"].tiers;
-			Assert.Equal("2020-01-01T00:00:00.000Z", tiers[0].claimDate);
-			Assert.Equal("WoodenChest", tiers[1].claimedReward);
-			Assert.True(Achievements.UserAchievements["Evolver"].AllRewardsClaimed);
+			Assert.True(refused);
+			Assert.True(Achievements.UserAchievements["Evolver"].HasUnclaimedRewards);
 		}
 	}
 }
