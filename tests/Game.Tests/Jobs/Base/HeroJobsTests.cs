@@ -1,6 +1,8 @@
 // J13 choose the starting hero: the hero hall shows the heroes to choose from and the hero selection's Confirm sends
-// the one in front to the server, at the player's base.
+// the one in front to the server, at the player's base; the next start has its card.
 using System;
+using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Base
@@ -31,6 +33,14 @@ namespace Game.Tests.Jobs.Base
 
 			Assert.Equal("HeroDruid_lCard", session.Sent("AddUserStartHero").Attributes.GetString("heroCardCodeName"));
 			Assert.Equal("HeroDruid_l", confirmed);
+			Assert.Equal("HeroDruid_lCard", User.LocalUser.Cards["HeroDruid"].CodeName);
+
+			// The next start has the chosen hero's card.
+			session.Frames();
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal("HeroDruid_lCard", User.LocalUser.Cards["HeroDruid"].CodeName);
 		}
 	}
 }
