@@ -51,7 +51,7 @@ namespace GameSparks.Core
 					}
 					break;
 				case "GetUserAchievements":
-					return Script(new JObject { ["achievements"] = player["achievements"] ?? new JObject() });
+					return Script(new JObject { ["achievements"] = player["achievements"]?.DeepClone() ?? new JObject() });
 				case "RemoveGrowable":
 					return RemoveGrowable(user, (int)attributes["growableListId"], player);
 				case "ClaimAchievementReward":
