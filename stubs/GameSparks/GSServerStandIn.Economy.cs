@@ -69,27 +69,6 @@ namespace GameSparks.Core
 			return Script(scriptData);
 		}
 
-		/// <summary>
-		/// Keeps in the document the chests and card experience that a tutorial stage's answer gives.
-		/// </summary>
-		internal static void KeepTutorialGifts(JObject player, JObject answer)
-		{
-			JObject user = player["userData"] as JObject;
-			JObject given = answer["scriptData"] as JObject;
-			if (user == null || given == null) return;
-			if (given["UserAddChest"] is JObject added)
-			{
-				for (int i = 0; i < ((JArray)added["chests"]).Count; i++)
-				{
-					user["Chests"][(int)added["chestsIds"][i]] = added["chests"][i].DeepClone();
-				}
-			}
-			if (given["UserCardExpChange"] is JObject cards)
-			{
-				GiveCardExp(user, cards["codeNames"].Values<string>().ToArray(), cards["exps"].Values<int>().ToArray(), new JObject());
-			}
-		}
-
 		private static string BuyGold(JObject attributes, JObject user, JObject scriptData)
 		{
 			int gems = (int)attributes["gemsToSpent"], gold = (int)attributes["expectedGold"];
