@@ -1,15 +1,13 @@
 // Stand-in for the Foundation library for Unity's localization (namespace Foundation): LanguageInfo, a language the
 // game has texts for: its Name (also the folder of its localization files), its Abbreviation and the game's Language
-// value. All lists them, English first: the languages whose texts the game ships (its name lists are "en" and "pl").
+// value. All lists the languages whose texts the game ships (src/data/web/.../localization/<Name>): English only.
 namespace Foundation
 {
 	public class LanguageInfo
 	{
 		public static readonly LanguageInfo English = new LanguageInfo("English", "en", global::Language.English);
 
-		public static readonly LanguageInfo Polish = new LanguageInfo("Polish", "pl", global::Language.Polish);
-
-		public static readonly LanguageInfo[] All = { English, Polish };
+		public static readonly LanguageInfo[] All = { English };
 
 		public LanguageInfo(string name, string abbreviation, global::Language language)
 		{

@@ -1,6 +1,7 @@
 // J36 Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel), opened from the main
-// menu's settings button. Music, sound and language apply at once; the quality is staged until the player saves on
-// leaving; a server switch unregisters push notifications and restarts the game on the new server.
+// menu's settings button. Music, sound and language (one whose texts ship, which the next start downloads) apply at
+// once; the quality is staged until the player saves on leaving; a server switch unregisters push notifications and
+// restarts the game on the new server.
 using System;
 using Foundation;
 using Game.Tests.Jobs.Account;
@@ -52,21 +53,32 @@ namespace Game.Tests.Jobs.Meta
 		{
 			OpenSettings();
 			Quality chosen = Other(QualityManager.instance.GameQuality);
-			LanguageInfo language = LocalizationService.Instance.Language;
 
 			panel.OnMusicToggleChanged();
 			panel.OnSFXToggleChanged();
-			panel.OnLanguageButtonClick();
 			panel.OnQualitySliderValueChanged((int)chosen);
 			LeaveAnswering(true);
 
 			Assert.True(GameSettings.instance.IsMusicMuted);
 			Assert.Equal(1, PlayerPrefsManager.GetInt("settingsMusicMuted"));
 			Assert.True(GameSettings.instance.IsSfxMuted);
-			Assert.NotEqual(language, LocalizationService.Instance.Language);
-			Assert.Equal(LocalizationService.Instance.Language.Name, panel.CurrentLanguageText);
 			Assert.Equal(chosen, QualityManager.instance.GameQuality);
 			Assert.Equal((int)chosen, PlayerPrefsManager.GetInt("forcedQuality"));
+		}
+
+		[Fact]
+		public void TheLanguageChosenHasItsTextsAndTheNextStartInItReachesTheBase()
+		{
+			OpenSettings();
+
+			panel.OnLanguageButtonClick();
+			string chosen = panel.CurrentLanguageText;
+			Assert.Equal(chosen, LocalizationService.Instance.Language.Name);
+
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, BaseViewGame.FrameLimit), "the base was not reached in " + chosen);
+			Assert.Equal(chosen, LocalizationService.Instance.Language.Name);
 		}
 
 		[Fact]
