@@ -1,8 +1,11 @@
 // J2 offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
-// the local user with DummyDataManager's card book and decks, and the start goes on to the base view with no server.
+// the local user with DummyDataManager's card book and decks (their skills in the init data), and the start goes on to
+// the base view with no server.
 using System;
+using System.Collections.Generic;
 using Core.InitData;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Account
@@ -21,7 +24,11 @@ namespace Game.Tests.Jobs.Account
 		[Fact]
 		public void ADemoStartReachesTheBaseWithTheOfflineUserAndNoServer()
 		{
+			List<string> errors = new List<string>();
+			Application.LogCallback log = (message, stackTrace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+			Application.logMessageReceived += log;
 			game.ToBase();
+			Application.logMessageReceived -= log;
 
 			Assert.False(BackendServices.instance.IsEnabled);
 			Assert.Equal("Player", User.LocalUser.Name);
@@ -33,6 +40,10 @@ namespace Game.Tests.Jobs.Account
 			Assert.Equal(InitDataManager.instance.TutorialSettings.campaignHeroes[0], User.LocalUser.AttackSettings[0].HeroId);
 			Assert.Contains("HeroLich", BackendServices.instance.LinkedCards.Keys);
 			Assert.True(FTUEEventsManager.instance.IsInit);
+			// Each skill of the offline user's deck is in the init data, and its card in his card book.
+			Assert.DoesNotContain(errors, error => error.StartsWith("Unable to find init data") || error.Contains("Exception"));
+			Assert.NotEmpty(User.LocalUser.AttackSettings[0].Deck);
+			Assert.All(User.LocalUser.AttackSettings[0].Deck, card => Assert.Contains(Card.CardToBaseCodeName(card), User.LocalUser.Cards.Keys));
 
 			// With no server there is no connection to lose: no reconnect or network error popup comes.
 			game.Seconds(70);
