@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Time: simulated time. StandIn.Frame advances it by StandIn.FrameTime a frame (timeScale
 // scales deltaTime/time; the unscaled values and realtimeSinceStartup advance by the plain frame time), so runs are fast.
-// Within a frame realtimeSinceStartup also moves on with the wall clock, as the real one does, so loops that wait on it end.
+// Within a frame realtimeSinceStartup also moves on with the wall clock, as the real one does, so loops that wait on it end;
+// a frame that took longer than its time moves it on by the time it took, so it never runs backwards.
 namespace UnityEngine
 {
 	public class Time

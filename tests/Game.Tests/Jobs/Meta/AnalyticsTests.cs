@@ -2,10 +2,11 @@
 // the game's events reach the MAP analytics of the account SDK stand-in: the player's snapshot once the player is
 // known, economy events for the server's gold and gem changes, and the errors the game logs, each error once. With
 // PerformanceAnalyticsManager, Game Analytics knows the player and gets the levels reached and the validated
-// purchases (a test purchase is left out).
+// purchases (a test purchase is left out). A request's time, which the performance figures add up, is never negative.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Game.Tests.Jobs.Account;
 using GameAnalyticsSDK;
 using GameSparks.Core;
@@ -96,6 +97,24 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal(2, BaseViewGame.Sent("ValidateGooglePlayPurchase").Count);
 			string[] business = Assert.Single(GameAnalytics.Events, e => e[0] == "businessGooglePlay");
 			Assert.Equal(new[] { "EUR", "200", "Resource", "gold.pack1", "Shop", "receipt", "signature" }, business.Skip(1));
+		}
+
+		[Fact]
+		public void ARequestSentLateInALongFrameTakesNoNegativeTime()
+		{
+			game.ToBase();
+			List<KeyValuePair<string, float>> times = new List<KeyValuePair<string, float>>();
+			Action<GameSparks.Api.Responses.LogEventResponse, Request> timed = (response, request) => times.Add(new KeyValuePair<string, float>(request.EventKey, request.RequestTime));
+			GlobalResponse.onAnyResponseReceived += timed;
+
+			// The frame has run past its time when the player's press sends the request.
+			Thread.Sleep(100);
+			GUIBuild.instance.MainMenu.OnFriendsButtonClick();
+			game.Frames(3);
+			GlobalResponse.onAnyResponseReceived -= timed;
+
+			Assert.NotEmpty(times);
+			Assert.All(times, time => Assert.True(time.Value >= 0f, time.Key + " took " + time.Value + " s"));
 		}
 
 		public void Dispose()
