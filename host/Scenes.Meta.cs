@@ -99,7 +99,11 @@ namespace Host
 			Window(windows, build.CardPreviewAndUpgradeWindows, "CardPreviewAndUpgrade");
 			GUIBuildCardInfoEvolveCompareCardPurchase evolve = build.CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase;
 			evolve.name = "CardInfoEvolveCompare";
-			Button(Path(evolve.gameObject, "Stats/Buttons/EvolveButton"), evolve.OnUpgradeClick);
+			// The evolve button, bound to the window: it reacts while the window's IsEvolveButtonEnabled holds.
+			SceneObjects.Set(SceneObjects.Add<Foundation.Databinding.BindingContext>(evolve.gameObject), "viewModel", evolve);
+			GameObject evolveButton = Path(evolve.gameObject, "Stats/Buttons/EvolveButton");
+			Bound(evolveButton, "OnUpgradeClick");
+			evolveButton.GetComponent<Foundation.Databinding.InteractableElementBinder>().InteractableBinding.MemberName = "IsEvolveButtonEnabled";
 			Window(windows, build.dragonEvolveWindow, "DragonEvolveWindow");
 			Button(Path(build.dragonEvolveWindow.gameObject, "Content/ButtonPrefab"), build.dragonEvolveWindow.OnOkClicked);
 			Window(windows, build.ftueChestOpeningClaimChestPopup, "FTUEChestOpeningClaimChestPopup");
