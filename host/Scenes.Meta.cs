@@ -1,6 +1,6 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
-// manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots
-// and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
+// manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots, its news
+// tiles and the page-turning animator of its news panel, the card window's evolve button; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
 // tutor's dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by
 // their path (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's
 // multiplayer button and the choose-player menu's attack button on the way to its versus battle; in the battle, the
@@ -175,18 +175,25 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The news popup, shown over the base's GUI: the news panel (its animator turns the pages, its renderer group is
-		/// refreshed as they turn) with its buttons, and the page dots, each with its animator.
+		/// The news popup, shown over the base's GUI: the news panel (its animator turns the pages: the next or previous
+		/// page slides in and, half-way, the panel shows its news; its renderer group is refreshed as they turn) with its
+		/// buttons, each a tile whose tap calls its OnButtonClick, and the page dots, each with its animator.
 		/// </summary>
 		static void NewsPopup(GUIBuildNewsPopup popup)
 		{
 			SceneObjects.Set(popup, "popupTargetView", PopupTargetView.GUIBuild);
 			GameObject panel = popup.newsPanel.gameObject;
-			SceneObjects.Add<Animator>(panel);
+			SceneObjects.Add<Animator>(panel).runtimeAnimatorController = Animations(
+				Clip("ShowNext", 0.3f, Event("MiddleOfChangingPanelAnimation", 0.15f)), Clip("ShowPrevious", 0.3f, Event("MiddleOfChangingPanelAnimation", 0.15f)));
+			SceneObjects.Add<StateBackToIdle>(panel);
 			SceneObjects.Add<CanvasRendererGroup>(panel);
 			for (int i = 0; i < NewsButtons; i++)
 			{
-				SceneObjects.Wire(SceneObjects.ChildWith<GUIBuildNewsPopupNewsPanelNewsButton>(panel, "NewsButton" + (i + 1)).gameObject);
+				GUIBuildNewsPopupNewsPanelNewsButton button = SceneObjects.ChildWith<GUIBuildNewsPopupNewsPanelNewsButton>(panel, "NewsButton" + (i + 1));
+				button.buttonInteractableElement = SceneObjects.Add<UIPro.InteractableElement>(button.gameObject);
+				SceneObjects.Wire(button.gameObject);
+				SceneObjects.Set(SceneObjects.Add<Foundation.Databinding.BindingContext>(button.gameObject), "viewModel", button);
+				Bound(button.gameObject, "OnButtonClick");
 			}
 			for (int i = 0; i < NewsPageDots; i++)
 			{
@@ -340,6 +347,25 @@ namespace Host
 				card.placeButton.name = "Place";
 				card.placeButton.transform.SetParent(card.buttonsContainer, false);
 				Bound(card.placeButton.gameObject, "PlaceOnClick");
+			}
+		}
+	}
+
+	/// <summary>
+	/// An animator's controller that goes back to its idle state once the clip of the state it plays has ended (the
+	/// stand-in's animator runs no state machine), so that the state can be played again.
+	/// </summary>
+	public sealed class StateBackToIdle : MonoBehaviour
+	{
+		public string idle = "Idle";
+
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+			if (state.normalizedTime >= 1f && !state.IsName(idle))
+			{
+				animator.Play(idle);
 			}
 		}
 	}

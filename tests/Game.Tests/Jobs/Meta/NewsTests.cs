@@ -1,6 +1,6 @@
 // J35 News: NewsManager asks for the news ("GetNews") once the player is logged in and keeps what the server answers;
-// the main menu's news button opens the news popup with them, a button and a page dot each, and a news button does
-// what its news is about, closing the popup. A failed fetch is asked again a second later; a battle log is shown only
+// the main menu's news button opens the news popup with them, five tiles a page and a dot a page, turning the pages by
+// itself, and a tap on a news tile does what its news is about, closing the popup. A failed fetch is asked again a second later; a battle log is shown only
 // after attacks since the last login.
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using Core.Enums;
 using Game.Tests.Jobs.Account;
 using GameSparks.Core;
 using Host;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -31,6 +32,14 @@ namespace Game.Tests.Jobs.Meta
 			return popup.newsPanel.GetComponentsInChildren<GUIBuildNewsPopupNewsPanelNewsButton>().ToList();
 		}
 
+		/// <summary>
+		/// A tap on a news tile, through the event system.
+		/// </summary>
+		static void Tap(GUIBuildNewsPopupNewsPanelNewsButton tile)
+		{
+			ExecuteEvents.Execute(tile.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		}
+
 		[Fact]
 		public void TheNewsButtonOpensTheServersNewsAndANewsButtonTakesThePlayerToIt()
 		{
@@ -46,9 +55,34 @@ namespace Game.Tests.Jobs.Meta
 			Assert.Equal(new[] { true, false, false }, popup.dotIndicatorsPanel.DotIndicatorsList.Select(d => d.gameObject.activeSelf));
 			Assert.True(popup.dotIndicatorsPanel.DotIndicatorsList[0].IsActive);
 
-			buttons[0].OnButtonClick();
+			Tap(buttons[0]);
 			game.Frames(3);
 			Assert.Equal("Events are not implemented!", FloatingText.instance.FloatingTextContent);
+			Assert.False(popup.IsVisible);
+		}
+
+		[Fact]
+		public void SevenNewsArePagedFiveAndTwoAndTheTurnedPagesTilesWork()
+		{
+			string news = string.Join(", ", Enumerable.Range(1, 7).Select(i => "{\"newsType\": \"Event\", \"codeName\": \"Event" + i + "\", \"inputs\": {\"HeaderLocCode\": \"EVENT_" + i + "\"}}"));
+			GSServerStandIn.SetAnswer("GetNews", "{\"scriptData\": {\"news\": [" + news + "]}}");
+			game.ToBase();
+			Assert.True(game.RunUntil(() => NewsManager.instance.CurrentNews.Count == 7, 300));
+
+			GUIBuildNewsPopup popup = OpenNews();
+			game.Frames(3);
+			Assert.Equal(new[] { "EVENT_1", "EVENT_2", "EVENT_3", "EVENT_4", "EVENT_5" }, ShownButtons(popup).Select(b => b.titleText.text));
+
+			// The pages turn by themselves: the second page's two news, its dot lit, then the first page again, whose
+			// tiles a tap works on once the page has turned.
+			Assert.True(game.RunUntil(() => popup.dotIndicatorsPanel.DotIndicatorsList[1].IsActive, 30 * 10), "the page did not turn");
+			game.Seconds(0.5f);
+			Assert.Equal(new[] { "EVENT_6", "EVENT_7" }, ShownButtons(popup).Select(b => b.titleText.text));
+			Assert.True(game.RunUntil(() => popup.dotIndicatorsPanel.DotIndicatorsList[0].IsActive, 30 * 10), "the page did not turn back");
+			game.Seconds(0.5f);
+			Assert.Equal(5, ShownButtons(popup).Count);
+			Tap(ShownButtons(popup)[4]);
+			game.Frames(3);
 			Assert.False(popup.IsVisible);
 		}
 
