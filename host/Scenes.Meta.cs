@@ -1,5 +1,5 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
-// manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots, its news
+// manager; in the common GUI, the bug reporter's window with its report's fields and send button; in the base's GUI, the news popup's page dots, its news
 // tiles and the page-turning animator of its news panel, the card window's evolve button; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
 // tutor's dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by
 // their path (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's
@@ -33,8 +33,25 @@ namespace Host
 			}
 			else if (scene == GUICommonScene)
 			{
-				// The bug reporter, opened over any screen.
-				SceneObjects.Wire(SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow)).gameObject);
+				// The bug reporter, opened over any screen: its report's title and description fields, bound to the
+				// report the window holds (they show a new report's texts and write what is typed into it), and its send
+				// button.
+				BugReporterWindow reporter = SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow));
+				SceneObjects.Wire(reporter.gameObject);
+				TMPro.TMP_InputField title = SceneObjects.ChildWith<TMPro.TMP_InputField>(Path(reporter.gameObject, "Panel"), "Title");
+				title.onValueChanged.AddListener(text => reporter.Report.Tittle = text);
+				TMPro.TMP_InputField description = SceneObjects.ChildWith<TMPro.TMP_InputField>(Path(reporter.gameObject, "Panel"), "Description");
+				description.lineType = TMPro.TMP_InputField.LineType.MultiLineNewline;
+				description.onValueChanged.AddListener(text => reporter.Report.Descrption = text);
+				reporter.PropertyChanged += (member, value) =>
+				{
+					if (member == "Report" && value != null)
+					{
+						title.text = reporter.Report.Tittle;
+						description.text = reporter.Report.Descrption;
+					}
+				};
+				Button(Path(reporter.gameObject, "Panel/SendButton"), reporter.SendReport);
 			}
 			if (scene == "MapDefend")
 			{

@@ -1,12 +1,13 @@
-// J43 Bug reporter: the common GUI's BugReporterWindow opens with a screenshot and an empty report; SendReport posts
-// the report (title, description, screenshot, log) through ReportSender to the reports server, which keeps it, and the
-// window closes and tells the server's answer: sent, or refused (a report without a title). A reports server that
-// answers nothing is a failure.
+// J43 Bug reporter: the common GUI's BugReporterWindow opens with a screenshot and an empty report, whose title and
+// description are typed into the window's fields; its send button (SendReport) posts the report (title, description,
+// screenshot, log) through ReportSender to the reports server, which keeps it, and the window closes and tells the
+// server's answer: sent, or refused (a report without a title). A reports server that answers nothing is a failure.
 using System;
 using System.Text;
 using Game.Tests.Jobs.Account;
 using ReportServer;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.Jobs.Meta
@@ -26,14 +27,19 @@ namespace Game.Tests.Jobs.Meta
 			return window;
 		}
 
+		static void Press(BugReporterWindow window, string button)
+		{
+			ExecuteEvents.Execute(window.transform.Find(button).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		}
+
 		[Fact]
-		public void AReportIsSentFromItsWindowAndKeptByTheServer()
+		public void AReportIsTypedIntoItsWindowSentWithItsButtonAndKeptByTheServer()
 		{
 			BugReporterWindow window = OpenReporter();
-			window.Report.Tittle = "Shop freezes";
-			window.Report.Descrption = "after buying gold";
+			window.transform.Find("Panel/Title").GetComponent<TMPro.TMP_InputField>().text = "Shop freezes";
+			window.transform.Find("Panel/Description").GetComponent<TMPro.TMP_InputField>().text = "after buying gold";
 
-			window.SendReport();
+			Press(window, "Panel/SendButton");
 			game.Frames(3);
 
 			var report = Assert.Single(ReportServerStandIn.Reports);
@@ -51,7 +57,7 @@ namespace Game.Tests.Jobs.Meta
 		{
 			BugReporterWindow window = OpenReporter();
 
-			window.SendReport();
+			Press(window, "Panel/SendButton");
 			game.Frames(3);
 
 			Assert.Empty(ReportServerStandIn.Reports);
