@@ -1,11 +1,12 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
-// manager; in the common GUI, the bug reporter's window with its report's fields and send button; in the base's GUI, the news popup's page dots, its news
-// tiles and the page-turning animator of its news panel, the card window's evolve button; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
-// tutor's dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by
-// their path (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's
-// multiplayer button and the choose-player menu's attack button on the way to its versus battle; in the battle, the
-// camera's view of the battlefield and what the tutorial finds in the battle's GUI by its path (the hero's health bar,
-// the mana globe, the victory's claim button) or by the card a button shows (the hand's cards and the hero's card).
+// manager; in the common GUI, the bug reporter's window with its report's fields and send button; in the base's GUI,
+// the news popup's page dots, its news tiles and the page-turning animator of its news panel, the card window's evolve
+// button; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the tutor's
+// dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by their path
+// (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's multiplayer
+// button and the choose-player menu's attack button on the way to its versus battle; in the battle, the camera's view
+// of the battlefield and what the tutorial finds in the battle's GUI by its path (the hero's health bar, the mana
+// globe, the victory's claim button) or by the card a button shows (the hand's cards and the hero's card).
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Utilities.Tutorial2;
