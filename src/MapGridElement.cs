@@ -75,8 +75,9 @@ public abstract class MapGridElement : MonoBehaviour, IMapGridField
 	}
 
 	/// <summary>
-	/// A tap that hit this element: it confirms an edit in progress, else it starts editing when
-	/// the tap hit one of the element's own colliders.
+	/// A tap that hit this element: it confirms an edit in progress (the tap is then used, as
+	/// BuildManager uses one that ends the edit elsewhere, so the chests behind the element don't
+	/// take it too), else it starts editing when the tap hit one of the element's own colliders.
 	/// </summary>
 	public void OnPointerUp(int pointerId, Vector2 screenPos, RaycastHit hit)
 	{
@@ -87,6 +88,7 @@ public abstract class MapGridElement : MonoBehaviour, IMapGridField
 
 		if (StopEditing(false))
 		{
+			PointerController.UseMainPointerUpEvent();
 			return;
 		}
 

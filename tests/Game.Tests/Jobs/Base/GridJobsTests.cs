@@ -174,5 +174,30 @@ namespace Game.Tests.Jobs.Base
 
 			Assert.Equal(User.LocalUser.DefendSettings.Entities.Select(e => e.CodeName), Batch().GetGSDataList("defendSettingsEntities").Select(e => e.GetString("CodeName")));
 		}
+
+		[Fact]
+		public void ARefusedDropLeavesTheCameraWhereItWasAndTheNextTapSelectsABuilding()
+		{
+			EntityBuildView tower = ViewOf("UndeadTower");
+			EntityBuildView mainBase = ViewOf("MainBase");
+			Transform camera = CameraController.instance.Cam.transform;
+			Vector3 seen = camera.position;
+
+			Tap(tower);
+			Drag(tower, mainBase.TakenFieldCoordinates);
+			Assert.False(tower.CanBuild);
+			// The finger puts it down with a tap on it where it stands before one of the base's chests.
+			Vector3 put = UnityEngine.Object.FindObjectsOfType<UserChestSlot>().Select(slot => Screen(slot.collider.GetComponent<Collider>().bounds.center))
+				.First(point => Physics.Raycast(CameraController.instance.Cam.ScreenPointToRay(point), out RaycastHit hit, 100f, BuildManager.instance.EditRaycastMask)
+					&& hit.collider.GetComponentInParent<EntityBuildView>() == tower);
+			Finger(put, true);
+			Finger(put, false);
+			session.Wait(3f);
+
+			Assert.False(tower.IsEditing);
+			Assert.Equal(seen, camera.position);
+			Tap(tower);
+			Assert.True(tower.IsEditing);
+		}
 	}
 }
