@@ -1,11 +1,12 @@
 // What the meta part of the game reads in the scenes and in its prefabs: in the first scene, the performance analytics
-// manager; in the common GUI, the bug reporter's window; in the base's GUI, the news popup's page dots
-// and news buttons; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the
-// tutor's dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by
-// their path (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's
-// multiplayer button and the choose-player menu's attack button on the way to its versus battle; in the battle, the
-// camera's view of the battlefield and what the tutorial finds in the battle's GUI by its path (the hero's health bar,
-// the mana globe, the victory's claim button) or by the card a button shows (the hand's cards and the hero's card).
+// manager; in the common GUI, the bug reporter's window with its report's fields and send button; in the base's GUI,
+// the news popup's page dots, its news tiles and the page-turning animator of its news panel, the card window's evolve
+// button; the tutorial's canvases (the GUI and world decorators that register with TutorialDecorator, the tutor's
+// dialog with its place holders); the album's and the deck builder's cards and buttons the tutorial finds by their path
+// (each card's binding context holds it, and its buttons call the card's commands), and the battle menu's multiplayer
+// button and the choose-player menu's attack button on the way to its versus battle; in the battle, the camera's view
+// of the battlefield and what the tutorial finds in the battle's GUI by its path (the hero's health bar, the mana
+// globe, the victory's claim button) or by the card a button shows (the hand's cards and the hero's card).
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Utilities.Tutorial2;
@@ -33,8 +34,25 @@ namespace Host
 			}
 			else if (scene == GUICommonScene)
 			{
-				// The bug reporter, opened over any screen.
-				SceneObjects.Wire(SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow)).gameObject);
+				// The bug reporter, opened over any screen: its report's title and description fields, bound to the
+				// report the window holds (they show a new report's texts and write what is typed into it), and its send
+				// button.
+				BugReporterWindow reporter = SceneObjects.ChildWith<BugReporterWindow>(roots[0], nameof(BugReporterWindow));
+				SceneObjects.Wire(reporter.gameObject);
+				TMPro.TMP_InputField title = SceneObjects.ChildWith<TMPro.TMP_InputField>(Path(reporter.gameObject, "Panel"), "Title");
+				title.onValueChanged.AddListener(text => reporter.Report.Tittle = text);
+				TMPro.TMP_InputField description = SceneObjects.ChildWith<TMPro.TMP_InputField>(Path(reporter.gameObject, "Panel"), "Description");
+				description.lineType = TMPro.TMP_InputField.LineType.MultiLineNewline;
+				description.onValueChanged.AddListener(text => reporter.Report.Descrption = text);
+				reporter.PropertyChanged += (member, value) =>
+				{
+					if (member == "Report" && value != null)
+					{
+						title.text = reporter.Report.Tittle;
+						description.text = reporter.Report.Descrption;
+					}
+				};
+				Button(Path(reporter.gameObject, "Panel/SendButton"), reporter.SendReport);
 			}
 			if (scene == "MapDefend")
 			{
@@ -99,7 +117,11 @@ namespace Host
 			Window(windows, build.CardPreviewAndUpgradeWindows, "CardPreviewAndUpgrade");
 			GUIBuildCardInfoEvolveCompareCardPurchase evolve = build.CardPreviewAndUpgradeWindows.cardInfoEvolveCompareCardPurchase;
 			evolve.name = "CardInfoEvolveCompare";
-			Button(Path(evolve.gameObject, "Stats/Buttons/EvolveButton"), evolve.OnUpgradeClick);
+			// The evolve button, bound to the window: it reacts while the window's IsEvolveButtonEnabled holds.
+			SceneObjects.Set(SceneObjects.Add<Foundation.Databinding.BindingContext>(evolve.gameObject), "viewModel", evolve);
+			GameObject evolveButton = Path(evolve.gameObject, "Stats/Buttons/EvolveButton");
+			Bound(evolveButton, "OnUpgradeClick");
+			evolveButton.GetComponent<Foundation.Databinding.InteractableElementBinder>().InteractableBinding.MemberName = "IsEvolveButtonEnabled";
 			Window(windows, build.dragonEvolveWindow, "DragonEvolveWindow");
 			Button(Path(build.dragonEvolveWindow.gameObject, "Content/ButtonPrefab"), build.dragonEvolveWindow.OnOkClicked);
 			Window(windows, build.ftueChestOpeningClaimChestPopup, "FTUEChestOpeningClaimChestPopup");
@@ -171,18 +193,25 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The news popup, shown over the base's GUI: the news panel (its animator turns the pages, its renderer group is
-		/// refreshed as they turn) with its buttons, and the page dots, each with its animator.
+		/// The news popup, shown over the base's GUI: the news panel (its animator turns the pages: the next or previous
+		/// page slides in and, half-way, the panel shows its news; its renderer group is refreshed as they turn) with its
+		/// buttons, each a tile whose tap calls its OnButtonClick, and the page dots, each with its animator.
 		/// </summary>
 		static void NewsPopup(GUIBuildNewsPopup popup)
 		{
 			SceneObjects.Set(popup, "popupTargetView", PopupTargetView.GUIBuild);
 			GameObject panel = popup.newsPanel.gameObject;
-			SceneObjects.Add<Animator>(panel);
+			SceneObjects.Add<Animator>(panel).runtimeAnimatorController = Animations(
+				Clip("ShowNext", 0.3f, Event("MiddleOfChangingPanelAnimation", 0.15f)), Clip("ShowPrevious", 0.3f, Event("MiddleOfChangingPanelAnimation", 0.15f)));
+			SceneObjects.Add<StateBackToIdle>(panel);
 			SceneObjects.Add<CanvasRendererGroup>(panel);
 			for (int i = 0; i < NewsButtons; i++)
 			{
-				SceneObjects.Wire(SceneObjects.ChildWith<GUIBuildNewsPopupNewsPanelNewsButton>(panel, "NewsButton" + (i + 1)).gameObject);
+				GUIBuildNewsPopupNewsPanelNewsButton button = SceneObjects.ChildWith<GUIBuildNewsPopupNewsPanelNewsButton>(panel, "NewsButton" + (i + 1));
+				button.buttonInteractableElement = SceneObjects.Add<UIPro.InteractableElement>(button.gameObject);
+				SceneObjects.Wire(button.gameObject);
+				SceneObjects.Set(SceneObjects.Add<Foundation.Databinding.BindingContext>(button.gameObject), "viewModel", button);
+				Bound(button.gameObject, "OnButtonClick");
 			}
 			for (int i = 0; i < NewsPageDots; i++)
 			{
@@ -336,6 +365,25 @@ namespace Host
 				card.placeButton.name = "Place";
 				card.placeButton.transform.SetParent(card.buttonsContainer, false);
 				Bound(card.placeButton.gameObject, "PlaceOnClick");
+			}
+		}
+	}
+
+	/// <summary>
+	/// An animator's controller that goes back to its idle state once the clip of the state it plays has ended (the
+	/// stand-in's animator runs no state machine), so that the state can be played again.
+	/// </summary>
+	public sealed class StateBackToIdle : MonoBehaviour
+	{
+		public string idle = "Idle";
+
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			AnimatorStateInfo state = animator.GetCurrentAnimatorStateInfo(0);
+			if (state.normalizedTime >= 1f && !state.IsName(idle))
+			{
+				animator.Play(idle);
 			}
 		}
 	}
