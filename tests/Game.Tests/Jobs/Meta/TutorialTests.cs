@@ -55,7 +55,7 @@ namespace Game.Tests.Jobs.Meta
 			user["Level"] = 2;
 			user["CampaignStage"] = 3;
 			user["Dragons"]["Red"]["codeName"] = "DragonRed_2";
-			user["Dragons"]["Red"]["level"] = 2;
+			user["Dragons"]["Red"]["level"] = 3;
 			user["Dragons"]["Red"]["stage"] = 2;
 		}
 
