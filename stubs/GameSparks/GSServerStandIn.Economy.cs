@@ -8,14 +8,15 @@
 // on it till FinishChestUnlocking; opened (OpenChest) it gives its own gold, gems and exp and the cards of its chest in
 // the init data, and the slot is emptied (for gems, the time left at timeToOpenChestToGemsCost a second is taken first,
 // free at the tutorial's speed-up as in the game). A chest opened from the data (bought, redeemed, the star chest)
-// gives its least gold, gems and exp. A chest's cards: for each of its raritiesCounts, as many as its draws, the first
-// cards of its cardWeights of that rarity in turn, each its countMin of experience. The free chest comes into the first
-// slot once freeChestSpawnInterval has passed since the last was opened; the star chest is the arena's, and resets the
-// stars and the date. A daily spin gives the reward its answer file names, the chest's most times the friends'
-// multiplier, as the wheel shows it; the spins and tickets are kept for GetDailyRewardsState. A tier redeemed gives its
-// reward chest; a triggered reward puts its chest into the first free slot after the free chest's. An evolve takes the
-// card to the next rarity the init data holds a card of, for that rarity's xpCardCosts gold, refused when the card's
-// experience is short of it or the gold is.
+// gives its least gold, gems and exp; a chest's exp includes the player exp its cards bring when found (new to the
+// player or of a higher rarity, as the game counts it). A chest's cards: for each of its raritiesCounts, as many as its
+// draws, the first cards of its cardWeights of that rarity in turn, each its countMin of experience. The free chest
+// comes into the first slot once freeChestSpawnInterval has passed since the last was opened; the star chest is the
+// arena's, and resets the stars and the date. A daily spin gives the reward its answer file names, the chest's most
+// times the friends' multiplier, as the wheel shows it; the spins and tickets are kept for GetDailyRewardsState. A tier
+// redeemed gives its reward chest; a triggered reward puts its chest into the first free slot after the free chest's.
+// An evolve takes the card to the next rarity the init data holds a card of, for that rarity's xpCardCosts gold,
+// refused when the card's experience is short of it or the gold is.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -345,7 +346,6 @@ namespace GameSparks.Core
 			int exp = chest != null ? (int)(chest["exp"] ?? 0) : (int)definition["expMin"];
 			if (gold != 0) AddTo(user, "Gold", gold, "UserGold", scriptData);
 			if (gems != 0) AddTo(user, "Gems", gems, "UserGems", scriptData);
-			if (exp != 0) GainExp(user, exp, scriptData);
 			JObject[] cards = definition["cardWeights"].Children<JObject>().Select(w => InitData()["gameCards"].Children<JObject>().FirstOrDefault(c => (string)c["codeName"] == (string)w["cardCodeName"])).Where(c => c != null).ToArray();
 			var given = definition["raritiesCounts"].Children<JObject>().SelectMany(count =>
 			{
@@ -354,19 +354,23 @@ namespace GameSparks.Core
 			}).ToArray();
 			if (given.Length > 0)
 			{
-				GiveCardExp(user, given.Select(g => g.card).ToArray(), given.Select(g => g.exp).ToArray(), scriptData);
+				exp += GiveCardExp(user, given.Select(g => g.card).ToArray(), given.Select(g => g.exp).ToArray(), scriptData);
 			}
+			if (exp != 0) GainExp(user, exp, scriptData);
 		}
 
 		/// <summary>
 		/// Adds the experience to each card the player holds of that kind (a card not held is his then), sent as the
-		/// cards' change.
+		/// cards' change; gives back the player exp that the cards found bring (FoundCardExp), which a chest's exp
+		/// includes as the game counts it.
 		/// </summary>
-		private static void GiveCardExp(JObject user, string[] codeNames, int[] exps, JObject scriptData)
+		private static int GiveCardExp(JObject user, string[] codeNames, int[] exps, JObject scriptData)
 		{
+			int found = 0;
 			for (int i = 0; i < codeNames.Length; i++)
 			{
 				string baseCodeName = Card.CardToBaseCodeName(codeNames[i]);
+				found += FoundCardExp(user["Cards"][baseCodeName] as JObject, codeNames[i]);
 				if (user["Cards"][baseCodeName] is JObject owned)
 				{
 					owned["Experience"] = (int)owned["Experience"] + exps[i];
@@ -378,6 +382,7 @@ namespace GameSparks.Core
 				}
 			}
 			scriptData["UserCardExpChange"] = new JObject { ["codeNames"] = new JArray(codeNames), ["exps"] = new JArray(exps) };
+			return found;
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game's GameSparks server (part of GSServerStandIn): the answers of its player requests that must
 // follow what was sent and the player's document. What the player sets is kept in his document: the name
 // (UpdateUserName), the FTUE events' stages (SetFTUEData), the decks and buildings of the settings batch
-// (UpdateSettingsBatch) and the achievements' stages (SetAchievementStage, given back by GetUserAchievements).
+// (UpdateSettingsBatch), the achievements' stages (SetAchievementStage, given back by GetUserAchievements) and the start
+// hero (AddUserStartHero: the attack decks' hero, the other offered heroes' cards gone).
 // RemoveGrowable charges the growable's removal cost that the init data names and gives its rewards, refused when the
 // player lacks the cost; ClaimAchievementReward (and ClaimAchievementAllRewards) gives the reached tier's reward that
 // the init data names: its gold or gems, or its chest into the first free chest slot (refused when none is free, or
@@ -49,6 +50,9 @@ namespace GameSparks.Core
 					{
 						((JArray)achievement["tiers"]).Add(new JObject { ["claimedReward"] = "", ["claimDate"] = "" });
 					}
+					break;
+				case "AddUserStartHero":
+					KeepStartHero(user, Card.CardToSimpleCodeName((string)attributes["heroCardCodeName"]));
 					break;
 				case "GetUserAchievements":
 					return Script(new JObject { ["achievements"] = player["achievements"]?.DeepClone() ?? new JObject() });
@@ -102,6 +106,23 @@ namespace GameSparks.Core
 					entity["Rotation"] = update.Value["Rotation"];
 					entity["IsArmed"] = update.Value["IsArmed"];
 				}
+			}
+		}
+
+		/// <summary>
+		/// The chosen start hero leads every attack deck; the other heroes offered to choose from (the init data's
+		/// heroSelectionList) leave the player's cards, as the game's hero selection removes them on its side. The chosen
+		/// hero's card is the answer file's.
+		/// </summary>
+		private static void KeepStartHero(JObject user, string hero)
+		{
+			foreach (string other in InitData()["gameSettings"]["heroSelectionList"].Values<string>().Where(h => h != hero))
+			{
+				((JObject)user["Cards"]).Remove(Card.CardToBaseCodeName(other));
+			}
+			foreach (JObject attack in user.Properties().Where(p => p.Name.StartsWith("AttackSettings", StringComparison.Ordinal)).Select(p => p.Value).OfType<JObject>())
+			{
+				attack["HeroId"] = hero;
 			}
 		}
 

@@ -1,6 +1,7 @@
 // J2, J4, J13, J39: a new player plays the tutorial through (the host's TutorialPlayer) to his base; the next start on the
 // same data folder logs him in with what he had at its end: the name he chose, his level and exp, his cards (the chosen
-// start hero's, the evolved elf archer's), the achievement stage the evolve reached and the tower he placed.
+// start hero's, leading his attack, the evolved elf archer's), the achievement stage the evolve reached and the tower he
+// placed.
 using System;
 using System.IO;
 using System.Linq;
@@ -42,7 +43,11 @@ namespace Game.Tests.Jobs.Account
 			Assert.True(again.IsUserNameSet);
 			Assert.Equal(first.Level, again.Level);
 			Assert.Equal(first.Experience, again.Experience);
-			Assert.All(first.Cards.Values, card => Assert.Equal(card.CodeName, again.Cards[card.BaseCodeName].CodeName));
+			// The chosen start hero leads his attack; the other hero's card, which the tutorial's versus battle lent him
+			// again as its campaign hero, is gone.
+			Assert.Equal(first.Cards.Keys.Where(card => card != "HeroLich").OrderBy(card => card), again.Cards.Keys.OrderBy(card => card));
+			Assert.All(again.Cards.Values, card => Assert.Equal(first.Cards[card.BaseCodeName].CodeName, card.CodeName));
+			Assert.Equal("HeroDruid_l", again.AttackSettings0.HeroId);
 			Assert.Equal(first.Cards["ElfArcher"].Experience, again.Cards["ElfArcher"].Experience);
 			Assert.Equal(first.Cards["HeroDruid"].Experience, again.Cards["HeroDruid"].Experience);
 			Assert.Equal(first.DefendSettings.Entities.Select(e => e.CodeName + e.Position2D), again.DefendSettings.Entities.Select(e => e.CodeName + e.Position2D));

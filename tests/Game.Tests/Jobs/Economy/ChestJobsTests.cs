@@ -1,9 +1,11 @@
 // J21 chests at the player's base, as the host's scenes hold it: a chest the server gives lands in its slot, the chest
 // window's buttons set the goblin to unlock it or open it early for gems, an unlocked chest opens into the chest hall,
-// whose cards go to the deck on taps until the summary shows; the star chest and the free chest.
+// whose cards go to the deck on taps until the summary shows (a card found brings the player exp of its rarity with the
+// chest's); the star chest and the free chest.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Core.Enums;
 using Core.InitData;
 using GameSparks.Core;
@@ -126,12 +128,17 @@ namespace Game.Tests.Jobs.Economy
 			Assert.False(goblin.IsWorking);
 			Assert.Equal(-1, User.LocalUser.ChestGoblins[0].workingAtChest);
 
-			// A tap on an unlocked chest opens it: its own gold and exp, and the wooden chest's cards.
+			// A tap on an unlocked chest opens it: its own gold and exp, and the wooden chest's cards. Its card, in which
+			// the player had no experience yet, is found and brings him the player exp of its rarity, which the game counts
+			// in the chest's exp.
+			Assert.Equal(0, cardExp);
+			Rarity rarity = InitDataManager.instance.GameCards.Find(c => c.BaseCodeName == card.Key).rarity;
+			int found = InitDataManager.instance.XpCardCosts.Where(c => c.rarity <= rarity).Sum(c => c.expRewardForPlayer);
 			chest.TryOpen(false);
 			TapThroughTheChestHall(session);
 			Assert.False(session.Sent("OpenChest").Attributes.GetBoolean("forceOpenByGems").Value);
 			Assert.Equal(gold + 30, User.LocalUser.Gold);
-			Assert.Equal(exp + 5, User.LocalUser.Experience);
+			Assert.Equal(exp + 5 + found, User.LocalUser.Experience);
 			Assert.Equal(cardExp + card.Value, User.LocalUser.Cards[card.Key].Experience);
 			Assert.Null(User.LocalUser.Chests[1]);
 			Assert.True(session.Start.RunUntil(() => !Base.Chests.Contains(chest), 60), "the opened chest stays on its slot");
