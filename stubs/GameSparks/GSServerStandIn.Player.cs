@@ -1,8 +1,9 @@
 // Stand-in for the game's GameSparks server (part of GSServerStandIn): the answers of its player requests that must
 // follow what was sent and the player's document. What the player sets is kept in his document: the name
 // (UpdateUserName), the FTUE events' stages (SetFTUEData), the decks and buildings of the settings batch
-// (UpdateSettingsBatch), the achievements' stages (SetAchievementStage, given back by GetUserAchievements) and the start
-// hero (AddUserStartHero: the attack decks' hero, the other offered heroes' cards gone).
+// (UpdateSettingsBatch), the achievements' stages (SetAchievementStage, given back by GetUserAchievements), the start
+// hero (AddUserStartHero: the attack decks' hero, the other offered heroes' cards gone) and the heroes' items
+// (UpdateInventory).
 // RemoveGrowable charges the growable's removal cost that the init data names and gives its rewards, refused when the
 // player lacks the cost; ClaimAchievementReward (and ClaimAchievementAllRewards) gives the reached tier's reward that
 // the init data names: its gold or gems, or its chest into the first free chest slot (refused when none is free, or
@@ -53,6 +54,9 @@ namespace GameSparks.Core
 					break;
 				case "AddUserStartHero":
 					KeepStartHero(user, Card.CardToSimpleCodeName((string)attributes["heroCardCodeName"]));
+					break;
+				case "UpdateInventory":
+					KeepInventory(user, (JObject)attributes["changelog"]["json"]);
 					break;
 				case "GetUserAchievements":
 					return Script(new JObject { ["achievements"] = player["achievements"]?.DeepClone() ?? new JObject() });
@@ -123,6 +127,26 @@ namespace GameSparks.Core
 			foreach (JObject attack in user.Properties().Where(p => p.Name.StartsWith("AttackSettings", StringComparison.Ordinal)).Select(p => p.Value).OfType<JObject>())
 			{
 				attack["HeroId"] = hero;
+			}
+		}
+
+		/// <summary>
+		/// Each changed slot of the changelog's heroes holds the added item's code name, or is emptied, as the game's
+		/// HandleHeroInventoryChanged does.
+		/// </summary>
+		private static void KeepInventory(JObject user, JObject changelog)
+		{
+			JObject heroes = (JObject)user["Inventory"]["heroPackageNameToInventory"];
+			foreach (JProperty hero in changelog.Properties())
+			{
+				if (!(heroes[hero.Name] is JObject))
+				{
+					heroes[hero.Name] = new JObject { ["slotTypeToItemCodeName"] = new JObject() };
+				}
+				foreach (JProperty slot in ((JObject)hero.Value).Properties())
+				{
+					heroes[hero.Name]["slotTypeToItemCodeName"][slot.Name] = (string)slot.Value["actionType"] == "Add" ? (string)slot.Value["itemCodeName"] : "";
+				}
 			}
 		}
 

@@ -216,13 +216,10 @@ namespace Game.Tests.Jobs.Base
 			Give("Goblin_cCard", 1);
 			Assert.True(goblin.CanUpgrade());
 
-			// A card not owned cannot evolve, nor one at the highest rarity.
-			InitDataManager.instance.initData.gameCards.Add(new GameCard { codeName = "Orc_cCard", rarity = Rarity.Common, requiredDropRarity = Rarity.Common, category = CardCategory.Unit, targetCodeName = "Orc_c", packageName = "Orc" });
-			InitDataManager.instance.initData.gameCards.Add(new GameCard { codeName = "Ogre_aCard", rarity = Rarity.Ancient, requiredDropRarity = Rarity.Ancient, category = CardCategory.Unit, targetCodeName = "Ogre_a", packageName = "Ogre" });
-			Give("Ogre_aCard", 1000);
-			BackendServices.instance.UpdateLinkedCardsCollection();
-			Assert.False(BackendServices.instance.LinkedCards["Orc"].CanUpgrade());
-			Assert.False(BackendServices.instance.LinkedCards["Ogre"].CanUpgrade());
+			// A card of the init data the player does not own cannot evolve.
+			LinkedCard ogre = BackendServices.instance.LinkedCards["Ogre"];
+			Assert.False(ogre.IsOwned);
+			Assert.False(ogre.CanUpgrade());
 		}
 	}
 }

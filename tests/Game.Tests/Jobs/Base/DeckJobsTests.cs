@@ -1,6 +1,6 @@
 // J9 attack and defence decks, from the campaign mission window's deck button: the deck builder's cards, the album
 // a card is chosen in, back to the deck builder, down to BackendServices' settings batch; and J12 hero items, through
-// the user's settings, on a logged-in game.
+// the user's settings down to UpdateInventory and back on the next start, on a logged-in game.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +8,8 @@ using Core.Enums;
 using Core.InitData;
 using Core.Settings;
 using GameSparks.Core;
+using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs.Base
@@ -15,7 +17,7 @@ namespace Game.Tests.Jobs.Base
 	[Collection("Unity stand-in")]
 	public class DeckJobsTests : IDisposable
 	{
-		readonly JobSession session = new JobSession();
+		JobSession session;
 
 		public void Dispose()
 		{
@@ -52,6 +54,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ABuildingChosenForTheDefenceDeckIsSavedOnLeavingTheDeckBuilder()
 		{
+			session = new JobSession();
 			OpenDeckBuilder();
 			DeckBuilder.SelectDeck(GUIBuildDeckBuilderMenu.LAST_ATTACK_DECK_INDEX + 1);
 			Assert.True(DeckBuilder.DefenceModeEnabled);
@@ -76,6 +79,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ACardInTheDeckIsNotChosenAgainAndAnIncompleteDeckDoesNotGoOn()
 		{
+			session = new JobSession();
 			OpenDeckBuilder();
 			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "LightingStorm_cCard", "empty", "empty", "empty", "empty", "empty" }, Slots());
 
@@ -99,6 +103,7 @@ namespace Game.Tests.Jobs.Base
 		[Fact]
 		public void ChangedDecksGoToTheServerInOneSettingsBatch()
 		{
+			session = new JobSession();
 			// What the deck builder does on Next: the slots become the attack deck, saved when it changed.
 			UserAttackSettings attack = User.LocalUser.AttackSettings[0];
 			attack.TryChangeDeck(new List<string> { "UndeadArcher_cCard", "Goblin_cCard" });
@@ -119,29 +124,34 @@ namespace Game.Tests.Jobs.Base
 		}
 
 		[Fact]
-		public void EquippingAnItemSendsTheChangeOfTheHerosSlot()
+		public void AnEquippedItemGoesToTheServerAndIsStillEquippedOnTheNextStart()
 		{
-			InitDataManager.instance.initData.inventoryItems.Add(new InventoryItemInitData { itemCodeName = "FireRing_r", packageName = "FireRing", slotType = InventoryItemSlotType.Ring, rarity = Rarity.Rare });
-			InitDataManager.instance.initData.gameCards.Add(new GameCard { codeName = "FireRing_rCard", rarity = Rarity.Rare, requiredDropRarity = Rarity.Rare, category = CardCategory.InventoryItem, targetCodeName = "FireRing_r", packageName = "FireRing" });
-			GlobalResponse.OnUserCardExpChangeLocalHandle(new List<string> { "FireRing_rCard" }, new List<int> { 1 });
-			BackendServices.instance.UpdateLinkedCardsCollection();
-			LinkedCard ring = BackendServices.instance.LinkedCards["FireRing"];
+			// The player owns the magic ring's card, as his document keeps it.
+			session = new JobSession(user => user.Replace("\"Cards\": {", "\"Cards\": { \"RingMagic\": { \"CodeName\": \"RingMagic_nCard\", \"Experience\": 0 },"));
+			LinkedCard ring = BackendServices.instance.LinkedCards["RingMagic"];
+			Assert.True(ring.IsOwned);
 
 			// What the hero's item menu does when a card goes into the ring slot, then the deck builder's save.
 			User.LocalUser.LocalUpdateHeroesInventory("HeroLich", InventoryItemSlotType.Ring, new User.InventoryItemAction
 			{
 				actionType = User.InventoryItemAction.InventoryItemActionType.Add,
 				linkedCard = ring,
-				itemCodeNameLocalInventory = "FireRing_r",
+				itemCodeNameLocalInventory = "RingMagic_n",
 			});
 			User.LocalUser.BackendUpdateHeroesInventory();
 			session.Frames();
 
-			Assert.Equal("FireRing_r", User.LocalUser.Inventory.heroPackageNameToInventory["HeroLich"].slotTypeToItemCodeName[InventoryItemSlotType.Ring]);
-			Assert.Equal("HeroLich", User.LocalUser.Cards["FireRing"].AttchedToHeroPackageName);
+			Assert.Equal("RingMagic_n", User.LocalUser.Inventory.heroPackageNameToInventory["HeroLich"].slotTypeToItemCodeName[InventoryItemSlotType.Ring]);
 			GSData change = session.Sent("UpdateInventory").Attributes.GetGSData("changelog").GetGSData("json").GetGSData("HeroLich").GetGSData("Ring");
-			Assert.Equal("FireRing_r", change.GetString("itemCodeName"));
+			Assert.Equal("RingMagic_n", change.GetString("itemCodeName"));
 			Assert.Equal("Add", change.GetString("actionType"));
+
+			// The next start gives the equipped ring back.
+			GameStart again = new GameStart(StandIn.DataFolder);
+			again.Launch();
+			BaseView.Reach(again);
+			Assert.Equal("RingMagic_n", User.LocalUser.Inventory.heroPackageNameToInventory["HeroLich"].slotTypeToItemCodeName[InventoryItemSlotType.Ring]);
+			Assert.Equal("HeroLich", BackendServices.instance.LinkedCards["RingMagic"].AttachedToHero);
 		}
 	}
 }
