@@ -114,6 +114,14 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The player's next mission of the campaign (the last one when he has won them all).
+		/// </summary>
+		public static CampaignInitData NextCampaignMission
+		{
+			get { return InitDataManager.instance.CampaignSettings[Math.Min(User.LocalUser.CampaignStage, InitDataManager.instance.CampaignSettings.Count - 1)]; }
+		}
+
+		/// <summary>
 		/// The player goes to the mission from the base: the main menu's War button, Play campaign in the battle menu, the
 		/// mission's button on the campaign map and Attack in its window (HostPlayer presses them as each one shows).
 		/// </summary>

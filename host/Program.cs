@@ -59,8 +59,8 @@ namespace Host
 				return 0;
 			}
 
-			Console.WriteLine("host: starting campaign mission " + GameStart.FirstCampaignMission.levelCodeName);
-			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
+			Console.WriteLine("host: starting campaign mission " + GameStart.NextCampaignMission.levelCodeName);
+			GameStart.StartCampaignMission(GameStart.NextCampaignMission);
 			if (!start.RunUntil(() => GameStart.IsBattleFinished, frameLimit))
 			{
 				return Stopped(start, "the battle did not end");
