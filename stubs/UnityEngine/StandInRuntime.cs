@@ -1091,7 +1091,8 @@ namespace UnityEngine
 				UnityEngine.Time.s_FrameCount++;
 				UnityEngine.Time.s_UnscaledDeltaTime = frame;
 				UnityEngine.Time.s_UnscaledTime += frame;
-				UnityEngine.Time.s_Realtime += frame;
+				// A frame that ran longer than its time has already shown the later real time, which never runs backwards.
+				UnityEngine.Time.s_Realtime += System.Math.Max(frame, UnityEngine.Time.s_FrameClock.Elapsed.TotalSeconds);
 				UnityEngine.Time.s_FrameClock.Restart();
 				UnityEngine.Time.s_DeltaTime = dt;
 				UnityEngine.Time.s_Time += dt;

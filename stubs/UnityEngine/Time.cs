@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Time: simulated time. StandIn.Frame advances it by StandIn.FrameTime a frame (timeScale
 // scales deltaTime/time; the unscaled values and realtimeSinceStartup advance by the plain frame time), so runs are fast.
-// Within a frame realtimeSinceStartup also moves on with the wall clock, as the real one does, so loops that wait on it end,
-// up to the frame's time, so it never runs backwards into the next frame and a slow machine waits the same frames.
+// Within a frame realtimeSinceStartup also moves on with the wall clock, as the real one does, so loops that wait on it end;
+// a frame that took longer than its time moves it on by the time it took, so it never runs backwards.
 namespace UnityEngine
 {
 	public class Time
@@ -47,7 +47,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float fixedTime { get { return (float)s_FixedTime; } }
 		public static float fixedUnscaledTime { get { return (float)s_FixedUnscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)(s_Realtime + System.Math.Min(s_FrameClock.Elapsed.TotalSeconds, StandIn.FrameTime)); } }
+		public static float realtimeSinceStartup { get { return (float)(s_Realtime + s_FrameClock.Elapsed.TotalSeconds); } }
 		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
 		public static float smoothDeltaTime { get { return s_SmoothDeltaTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
