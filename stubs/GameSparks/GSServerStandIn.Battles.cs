@@ -15,7 +15,6 @@
 // it was saved); GetReplaysList lists the player's kept replays, whichever side the player was on (the request's
 // filters are not applied), and beside them those of a set answer (other players' battles against him).
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Core.Enums;
@@ -250,7 +249,7 @@ namespace GameSparks.Core
 			replay["defenderId"] = battle["enemyOrCampaignId"];
 			replay["defenderName"] = (string)battle["enemyMode"] == "PvP" ? battle["opponent"]?["Name"] : CampaignLevel((string)battle["enemyOrCampaignId"])?["levelName"];
 			replay["winProgress"] = battle["winProgress"];
-			replay["endDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
+			replay["endDate"] = ServerNow();
 			if (!(player["replays"] is JArray))
 			{
 				player["replays"] = new JArray();

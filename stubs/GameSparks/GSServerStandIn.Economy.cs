@@ -276,19 +276,13 @@ namespace GameSparks.Core
 			{
 				return reward == null ? "noSuchReward" : "noFreeSlot";
 			}
-			string now = ServerNow();
 			JObject definition = ChestDefinition((string)reward["chestReward"]);
-			chests[slot] = new JObject
-			{
-				["chestCodeName"] = definition["chestCodeName"], ["chestRarity"] = (int)Enum.Parse(typeof(global::Core.Enums.Rarity), (string)definition["chestRarity"]),
-				["gold"] = definition["goldMin"], ["gems"] = definition["gemsMin"], ["exp"] = definition["expMin"], ["openTime"] = definition["openTime"],
-				["createDate"] = now, ["startUnlockDate"] = null
-			};
+			chests[slot] = NewChest(definition);
 			if (!(user["TriggeredRewards"] is JObject))
 			{
 				user["TriggeredRewards"] = new JObject();
 			}
-			user["TriggeredRewards"][rewardId] = scriptData["TriggeredReward"] = new JObject { ["rewardId"] = rewardId, ["chestRewardCodeName"] = reward["chestReward"], ["triggeredDate"] = now };
+			user["TriggeredRewards"][rewardId] = scriptData["TriggeredReward"] = new JObject { ["rewardId"] = rewardId, ["chestRewardCodeName"] = reward["chestReward"], ["triggeredDate"] = ServerNow() };
 			scriptData["UserAddChest"] = new JObject { ["chests"] = new JArray(chests[slot].DeepClone()), ["chestsIds"] = new JArray(slot) };
 			return null;
 		}
@@ -333,6 +327,19 @@ namespace GameSparks.Core
 		private static JObject ChestDefinition(string chestCodeName)
 		{
 			return InitData()["chests"].Children<JObject>().First(c => (string)c["chestCodeName"] == chestCodeName);
+		}
+
+		/// <summary>
+		/// A chest of the init data as a slot holds it when given: the definition's least gold, gems and exp, locked.
+		/// </summary>
+		private static JObject NewChest(JObject definition)
+		{
+			return new JObject
+			{
+				["chestCodeName"] = definition["chestCodeName"], ["chestRarity"] = (int)Enum.Parse(typeof(global::Core.Enums.Rarity), (string)definition["chestRarity"]),
+				["gold"] = definition["goldMin"], ["gems"] = definition["gemsMin"], ["exp"] = definition["expMin"], ["openTime"] = definition["openTime"],
+				["createDate"] = ServerNow(), ["startUnlockDate"] = null
+			};
 		}
 
 		/// <summary>

@@ -220,7 +220,7 @@ namespace GameSparks.Core
 			foreach (int stage in stages)
 			{
 				tiers[stage - 1]["claimedReward"] = initData["tiers"][stage - 1]["chestReward"];
-				tiers[stage - 1]["claimDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
+				tiers[stage - 1]["claimDate"] = ServerNow();
 			}
 			SavePlayer(player);
 			return Script(scriptData);
@@ -232,7 +232,7 @@ namespace GameSparks.Core
 		/// </summary>
 		private static bool GiveReward(JObject user, string chestCodeName, JObject scriptData)
 		{
-			JToken chest = InitData()["chests"].First(c => (string)c["chestCodeName"] == chestCodeName);
+			JObject chest = ChestDefinition(chestCodeName);
 			if ((string)chest["chestType"] == "Gold" || (string)chest["chestType"] == "Gems")
 			{
 				AddTo(user, "Gold", (int)chest["goldMin"], "UserGold", scriptData);
@@ -245,17 +245,7 @@ namespace GameSparks.Core
 			{
 				return false;
 			}
-			JObject given = new JObject
-			{
-				["chestCodeName"] = chestCodeName,
-				["chestRarity"] = (int)Enum.Parse(typeof(global::Core.Enums.Rarity), (string)chest["chestRarity"]),
-				["gold"] = chest["goldMin"],
-				["exp"] = chest["expMin"],
-				["gems"] = chest["gemsMin"],
-				["openTime"] = chest["openTime"],
-				["createDate"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture),
-				["startUnlockDate"] = null,
-			};
+			JObject given = NewChest(chest);
 			slots[slot] = given;
 			if (!(scriptData["UserAddChest"] is JObject))
 			{
