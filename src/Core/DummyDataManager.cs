@@ -55,10 +55,17 @@ namespace Core
 				new SkillSettings() { skillCodeName = "SpawnGoblin_c", level = 1 },
 				new SkillSettings() { skillCodeName = "SpawnUndeadArcher_c", level = 1 },
 				new SkillSettings() { skillCodeName = "SpawnOgre_c", level = 1 },
-				// The deck's spells are the cards of the card book (GenerateUserCardBook): a skill with no card is in no deck.
-				new SkillSettings() { skillCodeName = "MeteorShower_c", level = 1 },
-				new SkillSettings() { skillCodeName = "AreaHeal_c", level = 1 },
-				new SkillSettings() { skillCodeName = "LightingStorm_c", level = 1 },
+				new SkillSettings() { skillCodeName = "MeteorShower", level = 1 },
+				new SkillSettings() { skillCodeName = "AreaHeal", level = 1 },
+				new SkillSettings() { skillCodeName = "LightingStorm", level = 1 },
+				new SkillSettings() { skillCodeName = "Enpower", level = 1 },
+				new SkillSettings() { skillCodeName = "MindControl", level = 1 },
+				new SkillSettings() { skillCodeName = "Poison", level = 1 },
+				new SkillSettings() { skillCodeName = "Haste", level = 1 },
+				new SkillSettings() { skillCodeName = "Freeze", level = 1 },
+				new SkillSettings() { skillCodeName = "Fear", level = 1 },
+				new SkillSettings() { skillCodeName = "SpawnDecoy", level = 1 },
+				new SkillSettings() { skillCodeName = "MagicBarier", level = 1 },
 			};
 
 			return attackSettings;

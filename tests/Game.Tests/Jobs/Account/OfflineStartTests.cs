@@ -1,6 +1,6 @@
 // J2 offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
-// the local user with DummyDataManager's card book and decks (their skills in the init data), and the start goes on to
-// the base view with no server.
+// the local user with DummyDataManager's card book and decks (their skills and cards in the init data), and the start
+// goes on to the base view with no server.
 using System;
 using System.Collections.Generic;
 using Core.InitData;
@@ -40,10 +40,10 @@ namespace Game.Tests.Jobs.Account
 			Assert.Equal(InitDataManager.instance.TutorialSettings.campaignHeroes[0], User.LocalUser.AttackSettings[0].HeroId);
 			Assert.Contains("HeroLich", BackendServices.instance.LinkedCards.Keys);
 			Assert.True(FTUEEventsManager.instance.IsInit);
-			// Each skill of the offline user's deck is in the init data, and its card in his card book.
+			// Each skill of the offline user's deck is in the init data (a card in his deck for each), and so is its card.
 			Assert.DoesNotContain(errors, error => error.StartsWith("Unable to find init data") || error.Contains("Exception"));
-			Assert.NotEmpty(User.LocalUser.AttackSettings[0].Deck);
-			Assert.All(User.LocalUser.AttackSettings[0].Deck, card => Assert.Contains(Card.CardToBaseCodeName(card), User.LocalUser.Cards.Keys));
+			Assert.Equal(Core.DummyDataManager.LoadAttackerPlayerSettings().skillSettings.Count, User.LocalUser.AttackSettings[0].Deck.Count);
+			Assert.All(User.LocalUser.AttackSettings[0].Deck, card => Assert.Contains(card, InitDataManager.instance.GameCardDict.Keys));
 
 			// With no server there is no connection to lose: no reconnect or network error popup comes.
 			game.Seconds(70);
