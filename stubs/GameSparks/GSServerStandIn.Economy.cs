@@ -289,7 +289,7 @@ namespace GameSparks.Core
 
 		/// <summary>
 		/// The card's next rarity that the init data holds a card of, for that rarity's gold once the card has its
-		/// experience.
+		/// experience; the decks and defend entities that held the card take its new code name, as the game renames them.
 		/// </summary>
 		private static string Evolve(string cardCodeName, JObject user, JObject scriptData)
 		{
@@ -313,7 +313,7 @@ namespace GameSparks.Core
 			{
 				return "notEnoughGold";
 			}
-			owned["CodeName"] = next["codeName"];
+			KeepRarityChange(user, cardCodeName, rarity(next));
 			user["EvolveCardCount"] = (int)(user["EvolveCardCount"] ?? 0) + 1;
 			scriptData["UserCardRarityChange"] = new JArray(new JObject { ["oldCardCodeName"] = cardCodeName, ["newRarity"] = rarity(next) });
 			return null;

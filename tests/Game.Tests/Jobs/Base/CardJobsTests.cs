@@ -130,11 +130,12 @@ namespace Game.Tests.Jobs.Base
 			Window.Hide();
 			Assert.False(Window.IsVisible);
 
-			// The next start gives the evolved card back.
+			// The next start gives the evolved card and the base's tower in its new form back.
 			GameStart again = new GameStart(StandIn.DataFolder);
 			again.Launch();
 			BaseView.Reach(again);
 			Assert.Equal("UndeadTower_nCard", User.LocalUser.Cards["UndeadTower"].CodeName);
+			Assert.Equal("UndeadTower_n", BuildManager.instance.BuildViewList.Single(v => v.Entity.PackageName == "UndeadTower").Entity.CodeName);
 			Assert.Equal(gold - InitDataManager.instance.XpCardCosts[(int)Rarity.Normal].evolveGoldCost, User.LocalUser.Gold);
 		}
 
