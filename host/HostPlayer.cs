@@ -1,13 +1,15 @@
 // The player's hands, as the program's start stands in for them: from the base the way to a campaign mission or to a
 // PvP opponent (the menus' buttons as each shows); in the battle the player went to (or the tutorial's), every
 // couple of seconds the first card of the hand that can be played is tapped and, when it asks for a target, the
-// battlefield is tapped in front of the attacker; once the campaign's victory panel shows, its claim button is
+// defender's standing building nearest to the hero is tapped (for a unit card, no farther from the hero than the summon
+// range the game shows around him); once the campaign's victory panel shows, its claim button is
 // pressed and the opened chest is tapped on until it closes, then its summary; after a PvP battle an enemy's chest
 // is tapped twice (chosen, then taken) when it can be, else Return is pressed; then the player is back at the base.
 // In the tutorial the tutor points at the claim of a battle won outright. Only presses and taps: what they do is the
 // game's.
 using System;
 using Core;
+using Core.InGameModels;
 using Core.InitData;
 using UnityEngine;
 
@@ -17,8 +19,6 @@ namespace Host
 	{
 		const float PressInterval = 2f;
 		const float ChestTapInterval = 0.5f;
-		// How far in front of the attacker's spawn point, toward the defender, a card is aimed.
-		const float AimDistance = 4f;
 
 		float nextPress;
 		int tapStep;
@@ -106,8 +106,7 @@ namespace Host
 				}
 				if (SkillInputController.IsCapturing)
 				{
-					Vector3 west = GameplayManager.instance.westSpawnPoint.position;
-					TapAt(west + (GameplayManager.instance.eastSpawnPoint.position - west).normalized * AimDistance);
+					TapAt(Aim());
 				}
 			}
 			else if (gui != null && gui.victoryPanel.campaignPanel.IsVisible && !claimed && (!Tutorial.IsRunning || GameplayManager.instance.FinalDestructionProgress < 1f))
@@ -217,6 +216,29 @@ namespace Host
 				Console.WriteLine("host: returning from the battle");
 				Press(pvp.OnReturnClick);
 			}
+		}
+
+		// Where the card is aimed: at the defender's standing building nearest to the hero (at the hero when none stands);
+		// a unit card no farther from the hero than the summon range the game draws around him while it is placed.
+		static Vector3 Aim()
+		{
+			Vector3 hero = Player.LocalPlayer.Hero.Position;
+			Entity nearest = null;
+			foreach (Entity entity in GameplayManager.instance.PlayerDefender.Entities)
+			{
+				if (entity.IsBuilding && !entity.IsObstacle && !entity.IsTrap && entity.IsAlive
+					&& (nearest == null || (entity.Position - hero).sqrMagnitude < (nearest.Position - hero).sqrMagnitude))
+				{
+					nearest = entity;
+				}
+			}
+			Vector3 at = nearest != null ? nearest.Position : hero;
+			GameObject range = GameObject.Find("SummonRangeMarker");
+			if (range != null)
+			{
+				at = hero + Vector3.ClampMagnitude(at - hero, range.GetComponent<Renderer>().material.GetFloat("_Radius"));
+			}
+			return at;
 		}
 
 		void TapAt(Vector3 world)
