@@ -22,7 +22,7 @@ public class AchievementConditionParam
     [JsonIgnore]
     public float FloatValue
     {
-        get { return float.Parse(value); }
+        get { return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     [JsonIgnore]
