@@ -91,7 +91,7 @@ public class AchievementUserData
 		for (int i = 0; i < tiers.Count; i++)
 		{
 			index = i;
-			if (tiers[i].claimedReward.IsNullOrEmpty())
+			if (tiers[i] == null || tiers[i].claimedReward.IsNullOrEmpty())
 			{
 				hitUnclaimedReward = true;
 				break;
@@ -100,7 +100,7 @@ public class AchievementUserData
 
 		if (!hitUnclaimedReward)
 		{
-			index++;
+			index = tiers.Count;
 		}
 
 		// One-based: first unclaimed at index 1 returns 2; three tiers all claimed returns 4,
