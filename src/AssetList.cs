@@ -27,10 +27,9 @@ public class AssetList : MonoBehaviour
             prefabDict = new Dictionary<string, GameObject>();
             foreach (GameObject item in prefabs)
             {
-                // Add throws on a repeated name; two different prefabs sharing a name stop the
-                // dictionary from being built. The sprite and texture lookups overwrite instead,
-                // so the last one wins.
-                prefabDict.Add(item.name, item);
+                // A repeated name overwrites the earlier entry, as in the sprite and texture
+                // lookups, so the last one wins.
+                prefabDict[item.name] = item;
             }
         }
 
