@@ -567,7 +567,8 @@ public class AssetPool : PersistentSingleton<AssetPool>
             rectTransform.localScale = Vector3.one;
         }
 
-        instance.SetActive(true);
+        if (instance != null)
+            instance.SetActive(true);
 
         return instance;
     }
@@ -598,7 +599,7 @@ public class AssetPool : PersistentSingleton<AssetPool>
     {
         var go = LoadPrefabInstance(name, type, position, rotation);
 
-        return go.GetComponent<T>();
+        return go != null ? go.GetComponent<T>() : null;
     }
 
     public static T LoadPrefabInstance<T>(string name, Vector3 position, Quaternion rotation, bool onlyTry = false) where T : Component
