@@ -276,10 +276,14 @@ public class AssetPreloadManager : PersistentSingleton<AssetPreloadManager>
             AssetPool.UnloadAssets(memoryRequired);
         }
 
-        // Outside the editor, a request with no entity or skin prefabs returns early and
-        // onAllPreloaded is never invoked.
+        // Outside the editor, a request with no entity or skin prefabs invokes onAllPreloaded
+        // and returns early.
         if (memoryRequired == 0 && !Application.isEditor)
         {
+            if (onAllPreloaded != null)
+            {
+                onAllPreloaded();
+            }
             return;
         }
 
