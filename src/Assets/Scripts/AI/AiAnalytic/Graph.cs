@@ -11,6 +11,7 @@ namespace Assets.Scripts.AI.AiAnalytic {
         int id;//for uniqueId
         Dictionary<string, AbsNode> nodeDict;
         AbsNode root;
+        HashSet<AbsNode> logPath = new HashSet<AbsNode>();
         /// <summary>
         /// Resolved lazily from the "START" node. It stays null, and is looked up again on the next
         /// read, until a fragment adds that node.
@@ -106,7 +107,7 @@ namespace Assets.Scripts.AI.AiAnalytic {
         /// ConditionNode slots, end their branch quietly.
         /// </summary>
         private void RecursiveLog(AbsNode parent, AbsNode node, int depthLevel) {
-            if (node == null) return;
+            if (node == null || !logPath.Add(node)) return;
             var log = string.Empty;
             for (int i = depthLevel; i-- > 0;) {
                 log += "\t";
@@ -124,6 +125,7 @@ namespace Assets.Scripts.AI.AiAnalytic {
                 RecursiveLog(node, child, depthLevel + 1);
                 i1++;
             }
+            logPath.Remove(node);
         }
     }
 
