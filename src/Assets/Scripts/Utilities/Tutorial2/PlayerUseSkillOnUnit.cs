@@ -121,7 +121,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 yield return new SetTimeScale(0.0001f).Run();
                 // Checked each frame while time is almost frozen, so the unit barely moves before
                 // the target becomes valid.
-                while (!Player.LocalPlayer.DirectControllAttacker.ValidSkillTarget)
+                while (success == 0 && !Player.LocalPlayer.DirectControllAttacker.ValidSkillTarget)
                 {
                     yield return null;
                 }
