@@ -22,10 +22,13 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
         public IEnumerator Run(Action onTaskDone = null)
         {
-            // The regen amount of 999999 and infinite duration outheal any damage; the stored flag
-            // is not read, so passing false still adds the boost.
-            EntityBoost eb = new EntityBoost(999999f, true, BoostType.LifeRegen, float.PositiveInfinity, GameplayManager.instance.AttackerPlayer.Hero, null, string.Empty, -1, 1);
-            GameplayManager.instance.AttackerPlayer.Hero.AddEntityBoost(eb);
+            // The regen amount of 999999 and infinite duration outheal any damage; the boost
+            // is only added when the stored flag is true.
+            if (isHeroInvincible)
+            {
+                EntityBoost eb = new EntityBoost(999999f, true, BoostType.LifeRegen, float.PositiveInfinity, GameplayManager.instance.AttackerPlayer.Hero, null, string.Empty, -1, 1);
+                GameplayManager.instance.AttackerPlayer.Hero.AddEntityBoost(eb);
+            }
             onTaskDone?.Invoke();
             yield break;
         }
