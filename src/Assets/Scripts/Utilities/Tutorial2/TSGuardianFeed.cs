@@ -133,7 +133,7 @@ namespace Assets.Scripts.Utilities.Tutorial2 {
             
             PersistentSingleton<TutorialDecorator>.instance.WorldFocusOff();
             PersistentSingleton<TutorialDecorator>.instance.GUIFocusOff();
-            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, true);
+            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, false);
             // restore entities interactability
             foreach (var interactive in interactives) {
                 interactive.colliderRef.enabled = true;
