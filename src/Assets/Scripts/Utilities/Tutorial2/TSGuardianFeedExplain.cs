@@ -44,7 +44,7 @@ namespace Assets.Scripts.Utilities.Tutorial2 {
             PersistentSingleton<TutorialDecorator>.instance.GUISpotlightWorldOff(false);
             PersistentSingleton<TutorialDecorator>.instance.GUIFocusOff();
             PersistentSingleton<TutorialDecorator>.instance.WorldFocusOff();
-            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, true);
+            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, false);
             onTaskDone?.Invoke();
         }
 
