@@ -60,9 +60,9 @@ namespace Assets.Scripts.Utilities.Tutorial2
             {
                 heroIsSet = true;
                 PersistentSingleton<GUICommon>.instance.heroSelectionUI.Hide();
-                List<string> heroSelectionList = PersistentSingleton<Core.InitData.InitDataManager>.instance.GameSettings.heroSelectionList;
-                // This removes the pick from the shared settings list itself, so later readers of
-                // heroSelectionList see only the unchosen heroes.
+                List<string> heroSelectionList = new List<string>(PersistentSingleton<Core.InitData.InitDataManager>.instance.GameSettings.heroSelectionList);
+                // This removes the pick from a local copy, so the shared settings list keeps every
+                // hero while only the unchosen heroes are iterated below.
                 heroSelectionList.Remove(selectedCodeName);
                 foreach (string cardCodeName in heroSelectionList)
                 {
