@@ -23,6 +23,8 @@ namespace Assets.Scripts.Utilities.Tutorial2
 		//Containers
 		TutorUIPlaceHolder[] placeHolders;
 		TutorExpress tutorExpress;
+		Coroutine writeTextCoroutine;
+		int storedMaxVisibleCharValue;
 
 		//Constants
 		private const float writingTextSpeed = 30f;  //per sec
@@ -113,9 +115,14 @@ namespace Assets.Scripts.Utilities.Tutorial2
 			this.tutorDisplay.gameObject.SetActive(true);
 			this.dialog.gameObject.SetActive(true);
 
-			// Starting another Show while text is still typing runs two WriteText coroutines on
-			// the same text component.
-			StartCoroutine(WriteText(text));
+			// Starting another Show while text is still typing stops the previous WriteText
+			// coroutine and restores the stored visible character count first.
+			if (writeTextCoroutine != null)
+			{
+				StopCoroutine(writeTextCoroutine);
+				this.textPro.maxVisibleCharacters = storedMaxVisibleCharValue;
+			}
+			writeTextCoroutine = StartCoroutine(WriteText(text));
 		}
 
 		[Obsolete]
@@ -152,6 +159,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
 			//Store maxVisibleCharacters value
 			int tempMaxVisibleCharValue = this.textPro.maxVisibleCharacters;
+			storedMaxVisibleCharValue = tempMaxVisibleCharValue;
 			//reset maxVisibleCharacters for writing animation
 			this.textPro.maxVisibleCharacters = 0;
 
@@ -165,6 +173,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 			}
 
 			this.textPro.maxVisibleCharacters = tempMaxVisibleCharValue;
+			writeTextCoroutine = null;
 		}
 	}
 
