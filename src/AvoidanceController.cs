@@ -206,7 +206,7 @@ public class AvoidanceController : DestroyableSingleton<AvoidanceController>
         Cam.orthographic = true;
         // Aspect must match the texture so world-to-pixel scaling is the same on both axes.
         Cam.aspect = (float)RenderTex.width / (float)RenderTex.height;
-        Cam.orthographicSize = othroSize;
+        Cam.orthographicSize = Size.y * 0.5f;
         Cam.clearFlags = CameraClearFlags.SolidColor;
         // Neutral background so empty areas read as zero push.
         Cam.backgroundColor = new Color(.5f, 0.5f, 0, 1);
