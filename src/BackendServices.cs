@@ -325,7 +325,7 @@ public class BackendServices : PersistentSingleton<BackendServices> {
     /// </summary>
     public void ReGetCurrentUser()
     {
-        if (lastGetUserTime + getUserLimitTime > Time.time)
+        if (lastGetUserTime == 0 || lastGetUserTime + getUserLimitTime <= Time.time)
         {
             lastGetUserTime = Time.time;
             GetCurrentUser(true, OnLoginSuccess, OnLoginFailed);
@@ -1730,6 +1730,7 @@ public class BackendServices : PersistentSingleton<BackendServices> {
                 if (initDataFileVersion == -1)
                 {
                     Debug.LogError("InitData version -1 but empty init data file saved, download retry");
+                    VersionsDataFromDBCache = null;
                     GetInitDataFromWWW(successCallback, failCallback);
                     return;
                 }
