@@ -76,6 +76,7 @@ public abstract class BuildableEnvironment : MapGridElement
             {
                 DestroyableSingleton<MapGrid>.instance.Free(item.x, item.y);
             }
+            LastGridPos = default(Vector2Int);
         }
     }
 
