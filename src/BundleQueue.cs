@@ -19,7 +19,7 @@ public class BundleQueue<T> : DoubleLinkedList<T>
 	public DoubleLinkedListNode<T> AddOnTop( T dataUnity )
 	{
 		DoubleLinkedListNode<T> current = Get( dataUnity );
-		if( current != null && current != last )
+		if( current != null )
 		{
 			// Existing request
 			MoveElementOnTop( current );
