@@ -146,9 +146,9 @@ public class ButtonEffectController : MonoBehaviour {
 		if (!doUpdate) return;
 
 		if (timer > 0) {
-			// Dividing by timeScale gives real time, so the effect keeps running while the game is
-			// slowed down; a timeScale of 0 makes this infinite.
-			timer -= Time.deltaTime / Time.timeScale;
+			// Unscaled delta time is real time, so the effect keeps running while the game is
+			// slowed down or paused.
+			timer -= Time.unscaledDeltaTime;
 
 			if (timer <= 0) {
 				currentOffset.x = startOffset;
@@ -180,7 +180,7 @@ public class ButtonEffectController : MonoBehaviour {
 				}
 
 				flashImageMaterial.SetTextureOffset("_MainTex2", flashImageCurrentOffset);
-				fullFlashTimer -= Time.deltaTime / Time.timeScale;
+				fullFlashTimer -= Time.unscaledDeltaTime;
 			}
 
 			// The flash fires once coverImageDelay seconds of the wait have passed;
@@ -212,7 +212,7 @@ public class ButtonEffectController : MonoBehaviour {
 			}
 		}
 		else {
-			currentOffset.x -= Time.deltaTime / Time.timeScale * speed;
+			currentOffset.x -= Time.unscaledDeltaTime * speed;
 			if (currentOffset.x < endOffset) {
 				currentOffset.x = endOffset;
 				// After a sweep the effect waits currentDelay seconds before the offset resets and
