@@ -92,11 +92,11 @@ public class ButtonStatesAnimated : MonoBehaviour
     public void DeselectButton()
     {
         // when deselected, set back the regular animation
-        currentAnimName = button.interactable ? idleAnimName : disabledAnimName;
-        animator.Play(currentAnimName);
+        currentAnimName = idleAnimName;
+        animator.Play(button.interactable ? currentAnimName : disabledAnimName);
         if (text) {
-            text.color = button.interactable ? textIdleColor : textDisabledColor;
-            textCurrentColor = text.color;
+            textCurrentColor = textIdleColor;
+            text.color = button.interactable ? textCurrentColor : textDisabledColor;
         }
     }
 
@@ -182,10 +182,10 @@ public class ButtonStatesAnimated : MonoBehaviour
         if (!isActiveAndEnabled) return;
         if (!interactableCache) return;
 
-        // isDisabled is only ever false here, so pointer-up always returns to the idle animation,
-        // even for a selected button.
+        // isDisabled is only ever false here, so pointer-up always returns to the remembered
+        // animation (idle or selected).
         if (!isDisabled)
-            animator.Play(idleAnimName);
+            animator.Play(currentAnimName);
 
         isDisabled = false;
 
