@@ -96,10 +96,10 @@ public class ButtonStatesHelper : MonoBehaviour
     {
         // when deselected, set back the regular animation
         image.sprite = button.interactable ? normalImage : disabledImage;
-        currentImage = image.sprite;
+        currentImage = normalImage;
         if (text) {
             text.color = button.interactable ? textNormalColor : textDisabledColor;
-            textCurrentColor = text.color;
+            textCurrentColor = textNormalColor;
         }
         isClicked = false;
     }
@@ -189,7 +189,7 @@ public class ButtonStatesHelper : MonoBehaviour
         if (!isActiveAndEnabled) return;
 
         // if no target image - return
-        if (!selectedImage)
+        if (!pressedImage)
             return;
         if (!interactableCache) return;
 
