@@ -262,7 +262,7 @@ public class CameraController : DestroyableSingleton<CameraController>
     /// This is the fraction of the way from the start offset to the close zoom. Drags are refused
     /// while it is strictly between 0.05 and 0.95, that is, while zoom is changing.
     /// </summary>
-    public float ZoomChangeProgress { get { return cameraPositionOffset.z / (startLocalPos.z + (zoomFactorClose - zoomFactorBasic)); } }
+    public float ZoomChangeProgress { get { return (cameraPositionOffset.z - (startLocalPos.z + zoomFactorBasic)) / (zoomFactorClose - zoomFactorBasic); } }
 
     #endregion
 
@@ -479,6 +479,7 @@ public class CameraController : DestroyableSingleton<CameraController>
         float zPos = CameraInGamePath.instance.FindClosestZPos(pos.x) + zOffsetFromCameraPath;
 
         ContainerPosition = new Vector3(pos.x, ContainerPosition.y, zPos);
+        properCameraPositionCache = ContainerPosition;
         TargetXPos = pos.x;
         TargetZPos = zPos;
 
@@ -488,6 +489,7 @@ public class CameraController : DestroyableSingleton<CameraController>
 	public void TrueLookAt(Vector3 pos)
 	{
 		ContainerPosition = new Vector3(pos.x, ContainerPosition.y, pos.z);
+		properCameraPositionCache = ContainerPosition;
 		TargetXPos = pos.x;
 		TargetZPos = pos.z;
 
@@ -522,6 +524,7 @@ public class CameraController : DestroyableSingleton<CameraController>
         TargetXPos = ContainerPosition.x + offset.x;
         TargetZPos = ContainerPosition.z + offset.z;
         ContainerPosition = new Vector3(TargetXPos, ContainerPosition.y, TargetZPos);
+        properCameraPositionCache = ContainerPosition;
 
         CheckContainerPosition();
     }
