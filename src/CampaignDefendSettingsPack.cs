@@ -63,11 +63,10 @@ public class CampaignDefendSettingsPack
             {
                 continue;
             }
-            // Bounded by the default pack's count, so this pack must already hold at least i+1
-            // names or indexing throws.
+            // Bounded by the default pack's count; names past this pack's end are appended.
             for (int i = 0; i < defaultPack.defendSettings.Count; i++)
             {
-                if (campaign.settingsNames[i] != defaultPack.settingsNames[i])
+                if (i >= campaign.settingsNames.Count || campaign.settingsNames[i] != defaultPack.settingsNames[i])
                 {
                     // An insert shifts later entries right, so a later name that matched at i now
                     // sits at i+1 and is checked against the default's next name. Example: default
@@ -110,7 +109,7 @@ public class CampaignDefendSettingsPack
             }
             for (int i = 0; i < defaultPack.defendSettings.Count; i++)
             {
-                if (campaign.settingsNames[i] != defaultPack.settingsNames[i])
+                if (i >= campaign.settingsNames.Count || campaign.settingsNames[i] != defaultPack.settingsNames[i])
                 {
                     campaign.settingsNames.Insert(i, defaultPack.settingsNames[i]);
                     campaign.defendSettings.Insert(i, defaultPack.defendSettings[i]);
