@@ -37,9 +37,9 @@ public static class CanvasExtensions
             // Inverse of WorldToCanvas. A zero-size canvas divides by zero.
             Vector2 viewport = new Vector2((anchoredPosition.x + canvas_rect.sizeDelta.x * 0.5f) / canvas_rect.sizeDelta.x,
               (anchoredPosition.y + canvas_rect.sizeDelta.y * 0.5f) / canvas_rect.sizeDelta.y);
-            // The viewport z is 0, so the point lies on the camera's near plane for a perspective
-            // camera.
-            return camera.ViewportToWorldPoint(viewport);
+            // The viewport z is the near clip distance, so the point lies on the camera's near plane
+            // for a perspective camera.
+            return camera.ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, camera.nearClipPlane));
         }
         return Vector3.zero;
     }
