@@ -70,7 +70,7 @@ public abstract class Card
         // Remove "Spawn" prefix from the card name.  Assumes any card name that starts with Spawn is a "real" Spawn card
         // if it is not a real Spawn card then it will just get the Card suffix appended to it
         // Since real Spawn cards follow the convention of Spawn{BaseName}Card this will work
-        if (skillCodeName.StartsWith("Spawn") && skillCodeName.Length > 5)
+        if (skillCodeName.StartsWith("Spawn", StringComparison.OrdinalIgnoreCase) && skillCodeName.Length > 5)
         {
             // "SpawnFatZombie" gives "FatZombieCard"; the length check keeps a bare "Spawn" from
             // becoming just "Card".
