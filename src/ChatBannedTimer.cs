@@ -131,8 +131,8 @@ public class ChatBannedTimer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns whether to treat the timer as ended. Any span of one day or more returns true, so
-	/// the day count is shown but the finish callback fires at once. The format is minutes and
+	/// Returns whether to treat the timer as ended. Any span of one day or more shows only the
+	/// day count and is not treated as ended. The format is minutes and
 	/// seconds below an hour, for example "5m 3s ".
 	/// </summary>
 	private bool GetTimerText(out string text, float timeLeft)
@@ -150,7 +150,7 @@ public class ChatBannedTimer : MonoBehaviour
 		{
 			result = xDate + "d ";
 			text = result;
-			return true;
+			return timeSpan.TotalSeconds <= 0;
 		}
 		
 		xDate = Mathf.Abs(timeSpan.Hours);
@@ -199,7 +199,7 @@ public class ChatBannedTimer : MonoBehaviour
 		{
 			result = xDate + "d ";
 			text = result;
-			return true;
+			return timeSpan.TotalSeconds <= 0;
 		}
 		
 		xDate = Mathf.Abs(timeSpan.Hours);
