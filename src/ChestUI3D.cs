@@ -204,8 +204,8 @@ public class ChestUI3D : MonoBehaviour
         var chestState = Skin.animator.GetCurrentAnimatorStateInfo(0);
 
         // Jumps near the end of the current chest state. The offset is subtracted from the clip
-        // length in seconds but passed as normalized time, so a 2.0 s clip gives 1.7.
-        Skin.animator.Play(chestState.shortNameHash, 0, chestState.length - 0.3f);
+        // length in seconds and converted to normalized time, so a 2.0 s clip gives 0.85.
+        Skin.animator.Play(chestState.shortNameHash, 0, (chestState.length - 0.3f) / chestState.length);
         // Normalized time 1.0 puts the open effect on its last frame.
         ChestOpenEffect.animator.Play("ChestOpenEffect", 0, 1.0f);
     }
