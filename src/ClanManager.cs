@@ -478,9 +478,15 @@ public class ClanManager : PersistentSingleton<ClanManager>
             return;
         }
 
-        // Kicking user from clan due to wish to leave. No privilages check needed.
+        // Kicking user from clan due to wish to leave. Only the LeaveClan permission is needed.
         if (userID == User.LocalUser.UserId)
         {
+            if (!IsLocalUserInClanAndCanPerformClanAction(ClanActionType.LeaveClan, logs: true))
+            {
+                failCallback?.Invoke();
+                return;
+            }
+
             bool doRemoveThrobber = false;
             LoadingThrobber.instance.WaitFor(() => doRemoveThrobber, shaddow: true);
 
@@ -1320,9 +1326,10 @@ public class ClanManager : PersistentSingleton<ClanManager>
                 // This is the page after a non-final page that was never split: fetch 2*capacity
                 // from the start of the previous page, so the first half refreshes that page and
                 // the second half becomes the new one. Example: with capacity 50 and new page
-                // index 3, skip is 2*100 = 200, which is page 2's offset of 100 counted in double
-                // pages, and the request limit stays 50 as set in the parameters.
-                currentClanSearchResult.Parameters.skip = (currentClanSearchResultPageIx - 1) * (ClanSearchParametersLocalPageCapacity * 2);
+                // index 3, skip is 2*50 = 100, which is page 2's offset, and the request limit is
+                // 100 for this request only; it is set back to 50 when the reply arrives.
+                currentClanSearchResult.Parameters.skip = (currentClanSearchResultPageIx - 1) * ClanSearchParametersLocalPageCapacity;
+                currentClanSearchResult.Parameters.limit = ClanSearchParametersLocalPageCapacity * 2;
 
                 ShowClanSearchThrobber(requestDelay,
                     () =>
@@ -1332,6 +1339,7 @@ public class ClanManager : PersistentSingleton<ClanManager>
                         BackendServices.instance.SearchClansRequest(currentClanSearchResult.Parameters,
                             (List<ClanData> clansList) =>
                             {
+                                currentClanSearchResult.Parameters.limit = ClanSearchParametersLocalPageCapacity;
                                 realTimeSpentOnRequest = Time.realtimeSinceStartup - realTimeSpentOnRequest;
 
                                 Action realCallback =
@@ -1389,6 +1397,7 @@ public class ClanManager : PersistentSingleton<ClanManager>
                             },
                             () =>
                             {
+                                currentClanSearchResult.Parameters.limit = ClanSearchParametersLocalPageCapacity;
                                 lastClanSearchTimeStamp = TimeManager.CurrentTime;
 
                                 HideClanSearchThrobber();
