@@ -100,6 +100,7 @@ public class CollectionCard : GUIBuildViewModel, IInactiveButtonClickHandler
             linkedCard.onIsUsedInDeckOrAvailableForCompareOrAttachedToHeroChanged -= OnIsUsedInDeckOrAvailableForCompareOrAttachedToHeroChanged;
             linkedCard.onCardUpdated -= UpdateThis;
             linkedCard.onExperienceChanged -= UpdateExpInfo;
+            linkedCard.onSpawnedAmountChanged -= UpdateSpawnedCount;
         }
         inactiveClickKeyGenerators = null;
 
@@ -123,12 +124,7 @@ public class CollectionCard : GUIBuildViewModel, IInactiveButtonClickHandler
             linkedCard.onIsUsedInDeckOrAvailableForCompareOrAttachedToHeroChanged -= OnIsUsedInDeckOrAvailableForCompareOrAttachedToHeroChanged;
             linkedCard.onCardUpdated -= UpdateThis;
             linkedCard.onExperienceChanged -= UpdateExpInfo;
-            // The building test uses the new card's category, so the old spawned-amount handler is
-            // only removed when the new card is also a building.
-            if (newGameCard != null && newGameCard.category == CardCategory.Building)
-            {
-                linkedCard.onSpawnedAmountChanged -= UpdateSpawnedCount;
-            }
+            linkedCard.onSpawnedAmountChanged -= UpdateSpawnedCount;
         }
         
         linkedCard = newLinkedCard;
