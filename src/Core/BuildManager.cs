@@ -630,7 +630,7 @@ namespace Core
 
 		public void RemoveLocalyUnitByCardInstanceId( string entityCodeName, string cardInstanceId )
 		{
-			foreach ( var i in Player.LocalPlayer.Entities )
+			foreach ( var i in new List<Entity>( Player.LocalPlayer.Entities ) )
 			{
 				if ( i.CodeName == entityCodeName )
 				{
@@ -868,7 +868,10 @@ namespace Core
 					// one cancels whichever view is being edited when Esc is pressed.
 					PersistentSingleton<InputManager>.instance.RegisterEscAction( () =>
 					{
-						CurrentEditedBuildView.CancelEditing( false );
+						if ( CurrentEditedBuildView != null )
+						{
+							CurrentEditedBuildView.CancelEditing( false );
+						}
 					} );
 				}
 			}
