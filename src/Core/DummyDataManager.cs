@@ -181,11 +181,14 @@ namespace Core
 		}
 
 		/// <summary>
-		/// Loads the same attack asset as the player version and differs only by forcing Team.East.
+		/// Loads the same attack asset as the player version, works on a copy of it and forces
+		/// Team.East.
 		/// </summary>
 		private static PlayerAttackSettings LoadAttackerEnemyPlayerSettingsFromFile(string fileName)
 		{
 			var container = Resources.Load("AttackSettings/" + fileName, typeof(PlayerAttackSettingsContainer)) as PlayerAttackSettingsContainer;
+			if (container != null)
+				container = UnityEngine.Object.Instantiate(container);
 			var attackSettings = container != null ? container.attackSettings : null;
 
 			if (attackSettings == null)
@@ -222,6 +225,8 @@ namespace Core
 		private static PlayerDefendSettings LoadDefenderEnemyPlayerSettingsFromFile(string fileName)
 		{
 			var container = Resources.Load("DefendSettings/" + fileName, typeof(PlayerDefendSettingsContainer)) as PlayerDefendSettingsContainer;
+			if (container != null)
+				container = UnityEngine.Object.Instantiate(container);
 			var defendSettings = container != null ? container.defendSettings : null;
 
 			if (defendSettings == null)
@@ -231,9 +236,8 @@ namespace Core
 			}
 
 			defendSettings.team = Team.East;
-			// Each x is negated, so a unit at x = 4 is placed at x = -4. This changes the loaded
-			// instance in place, so calling this twice on the same loaded object would flip the
-			// positions back.
+			// Each x is negated, so a unit at x = 4 is placed at x = -4. This changes a copy of the
+			// loaded asset, so the shared asset keeps its original layout.
 			foreach (var item in defendSettings.entities)
 			{
 				item.Position2D = new Vector2(-item.Position2D.x, item.Position2D.y);
