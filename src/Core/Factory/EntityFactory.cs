@@ -201,6 +201,8 @@ namespace Core.Factory
                     e.gameObject.SetActive(true);
                     e.Reset();
                     pool.Remove(e);
+                    // Already initialised, so InitEntity skips it: it rejoins its team list here.
+                    CheckEntitiesOfTeamInit(e.Team).Add(e);
                     return e;
                 }
             }
@@ -210,6 +212,11 @@ namespace Core.Factory
 
         private void OnEntityDisappear(Entity entity)
         {
+            foreach (List<Entity> entityList in entitiesOfTeam.Values)
+            {
+                entityList.Remove(entity);
+            }
+
             AddEntityToPool(entity);
         }
     }
