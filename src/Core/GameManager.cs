@@ -214,12 +214,17 @@ namespace Core
 			        container =>
 			        {
 				        if (container == null)
+				        {
 					        Debug.LogError("Null container for campaign settings: " + settingName);
+
+					        if (onFail != null)
+						        onFail();
+					        return;
+				        }
 				        else
 					        cachePlayerDefendSettingsContainer[settingName] = container;
 
-				        // onSuccess is called even when the backend returns null; it then gets
-				        // whatever is already cached, which throws if the key was never stored.
+				        // A null result from the backend goes to onFail instead of onSuccess.
 				        onSuccess(cachePlayerDefendSettingsContainer[settingName]);
 			        },
 			        () =>
