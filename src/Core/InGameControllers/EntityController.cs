@@ -199,8 +199,10 @@ namespace Core.InGameControllers
 			if(Entity != null){
 				Entity.onStateChanged -= OnEntityStateChange;
 				// The entry must be removed here, or HealEntity and FindController would reach a
-				// destroyed controller.
-				mapEntityToControllers.Remove(Entity);	
+				// destroyed controller. A later controller registered for the same Entity keeps its entry.
+				EntityController registered;
+				if(mapEntityToControllers.TryGetValue(Entity, out registered) && registered == this)
+					mapEntityToControllers.Remove(Entity);
 			}
 		}
 
