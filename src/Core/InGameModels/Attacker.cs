@@ -602,10 +602,12 @@ namespace Core.InGameModels {
             List<RandomPoolField> randomFields;
             AttackerInitData attacherInitData = base.InitData as AttackerInitData;
             // The list is copied, but its elements are the same objects as in criticalPool, so the
-            // count changes below also change the init data and compound on repeated calls.
+            // original counts are restored once the random fields are calculated.
             List<RandomDefPoolField> copiedCriticalPoolsList = new List<RandomDefPoolField>(attacherInitData.criticalPool);
+            List<int> originalCounts = new List<int>();
             foreach (var criticalPool in copiedCriticalPoolsList)
             {
+                originalCounts.Add(criticalPool.count);
                 // Only fields whose val is above 0.5 are scaled; with factor 1.5, count 3 becomes
                 // floor(4.5) = 4.
                 if(criticalPool.val > 0.5f)
@@ -613,6 +615,8 @@ namespace Core.InGameModels {
             }
 
             CalcRandomFields(copiedCriticalPoolsList, out critFieldsCount, out randomFields);
+            for (int i = 0; i < copiedCriticalPoolsList.Count; i++)
+                copiedCriticalPoolsList[i].count = originalCounts[i];
             this.SetRandomFields(critFieldsCount, randomFields, RandomPoolDataType.CriticAttack);
         }
 
