@@ -825,7 +825,10 @@ namespace Core.InGameModels
             }
 
             StopAllCoroutines();
-            reactor.enabled = false;
+            if (reactor != null)
+            {
+                reactor.enabled = false;
+            }
         }
 
         public void ForceDissappear()
