@@ -185,6 +185,8 @@ namespace Core.InGameModels
 			// during reset.
 			isControledByBot = false;
 			aiDataInited = false;
+			cast.Clear();
+			summonSkillUsages.Clear();
 			base.Reset();
 		}
 
