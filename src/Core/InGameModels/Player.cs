@@ -291,8 +291,8 @@ namespace Core.InGameModels
 
         /// <summary>
         /// All units are created and registered first and only then initialised, so every unit
-        /// already exists in Entities when any init logic runs. No null check is made on the
-        /// factory result here.
+        /// already exists in Entities when any init logic runs. Units the factory fails to build
+        /// are skipped.
         /// </summary>
         public List<Mover> SpawnUnitsForBarrack(string entityCodeName, Vector3 forceSpawnPos, int count = 1)
         {
@@ -302,6 +302,10 @@ namespace Core.InGameModels
             for (var i = 0; i < count; i++)
             {
                 var unit = EntityFactory.Instance.Create<Mover>(entityInitData, entitySettings);
+                if (unit == null)
+                {
+                    continue;
+                }
                 unit.transform.parent = transform;
                 unit.SetSpawnPosition(forceSpawnPos);
                 if (!Entities.Contains(unit))
@@ -374,7 +378,13 @@ namespace Core.InGameModels
         /// </summary>
         public void EnableEntityControllers()
         {
-            Entities.ForEach(x => x.Controller.IsUpdating = true);
+            Entities.ForEach(x =>
+                {
+                    if (x != null && x.Controller != null)
+                    {
+                        x.Controller.IsUpdating = true;
+                    }
+                });
         }
 
         #endregion
