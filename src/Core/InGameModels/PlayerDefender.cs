@@ -244,10 +244,10 @@ namespace Core.InGameModels
 
 		public void SaveDefendSettings()
 		{
-			// Lists are cleared before the LocalPlayer check, so a failed save still leaves
-			// Settings empty.
+			// The entity list is cleared before the LocalPlayer check, so a failed save still
+			// leaves Settings.entities empty; growables are kept as they are.
 			Settings.entities = new List<EntityInstance>();
-			Settings.growables = new List<BuildableEnvironmentInstance>();
+			Settings.growables = Settings.growables ?? new List<BuildableEnvironmentInstance>();
 
 			if (Player.LocalPlayer == null)
 			{
@@ -295,9 +295,10 @@ namespace Core.InGameModels
                     if (entity.IsBoss)
                     {
                         // A dead boss, or one with under 1 life, ends the calculation at 1 and
-                        // leaves the cache unchanged.
+                        // caches that value.
                         if (entity.State == EntityState.Dead || entity.Life < 1)
                         {
+                            lastDestructionProgress = 1f;
                             return 1f;
                         }
                     }
@@ -421,7 +422,7 @@ namespace Core.InGameModels
 				// Save player
 				if (BackendServices.instance.IsEnabled == true)
 				{
-                    // SaveDefendSettings rebuilds the lists from LocalPlayer entities, replacing
+                    // SaveDefendSettings rebuilds the entity list from LocalPlayer entities, replacing
                     // the Settings.entities just iterated.
                     SaveDefendSettings();
                 }
