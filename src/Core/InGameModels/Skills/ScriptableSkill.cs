@@ -128,13 +128,13 @@ namespace Core.InGameModels.Skills
         }
 
         /// <summary>
-        /// Scores attackers by attack × attack speed × life progress and returns the lowest score;
+        /// Scores attackers by attack × attack speed × life progress and returns the highest score;
         /// entities that are not attackers are skipped.
         /// </summary>
         public static Entity FindStrongestEntity(Player player, EntityCheck checker = null)
         {
             Entity result = null;
-            float minAtk = float.PositiveInfinity;
+            float minAtk = float.NegativeInfinity;
             foreach (Entity e in player.Entities)
             {
                 if (!e.IsTargetable)
@@ -145,7 +145,7 @@ namespace Core.InGameModels.Skills
                 if (attacker)
                 {
                     float att = attacker.Attack * attacker.AttackSpeed * attacker.LifeProgress;
-                    if (att < minAtk)
+                    if (att > minAtk)
                     {
                         if (checker == null || checker(e))
                         {
