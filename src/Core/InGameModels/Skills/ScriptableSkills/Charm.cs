@@ -46,6 +46,8 @@ namespace Core.InGameModels.Skills.ScriptableSkills
             var target = QTree.QuadTreeFinder.FindRect(EntityOwner.QuadTreePosition, searchRange, x => x is Mover && x.IsTargetableBySpell && x.OriginPlayer.Team != EntityOwner.Team && !x.IsCharmed && x.CanBeMindControlled).FirstOrDefault();
             if (target != null)
             {
+                if (controlledUnit != null)
+                    OnAnyEntityDie(controlledUnit);
                 controlledUnit = target;
                 // During a replay the boost and owner change are not applied. controlledUnit is
                 // still set, so the release logic still runs.
