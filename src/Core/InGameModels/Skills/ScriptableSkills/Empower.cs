@@ -21,10 +21,9 @@ namespace Core.InGameModels.Skills.ScriptableSkills
         private float duration;
 
         /// <summary>
-        /// Static, so every Empower instance shares the value from the most recently initialised
-        /// one.
+        /// Per instance, so each Empower uses the value from its own level.
         /// </summary>
-        static int maxStack = 0;
+        private int maxStack = 0;
 
         #endregion
 
