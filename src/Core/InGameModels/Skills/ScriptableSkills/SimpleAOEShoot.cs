@@ -16,6 +16,7 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 		public Direction shootDirection;
 
 		float explosionRange;
+		float individualDamage;
 		List<Transform> shootOrigins = new List<Transform>();
 
 		public override void Init(SkillOwner owner, string skillCodeName, int level, int ownerListSkillId) {
@@ -38,18 +39,16 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 
 			SetUpShootOrigins(ref shootOrigins);
 			int hitCount = shootOrigins.Count;
-			// HitAmountPerAttack must be nonzero; if it is an integer type, 1 / it truncates to 0
-			// for values above 1.
-			float damage = AttackerOwner.Attack * (1 / AttackerOwner.HitAmountPerAttack);
+			// HitAmountPerAttack must be nonzero; the attack is split across the hits of one attack.
+			float damage = AttackerOwner.Attack * (1f / AttackerOwner.HitAmountPerAttack);
 
 			if (hitCount == 0) {
                 this.LogError("{0} has no shoot origin", EntityOwner.name);
 				return false;
 			}
 
-			// Both damage and individualDamage are computed, but the bullets below send the full
-			// Attack.
-			float individualDamage = damage / hitCount;
+			// The damage is split evenly across the bullets sent below.
+			this.individualDamage = damage / hitCount;
 			Vector3 targetPos = target.Position;
             
 			SendBullets(target, hitCount, targetPos);
@@ -86,7 +85,7 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 				}
 
 				this.bulletPrefab.InstantiateAndSend(shootOrigin.position, targetPos
-					, this.AttackerOwner.Attack.ToDmgInstance(this.AttackerOwner.DamageType, DamageAttribute.Undodgable)
+					, this.individualDamage.ToDmgInstance(this.AttackerOwner.DamageType, DamageAttribute.Undodgable)
 					, this.explosionRange, this.AttackerOwner, this
 					, OnHitEntityCallback
 					, shootOrigin.rotation);
