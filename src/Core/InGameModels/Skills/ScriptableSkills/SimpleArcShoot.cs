@@ -27,9 +27,12 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 			}
 
 			// A forced bullet from the owner's view replaces the prefab; if it is not an
-			// EntityTargetBullet, the cast yields null.
+			// EntityTargetBullet, the skill's own prefab is kept.
 			if (this.AttackerOwner.AttackerView != null && this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet != null) {
-				bulletPrefab = this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet as EntityTargetBullet;
+				var forcedBullet = this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet as EntityTargetBullet;
+				if (forcedBullet != null) {
+					bulletPrefab = forcedBullet;
+				}
 			}
 
 			SetUpShootOrigins(ref shootOrigins);
