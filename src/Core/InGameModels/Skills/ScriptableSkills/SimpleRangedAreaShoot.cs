@@ -34,7 +34,7 @@ namespace Core.InGameModels.Skills.ScriptableSkills {
 				return false;
 			}
 
-            if (this.AttackerOwner.AttackerView != null && this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet != null) {
+            if (this.AttackerOwner.AttackerView != null && this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet is PositionTargetBullet) {
 				bulletPrefab = this.AttackerOwner.AttackerView.VfxSettings.forceAttackBullet as PositionTargetBullet;
 			}
             
