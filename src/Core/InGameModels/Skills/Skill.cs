@@ -43,10 +43,10 @@ namespace Core.InGameModels.Skills
 			get
 			{
 				// After another player skill is used, a skill whose own cooldown has expired
-				// reports the shared timestamp minus now, which is negative.
+				// still waits out the shared global cast cooldown.
 				if (IsUsableByPlayer && LastAnyActivationByPlayer > LastActivationTime && CoolDown + LastActivationTime < Time.time)
 				{
-					return LastAnyActivationByPlayer - Time.time;
+					return (LastAnyActivationByPlayer + globalCastCooldown) - Time.time;
 				}
 				else
 				{
