@@ -104,9 +104,9 @@ namespace Core.InGameModels.Statistics
 			IsStarted = false;
 			foreach (ParameterModificator param in TargetTypes)
 			{
-				// Removal subtracts a single stack's worth and indexes the dictionary directly, so
+				// Removal subtracts the full stacked strength and indexes the dictionary directly, so
 				// a missing type throws.
-				parameters[param.type].Modify(-param.additiveValue, -param.additiveProcent);
+				parameters[param.type].Modify(-param.additiveValue * StackStrength, -param.additiveProcent * StackStrength);
 			}
 		}
 	}
