@@ -102,8 +102,7 @@ namespace Core.InitData
 		{
 			get
 			{
-				// Rebuilt when the card count changes, so a replaced initData with the same number
-				// of cards keeps serving the old dictionary. A duplicate codeName keeps the last
+				// Rebuilt when the card count changes or initData is replaced. A duplicate codeName keeps the last
 				// card, which also makes the counts differ and forces a rebuild on every access.
 				if (gameCardDict == null || gameCardDict.Count != GameCards.Count)
 				{
@@ -160,8 +159,8 @@ namespace Core.InitData
 		{
 			get
 			{
-				// Unlike the cards, growables, items and shop items, this cache is built once and
-				// never rebuilt after initData is replaced.
+				// Unlike the cards, growables, items and shop items, this cache is built once per
+				// initData and rebuilt only after initData is replaced.
 				if (chestsDict == null)
 				{
 					chestsDict = new Dictionary<string, ChestInitData>();
@@ -190,7 +189,7 @@ namespace Core.InitData
 		{
 			get
 			{
-				// Built once. Later lists overwrite earlier entries that share a code name, so for
+				// Built once per initData. Later lists overwrite earlier entries that share a code name, so for
 				// a duplicate name a static building beats a tower, which beats a mover, and so
 				// on. Dragons are added twice, the second pass after static buildings, so a dragon
 				// always wins.
@@ -599,9 +598,15 @@ namespace Core.InitData
 			CheckIfListInNullOrEmpty(initData.dragons, "dragons");
 			CheckIfListInNullOrEmpty(initData.shopItems, "shopItems");
 			
-			// The replaced data changes list counts, so the count-checked caches rebuild
-			// themselves. The chest, dragon and unit caches keep their earlier contents.
+			// Every lookup cache is cleared here, so each rebuilds from the replaced data.
 			this.initData = initData;
+			gameCardDict = null;
+			growableDict = null;
+			inventoryItemDict = null;
+			shopItemsDict = null;
+			chestsDict = null;
+			dragonsDict = null;
+			allUnitsDict = null;
 			IsInitDataDownloaded = true;
 			GameFlowAnalyser.RegisterEndFlowPoint("Download initData");
 
