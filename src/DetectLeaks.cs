@@ -22,13 +22,14 @@ public class DetectLeaks : MyMonoBehaviour
         }
 
         if (Input.GetKeyDown(KeyCode.P))
+        lock (MyMonoBehaviour.objectsCount)
         {
             StringBuilder s = new StringBuilder();
             myList = new List<KeyValuePair<string, int>>();
             try
             {
-                // Enumeration can fail if the finalizer changes the dictionary mid-loop; the
-                // report is dropped and must be retried.
+                // The dictionary is locked while the report is built; if enumeration still fails,
+                // the report is dropped and must be retried.
                 foreach (var item in MyMonoBehaviour.objectsCount)
                 {
                     if (sortByObjectsCountChange)
@@ -115,6 +116,8 @@ public class MyMonoBehaviour : MonoBehaviour
     public MyMonoBehaviour() : base()
     {
         var s = GetType().ToString();
+        lock (objectsCount)
+        {
         if (objectsCount.ContainsKey(s))
         {
             objectsCount[s]++;
@@ -123,17 +126,20 @@ public class MyMonoBehaviour : MonoBehaviour
         {
             objectsCount[s] = 1;
         }
+        }
     }
     /// <summary>
-    /// Finalizers run on the GC thread, so the dictionary can be changed while the main thread
-    /// reads it.
+    /// Finalizers run on the GC thread, so the dictionary is locked while it is changed.
     /// </summary>
     ~MyMonoBehaviour()
     {
         var s = this.GetType().ToString();
         try
         {
+            lock (objectsCount)
+            {
             objectsCount[s]--;
+            }
 
         }
         catch (Exception)
