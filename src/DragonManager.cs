@@ -498,12 +498,12 @@ public class DragonManager : PersistentSingleton<DragonManager> {
             // This check runs at most once per second and otherwise returns the cached answer, so
             // the highlight does not flicker while the sheep is dragged. The threshold also shifts
             // with the last answer. With minFeedRange 5, a sheep becomes close at an x offset of
-            // 4.5 or less and stays close until the offset passes 5.5. Only the signed x offset
-            // from the dragon is compared, so any negative offset counts as close.
+            // 4.5 or less and stays close until the offset passes 5.5. Only the absolute x offset
+            // from the dragon is compared, on either side.
             if (lastSheepCloseToDragonUpdate + 1f < Time.time) {
                 lastSheepCloseToDragonUpdate = Time.time;
                 float offsetSign = lastSheepWasClose ? 0.5f : -0.5f;
-                lastSheepWasClose = interactiveView.fingerKeepPoint.position.x - DragonView.lastDragonView.Position.x <=
+                lastSheepWasClose = Mathf.Abs(interactiveView.fingerKeepPoint.position.x - DragonView.lastDragonView.Position.x) <=
                                     minFeedRange + offsetSign;
             }
 
