@@ -108,7 +108,7 @@ public static class EntityAndSpellAnalytics
 
         foreach (EntityAnalyticsData entityStats in entitiesData.Values)
         {
-            // Records created only by hit or death handlers, with no Register call, have spawns 0
+            // Records created only by the hit handler, with no Register call, have spawns 0
             // and a null entity reference; skipping them avoids dereferencing that null entity
             // below.
             if (entityStats.spawns == 0)
@@ -334,6 +334,7 @@ public static class EntityAndSpellAnalytics
         {
             //Workaround: Dragon dies and respawns under same id but without notifying onSpawn event, so we just increase spawns.
             entityData.spawns = entityData.deaths;
+            entityData.entity = entity;
         }
 		
 		//Check if entity killed by a spell
