@@ -705,6 +705,7 @@ public class EntityBuildView : MapGridElement
         var skin = AssetPool.LoadPrefabInstance(skinName, AssetType.SkinPrefab, Vector3.zero, Quaternion.identity);
         skin.transform.parent = skinContainer.transform;
         skin.transform.ResetLocals();
+        entitySkin = skin.transform.GetComponentInChildren<EntitySkin>();
         InitSkinSetup();
         if (Entity != null && SkinAnimator != null)
         {
@@ -782,7 +783,7 @@ public class EntityBuildView : MapGridElement
             {
                 // Stretches the side edges so the far edge of the triangle reaches AttackRange at
                 // its centre. Math.Cos takes radians, while Quaternion.Euler here takes degrees.
-                float exactRange = Mathf.Abs(attacker.AttackRange / (float)Math.Cos(attacker.AttackRangeAngle / 2));
+                float exactRange = Mathf.Abs(attacker.AttackRange / (float)Math.Cos(attacker.AttackRangeAngle / 2 * Mathf.Deg2Rad));
 
                 mesh.vertices = new Vector3[]
                 {
@@ -811,7 +812,7 @@ public class EntityBuildView : MapGridElement
             }
             else if (attacker.AttackRangeAngle > 90 && attacker.AttackRangeAngle <= 180)
             {
-                float exactRange = Mathf.Abs(attacker.AttackRange / (float)Math.Cos(attacker.AttackRangeAngle / 2));
+                float exactRange = Mathf.Abs(attacker.AttackRange / (float)Math.Cos(45 * Mathf.Deg2Rad));
 
                 // Shape for angles from 90 to 180: a fan of four triangles from the origin through
                 // the left, front and right points at AttackRange, plus the two diagonal corners
