@@ -372,7 +372,9 @@ public class EntityView : MonoBehaviour {
         originOtherMaterialsColors.Add( otherMaterialsColors );
         originOtherMaterialsColorAdds.Add( otherMaterialsColorAdds );
       }
-      RefreshRendererPropertyBlock( other );
+      if( other != null ) {
+        RefreshRendererPropertyBlock( other );
+      }
     }
 
 
@@ -415,7 +417,7 @@ public class EntityView : MonoBehaviour {
   }
 
   protected virtual void OnDestroy() {
-    for( int i = 0; i < bodyMaterials.Count; i++ ) {
+    for( int i = 0; bodyMaterials != null && i < bodyMaterials.Count; i++ ) {
       Object.Destroy( bodyMaterials[ i ] );
       bodyMaterials[ i ] = null;
     }
@@ -517,6 +519,9 @@ public class EntityView : MonoBehaviour {
       }
     }
     foreach( Renderer otherRenderer in this.skin.rendererSettings.otherRenderers) {
+      if( otherRenderer == null ) {
+        continue;
+      }
       foreach( Material mat in otherRenderer.materials ) {
         if( mat.shader.name.Contains( characterOpaqueShaderName ) ) {
           bodyMaterials.Add( mat );
