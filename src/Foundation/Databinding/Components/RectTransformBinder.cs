@@ -242,7 +242,7 @@ namespace Foundation.Databinding.Components
 			if (OverrideDoNotListen == true)
 			{
 				rt.anchoredPosition = position;
-				rt.rotation = Quaternion.Euler(rotation);
+				rt.localRotation = Quaternion.Euler(rotation);
 				rt.localScale = scale;
 				rt.sizeDelta = size;
 			}
@@ -256,7 +256,7 @@ namespace Foundation.Databinding.Components
 				}
 				if (rotationInit)
 				{
-					rt.rotation = Quaternion.Euler(rotation);
+					rt.localRotation = Quaternion.Euler(rotation);
 				}
 				if (scaleInit)
 				{
