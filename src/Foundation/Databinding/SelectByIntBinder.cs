@@ -24,6 +24,7 @@ namespace Foundation.Databinding
 		
 		private object onEqualValue;
 		private object onNotEqualValue;
+		private object lastIntValue;
 		
 		private Image image;
 		
@@ -87,17 +88,20 @@ namespace Foundation.Databinding
 		private void UpdateOnEqualValue(object arg)
 		{
 			onEqualValue = arg;
+			if (lastIntValue != null) UpdateState(lastIntValue);
 		}
 		
 		private void UpdateOnNotEqualValue(object arg)
 		{
 			onNotEqualValue = arg;
+			if (lastIntValue != null) UpdateState(lastIntValue);
 		}
 		
 		private void UpdateState(object arg)
 		{
-			// Int updates are ignored until both candidates have arrived. An int that arrived
-			// earlier is not reapplied when they do.
+			// Int updates are not applied until both candidates have arrived. An int that arrived
+			// earlier is reapplied when they do.
+			lastIntValue = arg;
 			if (onEqualValue == null || onNotEqualValue == null)
 			{
 				return;
