@@ -52,10 +52,15 @@ public class GCSocialPlatform : SocialPlatform, IGCenerable
 	public override void CheckIfUserExistInGS()
 	{
 		// When the account exists, the DB flow continues. On failure an override-account warning
-		// is shown, and the failure flag is ignored.
+		// is shown when the failure flag asks for it; otherwise the login failure is reported.
 		BackendServices.instance.GameCenterConnect(() => {
 			socialManager.UserInExistInDB();
 		}, (showWarningPopup) => {
+			if (!showWarningPopup)
+			{
+				socialManager.OnSocialLoginFailed();
+				return;
+			}
 			Debug.Log("[Social] trying to show override account popup");
 			socialManager.ShowWarningPopup("Override account popup");
 		}, true, false);
