@@ -159,6 +159,18 @@ public class GUIBuildAchievementMenu : GUIBuildViewModel, IInactiveButtonClickHa
         CheckAchievementsState(false);
     }
 
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        // Deactivation stops the poll, so the next UpdateView starts a new one.
+        if (updateCoroutine != null)
+        {
+            StopCoroutine(updateCoroutine);
+            updateCoroutine = null;
+            isRequestPending = false;
+        }
+    }
+
     /// <summary>
     /// Each panel with unclaimed rewards is moved to the next top position, which keeps their
     /// relative order. The badge shows how many there are.
