@@ -116,6 +116,7 @@ public class GUIBuildBaseInfoWindow : GUIBasePopupWindow
         base.Show();
         IsShowingLastLevelUpChange = true;
         Initialize();
+        initializedBaseLevel = -1;
     }
 
     protected override void Awake()
