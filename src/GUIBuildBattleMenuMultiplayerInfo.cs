@@ -71,7 +71,7 @@ public class GUIBuildBattleMenuMultiplayerInfo : GUIViewModel
 
 		previousButton.gameObject.SetActive(false);
 		// Previous is hidden because browsing always starts at the player's own arena.
-		nextButton.gameObject.SetActive(visibleArenas.Count > 2);
+		nextButton.gameObject.SetActive(visibleArenas.Count > 1);
 		multiplayerButton.interactable = isMultiplayerAvailable;
 	}
 
