@@ -2802,7 +2802,7 @@ public class GUIBuildCardInfoEvolveCompareCardPurchase : GUIBasePopupWindow
         {
             float currentHeal = currentLvlGameCard.GetStatistic(CardStatisticType.HeroSkillHeal).GetValue<float>();
             float nextHeal = nextLvlCard.GetStatistic(CardStatisticType.HeroSkillHeal).GetValue<float>();
-            skillValue = string.Format("{0}{1}", currentHeal * 100f, GetUpgradeHeroSkillStat(currentHeal, nextHeal, true));
+            skillValue = string.Format("{0}{1}", currentHeal, GetUpgradeHeroSkillStat(currentHeal, nextHeal));
         }
         else
         {
