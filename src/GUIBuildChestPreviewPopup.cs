@@ -96,12 +96,12 @@ public class GUIBuildChestPreviewPopup : GUIBasePopupWindow
 				minCards += rarityCounts[i].countMin * rarityCounts[i].draws;
 				maxCards += rarityCounts[i].countMax * rarityCounts[i].draws;
 
-				// A fixed count shows countMax without multiplying by draws, so with more than one
-				// draw this line shows fewer cards than the total added above.
+				// A fixed count shows countMax multiplied by draws, so this line matches the
+				// total added above.
 				if (rarityCounts[i].countMin == rarityCounts[i].countMax)
 				{
 					cardBuilder.Append(
-							string.Format(LocalizationService.Instance.Get(CARDS_KEY), rarityCounts[i].countMax,
+							string.Format(LocalizationService.Instance.Get(CARDS_KEY), rarityCounts[i].countMax*rarityCounts[i].draws,
 											GUIManager.FormatRarity(rarityCounts[i].rarity, rarityCounts[i].rarity.ToString()))
 					);
 				}
