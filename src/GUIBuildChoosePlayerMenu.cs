@@ -271,7 +271,7 @@ public class GUIBuildChoosePlayerMenu : GUIBuildViewModel {
 			if (User.LocalUser.TutorialFinished)
 				PersistentSingleton<BackendServices>.instance.LockUserForMatchmaking(GetUsersIDsToLockRequest(), isFree, OnLockUserForMatchmakingSuccess, OnLockUserForMatchmakingFail);
 			else
-				PersistentSingleton<BackendServices>.instance.LockPvpBotForTutorial(OnLockUserForMatchmakingSuccess, FloatingText.instance.ShowRequestFail);
+				PersistentSingleton<BackendServices>.instance.LockPvpBotForTutorial(OnLockUserForMatchmakingSuccess, OnLockUserForMatchmakingFail);
 		}
 		else {
 			IsAnyPlayerAvailable = false;
