@@ -313,7 +313,7 @@ public class GUIBuildClanMenuCreateEditClanMenu : GUIBuildClanMenuViewModel
         clanName.interactable = true;
 
         // Must be set before IsDirty, because the IsDirty setter reads this mode.
-        isInCreateNewClanMode = true;
+        IsInCreateNewClanMode = true;
         
         IsDirty = true;
     }
@@ -346,7 +346,7 @@ public class GUIBuildClanMenuCreateEditClanMenu : GUIBuildClanMenuViewModel
         clanName.interactable = false;
 
         // Set before IsDirty so that AreAnyChangesMade follows IsDirty (false) in edit mode.
-        isInCreateNewClanMode = false;
+        IsInCreateNewClanMode = false;
 
         IsDirty = false;
     }
