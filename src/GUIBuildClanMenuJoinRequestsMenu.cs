@@ -9,7 +9,7 @@ using Foundation.Tasks;
 /// <summary>
 /// ClanInvitationWithMemberData object and clan members corresponding userID object.
 /// </summary>
-public class ClanInvitationWithMemberDataWithUserID : MonoBehaviour
+public class ClanInvitationWithMemberDataWithUserID
 {
     /// <summary>
     /// Pairs a join request with the id of the user who sent it, since the request dictionary keeps
