@@ -164,9 +164,10 @@ public class GUIBuildDailyRewardsRewardPopup : GUIBasePopupWindow
 					{
 						Debug.LogError("SplitChests - " + ((previousCardsStatus == null) ? "previousCardsStatus " : "currentCardsStatus ") + "is null! Probably chest have no cards!");
 					}
-					// Returning here leaves splitChests partly filled, with later slots still
-					// null, and skips both the trim and the response handling below.
-					return;
+					// A chest without card data added no cards, so it carries the previous
+					// snapshot forward and the next chest diffs against it.
+					currentCardsStatus = currentCardsStatus ?? previousCardsStatus;
+					model.chestStatuses[i].userCardExpChange = currentCardsStatus;
 				}
 				// Card lists are cumulative, so the cards this chest added are the entries past
 				// the previous snapshot's count: previous 3 names and current 5 means indices 3
