@@ -70,8 +70,8 @@ public class GUIBuildDeckBuilderCard : ListBinderElementObject, IInactiveButtonC
 	public virtual void UpdateButtons()
 	{
 		IsChangeButtonEnabled = true;
-		ChangeCardButtonText = ((linkedCard != null) ? "Change" : "Add");
-		IsCompareButtonEnabled = (IsInfoButtonEnabled = (linkedCard != null));
+		ChangeCardButtonText = (IsFilled ? "Change" : "Add");
+		IsCompareButtonEnabled = (IsInfoButtonEnabled = IsFilled);
 	}
 
 	public virtual void UpdateCard(LinkedCard newLinkedCard)
