@@ -227,7 +227,8 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
 
         // These handlers go through LastParameters rather than the window parameters. This records
         // the edited deck type for AddCardToDeck when the cards menu returns.
-        DeckBuilderWindowModeParameters.LastParameters.deckType = DefenceModeEnabled ? DeckType.Defence : DeckType.Attack;
+        if (DeckBuilderWindowModeParameters.LastParameters != null)
+            DeckBuilderWindowModeParameters.LastParameters.deckType = DefenceModeEnabled ? DeckType.Defence : DeckType.Attack;
     }
 
     
@@ -255,7 +256,8 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
 
         PersistentSingleton<GUIManager>.instance.CurrentView = GUIViewType.CARDS_COLLECTION_COMPARE;
 
-        DeckBuilderWindowModeParameters.LastParameters.deckType = DefenceModeEnabled ? DeckType.Defence : DeckType.Attack;
+        if (DeckBuilderWindowModeParameters.LastParameters != null)
+            DeckBuilderWindowModeParameters.LastParameters.deckType = DefenceModeEnabled ? DeckType.Defence : DeckType.Attack;
     }
 
     public void HideButtonsInAllCards(GUIBuildDeckBuilderCard card)
@@ -526,8 +528,9 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
         if (isInit)
             return;
 
-        // This loop only runs when AvailableDecksCount is below 1, and then it disables tab 0.
-        for (int i = User.LocalUser.AvailableDecksCount; i < 1; i++)
+        // Disables the attack deck tabs from AvailableDecksCount on. Attack tab N is button N - 1,
+        // so the attack buttons end below LAST_ATTACK_DECK_INDEX; the defence tabs come after.
+        for (int i = User.LocalUser.AvailableDecksCount; i < LAST_ATTACK_DECK_INDEX; i++)
         {
             tabsGroup.buttons[i].SetInteractable(false);
         }
@@ -890,9 +893,9 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
             PlayerAttackSettings playerAttackSettingsSecured;
             if (User.LocalUser.AttackSettings[index].ToPlayerAttackSettingsSecured(User.LocalUser, index, out playerAttackSettingsSecured))
             {
-                // IsDirty is cleared before the backend replies. A failed request therefore leaves
-                // the settings marked clean, and the next save skips sending unless something else
-                // changes.
+                // IsDirty is cleared before the backend replies. A failed request marks the
+                // settings dirty again after its GoBack (which saves too), so the next save sends
+                // them.
                 User.LocalUser.AttackSettings[index].IsDirty = false;
 
                 BackendServices.instance.UpdateSettings(
@@ -904,7 +907,11 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
                         if (onSuccess != null)
                             onSuccess();
                     },
-                    OnUpdateSettingsFail);
+                    () =>
+                    {
+                        OnUpdateSettingsFail();
+                        User.LocalUser.AttackSettings[index].IsDirty = true;
+                    });
             }
             else
             {
@@ -998,10 +1005,13 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
 
     private bool CheckReadyToContinue()
     {
-        // Every slot, including those hidden in defence mode, must be filled for the deck to count
+        // Every slot, except those hidden in defence mode, must be filled for the deck to count
         // as ready.
         foreach (GUIBuildDeckBuilderCard c in cards)
         {
+            if (DefenceModeEnabled && c.gameObject != null && !c.gameObject.activeSelf)
+                continue;
+
             if (!c.IsFilled)
             {
                 IsReadyToContinue = false;
