@@ -541,8 +541,8 @@ public class GUIBuildFriendsMenu : GUIBuildViewModel
 			PersistentSingleton<FriendsManager>.instance.GSGetFriendsList();
 		}
 
-		// While the delay coroutine is running, reopening the window does not ask for friend data
-		// again; each request starts a new 20-second delay.
+		// While the delay coroutine is running, friend data is not asked for again; each request
+		// starts a new 20-second delay, which ends early when the window closes.
 		if (!fbDataDelayActive)
 		{
 			// Already logged to FB at app load.
@@ -587,6 +587,14 @@ public class GUIBuildFriendsMenu : GUIBuildViewModel
 		}
 
 		invitableFriendsPanels = new List<GUIFriendDataPanel>();
+
+		// The invitable panels are gone, so the next opening must reload friend data.
+		if (fbDataDelayCoroutine != null)
+		{
+			StopCoroutine(fbDataDelayCoroutine);
+			fbDataDelayCoroutine = null;
+		}
+		fbDataDelayActive = false;
 	}
 
 	private void ReloadFBFriendsData(bool isLoggedIn)
@@ -616,7 +624,7 @@ public class GUIBuildFriendsMenu : GUIBuildViewModel
 	}
 
 	/// <summary>
-	/// Sets fbDataDelayActive for FB_DATA_DELAY seconds after a friend data reload.
+	/// Sets fbDataDelayActive for up to FB_DATA_DELAY seconds after a friend data reload.
 	/// </summary>
 	private IEnumerator FBDataDelay()
 	{
