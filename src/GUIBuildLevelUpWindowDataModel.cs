@@ -65,9 +65,9 @@ public class GUIBuildLevelUpWindowDataModel : GUIDataModel
 			// With no saved key the saved level counts as 0, so any positive base level reports a
 			// level-up.
 			baseLeveledUp = (currentBaseLevel > savedBaseLevel);
-			// The new level is only saved when the key already exists, so it is never created
-			// here.
-			if (currentBaseLevel > savedBaseLevel && PlayerPrefsManager.HasKey("currentBaseLevel"))
+			// The new level is saved whenever it rises, creating the key if it does not exist
+			// yet.
+			if (currentBaseLevel > savedBaseLevel)
 			{
 				PlayerPrefsManager.SetInt("currentBaseLevel", currentBaseLevel);
 			}
