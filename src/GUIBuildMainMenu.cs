@@ -201,13 +201,14 @@ public class GUIBuildMainMenu : GUIBuildViewModel
 
     public void ClanButtonOnClick()
     {
-        // The throbber polls this flag and stays up until it is cleared. Only the success path can
-        // clear it, and the handler shown here never does.
+        // The throbber polls this flag and stays up until it is cleared. The success and the
+        // failure handlers clear it.
         isWaitingForResponse = true;
         LoadingThrobber.instance.WaitFor(
             () => { return !isWaitingForResponse; });
 
-        PersistentSingleton<ClanManager>.instance.CheckLocalUserClanInitialization(OnLocalUserClanInitializationSucces, FloatingText.instance.ShowRequestFail);
+        PersistentSingleton<ClanManager>.instance.CheckLocalUserClanInitialization(OnLocalUserClanInitializationSucces,
+            () => { isWaitingForResponse = false; FloatingText.instance.ShowRequestFail(); });
     }
 
     public void RankingButtonOnClick()
@@ -673,6 +674,7 @@ public class GUIBuildMainMenu : GUIBuildViewModel
     #region Clan
     private void OnLocalUserClanInitializationSucces()
     {
+        isWaitingForResponse = false;
         Singleton<GUIBuild>.instance.ClanMenu.clanMenuController.HideAll(true);
         if (PersistentSingleton<ClanManager>.instance.IsLocalUserInAnyClan)
         {
