@@ -60,8 +60,8 @@ public class GUIBuildMainMenuController : MenuController, IInactiveButtonClickHa
     protected override void Hide(MenuViewModel menu, bool animate = true)
     {
         // Checked before base.Hide changes the history, so the count still includes the menu being
-        // hidden; one or fewer means the base view comes back and needs the camera.
-        if (NavigationHistory.Count <= 1)
+        // hidden; two or fewer means the base view comes back and needs the camera.
+        if (NavigationHistory.Count <= 2)
         {
             // default value in GUIWindow.CameraMode.TYPE0 parameters - enable window viewer camera
             DestroyableSingleton<CameraController>.instance.Cam.enabled = true;
