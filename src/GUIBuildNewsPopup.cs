@@ -119,7 +119,7 @@ public class GUIBuildNewsPopup : GUIBasePopupWindow
 
         int index;
         // Page count is (Count - 1) / 5 + 1, so 12 news light 3 dots; with 0 news this still
-        // yields 1 dot, and there is no page 0 to show.
+        // yields 1 dot, matching the single empty page added below.
         for (index = 0; index < (receivedNews.Count - 1) / 5 + 1; index++)
         {
             // Needs at least as many dot indicators as pages; a sixth page with five dots throws
@@ -130,6 +130,11 @@ public class GUIBuildNewsPopup : GUIBasePopupWindow
         for (; index < dotIndicatorsPanel.DotIndicatorsList.Count; index++)
         {
             dotIndicatorsPanel.DotIndicatorsList[index].gameObject.SetActive(false);
+        }
+
+        if (newsContainersList.Count == 0)
+        {
+            newsContainersList.Add(new NewsContainer());
         }
 
         currentNewsContainerIndex = 0;
