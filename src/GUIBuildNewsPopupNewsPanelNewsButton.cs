@@ -167,7 +167,7 @@ public class GUIBuildNewsPopupNewsPanelNewsButton : ObservableBehaviour
 
         // Runs after each page change, so a missing promotion keeps its button locked even when
         // others are enabled.
-        if (newsData.newsType == NewsType.Promotion)
+        if (newsData != null && newsData.newsType == NewsType.Promotion)
         {
             // You shouldn't get promotion if it doesn't exists, but currently there is a bug
             string promotionId = newsData.GetInput(NewsInputType.PromotionId);
