@@ -336,9 +336,9 @@ public class GUIBuildPlayer : GUIViewModel
 				OnUserTrophiesChange(User.LocalUser.Trophies - globalResponses[i].valueDiff, User.LocalUser.Trophies);
 				break;
 			default:
-				// Any response type not listed throws. In that case the loop stops and HandleIt is
-				// never reached.
-				throw new ArgumentOutOfRangeException();
+				// Any response type not listed is skipped here, and the loop goes on to the next
+				// entry.
+				break;
 			}
 		}
 		// Marked as handled only after every entry has been applied.
