@@ -39,6 +39,7 @@ public class GUIBuildRankingMenu : GUIBuildViewModel
                 // The tab index is taken from the enum value, so the RankingMenuTabType order must
                 // match the tab order, which is also 0/1/2 in the click handlers.
                 currentTabIdx = (int)param.tabType;
+                currentTab = param.tabType;
             }
         }
 
@@ -81,8 +82,8 @@ public class GUIBuildRankingMenu : GUIBuildViewModel
     }
 
     /// <summary>
-    /// Defaults to the enum's zero value until a tab button is clicked. Restoring a tab through
-    /// Show does not update it.
+    /// Defaults to the enum's zero value until a tab button is clicked or a tab is restored
+    /// through Show.
     /// </summary>
     private Core.Enums.RankingMenuTabType currentTab;
 
