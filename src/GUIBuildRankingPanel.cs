@@ -23,6 +23,12 @@ public class GUIBuildRankingPanel : ProListElement
 
 	LeaderboardData lData;
 
+	Sprite defaultLevelIcon;
+	Sprite defaultBgLeft;
+	Sprite defaultBgMid;
+	Sprite defaultBgRight;
+	bool defaultsStored;
+
 	public void Prepare (LeaderboardData leaderboardData)
 	{
 		this.lData = leaderboardData;
@@ -31,6 +37,14 @@ public class GUIBuildRankingPanel : ProListElement
 	public override void UpdateView ()
 	{
 		base.UpdateView ();
+
+		if (!defaultsStored) {
+			defaultLevelIcon = levelIconImage.sprite;
+			defaultBgLeft = bgLeftImage.sprite;
+			defaultBgMid = bgMidImage.sprite;
+			defaultBgRight = bgRightImage.sprite;
+			defaultsStored = true;
+		}
 
 		// With no clan, the clan name is blanked and the avatar is hidden, so a reused row keeps
 		// no old clan.
@@ -62,22 +76,27 @@ public class GUIBuildRankingPanel : ProListElement
 			rankChangeImage.sprite = AssetPool.Load<Sprite> ("RankingDown", AssetType.RankingSprites);
 		}
 
-		// Only ranks 1 to 3 set the medal icon. Other ranks keep whatever sprite the icon already
-		// had.
+		// Only ranks 1 to 3 set the medal icon. Other ranks get the row's original icon back.
 		if (lData.rank == 1) {
 			levelIconImage.sprite = AssetPool.Load<Sprite> ("IconRankingLevelGold", AssetType.RankingSprites);
 		} else if (lData.rank == 2) {
 			levelIconImage.sprite = AssetPool.Load<Sprite> ("IconRankingLevelSilver", AssetType.RankingSprites);
 		} else if (lData.rank == 3) {
 			levelIconImage.sprite = AssetPool.Load<Sprite> ("IconRankingLevelBronze", AssetType.RankingSprites);
+		} else {
+			levelIconImage.sprite = defaultLevelIcon;
 		}
 
-		// Only the local player's row gets the bright background. Other rows are never reset here.
+		// Only the local player's row gets the bright background. Other rows get the original background back.
 		if (lData.userId == User.LocalUser.UserId) {
 
 			bgLeftImage.sprite = AssetPool.Load<Sprite> ("BGRankingPlayerBrightLeft", AssetType.RankingSprites);
 			bgMidImage.sprite = AssetPool.Load<Sprite> ("BGRankingPlayerBrightCenter", AssetType.RankingSprites);
 			bgRightImage.sprite = AssetPool.Load<Sprite> ("BGRankingPlayerBrightRight", AssetType.RankingSprites);
+		} else {
+			bgLeftImage.sprite = defaultBgLeft;
+			bgMidImage.sprite = defaultBgMid;
+			bgRightImage.sprite = defaultBgRight;
 		}
 	}
 
