@@ -120,7 +120,7 @@ public class GUIBuildShopChestConfirmationWindow : GUIBuildShopConfirmationWindo
 
                 if (raritiesCounts[i].countMin == raritiesCounts[i].countMax)
                 {
-                    sb.Append(string.Format(LocalizationService.Instance.Get(CARDS_KEY), raritiesCounts[i].countMax, GUIManager.FormatRarity(raritiesCounts[i].rarity, raritiesCounts[i].rarity.ToString())));
+                    sb.Append(string.Format(LocalizationService.Instance.Get(CARDS_KEY), raritiesCounts[i].countMax * raritiesCounts[i].draws, GUIManager.FormatRarity(raritiesCounts[i].rarity, raritiesCounts[i].rarity.ToString())));
                 }
                 else
                 {
