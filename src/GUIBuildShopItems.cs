@@ -9,6 +9,10 @@ public class GUIBuildShopItems : ShopMenuViewModel
         base.Show();
 
         // The list is cleared on every show and filled again afterwards.
+        for (int i = 0; i < Items.Count; i++)
+        {
+            Items[i].Dispose();
+        }
         Items.Clear();
     }
 
