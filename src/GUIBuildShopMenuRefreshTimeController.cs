@@ -53,8 +53,8 @@ public class GUIBuildShopMenuRefreshTimeController : MonoBehaviour
     {
         lastRefreshDayOfYear = TimeManager.CurrentUTCTime.DayOfYear;
 
-        nextRefreshTime = PersistentSingleton<ShopManager>.instance.LastReceivedShopItemsDateTime.TimeOfDay.TotalSeconds <
-                          PersistentSingleton<InitDataManager>.instance.GameSettings.ShopCardsRefreshTime.TotalSeconds
+        nextRefreshTime = PersistentSingleton<ShopManager>.instance.LastReceivedShopItemsDateTime <
+                          TimeManager.CurrentUTCTime.Date.AddSeconds(PersistentSingleton<InitDataManager>.instance.GameSettings.ShopCardsRefreshTime.TotalSeconds)
                               ? TimeManager.CurrentUTCTime.Date.AddSeconds(PersistentSingleton<InitDataManager>.instance.GameSettings.ShopCardsRefreshTime.TotalSeconds)
                               : TimeManager.CurrentUTCTime.Date.AddDays(1).AddSeconds(PersistentSingleton<InitDataManager>.instance.GameSettings.ShopCardsRefreshTime.TotalSeconds);
     }
