@@ -287,10 +287,10 @@ public class GUIBuildViewButtons : GUIViewModel {
                     },
                     () => {
                         rearmAllCor = null;
+                        pass = true;
                     });
 
-                // On failure pass stays false, so this loop never ends and later traps are not
-                // rearmed.
+                // Either reply sets pass, so the loop moves on to the next trap.
                 while (!pass) {
                     yield return null;
                 }
