@@ -56,6 +56,8 @@ public class GUIGameplayHUD : GUIViewModel
 
 	private bool isSurrenderButtonVisible;
 
+	private bool isSurrenderButtonAllowed;
+
 	private Sprite fullProgressIconImage;
 
 	private Sprite emptyProgressIconImage;
@@ -289,13 +291,14 @@ public class GUIGameplayHUD : GUIViewModel
 			// In a campaign the surrender button stays hidden at stage 1 or below while the
 			// hero-skill tutorial event can still fire. If the FTUE manager is missing, the button
 			// is allowed.
-			flag = campaignInitData.stage > 1 || PersistentSingleton<FTUEEventsManager>.instance == null || !PersistentSingleton<FTUEEventsManager>.instance.CanTriggerEvent(FTUEEventType.HeroSkill, true);
+			flag = campaignInitData == null || campaignInitData.stage > 1 || PersistentSingleton<FTUEEventsManager>.instance == null || !PersistentSingleton<FTUEEventsManager>.instance.CanTriggerEvent(FTUEEventType.HeroSkill, true);
 		}
 		Cor_UpdateTimerAndProgress = StartCoroutine(UpdateTimerAndProgress());
 		IsInReplayMode = DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.Playback;
 		IsInFirstTutorialBattle = PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle;
 		IsShowingHowCardsInBattleWorks = PersistentSingleton<TutorialManager>.instance.IsShowingHowCardsInBattleWorks;
-		IsSurrenderButtonVisible = !PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle && DestroyableSingleton<GameplayManager>.instance.PlayMode != PlayMode.Playback && flag;
+		isSurrenderButtonAllowed = !PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle && DestroyableSingleton<GameplayManager>.instance.PlayMode != PlayMode.Playback && flag;
+		IsSurrenderButtonVisible = isSurrenderButtonAllowed;
 		hasSurrended = false;
 		hasTimeEnded = false;
 		if (DestroyableSingleton<GameplayManager>.instance.GameSetup.enemyMode == EnemyMode.PvP)
@@ -376,7 +379,7 @@ public class GUIGameplayHUD : GUIViewModel
 			if (oldState == PortalState.BecomingInvisible && newState == PortalState.Inactive)
 			{
 				portalDisappeared = true;
-				IsSurrenderButtonVisible = true;
+				IsSurrenderButtonVisible = isSurrenderButtonAllowed;
 				DestroyableSingleton<PortalController>.instance.onPortalStateChange -= action;
 			}
 		};
