@@ -239,7 +239,7 @@ public class GUIGameplayHUDHealthBars : GUIViewModel
 
 		Vector2 pos = (heroLevel.gameObject.transform as RectTransform).anchoredPosition;
 		// Places the badge to the right of the portrait by the icon width.
-		pos.x = heroTex.width;
+		pos.x = (heroTex != null) ? heroTex.width : pos.x;
 		(heroLevel.gameObject.transform as RectTransform).anchoredPosition = pos;
 	}
 
