@@ -91,17 +91,21 @@ public class GUIGameplayHUDMinimap : GUIViewModel
 		{
 			if (GameplayManager.instance.GameSetup.gameMode == GameMode.Attack)
 			{
-				heroEntity = ((PlayerAttacker)Player.LocalPlayer).Hero;
+				heroEntity = ((PlayerAttacker)Player.LocalPlayer)?.Hero;
 				SliderDirection = Slider.Direction.LeftToRight;
 			}
 			else if(GameplayManager.instance.GameSetup.gameMode == GameMode.Defend)
 			{
-				heroEntity = ((PlayerAttacker)Player.EnemyPlayer).Hero;
+				heroEntity = ((PlayerAttacker)Player.EnemyPlayer)?.Hero;
 				SliderDirection = Slider.Direction.RightToLeft;
 			}
 		}
 
 		Progress = GameProgressChecker.instance.Progress;
+		if (heroEntity == null)
+		{
+			return;
+		}
 		// Example: startX 0, mapLength 100, hero at 25 and a 200-wide bar give x = 50; Clamp01
 		// keeps the marker on the bar.
 		HeroPosition = new Vector3(Mathf.Clamp01((heroEntity.Position.x - startX) / mapLength) * progressBarLength, 0f, 0f);
