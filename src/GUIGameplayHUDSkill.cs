@@ -846,6 +846,7 @@ public class GUIGameplayHUDSkillSimplified : ObservableBehaviour
 		}
 	}
 
+	[SerializeField]
 	string skillCodeNameS;
 
 	Color[] iconColors = new[] { new Color(1.000f, 1.000f, 1.000f, 1.000f), new Color(0.447f, 0.447f, 0.447f, 1.000f) };
@@ -912,7 +913,7 @@ public class GUIGameplayHUDSkillSimplified : ObservableBehaviour
 		Enabled = Player.LocalPlayer.CanUseSkill(skill);
 		CooldownLeft = Mathf.CeilToInt(skill.CooldownLeft);
 		ShowCooldown = skill.Category == SkillCategory.Summon && CooldownLeft > 0;
-		// Refresh stops once the skill can't be used; only OnSkillActivated could turn it back on.
+		// Refresh keeps polling while the skill can't be used, so the button comes back once it can.
 		if (Enabled)
 		{
 			IconColor = iconColors[0];
@@ -920,7 +921,6 @@ public class GUIGameplayHUDSkillSimplified : ObservableBehaviour
 		else
 		{
 			IconColor = iconColors[1];
-			doRefresh = false;
 		}
 	}
 
