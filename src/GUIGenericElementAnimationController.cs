@@ -197,7 +197,7 @@ public class GUIGenericElementAnimationController : MonoBehaviour
         }
         // Total hide time assumes target 0's current clip is as long as the others; with no clip
         // info it ends right away after a warning.
-        if (animationTargets.Length > 0 && animationTargets[0].Animator.GetCurrentAnimatorClipInfo(0).Length > 0)
+        if (animationTargets.Length > 0 && animationTargets[0].Animator && animationTargets[0].Animator.GetCurrentAnimatorClipInfo(0).Length > 0)
         {
             yield return new WaitForSeconds(animationTargets[0].Animator.GetCurrentAnimatorClipInfo(0)[0].clip.length);
         }
