@@ -120,6 +120,12 @@ public sealed class GUIMessagePanel : MonoBehaviour
     //Upon exiting the chat, make sure to clear all panels of the chat
     public void ClearModules()
     {
+        foreach (Transform child in moduleParent)
+        {
+            Destroy(child.gameObject);
+        }
+        contentData = null;
+        aditionalHeight = 0f;
         this.layout.minHeight = this.layout.preferredHeight = baseHeight;
     }
 
