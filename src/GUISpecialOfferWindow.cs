@@ -478,9 +478,10 @@ public class GUISpecialOfferWindow : GUIBasePopupWindow
                         Debug.LogError("SplitChests - " + ((previousCardsStatus == null) ? "previousCardsStatus " : "currentCardsStatus ") + "is null! Probably chest have no cards!");
                     }
 
-                    // It leaves the method with splitChests partly filled and not null, so later
-                    // calls return early.
-                    return;
+                    // A chest without card data added no cards, so it carries the previous
+                    // snapshot forward and the next chest diffs against it.
+                    currentCardsStatus = currentCardsStatus ?? previousCardsStatus;
+                    chestStatuses[i].userCardExpChange = currentCardsStatus;
                 }
 
                 // Card lists grow cumulatively, so only the entries past the previous count belong
@@ -585,6 +586,7 @@ public class GUISpecialOfferWindow : GUIBasePopupWindow
         categoryContainer.gameObject.SetActive(false);
         oneItemContainer.gameObject.SetActive(false);
         allItemsContainer.gameObject.SetActive(false);
+        bundleItemsContainer.gameObject.SetActive(false);
     }
 
     private void UpdateTimeLeft()
