@@ -170,7 +170,7 @@ public class GameResources : MonoBehaviour
                 if (skillInitData.TryGetScriptableVal(SkillInputType.EntityId, 0, out entityInstanceId))
                 {
                     AddEntityPrefab(entityInstanceId, entityPrefabs);
-                    AddEntitySkinPrefab(entityInstanceId, !isPlayerDefender, null, skinPrefabs);
+                    AddEntitySkinPrefab(entityInstanceId, isPlayerDefender, null, skinPrefabs);
                     List<string> entityCodeNamesSpawnedFromAnotherEntity = new List<string>();
                     AddEntitySkillPrefabs(entityInstanceId, skillPrefabs, ref entityCodeNamesSpawnedFromAnotherEntity);
 
