@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that downloads the remote game config at start-up and keeps the parsed result in Data
@@ -343,22 +344,28 @@ public class GameWebConfig : PersistentSingleton<GameWebConfig>
     }
 
     /// <summary>
-    /// A stored forced code wins over the geographic choice; otherwise the geographic choice is
-    /// stored, so later runs stick to it.
+    /// A stored forced code that the config has a key for wins over the geographic choice;
+    /// otherwise the geographic choice is stored when the config has a key for it, so later runs
+    /// stick to it.
     /// </summary>
     private bool GetServerKeyData(string text, GameWebConfigData data, Dictionary<string, string> dataDict)
     {
         string server = GeographyChecker.instance.Data.preferedDBServer;
         string forcedServer = PlayerPrefsManager.instance.GetForcedServerCode();
-        if (forcedServer.IsNotNullOrEmpty())
+        if (forcedServer.IsNotNullOrEmpty() && data.serverCodeToDBApiKeys.ContainsKey(forcedServer))
         {
             Debug.Log("Force DB continent: " + forcedServer);
             server = forcedServer;
         }
-        else
+        else if (data.serverCodeToDBApiKeys.ContainsKey(server))
             PlayerPrefsManager.instance.SetForcedServerCode(server);
 
-        // Throws if the config has no key for the chosen server.
+        // Fails the parse if the config has no key for the chosen server.
+        if (!data.serverCodeToDBApiKeys.ContainsKey(server) || !data.serverCodeToDBApiKeysSecret.ContainsKey(server))
+        {
+            Debug.LogError("Missing DB key in config for: " + server);
+            return false;
+        }
         data.dbApiKey = data.serverCodeToDBApiKeys[server];
         data.dbApiKeySecret = data.serverCodeToDBApiKeysSecret[server];
 
@@ -379,7 +386,7 @@ public class GameWebConfig : PersistentSingleton<GameWebConfig>
             // float and a bad value throws.
             if (kpv.Key.Contains("gameAvailability"))
             {
-                data.gameAvailabilities[kpv.Key.Replace("gameAvailability", string.Empty)] = float.Parse(kpv.Value);
+                data.gameAvailabilities[kpv.Key.Replace("gameAvailability", string.Empty)] = float.Parse(kpv.Value, CultureInfo.InvariantCulture);
             }
         }
 
