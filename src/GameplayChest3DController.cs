@@ -51,6 +51,11 @@ public class GameplayChest3DController : MonoBehaviour {
         Singleton<PointerController>.instance.eventMainPointerUp += OnPointerUp;
     }
 
+    void OnDestroy() {
+        if (Singleton<PointerController>.instance)
+            Singleton<PointerController>.instance.eventMainPointerUp -= OnPointerUp;
+    }
+
     void SetCounterRealNumber(int counter) {
         foreach (var g in counters) {
             g.SetActive(false);
