@@ -453,7 +453,7 @@ public class HeroAIController : MoverAIController
         // This compares enemy damage over one reaction window against our total life. It is
         // evaluated after the interval was already scaled above, so earlier multipliers shift the
         // threshold.
-        if (enemyDps > myHp * reactionTimeInterval)
+        if (enemyDps * reactionTimeInterval > myHp)
         {
             reactionTimeInterval = 0.2f * reactionTimeInterval;
             castTimeInterval = 0.3f * castTimeInterval;
@@ -462,7 +462,7 @@ public class HeroAIController : MoverAIController
             shouldSummon.ConsiderAuto(-1);
         }
 
-        if (myDps > enemyHp * reactionTimeInterval)
+        if (myDps * reactionTimeInterval > enemyHp)
         {
             reactionTimeInterval = 1.4f * reactionTimeInterval;
 
