@@ -244,9 +244,6 @@ public class HeroGroup : MonoBehaviour {
 
     public void Hide() {
         gameObject.SetActive(false);
-        // Cleared only after the controllers are restored; see the ProcessSkin(false) calls below,
-        // which read this cache.
-        defaultAnimControllers.Clear();
 
         foreach (var slot in slots) {
             if (slot.HeroSkin != null) {
@@ -254,6 +251,10 @@ public class HeroGroup : MonoBehaviour {
                 slot.Init(null, null);
             }
         }
+
+        // Cleared only after the controllers are restored; see the ProcessSkin(false) calls above,
+        // which read this cache.
+        defaultAnimControllers.Clear();
         
         // Undoes the GUI block set in Show.
         PersistentSingleton<InputManager>.instance.IsGUIBlocked = false;
@@ -593,7 +594,7 @@ public class HeroGroup : MonoBehaviour {
         RaycastHit raycastHit;
         Ray ray = cam.ScreenPointToRay(screenPos.ToVec3XY());
 
-        if (Physics.Raycast(ray, out raycastHit, LayerMask.GetMask("UI3D"))) {
+        if (Physics.Raycast(ray, out raycastHit, Mathf.Infinity, LayerMask.GetMask("UI3D"))) {
 
             // A hit on any other UI3D collider is ignored.
             HeroSelectionSlot slot = this.slots.FirstOrDefault(x => x.bcollider == raycastHit.collider);
