@@ -76,12 +76,11 @@ public class HeroInventory
     }
 
     /// <summary>
-    /// Fills the counts of the local user's selected-deck hero inventory, which can be a different
-    /// object from this one.
+    /// Fills the counts of this inventory from its equipped items.
     /// </summary>
     private void InitSetItemsEquipped()
     {
-        HeroInventory selectedHeroInventory = User.LocalUser.Inventory.GetHeroInventoryByPackageName(PersistentSingleton<BackendServices>.instance.LinkedCards[Card.CardToBaseCodeName(User.LocalUser.AttackSettings[GUIBuildDeckBuilderMenu.selectedAttackDeck].HeroId)].Card.BaseCodeName);
+        HeroInventory selectedHeroInventory = this;
         foreach (InventoryItemInitData inventoryItemInitData in selectedHeroInventory.GetInventoryItemsEnumerable())
         {
             if (!selectedHeroInventory.setItemsEquipped.ContainsKey(inventoryItemInitData.setCodeName))
