@@ -181,7 +181,7 @@ public class InGameChatManager : PersistentSingleton<InGameChatManager>
         // Uses >= rather than == so a queue that grew past the limit still loses one entry per new
         // message instead of growing further. With messagesLimit 0, each message evicts the one
         // before it, and the first returns null.
-        if (source.Count >= messagesLimit)
+        if (source.Count >= messagesLimit && source.Count > 0)
             removedData = source.Dequeue();
         source.Enqueue(newMessage);
         return removedData;
