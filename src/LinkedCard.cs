@@ -608,7 +608,7 @@ public class LinkedCard
 	private void UpdateIsNew()
 	{
         // Only owned cards can be new.
-        isNewCard = PersistentSingleton<CardsManager>.instance.CardsStatuses.IsCardNew(Card.BaseCodeName) && IsOwned;
+        isNewCard = Card != null && PersistentSingleton<CardsManager>.instance.CardsStatuses.IsCardNew(Card.BaseCodeName) && IsOwned;
 	}
 
 	private void OnUpdate()
