@@ -289,7 +289,7 @@ public class LinkedCardsCache
         {
             return;
         }
-        if (lastUpdateCache.Last().UpdateHashCode != lastUpdateHashCode)
+        if (lastUpdateCache.Last().UpdateHashCode != (lastUpdateHashCode.HasValue ? lastUpdateHashCode.Value : -1))
         {
             lastUpdateCache.Clear();
         }
