@@ -193,7 +193,7 @@ public class MapGrid : DestroyableSingleton<MapGrid>
     {
         // Searches from half a cell to the left of pos, so the returned cell is the left column of
         // a 2x2 footprint centred on pos.
-        var target = (Vector2Int)FindClosestField(pos - Vector3.right * fieldSize * 0.5f);
+        var target = Vector2Int.RoundToInt(FindClosestField(pos - Vector3.right * fieldSize * 0.5f));
         return target;
     }
 
@@ -201,10 +201,10 @@ public class MapGrid : DestroyableSingleton<MapGrid>
     public bool FindClosestFieldPos(Vector3 pos, out Vector3 closestFieldPos, bool findFree = false)
     {
         var sizeInFields = GetMapSizeInFields();
-        // The search starts from the world origin, so a cell is found only if it lies closer to
-        // pos than (0,0,0) does; with findFree a free cell farther than the origin is not
-        // reported.
+        // closestFieldPos stays (0,0,0) when no cell qualifies; with findFree only free cells
+        // are considered.
         closestFieldPos = Vector3.zero;
+        float closestDist = Mathf.Infinity;
         bool found = false;
         for (int x = 0; x < sizeInFields.x; x++)
         {
@@ -213,11 +213,12 @@ public class MapGrid : DestroyableSingleton<MapGrid>
                 var pos2 = FieldCoordinatesToPos(new Vector2(x, y));
                 // Plain 3D distance is used here, unlike FindClosestField which compares XZ only,
                 // so height differences in pos affect the result.
-                if (Vector3.Distance(pos, pos2) < Vector3.Distance(pos, closestFieldPos))
+                if (Vector3.Distance(pos, pos2) < closestDist)
                 {
                     if (!findFree ||
                         (findFree && IsFieldFree(x, y)))
                     {
+                        closestDist = Vector3.Distance(pos, pos2);
                         closestFieldPos = pos2;
                         found = true;
                     }
