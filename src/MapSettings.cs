@@ -252,7 +252,7 @@ public class MapSettings : DestroyableSingleton<MapSettings>
         }
         worldMark.gameObject.SetActive(true);
         // The mark sits at the build limit line, at 40% of the map depth from mapLeftBot.
-        worldMark.position = new Vector3(mapLeftBot.x + BuildLimitDistance, groundY, mapLeftBot.y + mapSize.y * 0.8f/2f);
+        worldMark.position = new Vector3(avgArenaLimisLeft.x + BuildLimitDistance, groundY, mapLeftBot.y + mapSize.y * 0.8f/2f);
     }
 
     internal void RemoveWorldMark()
