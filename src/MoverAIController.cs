@@ -120,7 +120,7 @@ public class MoverAIController : AttackerAIController
             if (pos.NavMeshSafe(1f, out moveToPos))
             {
                 //Be careful with forward
-                moveToPos = moveToPos.x < mover.MapStartPoint.x ? moveToPos : mover.MapStartPoint;
+                moveToPos = (moveToPos.x - mover.MapStartPoint.x) * mover.DefaultMoveDirection.x > 0 ? moveToPos : mover.MapStartPoint;
                 mover.MoveTargetPosition = moveToPos;
             }
             else
@@ -163,8 +163,7 @@ public class MoverAIController : AttackerAIController
                 {
                     Entity chosen = furthestBuildingRemained;
 
-                    // The closest matching enemy within 3 radii is found, but the assignment below
-                    // still uses the building.
+                    // The closest matching enemy within 3 radii is preferred over the building.
                     Entity attacker = QTree.QuadTreeFinder.FindClosestEntity(mover.Position, mover.Radius * 3, x => x.IsTargetable && !x.IsObstacle && EntityCategoryHelper.HasCategory(x, mover.AttackTargetCategories) && x.Team != mover.Team);
 
                     if (attacker != null)
@@ -173,7 +172,7 @@ public class MoverAIController : AttackerAIController
                     }
 
                     gf.Do("Attack closest building", NodeFlag.Yes);
-                    mover.AttackTarget = furthestBuildingRemained;
+                    mover.AttackTarget = chosen;
                     mover.AnaAgent.EndAndSubmitGraphFragment(graphTarget, "Attack closest building");
 
                     return NodeResult.Success;
