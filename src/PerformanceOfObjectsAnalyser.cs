@@ -19,6 +19,10 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 	{
 		// Started without waiting, so currentFPS keeps updating while the checks run.
 		base.StartCoroutine(this.UpdateFPS());
+		while (this.currentFPS <= 0f)
+		{
+			yield return null;
+		}
 		yield return base.StartCoroutine(this.CheckAnimators());
 		yield return base.StartCoroutine(this.CheckRenderers());
 		yield return null;
