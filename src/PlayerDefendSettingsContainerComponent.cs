@@ -37,8 +37,10 @@ public class PlayerDefendSettingsContainerComponent : MonoBehaviour
 			{
 				// A child without a container is parsed from its name as "Type CodeName". Names
 				// containing "Growable" become growables and all others become entities. A name
-				// without a space fails on index 1.
+				// without a space is skipped.
 				var entityData = entityTransform.name.Split(' ');
+				if (entityData.Length < 2)
+					continue;
 				container = entityTransform.gameObject.AddComponent<EntityInstanceContainerComponent>();
 				if (entityData[0].Contains("Growable"))
 				{
