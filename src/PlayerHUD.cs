@@ -603,7 +603,7 @@ public class PlayerHUD : SingletonObservableBehaviour<PlayerHUD>, IInactiveButto
     #region IncreaseValue
     /// <summary>
     /// Only experience, gold, gems and trophies have bars here. Any other type is logged, and its
-    /// callback is never passed on.
+    /// callback is called at once.
     /// </summary>
     void IncreaseValue(GlobalResponseType globalResponseType, float newDiff, HUDBarsAnimate.AnimDetails animDetails = null, Action onAnimDone = null)
     {
@@ -627,6 +627,8 @@ public class PlayerHUD : SingletonObservableBehaviour<PlayerHUD>, IInactiveButto
 
         default:
             Debug.LogError("ArgumentOutOfRangeException, globalResponseType: " + globalResponseType);
+            if (onAnimDone != null)
+                onAnimDone();
             break;
         }
     }
@@ -654,8 +656,8 @@ public class PlayerHUD : SingletonObservableBehaviour<PlayerHUD>, IInactiveButto
         // An unset name shows as empty rather than a placeholder.
         PlayerName = User.LocalUser.IsUserNameSet ? User.LocalUser.Name : string.Empty;
 
-        UpdateExp(User.LocalUser.Experience);
         Level = User.LocalUser.Level;
+        UpdateExp(User.LocalUser.Experience);
 
         UpdateTrophies(User.LocalUser.Trophies);
         UpdateGems(User.LocalUser.Gems);
@@ -939,6 +941,7 @@ public class PlayerHUD : SingletonObservableBehaviour<PlayerHUD>, IInactiveButto
             yield return new WaitForSeconds(60.0f);
         }
 
+        refreshingShieldCoroutine = null;
         UpdateShieldTime();
     }
     #endregion
