@@ -14,7 +14,7 @@ public class PoolableEffect : MonoBehaviour
 	protected List<PoolableEffect> childs;
 
 	protected ParticleSystem[] particles;
-	protected float maxTrailTime;
+	protected float maxTrailTime = -1f;
 
 	protected bool isInPool;
 	public bool IsInPool { get { return isInPool; } }
