@@ -110,6 +110,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
 		// Removing a popup that is only waiting changes nothing on screen.
 		if (gUIBasePopupWindow == popup)
 		{
+			StopSilentShowCoroutine();
 			SilentHidePopup(popup);
 			if (!IsQueueEmpty)
 			{
@@ -170,6 +171,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
 			popupsQueue.RemoveAll((GUIBasePopupWindow item) => item.popupType == PopupType.Payment);
 			if (gUIBasePopupWindow.popupType == PopupType.Payment)
 			{
+				StopSilentShowCoroutine();
 				gUIBasePopupWindow.Hide();
 			}
 		}
