@@ -18,9 +18,9 @@ public class PositionFollowSmooth : MonoBehaviour
 			Vector3 toTarget = target.position - trans.position;
 			float distToTarget = toTarget.magnitude;
 			float moveDist = speed*Time.deltaTime;
-			// Snaps to the target when this frame's step would overshoot. For example, speed 2 and
+			// Snaps to the target when this frame's step would reach or overshoot it. For example, speed 2 and
 			// deltaTime 0.5 give a step of 1.
-			if(distToTarget < moveDist) {
+			if(distToTarget <= moveDist) {
 				trans.position = target.position;
 				if(onTargetReach != null) {
 					onTargetReach(this);
