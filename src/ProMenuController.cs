@@ -68,9 +68,9 @@ public class ProMenuController : MenuController
         {
             int index = NavigationHistory2.Count - 1;
 
-            // Casting through object still throws InvalidCastException when the data model is a
-            // different non-null type; a null data model yields null.
-            GUIBuildClanMenuDataModel clanMenu = (GUIBuildClanMenuDataModel)(object)NavigationHistory2[index].DataModel;
+            // Converting through object yields null when the data model is a different type or
+            // null.
+            GUIBuildClanMenuDataModel clanMenu = (object)NavigationHistory2[index].DataModel as GUIBuildClanMenuDataModel;
             if (clanMenu != null && clanMenu.SourceMenu == ParentMenuController)
             {
                 // When the clan menu was opened from the parent controller, the parent steps back
@@ -102,8 +102,8 @@ public class ProMenuController : MenuController
         if (NavigationHistory2.Count > 1)
         {
             var previewMenu = NavigationHistory2[NavigationHistory2.Count - 2];
-            // Only the local variable is replaced; the list entry itself stays unchanged.
-            previewMenu = new MenuViewModelWithDataModel(previewMenu.MenuViewModel, dataModel);
+            // The list entry is replaced so the previous menu is shown with the given data model.
+            NavigationHistory2[NavigationHistory2.Count - 2] = new MenuViewModelWithDataModel(previewMenu.MenuViewModel, dataModel);
         }
 
         GoBack();
