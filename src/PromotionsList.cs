@@ -17,8 +17,8 @@ public class PromotionsList {
             list = new List<PromotionData>();
         }
 
-        // The caller's list is kept, not copied, so outside changes to it bypass promotionsByType.
-        promotions = list;
+        // The caller's list is copied through AddPromotion, so outside changes to it do not reach this object.
+        promotions = new List<PromotionData>();
         promotionsByType = new Dictionary<ShopPromotionType, List<PromotionData>>();
 
         foreach (var p in list)
@@ -33,8 +33,7 @@ public class PromotionsList {
     }
 
     /// <summary>
-    /// Adds to the type index only; the flat list is not touched here, since the constructor
-    /// already holds every item in it.
+    /// Adds to both the flat list and the type index.
     /// </summary>
     public void AddPromotion(PromotionData promotion)
     {
@@ -45,6 +44,7 @@ public class PromotionsList {
         }
 
         foundPromotions.Add(promotion);
+        promotions.Add(promotion);
     }
 
     public void RemovePromotion(PromotionData promotion)
