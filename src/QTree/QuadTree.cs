@@ -45,8 +45,8 @@ namespace QTree {
 
         public void UpdateItem(Entity item)
         {
-            // SavedInQTreeRect is not refreshed here, so this early exit only triggers against the
-            // rect stored on Insert.
+            // SavedInQTreeRect is refreshed after each update, so this early exit only triggers
+            // against the rect last stored in the tree.
             if (item.SavedInQTreeRect == item.BoundingRectangle)
             {
                 return;
@@ -59,6 +59,7 @@ namespace QTree {
             }
 
             m_root.Update(item);
+            item.SavedInQTreeRect = item.BoundingRectangle;
         }
 
         public List<Entity> Query(BoundingRect area)
