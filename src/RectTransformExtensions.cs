@@ -17,7 +17,7 @@ public static class RectTransformExtensions
 		// Fits to the container height. For example, aspect 2 in a 300x100 container gives
 		// 200x100.
 		rectTransform.sizeDelta = new Vector2(Mathf.Floor(sz.y * aspect), sz.y);
-		if(rectTransform.sizeDelta.y > sz.y)
+		if(rectTransform.sizeDelta.x > sz.x)
 			rectTransform.sizeDelta = new Vector2(sz.x, Mathf.Floor(sz.x / aspect));
 		
 	}
