@@ -87,7 +87,7 @@ public class ReportSender : MonoBehaviour {
             if (reply != null) {
                 success = (bool)reply["result"];
                 if (onSend != null) {
-                    onSend(success, reply["errors"].ToString());
+                    onSend(success, Convert.ToString(reply["errors"]));
                 }
             }
         }
