@@ -116,8 +116,8 @@ public class SlotMachineList : MonoBehaviour
     {
         for (int i = 0; i < elementsSlots.Length; i++)
         {
-            // elementsData must hold at least one entry; GetProperElementDataIx only wraps by one
-            // length.
+            // elementsData must hold at least one entry; GetProperElementDataIx wraps any index
+            // into range.
             elementsAndInfo[elementsSlots[i]].UpdateWithNewMatchmakingData(elementsData[GetProperElementDataIx(i)]);
         }
     }
@@ -352,7 +352,7 @@ public class SlotMachineList : MonoBehaviour
 
     private int GetProperElementDataIx(int ix)
     {
-        return ix >= elementsData.Count ? ix - elementsData.Count : ix < 0 ? elementsData.Count + ix : ix;
+        return ((ix % elementsData.Count) + elementsData.Count) % elementsData.Count;
     }
 
     private int GetProperOrderIx(int elIx)
