@@ -297,7 +297,7 @@ public class SocialManager : PersistentSingleton<SocialManager>
         }
 
         Debug.Log("[Social] UnlinkSocialAccount!!!");
-        BackendServices.instance.ChangePassword("TEST123", () =>
+        BackendServices.instance.ChangePassword(Guid.NewGuid().ToString("N"), () =>
         {
             Debug.Log("[Social] PW OK. UNLINK");
             BackendServices.instance.DisconnectGameService(currentPlatformType);
