@@ -20,12 +20,18 @@ public class SpawnHierarchyIndependentVFX : MonoBehaviour
 		}
 	}
 
+	void OnEnable() {
+		if(vfx == null) Awake();
+	}
+
 	void OnDisable() {
 		if(vfx != null) {
 			// Detach first, so the effect stops following while it plays out for releaseDelay
 			// seconds.
 			if(follow != null) follow.SetTarget(null);
 			FXPoolController.ReleaseAfterTime(vfx, releaseDelay);
+			vfx = null;
+			follow = null;
 		}
 	}
 }
