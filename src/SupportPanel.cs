@@ -364,6 +364,8 @@ public class SupportPanel : ObservableBehaviour
             if (screenShotInBytes.Length > 1048576)
             {
                 screenShotInBytes = null;
+                screenshot = null;
+                IsScreenshotAvailable = false;
                 // The refusal shows the same message as a server-side 413. It also sends a Failed
                 // analytics event with whatever ticketId is current, which may be empty or from an
                 // earlier send.
