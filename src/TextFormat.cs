@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using Core.Enums;
 using TMPro;
@@ -49,7 +50,7 @@ public class TextFormat
     /// <summary>Returns the number in K format.</summary>
     public static string Number(float number)
     {
-        return Number((double)number);
+        return Number(double.Parse(number.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
     }
 
     /// <summary>Returns the number in K format.</summary>
