@@ -17,6 +17,7 @@ public static class TimeManager
     static DateTime serverTime;
     static TimeSpan timeDiff;
     static float lastServerCompareTime = -1000;
+    static bool isRequestPending = false;
 
     public static event Action<DateTime> onTimeDownloadedFromServer = (DateTime a) => { };
     public static event Action onSystemTimeValidationBegin;
@@ -59,7 +60,12 @@ public static class TimeManager
     {
         if ( !IsTimeValid )
         {
-            onTimeDownloadedFromServer += currentTime;
+            Action<DateTime> once = null;
+            once = (DateTime t) => {
+                onTimeDownloadedFromServer -= once;
+                currentTime.Invoke( t );
+            };
+            onTimeDownloadedFromServer += once;
         }
         else
         {
@@ -69,9 +75,8 @@ public static class TimeManager
 
     internal static void CreateServerTimeDiff(bool isRetry = false)
     {
-        // Once instantiated, an invalid time means a request is already in flight, so no second
-        // one is sent.
-        if( isInstatiated && !IsTimeValid) {
+        // Once instantiated, a pending request is already in flight, so no second one is sent.
+        if( isInstatiated && !IsTimeValid && isRequestPending && !isRetry) {
             return;
         }
 
@@ -80,6 +85,7 @@ public static class TimeManager
         }
 
 		IsTimeValid = false;
+        isRequestPending = true;
 
         // A failed first request is retried once; a second failure only logs.
         if (isRetry) {
@@ -95,6 +101,7 @@ public static class TimeManager
     }
 
     static void OnSecondFailGetServerTime() {
+        isRequestPending = false;
         Debug.LogError("[TimeManager]Unable to get server time");
     }
 
@@ -122,7 +129,8 @@ public static class TimeManager
 
         isInstatiated = true;
 		IsTimeValid = true;
-		// Subscribers stay attached, so they are called again on every later sync.
+        isRequestPending = false;
+		// Callbacks from CurrentTimeAsync detach themselves, so each is called once.
 		onTimeDownloadedFromServer.Invoke(CurrentTime);
     }
 }
