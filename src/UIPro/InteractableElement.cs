@@ -318,13 +318,13 @@ namespace UIPro
 
         void Update()
         {
-            // A pointer that has exited returns from Update, so pointers after it in the
-            // dictionary get no hold or drag updates this frame.
+            // A pointer that has exited is skipped, while the other pointers in the
+            // dictionary still get hold and drag updates this frame.
             foreach (KeyValuePair<int, Pointer> p in currentPointers)
             {
                 if (p.Value.wasExit)
                 {
-                    return;
+                    continue;
                 }
 
                 //Check for Holding State
