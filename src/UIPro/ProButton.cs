@@ -163,10 +163,9 @@ public class ProButton : Selectable {
 				yield return StartCoroutine (AnimateDisabledClick (0.2f, 1.06f));
 			SetAnimationTargetToDefaultState ();
 		} else {
-			// On hide, the last faded values get one final LateUpdate write rather than a reset,
-			// and then FinishHide deactivates the object.
-			animationTargetDoLateUpdate = true;
-			animationTargetIsLastLateUpdate = true;
+			// On hide, the target is reset to its defaults before FinishHide deactivates the
+			// object, so a later show without the generic animation starts from them.
+			SetAnimationTargetToDefaultState ();
 		}
 		if (callback != null)
 			callback ();
