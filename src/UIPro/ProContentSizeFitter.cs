@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,6 +29,7 @@ namespace UIPro
         private ILayoutElement iLayoutElement;
         private IProLayoutGroup iProLayoutGroup;
         private RectTransform rectTransform;
+        private readonly List<ProContentSizeFitter> subscribedChildren = new List<ProContentSizeFitter>();
 
         private RectTransform RectTransform
         {
@@ -57,26 +59,25 @@ namespace UIPro
                 {
                     child.onUpdateVerticalLayout += SetLayoutVertical;
                     child.onUpdateHorizontalLayout += SetLayoutHorizontal;
+                    subscribedChildren.Add(child);
                 }                   
             }
         }
 
         /// <summary>
-        /// Unsubscribes from whichever children exist now; a child reparented since Start keeps its
-        /// handler.
+        /// Unsubscribes from every child subscribed in Start, including children reparented since.
         /// </summary>
         private void OnDestroy()
         {
-            ProContentSizeFitter child = null;
-            for (int i = 0; i < transform.childCount; i++)
+            foreach (var child in subscribedChildren)
             {
-                child = transform.GetChild(i).GetComponent<ProContentSizeFitter>();
                 if (child != null)
                 {
                     child.onUpdateVerticalLayout -= SetLayoutVertical;
                     child.onUpdateHorizontalLayout -= SetLayoutHorizontal;
                 }
             }
+            subscribedChildren.Clear();
         }
 
         public void SetLayoutHorizontal()
