@@ -118,8 +118,8 @@ namespace UIPro
                 recycledList.Enqueue(element);
             }
 
-            // Clear also calls Dispose on each element after its Recycle.
-            Clear(false);
+            // Empties the live list without disposing, so the queued elements stay usable.
+            list.Clear();
         }
 
         public bool Contains(T element)
