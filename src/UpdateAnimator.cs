@@ -9,7 +9,8 @@ public class UpdateAnimator : UpdateBase {
 	
 	public override void DoUpdate() {
 		base.DoUpdate();
-		// Triggered from OnEnable before Start runs, animator is still null here.
+		// Triggered from OnEnable before Start runs, so the animator may need fetching here.
+		if (animator == null) animator = GetComponent<Animator>();
 		animator.Play(StateName);
 	}
 
