@@ -52,6 +52,9 @@ public class UpdateSlider : UpdateBase {
 
 	public override void DoUpdate() {
 		doUpdate = true;
+		if (!slider) {
+			slider = GetComponent<Slider>();
+		}
 		CurrentVal = From;
 		updateTimer = UpdateTime;
 
@@ -79,8 +82,8 @@ public class UpdateSlider : UpdateBase {
 		}
 
 		// Dividing by timeScale gives real time, so the fill keeps its speed when the game is
-		// slowed; a timeScale of 0 divides by zero.
-		var tick = Time.deltaTime / Time.timeScale;
+		// slowed; with a timeScale of 0 the unscaled delta is used instead.
+		var tick = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : Time.unscaledDeltaTime;
 		updateTimer -=  tick;
 		// Moves (To - From) over UpdateTime seconds; from 0 to 100 over 2 seconds, a tick of 0.5
 		// adds 25.
