@@ -43,6 +43,9 @@ public class UpdateText : UpdateBase {
 
 	private IEnumerator UpdateTextCoroutine () {
 		if (!text) {
+			text = GetComponent<Text>();
+		}
+		if (!text) {
 			yield break;
 		}
 
@@ -51,8 +54,9 @@ public class UpdateText : UpdateBase {
 		float timer = UpdateTime;
 		while (timer > 0) {
 			yield return null;
-			// Real-time step, unaffected by slow-down; a timeScale of 0 divides by zero.
-			var tick = Time.deltaTime / Time.timeScale;
+			// Real-time step, unaffected by slow-down; with a timeScale of 0 the unscaled delta is
+			// used instead.
+			var tick = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : Time.unscaledDeltaTime;
 			timer -=  tick;
 			CurrentVal += -(From - To) * (tick / UpdateTime);
 		}
