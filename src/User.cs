@@ -138,9 +138,9 @@ public class User
     [JsonIgnore] public int AttacksSinceLastLogin
     {
         get { return attacksSinceLastLogin; }
-        // The event is invoked without a null check, so setting this property with no subscriber
-        // throws.
-        set { attacksSinceLastLogin = value;onAttacksSinceLastLoginChanged(value); }
+        // The event is invoked only when it has a subscriber, so setting this property with no
+        // subscriber just stores the value.
+        set { attacksSinceLastLogin = value; if(onAttacksSinceLastLoginChanged != null) onAttacksSinceLastLoginChanged(value); }
     }
 
 	[JsonIgnore] private UserAttackSettings[] attackSettingsArray;
@@ -532,7 +532,10 @@ public class User
         _userGameCard.CodeName = Card.SimpleToCardCodeName(cardBaseName + (string.Format("_{0}", newRarity.ToString().ToLower()[0])));//Actualizamos su rareza
 
         //Actualizamos el linked card
-        BackendServices.instance.LinkedCards[cardBaseName].UpdateByUserCard(_userGameCard);
+        if(!BackendServices.instance.LinkedCards.IsEmptyOrNull() && BackendServices.instance.LinkedCards.ContainsKey(cardBaseName))
+        {
+            BackendServices.instance.LinkedCards[cardBaseName].UpdateByUserCard(_userGameCard);
+        }
         {
             if(BuildManager.instance != null && _userGameCard.GetGameCard().category == CardCategory.Building)
             {
