@@ -114,6 +114,11 @@ public class UserChestBaseView : MonoBehaviour
 	{
 		// Clears callbacks left over from any earlier init so stale handlers are not fired.
 		this.RegisterCallbaks(null, null);
+		if (this.fakeCampainChestView != null)
+		{
+			UnityEngine.Object.Destroy(this.fakeCampainChestView.gameObject);
+			this.fakeCampainChestView = null;
+		}
 		this.IsEnemyBase = true;
 		foreach (UserChestSlot slot in this.chestSlots)
 		{
@@ -172,6 +177,7 @@ public class UserChestBaseView : MonoBehaviour
 		{
 			Debug.LogError("mainBaseInfo.chestInfos.Count > ChestInitData.maxChestCount");
 		}
+		UserChestBaseView.DestroyViews<UserChestView>(this.Chests);
 		this.Chests = new List<UserChestView>();
 		string packageName = PersistentSingleton<Core.InitData.InitDataManager>.instance.Chests[0].packageName;
 		for (int i = 0; i < mainBaseInfo.chestInfos.Count; i++)
@@ -209,6 +215,8 @@ public class UserChestBaseView : MonoBehaviour
 	public void InitLive(User owner, List<UserChest> chests, List<UserGoblinChestWorker> chestGoblins)
 	{
 		this.RegisterCallbaks(null, null);
+		UserChestBaseView.DestroyViews<UserChestView>(this.Chests);
+		UserChestBaseView.DestroyViews<UserChestWorkerView>(this.Workers);
 		this.Chests = new List<UserChestView>();
 		this.Workers = new List<UserChestWorkerView>();
 		this.owner = owner;
@@ -547,6 +555,22 @@ public class UserChestBaseView : MonoBehaviour
 				Debug.LogWarning("Free chest doesnt have ray attached");
 			}
 		}
+	}
+
+	private static void DestroyViews<T>(List<T> views) where T : Component
+	{
+		if (views == null)
+		{
+			return;
+		}
+		foreach (T view in views)
+		{
+			if (view != null)
+			{
+				UnityEngine.Object.Destroy(view.gameObject);
+			}
+		}
+		views.Clear();
 	}
 
 	private void OnDestroy()
