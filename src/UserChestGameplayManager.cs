@@ -362,7 +362,7 @@ public class UserChestGameplayManager : PersistentSingleton<UserChestGameplayMan
                             {
                                 // A second tap on the already selected chest steals it; the first
                                 // tap only selects.
-                                if (CurrentBaseView.SelectedChest == chestView.SlotIndex)
+                                if (CurrentBaseView.SelectedChest == chestView.SlotIndex && !disableSelectChest)
                                 {
                                     StealSelectedChest();
                                 }
