@@ -74,10 +74,10 @@ namespace ZenleRix.ExpressionCalculator
             while (position < input.Length)
             {
                 ExpressionToken newToken = GetNextToken(ref position, input, tokenFactory);
-                // Parsing stops at the first position where no prefix forms a token; the rest of
-                // the input is ignored.
+                // Parsing stops at the first position where no prefix forms a token; that
+                // position is reported as an error.
                 if (newToken == null)
-                    break;
+                    throw new ArgumentException("Unknown token at position " + position);
                 if (newToken is ExpressionValue)
                 {
                     postfix.Add(newToken);
