@@ -22,10 +22,13 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
         public IEnumerator Run(Action onTaskDone = null)
         {
-            // isHeroInvincible is not read here; every Run adds another boost, so repeated runs
-            // stack them.
-            EntityBoost eb = new EntityBoost(999999f, true, BoostType.LifeRegen, float.PositiveInfinity, GameplayManager.instance.AttackerPlayer.Hero, null, string.Empty, -1, 1);
-            GameplayManager.instance.AttackerPlayer.Hero.AddEntityBoost(eb);
+            // The boost is only added when isHeroInvincible is true; every such Run adds another
+            // boost, so repeated runs stack them.
+            if (isHeroInvincible)
+            {
+                EntityBoost eb = new EntityBoost(999999f, true, BoostType.LifeRegen, float.PositiveInfinity, GameplayManager.instance.AttackerPlayer.Hero, null, string.Empty, -1, 1);
+                GameplayManager.instance.AttackerPlayer.Hero.AddEntityBoost(eb);
+            }
             onTaskDone?.Invoke();
             yield break;
         }
