@@ -46,7 +46,7 @@ namespace Assets.Scripts.Utilities.Tutorial2 {
             // The spotlight is cleared after the guide has gone, so it stays up for the whole
             // line.
             PersistentSingleton<TutorialDecorator>.instance.GUISpotlightWorldOff(false);
-            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, true);
+            PersistentSingleton<TutorialDecorator>.instance.Blend(BlendType.RaycastBlockAndVisibility, false);
 
             onTaskDone?.Invoke();
         }
