@@ -97,6 +97,8 @@ namespace Core.InGameModels.Skills.ScriptableSkills
 				pos.NeutralizeY(spawnRoot);
 
 				List<Mover> units = Owner.Player.SpawnUnitsForBarrack(unitToSpawn, pos, 1);
+				if (units.Count == 0)
+					continue;
 
 				units[0].onStateChanged += OnEntityStateChanged;
 				units[0].Trans.localScale = Vector3.one;
