@@ -82,6 +82,8 @@ namespace Core.InGameModels.Skills.ScriptableSkills
 
 				// No death subscription is made here, so spawned units are not counted.
 				List<Mover> units = Owner.Player.SpawnUnitsForBarrack(unitToSpawn, pos, 1);
+				if (units.Count == 0)
+					continue;
 
 				units[0].Trans.localScale = Vector3.one;
 				var target = GameplayManager.instance.PlayerAttacker;
