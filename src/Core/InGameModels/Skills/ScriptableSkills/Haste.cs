@@ -25,9 +25,9 @@ namespace Core.InGameModels.Skills.ScriptableSkills
         }
         
         /// <summary>
-        /// Static, so the last initialised Haste instance sets the stack cap for all of them.
+        /// Per instance, so each Haste uses the stack cap of its own level.
         /// </summary>
-        static int maxStack;
+        private int maxStack;
         private float range;
         private float boostStrength;
         private float duration;
