@@ -36,10 +36,9 @@ namespace Core.InGameModels.Skills.ScriptableSkills
         }
         
         /// <summary>
-        /// Static, so every Freeze instance shares the value set by whichever instance ran Init
-        /// last.
+        /// Per instance, so each Freeze uses the value from its own level.
         /// </summary>
-        static int maxStack;
+        private int maxStack;
         private float range;
         private float boostStrength;
         private float duration;
