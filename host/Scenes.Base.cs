@@ -134,6 +134,13 @@ namespace Host
 			prefabs.SetActive(false);
 			list.itemTemplate = SceneObjects.Child(prefabs, "_Item");
 			SceneObjects.Wire(SceneObjects.ChildWith<GUICardBase>(list.itemTemplate, "Card").gameObject);
+			// The tabs: the attack decks' (tab n is button n - 1, up to LAST_ATTACK_DECK_INDEX), then the defence deck's.
+			deckBuilder.tabsGroup.buttons = new[]
+			{
+				SceneObjects.ChildWith<StatesHelperProButton>(deckBuilder.tabsGroup.gameObject, "Attack1Tab"),
+				SceneObjects.ChildWith<StatesHelperProButton>(deckBuilder.tabsGroup.gameObject, "Attack2Tab"),
+				SceneObjects.ChildWith<StatesHelperProButton>(deckBuilder.tabsGroup.gameObject, "Defence1Tab"),
+			};
 		}
 
 		/// <summary>
