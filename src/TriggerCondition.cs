@@ -199,7 +199,7 @@ public class TriggerConditionInterpreter : ExpressionInterpreter<TriggerConditio
         while (index < input.Length)
         {
             var token = GetNextToken(ref index, input, tokenFactory);
-            if (token == null) break;
+            if (token == null) throw new ArgumentException("Unknown token at position " + index);
 
             if (token is ExpressionValue || token is TriggerConditionParameter)
             {
