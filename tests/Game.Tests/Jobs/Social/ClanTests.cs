@@ -136,6 +136,15 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
+		public void TheClanButtonsSpinnerIsGoneOnceTheClanMenuShows()
+		{
+			Screens.Gui.MainMenu.ClanButtonOnClick();
+			session.Frames();
+			Assert.True(Screens.Clan<GUIBuildClanMenuNoClanChooseActionMenu>().IsVisible);
+			Assert.False(LoadingThrobber.instance.IsVisible);
+		}
+
+		[Fact]
 		public void TheLeaderPromotesAndKicksAMemberFromHisPanel()
 		{
 			ClanData clan = CreateClan("Nightowls", "Owls");
