@@ -55,6 +55,20 @@ namespace Game.Tests.Start
 		}
 
 		[Fact]
+		public void AStoredServerTheConfigHasNoKeyForGivesWayToTheGeographicChoice()
+		{
+			StartToBaseView();
+			string chosen = GeographyChecker.instance.Data.preferedDBServer;
+			// The load test server, picked in the settings while the config offered it; the config has dropped it since.
+			PlayerPrefsManager.instance.SetForcedServerCode("LOADTEST");
+
+			GameStart again = new GameStart(dataFolder);
+			again.Launch();
+			Assert.True(again.RunUntil(() => GameStart.IsAtBaseView, FrameLimit), "base view not reached again, state " + GameStart.CurrentState);
+			Assert.Equal(chosen, GameWebConfig.instance.Data.serverCode);
+		}
+
+		[Fact]
 		public void CampaignBattlePlaysToItsEndAndReturnsToTheBase()
 		{
 			GameStart start = StartToBaseView();

@@ -50,6 +50,22 @@ namespace Game.Tests.Jobs.Account
 		}
 
 		[Fact]
+		public void TheMaintenanceScreensOkFetchesTheUserAgain()
+		{
+			GSServerStandIn.SetAnswer("GetUser", "{\"error\": {\"error\": \"MaintenanceSever\"}}");
+			game.Launch();
+			Assert.True(game.RunUntil(() => BaseViewGame.Sent("GetUser").Count == 1, 600), "no login");
+			game.Frames(5);
+			Assert.Equal(PopupCase.UnderMaintenance, PopupWindow.instance.CurrentPopupMessage.popupCase);
+			// Pressed more than the 7 s kept between fetches into the run, before the login's own retry after 30 s.
+			game.Seconds(8);
+
+			PopupWindow.instance.genericPopup.OnOKClick();
+			game.Frames(2);
+			Assert.Equal(2, BaseViewGame.Sent("GetUser").Count);
+		}
+
+		[Fact]
 		public void ARefusedRegistrationIsTriedAgainWithANewName()
 		{
 			GSServerStandIn.SetAnswer("AddUser", "{\"error\": {\"error\": \"busy\"}}");
