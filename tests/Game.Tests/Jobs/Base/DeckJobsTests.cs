@@ -81,6 +81,8 @@ namespace Game.Tests.Jobs.Base
 		{
 			session = new JobSession();
 			OpenDeckBuilder();
+			// The player has one attack deck: the second attack deck's tab can't be pressed.
+			Assert.False(DeckBuilder.tabsGroup.buttons[1].GetComponent<UIPro.ProButton>().interactable);
 			Assert.Equal(new[] { "Goblin_cCard", "UndeadArcher_cCard", "LightingStorm_cCard", "empty", "empty", "empty", "empty", "empty" }, Slots());
 
 			// All of the player's units and spells are in the deck already: in the album none can be taken for a fourth slot.

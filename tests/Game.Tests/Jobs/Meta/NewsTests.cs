@@ -87,6 +87,20 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void WithNoNewsThePopupOpensEmpty()
+		{
+			GSServerStandIn.SetAnswer("GetNews", "{\"scriptData\": {\"news\": []}}");
+			game.ToBase();
+			Assert.True(game.RunUntil(() => NewsManager.instance.IsNewsReloaded, 300));
+
+			GUIBuildNewsPopup popup = OpenNews();
+			game.Frames(3);
+
+			Assert.True(popup.IsVisible);
+			Assert.Empty(ShownButtons(popup));
+		}
+
+		[Fact]
 		public void AFailedFetchIsTriedAgainASecondLater()
 		{
 			GSServerStandIn.SetAnswer("GetNews", "{\"error\": {\"error\": \"busy\"}}");
