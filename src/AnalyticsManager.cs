@@ -1200,7 +1200,7 @@ public class AnalyticsManager : PersistentSingleton<AnalyticsManager> {
             eventParams["target"] = CurrentEconTarget;
         }
 
-        SendEvent((AnalyticsEventType)(isSpentResource ? Core.Enums.AnalyticsEventType.EconSink : Core.Enums.AnalyticsEventType.EconSource), eventParams);
+        SendEvent(isSpentResource ? Core.Enums.AnalyticsEventType.EconSink : Core.Enums.AnalyticsEventType.EconSource, eventParams);
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ public class ColorProgressBarMeshPainterVertexSetup : MonoBehaviour
 		{
 			// Progress for vertex i is i / (vertexCount - 1), so with 5 vertices the values run 0,
 			// 0.25, 0.5, 0.75, 1. Existing entries are kept, only new indices are appended.
-			vertexProgresses.Add((float)vertexProgresses.Count / ((float)MeshFilter.sharedMesh.vertexCount - 1.0f));
+			vertexProgresses.Add(vertexProgresses.Count / (MeshFilter.sharedMesh.vertexCount - 1.0f));
 		}
 
 		// Surplus entries are trimmed from the end so the list length always matches the mesh

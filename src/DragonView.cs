@@ -95,7 +95,7 @@ public class DragonView : BossView
 		}
 		else if (isStunned && stunEffect == null)
 		{
-			stunEffect = Instantiate(PersistentSingleton<DragonManager>.instance.stunDragonPrefab, HealthBarOriginPos, Quaternion.identity) as Transform;
+			stunEffect = Instantiate(PersistentSingleton<DragonManager>.instance.stunDragonPrefab, HealthBarOriginPos, Quaternion.identity);
 			stunEffect.parent = RendSettings.head;
 			stunEffect.ResetLocals();
 			// Placed one unit above the head origin once parented with local values reset.

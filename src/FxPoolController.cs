@@ -36,7 +36,7 @@ public class FXPoolController : Singleton<FXPoolController>
         if (childTransform == null)
         {
             //no effect is free? create new one;
-            T obj = (T)Instantiate(prefab, position, rotation);
+            T obj = Instantiate(prefab, position, rotation);
             // worldPositionStays keeps the given position and rotation in world space.
             obj.transform.SetParent(parent, true);
             return obj;
@@ -64,7 +64,7 @@ public class FXPoolController : Singleton<FXPoolController>
         if (childTransform == null)
         {
             //no effect is free? create new one;
-            var obj = (T)Instantiate(prefab);
+            var obj = Instantiate(prefab);
             return obj;
         }
         else

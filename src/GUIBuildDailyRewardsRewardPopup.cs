@@ -138,9 +138,9 @@ public class GUIBuildDailyRewardsRewardPopup : GUIBasePopupWindow
 					codeNames = new List<string>(),
 					exps = new List<float>()
 				},
-				userExp = new float?((float)model.userBackup.Experience),
-				userGold = new float?((float)model.userBackup.Gold),
-				userGems = new float?((float)model.userBackup.Gems),
+				userExp = new float?(model.userBackup.Experience),
+				userGold = new float?(model.userBackup.Gold),
+				userGems = new float?(model.userBackup.Gems),
 				userDailyRewardsTickets = new int?(model.userBackup.DailyRewardsTickets)
 			});
 			splitChests = new ChestParameters[model.chestStatuses.Count];

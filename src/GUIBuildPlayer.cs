@@ -231,9 +231,9 @@ public class GUIBuildPlayer : GUIViewModel
 		Gems = user.Gems;
 		// Progress is shown against fixed caps: 500 gems gives 0.5, and 2,000,000 gold gives 0.5.
 		// Values over a cap give more than 1.
-		GemsProgress = (float)user.Gems / 1000f;
+		GemsProgress = user.Gems / 1000f;
 		Gold = user.Gold;
-		GoldProgress = (float)user.Gold / 4000000f;
+		GoldProgress = user.Gold / 4000000f;
 		Name = user.Name;
 		InitShieldTimeInfo();
 		MaxGold = string.Format(LocalizationService.Instance.Get("HUD_MAX"), 4000000f);

@@ -340,7 +340,7 @@ public class GUIGameplayGameEnd : GUIViewModel
 						Singleton<GUIGameplay>.instance.victoryPanel.VictoryCampaignParameters.Set(0);
 					}
 					Singleton<GUIGameplay>.instance.victoryPanel.ManagerEvent(false);
-					DestroyableSingleton<ChestAndHeroHall>.instance.chestGroup.Initialize((ChestParameters)Singleton<GUIGameplay>.instance.victoryPanel.VictoryCampaignParameters, false, -1);
+					DestroyableSingleton<ChestAndHeroHall>.instance.chestGroup.Initialize(Singleton<GUIGameplay>.instance.victoryPanel.VictoryCampaignParameters, false, -1);
 					// A chest is shown only when it holds at least one card; otherwise the game
 					// goes straight back to the base.
 					if (DestroyableSingleton<ChestAndHeroHall>.instance.chestGroup.CurrentParameters != null && DestroyableSingleton<ChestAndHeroHall>.instance.chestGroup.CurrentParameters.TotalCardAmount > 0)

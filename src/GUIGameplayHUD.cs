@@ -238,7 +238,7 @@ public class GUIGameplayHUD : GUIViewModel
 	public void HideHUD()
 	{
 		Animator.Play("HideAll");
-		((Component)GUIGameplayHealthBars.instance).gameObject.SetActive(false);
+		GUIGameplayHealthBars.instance.gameObject.SetActive(false);
 	}
 
 	public void OnRetreatClicked()
@@ -368,7 +368,7 @@ public class GUIGameplayHUD : GUIViewModel
 		// Minutes and seconds are split and clamped at zero. For example, 185 seconds gives 3 and
 		// 5.
 		int currentBattleTimeInMinutes = Math.Max(0, (int)(battleTimeLimit / 60f));
-		int currentBattleTimeInSeconds = Math.Max(0, (int)((float)battleTimeLimit - (float)currentBattleTimeInMinutes * 60f));
+		int currentBattleTimeInSeconds = Math.Max(0, (int)((float)battleTimeLimit - currentBattleTimeInMinutes * 60f));
 		string arg = string.Format(LocalizationService.Instance.Get("TIME_MINUTES_SECONDS"), currentBattleTimeInMinutes, currentBattleTimeInSeconds);
 		BattleTimeText = arg;
 		bool portalDisappeared = false;
@@ -398,7 +398,7 @@ public class GUIGameplayHUD : GUIViewModel
 		{
 			float timeRemains = gm.BattleTimeLimit - gm.CurrentBattleTime;
 			int currentBattleTimeInMinutes3 = Math.Max(0, (int)(timeRemains / 60f));
-			int currentBattleTimeInSeconds2 = Math.Max(0, (int)(timeRemains - (float)currentBattleTimeInMinutes3 * 60f));
+			int currentBattleTimeInSeconds2 = Math.Max(0, (int)(timeRemains - currentBattleTimeInMinutes3 * 60f));
 			string batteTimeText = string.Format(LocalizationService.Instance.Get("TIME_MINUTES_SECONDS"), currentBattleTimeInMinutes3, currentBattleTimeInSeconds2);
 			// Under 30 seconds the timer is wrapped in a red rich-text tag.
 			if (timeRemains < 30f)
@@ -419,7 +419,7 @@ public class GUIGameplayHUD : GUIViewModel
 				ProImage targetImage = estimatedStars[starsShown - 1].GetComponent<ProImage>();
 				starsCrownsProgressAnimator.Animate(gm.GameSetup.enemyMode, starsShown, targetImage.rectTransform.position, targetImage.rectTransform.sizeDelta, delegate
 				{
-					((Component)targetImage).gameObject.SetActive(true);
+					targetImage.gameObject.SetActive(true);
 				});
 			}
 			yield return null;
@@ -508,7 +508,7 @@ public class GUIGameplayHUD : GUIViewModel
 		}
 		for (int i = 0; i < HUDAnimators.Length; i++)
 		{
-			((Behaviour)HUDAnimators[i]).enabled = AreAnimationsEnabled;
+			HUDAnimators[i].enabled = AreAnimationsEnabled;
 		}
 	}
 
@@ -521,7 +521,7 @@ public class GUIGameplayHUD : GUIViewModel
 			cardCooldownGOs = new GameObject[componentsInChildren.Length];
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				cardCooldownGOs[i] = ((Component)componentsInChildren[i]).gameObject;
+				cardCooldownGOs[i] = componentsInChildren[i].gameObject;
 			}
 		}
 		for (int j = 0; j < cardCooldownGOs.Length; j++)
@@ -535,7 +535,7 @@ public class GUIGameplayHUD : GUIViewModel
 		areShadowsVisible = !areShadowsVisible;
 		for (int i = 0; i < shadows.Length; i++)
 		{
-			((Behaviour)shadows[i]).enabled = areShadowsVisible;
+			shadows[i].enabled = areShadowsVisible;
 		}
 	}
 

@@ -252,7 +252,7 @@ public class GUIGameplayVictoryPvp : GUIViewModel
 		{
 			DestroyableSingleton<CameraController>.instance.FadeInLookAtBase(delegate
 			{
-				((Component)Player.LocalPlayer).gameObject.SetActive(false);
+				Player.LocalPlayer.gameObject.SetActive(false);
 			});
 			PersistentSingleton<UserChestGameplayManager>.instance.EnabledChestClick = true;
 			raycastBlocker.SetActive(false);

@@ -71,7 +71,7 @@ public class GameMath
 			return amount;
 		}
 		int num = (int)Mathf.Pow(10f, precision);
-		float f = amount * (float)num;
+		float f = amount * num;
 		int num2 = Mathf.RoundToInt(f);
 		float num3 = (float)num2 / (float)num;
 		return num3;

@@ -197,7 +197,7 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 			}
 			// Divides by elapsed real time, which is slightly over one second, e.g. 58 frames in
 			// 1.02 s gives about 56.9.
-			this.currentFPS = (float)frames / (Time.realtimeSinceStartup - startTime);
+			this.currentFPS = frames / (Time.realtimeSinceStartup - startTime);
 		}
 	}
 

@@ -69,7 +69,7 @@ public class ServerMaintenanceManager : PersistentSingleton<ServerMaintenanceMan
 
     void ShowUnderMaintenanceWindow()
     {
-        PopupWindow.instance.ShowPopup(PopupCase.UnderMaintenance, () => { PersistentSingleton<BackendServices>.instance.ReGetCurrentUser(); }, (Action)null, (Action)null, true);
+        PopupWindow.instance.ShowPopup(PopupCase.UnderMaintenance, () => { PersistentSingleton<BackendServices>.instance.ReGetCurrentUser(); }, null, null, true);
     }
 
     void ShowApproachingMaintenanceWindow()

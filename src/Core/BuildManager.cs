@@ -257,7 +257,7 @@ namespace Core
 
 		public EntityBuildView CreateBuildView( Entity entity )
 		{
-			GameObject go = Instantiate( entityBuildViewPrefab, Vector3.zero, Quaternion.identity ) as GameObject;
+			GameObject go = Instantiate( entityBuildViewPrefab, Vector3.zero, Quaternion.identity );
 			go.name = "BuildView";
 			go.transform.parent = entity.Trans;
 			EntityInitData entityInitData = PersistentSingleton<InitDataManager>.instance.GetUnitData( entity.CodeName );

@@ -11,7 +11,7 @@ namespace PerformanceData
 			{
 				// With count 0 this is float division by zero, giving NaN or infinity rather than
 				// an exception.
-				return this.sumValues / (float)this.count;
+				return this.sumValues / this.count;
 			}
 		}
 

@@ -352,7 +352,7 @@ namespace Core.InGameModels
             {
                 if (DestroyableSingleton<GameplayManager>.instance.portalPrefab != null)
                 {
-                    var tp = (PortalController)Instantiate(DestroyableSingleton<GameplayManager>.instance.portalPrefab);
+                    var tp = Instantiate(DestroyableSingleton<GameplayManager>.instance.portalPrefab);
                     tp.AdjustPositionAndWatch(hero);
                 }
             }

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 			TaskRawData rawData = (TaskRawData)value;
 			JObject node = new JObject();
 			node["type"] = rawData.type;
-			node["data"] = string.IsNullOrEmpty(rawData.data) ? (JToken)JValue.CreateNull() : JToken.Parse(rawData.data);
+			node["data"] = string.IsNullOrEmpty(rawData.data) ? JValue.CreateNull() : JToken.Parse(rawData.data);
 			node.WriteTo(writer);
 		}
 	}
