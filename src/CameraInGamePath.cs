@@ -60,17 +60,17 @@ public class CameraInGamePath : MonoBehaviour
 
 	public float FindClosestZPos(float xPos)
 	{
-		int num = FindClosestWaypoint(xPos);
+		int waypointIndex = FindClosestWaypoint(xPos);
 		// Past the last segment there is no next point, so the last z is held instead of
 		// extrapolating.
-		if (num + 1 >= waypoints.Length)
+		if (waypointIndex + 1 >= waypoints.Length)
 		{
-			return waypoints[num].z;
+			return waypoints[waypointIndex].z;
 		}
 		// Example: points at x 0 and 10 with z 2 and 6, xPos 5 gives t 0.5 and z 4. Two points
 		// with equal x divide by zero.
-		float t = (xPos - waypoints[num].x) / (waypoints[num + 1].x - waypoints[num].x);
-		return Mathf.Lerp(waypoints[num].z, waypoints[num + 1].z, t);
+		float t = (xPos - waypoints[waypointIndex].x) / (waypoints[waypointIndex + 1].x - waypoints[waypointIndex].x);
+		return Mathf.Lerp(waypoints[waypointIndex].z, waypoints[waypointIndex + 1].z, t);
 	}
 
 	private void Awake()

@@ -223,29 +223,29 @@ public class GUIGameplayGameEnd : GUIViewModel
 			{
 				// This loop runs within a single call, so the fog tint reaches onLostFogOfWarColor
 				// before Show returns rather than animating across frames. Each step adds the
-				// frame's unscaled delta, and num is clamped to exactly 1 so the last pass applies
+				// frame's unscaled delta, and progress is clamped to exactly 1 so the last pass applies
 				// the full colour.
-				float num = 0f;
-				UIPro.ProImage[] componentsInChildren = Singleton<GUIGameplay>.instance.fogOfWar.GetComponentsInChildren<UIPro.ProImage>();
-				Color[] array = new Color[componentsInChildren.Length];
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				float progress = 0f;
+				UIPro.ProImage[] fogImages = Singleton<GUIGameplay>.instance.fogOfWar.GetComponentsInChildren<UIPro.ProImage>();
+				Color[] startColors = new Color[fogImages.Length];
+				for (int i = 0; i < fogImages.Length; i++)
 				{
-					array[i] = componentsInChildren[i].color;
+					startColors[i] = fogImages[i].color;
 				}
-				while (num <= 1f)
+				while (progress <= 1f)
 				{
-					for (int j = 0; j < componentsInChildren.Length; j++)
+					for (int j = 0; j < fogImages.Length; j++)
 					{
-						componentsInChildren[j].color = Vector4.Lerp(array[j], onLostFogOfWarColor, num);
+						fogImages[j].color = Vector4.Lerp(startColors[j], onLostFogOfWarColor, progress);
 					}
-					if (Mathf.Abs(num - 1f) < 0.001f)
+					if (Mathf.Abs(progress - 1f) < 0.001f)
 					{
 						break;
 					}
-					num += Time.unscaledDeltaTime;
-					if (num > 1f)
+					progress += Time.unscaledDeltaTime;
+					if (progress > 1f)
 					{
-						num = 1f;
+						progress = 1f;
 					}
 				}
 			}
@@ -286,8 +286,7 @@ public class GUIGameplayGameEnd : GUIViewModel
 
 	private System.Collections.IEnumerator FireworksCoroutine()
 	{
-		ParticleSystem[] array = fireworks;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in fireworks)
 		{
 			particleSystem.Play();
 			PersistentSingleton<GlobalAudioContainer>.instance.PlayFireworksExplosion();

@@ -284,20 +284,20 @@ public class GUIGameplayHUD : GUIViewModel
 			StopCoroutine(Cor_UpdateTimerAndProgress);
 		}
 		CanRetreat = false;
-		bool flag = true;
+		bool campaignAllowsSurrender = true;
 		if (DestroyableSingleton<GameplayManager>.instance.GameSetup.enemyMode == EnemyMode.Campaign)
 		{
 			Core.InitData.CampaignInitData campaignInitData = PersistentSingleton<Core.InitData.InitDataManager>.instance.FindCampaign(DestroyableSingleton<GameplayManager>.instance.DefendSettings.playerName);
 			// In a campaign the surrender button stays hidden at stage 1 or below while the
 			// hero-skill tutorial event can still fire. If the FTUE manager is missing, the button
 			// is allowed.
-			flag = campaignInitData == null || campaignInitData.stage > 1 || PersistentSingleton<FTUEEventsManager>.instance == null || !PersistentSingleton<FTUEEventsManager>.instance.CanTriggerEvent(FTUEEventType.HeroSkill, true);
+			campaignAllowsSurrender = campaignInitData == null || campaignInitData.stage > 1 || PersistentSingleton<FTUEEventsManager>.instance == null || !PersistentSingleton<FTUEEventsManager>.instance.CanTriggerEvent(FTUEEventType.HeroSkill, true);
 		}
 		Cor_UpdateTimerAndProgress = StartCoroutine(UpdateTimerAndProgress());
 		IsInReplayMode = DestroyableSingleton<GameplayManager>.instance.PlayMode == PlayMode.Playback;
 		IsInFirstTutorialBattle = PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle;
 		IsShowingHowCardsInBattleWorks = PersistentSingleton<TutorialManager>.instance.IsShowingHowCardsInBattleWorks;
-		isSurrenderButtonAllowed = !PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle && DestroyableSingleton<GameplayManager>.instance.PlayMode != PlayMode.Playback && flag;
+		isSurrenderButtonAllowed = !PersistentSingleton<TutorialManager>.instance.IsInFirstTutorialBattle && DestroyableSingleton<GameplayManager>.instance.PlayMode != PlayMode.Playback && campaignAllowsSurrender;
 		IsSurrenderButtonVisible = isSurrenderButtonAllowed;
 		hasSurrended = false;
 		hasTimeEnded = false;
@@ -433,9 +433,9 @@ public class GUIGameplayHUD : GUIViewModel
 			arg2 = "<color=red>" + arg2 + "</color>";
 		}
 		BattleTimeText = arg2;
-		float num = gm.CalcDestructionProgress();
-		DestructionProgressText = Mathf.CeilToInt(num * 100f) + "%";
-		int value = GameplayManager.CalcStarsForDestructionProgress(num);
+		float destructionProgress = gm.CalcDestructionProgress();
+		DestructionProgressText = Mathf.CeilToInt(destructionProgress * 100f) + "%";
+		int value = GameplayManager.CalcStarsForDestructionProgress(destructionProgress);
 		// After the game ends, the stars are set straight from the final progress with no
 		// animation.
 		for (int i = 0; i < estimatedStars.Length; i++)

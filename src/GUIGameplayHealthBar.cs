@@ -66,12 +66,12 @@ public class GUIGameplayHealthBar : MonoBehaviour
 	/// </summary>
 	public void SetBorderRarity(Rarity rarity)
 	{
-		int num = (int)(rarity + 1);
-		healthBarImage.material.SetTextureOffset("_NumbersTex", new Vector2((num - 1) * 0.125f - 0.025f, 0f));
+		int slot = (int)(rarity + 1);
+		healthBarImage.material.SetTextureOffset("_NumbersTex", new Vector2((slot - 1) * 0.125f - 0.025f, 0f));
 		// Uses the last progress colour, so SetProgressColor must run first to tint the rarity
 		// mark.
 		healthBarImage.material.SetColor("_RarityColor", progressColor);
-		levelImage.material.SetTextureOffset("_NumbersTex", new Vector2((num - 1) * 0.125f - 0.025f, 0f));
+		levelImage.material.SetTextureOffset("_NumbersTex", new Vector2((slot - 1) * 0.125f - 0.025f, 0f));
 		levelImage.material.SetColor("_RarityColor", progressColor);
 	}
 

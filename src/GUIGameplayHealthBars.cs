@@ -176,7 +176,7 @@ public class GUIGameplayHealthBars : GUIViewModel
 		{
 			return;
 		}
-		bool flag = true;
+		bool updateBar = true;
 		if (attacker != null && attacker.OwnerType == SkillOwner.OwnerTypeEnum.Entity)
 		{
 			// A dodge with zero damage and a miss skip the bar update; a critical still shows the
@@ -187,7 +187,7 @@ public class GUIGameplayHealthBars : GUIViewModel
 				{
 					StartCoroutine(ShowTextOver(victim, "Dodged"));
 				}
-				flag = false;
+				updateBar = false;
 			}
 			else if ((attribute & HitAttribute.Missed) != 0)
 			{
@@ -195,14 +195,14 @@ public class GUIGameplayHealthBars : GUIViewModel
 				{
 					StartCoroutine(ShowTextOver(victim, "Missed"));
 				}
-				flag = false;
+				updateBar = false;
 			}
 			else if ((attribute & HitAttribute.Critical) != 0 && base.gameObject.activeInHierarchy)
 			{
 				StartCoroutine(ShowTextOver(victim, "Critical"));
 			}
 		}
-		if (flag)
+		if (updateBar)
 		{
 			OnEntityLostLifeChange(attacker, victim, totalDmg, skill);
 			if (base.gameObject.activeInHierarchy)

@@ -358,9 +358,9 @@ public class GUIGameplayVictoryPvp : GUIViewModel
 		{
 			// A slot shows full when its index is below crownsGained. For example, 2 crowns gives
 			// slots 0 and 1 full and slot 2 empty.
-			bool flag = i < crownsGained;
-			crownsFull[i].SetActive(flag);
-			crownsEmpty[i].SetActive(!flag);
+			bool isFull = i < crownsGained;
+			crownsFull[i].SetActive(isFull);
+			crownsEmpty[i].SetActive(!isFull);
 		}
 	}
 
@@ -370,16 +370,16 @@ public class GUIGameplayVictoryPvp : GUIViewModel
 	/// </summary>
 	private bool IsThereAnyChestToSteal()
 	{
-		bool flag = false;
+		bool hasFreeSlot = false;
 		foreach (UserChest chest in User.LocalUser.Chests)
 		{
 			if (chest == null)
 			{
-				flag = true;
+				hasFreeSlot = true;
 				break;
 			}
 		}
-		return flag && !PersistentSingleton<UserChestGameplayManager>.instance.CurrentBaseView.IsBaseProtected && PersistentSingleton<UserChestGameplayManager>.instance.CurrentBaseView.Chests.Any((UserChestView x) => !x.IsBeingProtected);
+		return hasFreeSlot && !PersistentSingleton<UserChestGameplayManager>.instance.CurrentBaseView.IsBaseProtected && PersistentSingleton<UserChestGameplayManager>.instance.CurrentBaseView.Chests.Any((UserChestView x) => !x.IsBeingProtected);
 	}
 
 	private IEnumerator StartCountDown()

@@ -70,10 +70,9 @@ public class GameMath
 			Debug.LogError("Precision in RoundFloat can't be less than 0!");
 			return amount;
 		}
-		int num = (int)Mathf.Pow(10f, precision);
-		float f = amount * num;
-		int num2 = Mathf.RoundToInt(f);
-		float num3 = (float)num2 / (float)num;
-		return num3;
+		int scale = (int)Mathf.Pow(10f, precision);
+		float scaled = amount * scale;
+		int rounded = Mathf.RoundToInt(scaled);
+		return (float)rounded / (float)scale;
 	}
 }

@@ -51,13 +51,13 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 	{
 		this.groups = new Dictionary<string, List<object>>();
 		Debug.Log("Check Animators");
-		Animator[] array = UnityEngine.Object.FindObjectsOfType<Animator>();
-		for (int i = 0; i < array.Length; i++)
+		Animator[] animators = UnityEngine.Object.FindObjectsOfType<Animator>();
+		for (int i = 0; i < animators.Length; i++)
 		{
-			if (array[i].enabled)
+			if (animators[i].enabled)
 			{
 				// Animators without a controller are grouped under "NULL".
-				this.AddObjectToGroup((!array[i].runtimeAnimatorController) ? "NULL" : array[i].runtimeAnimatorController.name, array[i]);
+				this.AddObjectToGroup((!animators[i].runtimeAnimatorController) ? "NULL" : animators[i].runtimeAnimatorController.name, animators[i]);
 			}
 		}
 		int c = 0;
@@ -91,12 +91,12 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 	{
 		this.groups = new Dictionary<string, List<object>>();
 		Debug.Log("Check Renderers");
-		Renderer[] array = UnityEngine.Object.FindObjectsOfType<Renderer>();
-		for (int i = 0; i < array.Length; i++)
+		Renderer[] renderers = UnityEngine.Object.FindObjectsOfType<Renderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			if (array[i].enabled)
+			if (renderers[i].enabled)
 			{
-				this.AddObjectToGroup((!array[i].sharedMaterial) ? "NULL" : array[i].sharedMaterial.name, array[i]);
+				this.AddObjectToGroup((!renderers[i].sharedMaterial) ? "NULL" : renderers[i].sharedMaterial.name, renderers[i]);
 			}
 		}
 		int c = 0;
@@ -130,12 +130,12 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 	{
 		this.groups = new Dictionary<string, List<object>>();
 		Debug.Log("Check Objects");
-		GameObject[] array = UnityEngine.Object.FindObjectsOfType<GameObject>();
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] gameObjects = UnityEngine.Object.FindObjectsOfType<GameObject>();
+		for (int i = 0; i < gameObjects.Length; i++)
 		{
-			if (array[i].transform.parent == null || array[i].transform.parent.parent == null)
+			if (gameObjects[i].transform.parent == null || gameObjects[i].transform.parent.parent == null)
 			{
-				this.AddObjectToGroup(array[i].name, array[i]);
+				this.AddObjectToGroup(gameObjects[i].name, gameObjects[i]);
 			}
 		}
 		foreach (KeyValuePair<string, List<object>> g in this.groups)
@@ -169,9 +169,9 @@ public class PerformanceOfObjectsAnalyser : MonoBehaviour
 	private void StopRegisterFPS(string key)
 	{
 		// Throws if the key was never started.
-		float num = this.currentFPS - this.keyToFPSCost[key];
-		this.keyToFPSCost[key] = num;
-		Debug.Log("Stop register FPS for: " + key + " result: " + num);
+		float fpsCost = this.currentFPS - this.keyToFPSCost[key];
+		this.keyToFPSCost[key] = fpsCost;
+		Debug.Log("Stop register FPS for: " + key + " result: " + fpsCost);
 	}
 
 	private void AddObjectToGroup(string groupName, object obj)

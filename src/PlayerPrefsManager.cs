@@ -171,8 +171,7 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager>
 
 	public void DeleteAllRegionSpecificPrefs()
 	{
-		string[] array = regionSpecificPrefs;
-		foreach (string key in array)
+		foreach (string key in regionSpecificPrefs)
 		{
 			DeleteKey(key);
 		}
@@ -283,8 +282,8 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager>
 		}
 		else
 		{
-			int @int = GetInt("prefsVersion");
-			if (@int < 1)
+			int prefsVersion = GetInt("prefsVersion");
+			if (prefsVersion < 1)
 			{
 				ChangePrefsToRegionSpecific();
 			}

@@ -67,15 +67,15 @@ public class PopupManager : PersistentSingleton<PopupManager>
 	{
 		if (!IsQueueEmpty)
 		{
-			for (int num = popupsQueue.Count - 1; num >= 0; num--)
+			for (int index = popupsQueue.Count - 1; index >= 0; index--)
 			{
 				// Scans from the top down for the first entry whose priority is at or below the
 				// new one. If the new popup ranks at or above the top, it replaces the top on
 				// screen. Otherwise it is slotted just above that entry and waits. If every queued
 				// popup has a higher priority, nothing is queued.
-				if (popupsQueue[num].Priority <= popupPriority)
+				if (popupsQueue[index].Priority <= popupPriority)
 				{
-					if (num == popupsQueue.Count - 1)
+					if (index == popupsQueue.Count - 1)
 					{
 						SilentHidePopup(popupsQueue[popupsQueue.Count - 1]);
 						popupsQueue.Add(popup);
@@ -83,7 +83,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
 					}
 					else
 					{
-						popupsQueue.Insert(num + 1, popup);
+						popupsQueue.Insert(index + 1, popup);
 					}
 					break;
 				}

@@ -32,12 +32,11 @@ public class ProfanityFilter : PersistentSingleton<ProfanityFilter>
 		{
 			// Each line of the file is split on "," or ";" and its second field is the banned
 			// word. A line with fewer than two fields throws.
-			string[] array = bannedWordsFile.text.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = array;
-			foreach (string obj in array2)
+			string[] lines = bannedWordsFile.text.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string line in lines)
 			{
-				string[] array3 = obj.Split(new string[2] { ",", ";" }, StringSplitOptions.RemoveEmptyEntries);
-				bannedWords.Add(array3[1]);
+				string[] fields = line.Split(new string[2] { ",", ";" }, StringSplitOptions.RemoveEmptyEntries);
+				bannedWords.Add(fields[1]);
 			}
 		}
 		else
@@ -64,58 +63,58 @@ public class ProfanityFilter : PersistentSingleton<ProfanityFilter>
 	public bool CensoreBannedWords(ref string text, out int hits)
 	{
 		bool result = false;
-		string text2 = string.Empty;
-		int num = 0;
-		string[] array = text.Split(' ');
-		for (int i = 0; i < array.Length; i++)
+		string censored = string.Empty;
+		int hitCount = 0;
+		string[] words = text.Split(' ');
+		for (int i = 0; i < words.Length; i++)
 		{
 			// Punctuation is stripped and case is lowered before matching, but a hit replaces the
 			// whole original token.
-			string text3 = Regex.Replace(array[i].ToLower(), "[.,:;-_+=\\/?!*&^%$#@]", string.Empty);
-			if (IsBanned(text3))
+			string bareWord = Regex.Replace(words[i].ToLower(), "[.,:;-_+=\\/?!*&^%$#@]", string.Empty);
+			if (IsBanned(bareWord))
 			{
-				array[i] = "*****";
+				words[i] = "*****";
 				result = true;
-				num++;
+				hitCount++;
 			}
 			// Rebuilt with single spaces, so runs of spaces keep their empty tokens and the
 			// spacing is preserved.
-			text2 += array[i];
-			if (i < array.Length - 1)
+			censored += words[i];
+			if (i < words.Length - 1)
 			{
-				text2 += " ";
+				censored += " ";
 			}
 		}
-		text = text2;
-		hits = num;
+		text = censored;
+		hits = hitCount;
 		return result;
 	}
 
 	public void CensoreURL(ref string text)
 	{
-		string text2 = string.Empty;
-		string[] array = text.Split(' ');
-		for (int i = 0; i < array.Length; i++)
+		string censored = string.Empty;
+		string[] words = text.Split(' ');
+		for (int i = 0; i < words.Length; i++)
 		{
-			MatchCollection matchCollection = urlRegex.Matches(array[i]);
+			MatchCollection matchCollection = urlRegex.Matches(words[i]);
 			foreach (Match item in matchCollection)
 			{
-				array[i] = "*****";
+				words[i] = "*****";
 			}
 			// Reads the token again after the URL pass; a token already replaced cannot match the
 			// e-mail pattern.
-			matchCollection = mailRegex.Matches(array[i]);
+			matchCollection = mailRegex.Matches(words[i]);
 			foreach (Match item2 in matchCollection)
 			{
-				array[i] = "*****";
+				words[i] = "*****";
 			}
-			text2 += array[i];
-			if (i < array.Length - 1)
+			censored += words[i];
+			if (i < words.Length - 1)
 			{
-				text2 += " ";
+				censored += " ";
 			}
 		}
-		text = text2;
+		text = censored;
 	}
 
 	public bool IsBanned(string word)

@@ -26,22 +26,22 @@ public class TextFormat
 
 		StringBuilder builder = new StringBuilder();
 
-		string num = Math.Abs(number).ToString();
+		string digits = Math.Abs(number).ToString();
 		if (number < 0)
 			builder.Append("-");
-		int i2;
+		int digitIndex;
 		// Leading digits before the groups; 1234567 writes "1", then " 234" and " 567".
-		for (i2 = 0; i2 < num.Length - sufix * 3; i2++)
-			builder.Append(num[i2]);
+		for (digitIndex = 0; digitIndex < digits.Length - sufix * 3; digitIndex++)
+			builder.Append(digits[digitIndex]);
 
 
 		for (int i = 0; i < sufix; i++)
 		{
 			builder.Append(" ");
-			builder.Append(num[i2]);
-			builder.Append(num[i2 + 1]);
-			builder.Append(num[i2 + 2]);
-			i2 += 3;
+			builder.Append(digits[digitIndex]);
+			builder.Append(digits[digitIndex + 1]);
+			builder.Append(digits[digitIndex + 2]);
+			digitIndex += 3;
 		}
 
 		return builder.ToString();

@@ -257,8 +257,8 @@ public class UserChestBaseView : MonoBehaviour
 			return;
 		}
 		// Needs an owner: calling this on a dummy base throws here.
-		int num = this.owner.Chests.IndexOf(chest);
-		if (num >= this.chestSlots.Count)
+		int chestIndex = this.owner.Chests.IndexOf(chest);
+		if (chestIndex >= this.chestSlots.Count)
 		{
 			Debug.LogError("chest index >= chestLocations.Count");
 		}
@@ -266,7 +266,7 @@ public class UserChestBaseView : MonoBehaviour
 		UserChestView userChestView = AssetPool.LoadPrefabInstance<UserChestView>(packageName, base.transform.position, base.transform.rotation, false);
 		if (userChestView != null)
 		{
-			userChestView.Init(this, chest, this.chestSlots[num], num, true);
+			userChestView.Init(this, chest, this.chestSlots[chestIndex], chestIndex, true);
 			this.UpdateChestDaisRay(this.chestSlots[userChestView.SlotIndex], true);
 			this.Chests.Add(userChestView);
 			if (this.onAddedChestView != null)

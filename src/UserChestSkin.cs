@@ -71,9 +71,9 @@ public class UserChestSkin : MonoBehaviour
         }
         if (rendererSettings.otherRenderers != null)
         {
-            for (int obj = 0; obj < rendererSettings.otherRenderers.Length; ++obj)
+            for (int rendererIndex = 0; rendererIndex < rendererSettings.otherRenderers.Length; ++rendererIndex)
             {
-                var materials = rendererSettings.otherRenderers[obj].materials;
+                var materials = rendererSettings.otherRenderers[rendererIndex].materials;
                 for (int i = 0; i < materials.Length; ++i)
                 {
                     materials[i].shader = shader;

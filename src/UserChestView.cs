@@ -662,16 +662,16 @@ public class UserChestView : MonoBehaviour
         XpCardCostInitData xpCardCostInitData = PersistentSingleton<InitDataManager>.instance.XpCardCosts.Find((XpCardCostInitData x) => x.rarity == gameCard.rarity);
         // Card count is exp divided by the burn XP for that rarity, rounded down: 250 exp at 100
         // per burn gives 2.
-        int num = Mathf.FloorToInt((float)exp / (float)xpCardCostInitData.xpForBurn);
+        int cardCount = Mathf.FloorToInt((float)exp / (float)xpCardCostInitData.xpForBurn);
         if (chestParameters.CardsToDisplay != null)
         {
-            chestParameters.AddCardToDisplay(new ChestParameters.CardsToDisplayInfo(gameCard, num));
+            chestParameters.AddCardToDisplay(new ChestParameters.CardsToDisplayInfo(gameCard, cardCount));
         }
         else
         {
             chestParameters.Set(new List<ChestParameters.CardsToDisplayInfo>
             {
-                new ChestParameters.CardsToDisplayInfo(gameCard, num)
+                new ChestParameters.CardsToDisplayInfo(gameCard, cardCount)
             });
         }
     }
