@@ -389,7 +389,7 @@ public class FTUEEvent
         {
             // Time is nearly stopped rather than set to zero, presumably so time-driven tutor
             // animation can still move. OnFTUERewardPopupHide restores it to 1.
-            yield return new SetTimeScale(0.0001f).Run();
+            yield return new SetTimeScale(Core.GameManager.PausedTimeScale).Run();
             yield return new TutorSays(
             "FTUE_GLOBAL_CLAIM_REWARD",
             Tutor3DAnimation.Idle,

@@ -63,7 +63,7 @@ public class FTUEEventHeroSkill : FTUEEvent
         ResumeCheckForWrongInputsCoroutine();
 
         // Freeze.
-        yield return new SetTimeScale(0.0001f).Run();
+        yield return new SetTimeScale(GameManager.PausedTimeScale).Run();
 
         // Focus on Axe skill only.
         yield return new SetBlend(BlendType.RaycastBlockAndVisibility, true, true, true).Run();
@@ -115,7 +115,7 @@ public class FTUEEventHeroSkill : FTUEEvent
 
         ResumeCheckForWrongInputsCoroutine();
         // Freeze.
-        yield return new SetTimeScale(0.0001f).Run();
+        yield return new SetTimeScale(GameManager.PausedTimeScale).Run();
 
         // Focus on Mortar only.
         yield return new SetBlend(BlendType.RaycastBlockAndVisibility, true, true).Run();

@@ -218,9 +218,9 @@ public class GUIBuildClanMenuCreateEditClanMenu : GUIBuildClanMenuViewModel
             {
                 changedTrophies += MINIMUM_TROPHIES_DELTA;
 
-                if (changedTrophies > 10000)
+                if (changedTrophies > ClanManager.MAX_TROPHIES_AMOUNT)
                 {
-                    changedTrophies = 10000;
+                    changedTrophies = ClanManager.MAX_TROPHIES_AMOUNT;
                 }
             }
             else

@@ -212,9 +212,9 @@ public class GUIBuildClansSearchClanPanel : GUIBuildClanMenuViewModel
                 minimumTrophiesValue += MINIMUM_TROPHIES_DELTA;
 
                 // Clamped at 10000, e.g. 9950 plus 100 becomes 10000.
-                if (minimumTrophiesValue > 10000)
+                if (minimumTrophiesValue > ClanManager.MAX_TROPHIES_AMOUNT)
                 {
-                    minimumTrophiesValue = 10000;
+                    minimumTrophiesValue = ClanManager.MAX_TROPHIES_AMOUNT;
                 }
             }
             else

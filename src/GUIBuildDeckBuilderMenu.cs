@@ -753,7 +753,7 @@ public class GUIBuildDeckBuilderMenu : GUIBuildViewModel
         // Slots 4..7 are hidden in defence mode, so a defence deck shows only the first four of
         // the eight slots. The eight card objects still exist and are reused when switching back
         // to an attack deck.
-        for (int i = 4; i < 8; i++)
+        for (int i = 4; i < cardsNumber; i++)
         {
             cards[i].gameObject.SetActive(false);
         }

@@ -77,7 +77,7 @@ public class GUIBuildShopWindowShopperSpeechBubbleController : MonoBehaviour
 
 		// A 40-character text stays for 0.05 * 40 + 2 = 4 seconds before hiding.
 		if (this.delayedHideCoroutine == null)
-			this.StartCoroutine(this.delayedHideCoroutine = this.DelayedHide((textVisiblityPerCharacter * textToShow.Length) + 2f));
+			this.StartCoroutine(this.delayedHideCoroutine = this.DelayedHide((textVisiblityPerCharacter * textToShow.Length) + textVisibilityTime));
 
 		this.writeTextCoroutine = null;
 	}

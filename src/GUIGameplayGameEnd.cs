@@ -217,7 +217,7 @@ public class GUIGameplayGameEnd : GUIViewModel
 				blackoutGO.SetActive(false);
 			}
 			Singleton<GUIGameplay>.instance.HUD.HideHUD();
-			blackoutTimer = 1.5f;
+			blackoutTimer = blackoutAnimTime;
 			doUpdate = true;
 			if (destructionProgress < 0.5f)
 			{
@@ -258,12 +258,12 @@ public class GUIGameplayGameEnd : GUIViewModel
 		{
 			// Progress is 1 - timer/1.5: with 0.6 s left it is 0.6, so the camera sits 60% of the
 			// way to the target.
-			DestroyableSingleton<CameraController>.instance.ContainerPosition = Vector3.Lerp(originPos, targetPos, 1f - blackoutTimer / 1.5f);
-			DestroyableSingleton<CameraController>.instance.Trans.localPosition = new Vector3(DestroyableSingleton<CameraController>.instance.Trans.localPosition.x, DestroyableSingleton<CameraController>.instance.Trans.localPosition.y, originCameraLocalZPosition + (targetCameraLocalZPosition - originCameraLocalZPosition) * (1f - blackoutTimer / 1.5f));
+			DestroyableSingleton<CameraController>.instance.ContainerPosition = Vector3.Lerp(originPos, targetPos, 1f - blackoutTimer / blackoutAnimTime);
+			DestroyableSingleton<CameraController>.instance.Trans.localPosition = new Vector3(DestroyableSingleton<CameraController>.instance.Trans.localPosition.x, DestroyableSingleton<CameraController>.instance.Trans.localPosition.y, originCameraLocalZPosition + (targetCameraLocalZPosition - originCameraLocalZPosition) * (1f - blackoutTimer / blackoutAnimTime));
 			// The start colour has zero alpha but takes its RGB from the current value, so only
 			// alpha really animates.
-			BlackoutColor = Vector4.Lerp(new Vector4(BlackoutColor.r, BlackoutColor.g, BlackoutColor.b, 0f), new Vector4(originBlackoutColor.r, originBlackoutColor.g, originBlackoutColor.b, originBlackoutColor.a), 1f - blackoutTimer / 1.5f);
-			SpotlightColor = Vector4.Lerp(new Vector4(SpotlightColor.r, SpotlightColor.g, SpotlightColor.b, 0f), new Vector4(SpotlightColor.r, SpotlightColor.g, SpotlightColor.b, 1f), 1f - blackoutTimer / 1.5f);
+			BlackoutColor = Vector4.Lerp(new Vector4(BlackoutColor.r, BlackoutColor.g, BlackoutColor.b, 0f), new Vector4(originBlackoutColor.r, originBlackoutColor.g, originBlackoutColor.b, originBlackoutColor.a), 1f - blackoutTimer / blackoutAnimTime);
+			SpotlightColor = Vector4.Lerp(new Vector4(SpotlightColor.r, SpotlightColor.g, SpotlightColor.b, 0f), new Vector4(SpotlightColor.r, SpotlightColor.g, SpotlightColor.b, 1f), 1f - blackoutTimer / blackoutAnimTime);
 			// The frame after the timer is clamped to zero runs the lerps at full progress, then
 			// starts the hand-off once; clearing doUpdate stops it restarting.
 			if (blackoutTimer <= 0f)

@@ -283,14 +283,14 @@ public class PlayerPrefsManager : PersistentSingleton<PlayerPrefsManager>
 		else
 		{
 			int prefsVersion = GetInt("prefsVersion");
-			if (prefsVersion < 1)
+			if (prefsVersion < currentPrefsManagerVersion)
 			{
 				ChangePrefsToRegionSpecific();
 			}
 		}
 		// "prefsVersion" is not region-specific, so the migration runs at most once per device,
 		// not once per server.
-		SetInt("prefsVersion", 1);
+		SetInt("prefsVersion", currentPrefsManagerVersion);
 	}
 
 	private void ChangePrefsToRegionSpecific()

@@ -58,7 +58,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
         {
             // Game time is almost frozen once the card is ready to tap, but not set to zero, so
             // coroutines that depend on scaled time still move forward very slowly.
-            Time.timeScale = 0.0001f;
+            Time.timeScale = Core.GameManager.PausedTimeScale;
         }
 
         protected override bool ButtonSelector(InteractableElement x)

@@ -106,7 +106,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
 
                 // Wait for targetable within timeScale 0.0001 so not much time goes by and the hand is super sharp
-                yield return new SetTimeScale(0.0001f).Run();
+                yield return new SetTimeScale(Core.GameManager.PausedTimeScale).Run();
 
                 // Hero skills skip the wait for a valid target.
                 while (!isHeroSkill && !Player.LocalPlayer.DirectControllAttacker.ValidSkillTarget)

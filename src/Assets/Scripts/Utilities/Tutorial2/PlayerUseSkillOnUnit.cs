@@ -66,7 +66,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 Player.LocalPlayer.onSkillCancel += cancel;
 
                 //Freeze Time and select correct skill
-                yield return new SetTimeScale(0.0001f).Run();
+                yield return new SetTimeScale(Core.GameManager.PausedTimeScale).Run();
                 // Time is already almost frozen here; the card task freezes it again when its
                 // button is ready.
                 yield return new PlayerTapOnCardByPackageName(skillPackageName, guiPointerOnSkill).Run();
@@ -109,7 +109,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
                 // Try to fixate focus unit on center of cam
                 var unit = PersistentSingleton<TutorialManager>.instance.CurrentTutorialStage.CurrentFocusedWorldUnit;
 
-                Time.timeScale = 0.0001f;
+                Time.timeScale = Core.GameManager.PausedTimeScale;
          
                 //We want to have the arrow, even if the target is not in direct range, still we have to do the moving input on center of the screen
                 // Thats why we set the offset during this.
@@ -118,7 +118,7 @@ namespace Assets.Scripts.Utilities.Tutorial2
 
                 // Wait for valid skill target within timescale min value
                 // Not done yet, don't play and wait for next update
-                yield return new SetTimeScale(0.0001f).Run();
+                yield return new SetTimeScale(Core.GameManager.PausedTimeScale).Run();
                 // Checked each frame while time is almost frozen, so the unit barely moves before
                 // the target becomes valid.
                 while (success == 0 && !Player.LocalPlayer.DirectControllAttacker.ValidSkillTarget)
