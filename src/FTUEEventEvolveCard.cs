@@ -6,7 +6,7 @@ using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 using Core.Enums;
-using ZenleRix.Newtonsoft.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using Assets.Scripts.Utilities.Tutorial2;
 using Core.InitData;
 

@@ -6,7 +6,7 @@ using Core.Enums;
 using Core.InitData;
 using Foundation;
 using Foundation.Databinding;
-using ZenleRix.Newtonsoft.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,7 @@ using System.Linq;
 using Core.Enums;
 using UnityEngine;
 using UnityEngine.UI;
-using ZenleRix.Newtonsoft.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using UIPro;
 using TMPro;
 using UnityEngine.Serialization;

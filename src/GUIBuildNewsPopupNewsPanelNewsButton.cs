@@ -2,7 +2,7 @@ using Core;
 using Core.Enums;
 using Foundation;
 using Foundation.Databinding;
-using ZenleRix.Newtonsoft.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using System.Collections;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,9 @@
 // Stand-in for the one internal helper of Json.NET that the code calls (Newtonsoft.Json.Utilities.CollectionUtils.IndexOf),
-// kept in the namespace of the vendored copy that the code imports; the real Newtonsoft.Json package does the rest.
+// declared in that namespace, as the package keeps its own internal; the real Newtonsoft.Json package does the rest.
 using System;
 using System.Collections.Generic;
 
-namespace ZenleRix.Newtonsoft.Json.Utilities
+namespace Newtonsoft.Json.Utilities
 {
 	public static class CollectionUtils
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 using UIPro;
 using UnityEngine;
 using Newtonsoft.Json;
-using ZenleRix.Newtonsoft.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using System.Linq;
 using Core.Enums;
 
