@@ -1,4 +1,4 @@
-// The first scene, "Main": one root object per manager, as start.md lists them, and the game state machine, which
+// The first scene, "Main": one root object per manager, and the game state machine, which
 // enters InitializingState in its Start. Inspector values the code reads are set here (backend on, assets from
 // Resources); everything else keeps Unity's loaded-scene defaults.
 using System;

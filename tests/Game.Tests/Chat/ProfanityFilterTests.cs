@@ -1,4 +1,4 @@
-// The profanity filter that nicknames (J4) and chat messages (J31) pass through, with its banned words loaded the way
+// The profanity filter that nicknames and chat messages pass through, with its banned words loaded the way
 // the game loads them: Resources "Localization/banned_words/banned_words", one "id,word" or "id;word" a line.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// The achievement checkers (J27): each compares the signed-in user's counts with the condition of the first locked tier,
+// The achievement checkers: each compares the signed-in user's counts with the condition of the first locked tier,
 // and keeps the value it compared for the unlock report.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The backend requests (issue 7) as the managers send them through BackendServices: the event key and attributes the
+// The backend requests as the managers send them through BackendServices: the event key and attributes the
 // server stand-in receives, an answer read back into the client's classes, a refusal, and the tutorial's steps, each
 // stage's SetTutorialStage going out in the order of the flow.
 using System;

@@ -1,4 +1,4 @@
-// The clan's role rules (J29) as ClanManager applies them before it asks the server for a role change or a kick.
+// The clan's role rules as ClanManager applies them before it asks the server for a role change or a kick.
 using System;
 using Core.Enums;
 using GameSparks.Core;

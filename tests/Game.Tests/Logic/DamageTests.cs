@@ -1,5 +1,5 @@
-// Damage as a battle deals it (J16): Entity.CalculateReceivedDmg with the attacker's multipliers from the
-// DamageModificationSystem and the statistics' boosts, and the stars a destruction progress gives (J15, J16).
+// Damage as a battle deals it: Entity.CalculateReceivedDmg with the attacker's multipliers from the
+// DamageModificationSystem and the statistics' boosts, and the stars a destruction progress gives.
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.InGameModels;

@@ -1,4 +1,4 @@
-// The foundations every manager and every server document rests on (issue 5): the managers' PersistentSingleton
+// The foundations every manager and every server document rests on: the managers' PersistentSingleton
 // lifetime, and enums read from the server's documents through SecuredEnumConverter.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The base's build grid (J7): MapGrid's cells over the map, which ones may be built on, and a 2x2 buildable taking,
+// The base's build grid: MapGrid's cells over the map, which ones may be built on, and a 2x2 buildable taking,
 // moving off and freeing its footprint (BuildableEnvironment.CalculateUsedSlotsAtGrid).
 using System;
 using System.Linq;

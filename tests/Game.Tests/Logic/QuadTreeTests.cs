@@ -1,4 +1,4 @@
-// The battle's entity quad tree (issue 5) as units and skills search it through QuadTreeFinder (J16): entities enter it
+// The battle's entity quad tree as units and skills search it through QuadTreeFinder: entities enter it
 // at PostInitialize, follow their moves and leave it at death.
 using System;
 using System.Collections.Generic;

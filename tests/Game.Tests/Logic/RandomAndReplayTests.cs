@@ -1,4 +1,4 @@
-// Battle randomness and replays (J16, J19): the Randomizer table every random draw comes from, the attackers' crit pools
+// Battle randomness and replays: the Randomizer table every random draw comes from, the attackers' crit pools
 // built from it, and a recorded battle stored as ReplayDataManager stores it and played back by the Playbacker.
 using System;
 using System.Collections.Generic;

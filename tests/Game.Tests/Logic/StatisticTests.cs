@@ -1,4 +1,4 @@
-// Statistics and boosts (issue 5), the values every unit's life, armour, speed and damage changes are read from (J16).
+// Statistics and boosts, the values every unit's life, armour, speed and damage changes are read from.
 using System;
 using System.Collections.Generic;
 using Core.InGameModels.Statistics;

@@ -1,4 +1,4 @@
-// The signed-in user's helpers that the chest (J21), daily spin (J26) and matchmaking (J17) screens decide by, and the
+// The signed-in user's helpers that the chest, daily spin and matchmaking screens decide by, and the
 // user-data breakpoints that open an offer once the user's counts meet their requirements.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The game as Host.GameStart runs it, for the jobs of sections A and F: launched on a fresh data folder and run to the
+// The game as Host.GameStart runs it: launched on a fresh data folder and run to the
 // player's base. Scene objects that a job opens and that the host's scenes do not hold yet are added the way
 // host/MainScene.cs adds its managers: a bare root object with the script, given the loaded-scene defaults, then
 // activated.

@@ -1,4 +1,4 @@
-// The rules J2's login rests on: BackendServices.OnLoginFailed shows each refusal reason of GetUser its own screen and
+// The rules the login rests on: BackendServices.OnLoginFailed shows each refusal reason of GetUser its own screen and
 // tries again after 30 s; a refused registration of a missing user is tried again with a new name.
 using System;
 using GameSparks.Core;

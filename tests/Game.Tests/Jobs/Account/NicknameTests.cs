@@ -1,4 +1,4 @@
-// J4 Choose / change nickname: the name popup (GUICommonChooseYourNamePopup, shown as the tutorial's nickname step
+// Choose / change nickname: the name popup (GUICommonChooseYourNamePopup, shown as the tutorial's nickname step
 // shows it, once the start's splash is over) -> OnGenerateClicked fills in a name from the name lists, or the player
 // types one -> OnAcceptClicked -> ProfanityFilter.ContainsBannedWord -> BackendServices.ChangeUserName
 // (ChangeUserDetails, then "UpdateUserName"); the base's rename menu (GUIBuildRegisterMenu.OK) sends the same.

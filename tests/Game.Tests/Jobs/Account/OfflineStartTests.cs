@@ -1,4 +1,4 @@
-// J2 offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
+// Offline: a demo build (VersionInfo's stage DEMO) turns the backend off; InitializingState.CreateOfflineUser makes
 // the local user with DummyDataManager's card book and decks (their skills and cards in the init data), and the start
 // goes on to the base view with no server.
 using System;

@@ -1,4 +1,4 @@
-// J2, J4, J13, J39: a new player plays the tutorial through (the host's TutorialPlayer) to his base; the next start on the
+// A new player plays the tutorial through (the host's TutorialPlayer) to his base; the next start on the
 // same data folder logs him in with what he had at its end: the name he chose, his level and exp, his cards (the chosen
 // start hero's, leading his attack, the evolved elf archer's), the achievement stage the evolve reached and the tower he
 // placed.

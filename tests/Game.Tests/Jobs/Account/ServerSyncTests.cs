@@ -1,4 +1,4 @@
-// J6 Server push and response sync: a pushed script message applied to User by GlobalMessage and raised as an event;
+// Server push and response sync: a pushed script message applied to User by GlobalMessage and raised as an event;
 // a request's answer applied by GlobalResponse, raised as events and kept by RequestsAndGlobalResponsesManager
 // with the request that brought it.
 using System;

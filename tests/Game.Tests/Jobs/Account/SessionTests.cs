@@ -1,4 +1,4 @@
-// J5 Session resilience: the server's maintenance push handled by ServerMaintenanceManager (a warning with a
+// Session resilience: the server's maintenance push handled by ServerMaintenanceManager (a warning with a
 // countdown, or a restart once maintenance has begun), and BackendServices.Update reconnecting a lost session or,
 // after a forced disconnect, giving up with the network error popup; NetworkStats measuring the round trip (Ping).
 using System;

@@ -1,4 +1,4 @@
-// J3 Link / unlink a platform account: on Android, GUIBuildSocialMenu.OnConnectButtonClick (or the settings panel's
+// Link / unlink a platform account: on Android, GUIBuildSocialMenu.OnConnectButtonClick (or the settings panel's
 // social toggle) -> SocialManager.Login -> GPGSSocialPlatform signs in to Google Play Games -> FindSocialAccountId
 // (not linked yet) -> GooglePlayConnect with the server auth code -> AddGooglePlayIdToUser; pressed again, the account
 // is unlinked (ChangeUserDetails, SocialDisconnect) and the game restarts. Without a platform sign-in nothing is linked

@@ -1,4 +1,4 @@
-// J10 card album (the cards listed, info, compare, "new card" and "can evolve" badges) and J11 evolve a card, from the
+// Card album (the cards listed, info, compare, "new card" and "can evolve" badges) and evolve a card, from the
 // base's main menu: the album's cards, the card window's buttons, BackendServices' request and the server's answer,
 // down to the building's model on the base; and the experience and gold a card needs to evolve, which the server takes
 // or refuses.

@@ -1,5 +1,5 @@
-// J9 attack and defence decks, from the campaign mission window's deck button: the deck builder's cards, the album
-// a card is chosen in, back to the deck builder, down to BackendServices' settings batch; and J12 hero items, through
+// Attack and defence decks, from the campaign mission window's deck button: the deck builder's cards, the album
+// a card is chosen in, back to the deck builder, down to BackendServices' settings batch; and hero items, through
 // the user's settings down to UpdateInventory and back on the next start, on a logged-in game.
 using System;
 using System.Collections.Generic;

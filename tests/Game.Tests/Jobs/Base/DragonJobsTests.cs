@@ -1,4 +1,4 @@
-// J14 dragon (guardian) care at the player's base: taps on the egg or the guardian and its toys carried to it go
+// Dragon (guardian) care at the player's base: taps on the egg or the guardian and its toys carried to it go
 // through the pointer, DragonManager and the guardian's marks over the base (GUIBuildDragon3D) to BackendServices'
 // requests, whose answers (the server stand-in's, from the player's guardian and the init data's dragonLevels) move
 // the guardian's points and level; renaming through DragonManager as the dragon's windows call it, kept for the next

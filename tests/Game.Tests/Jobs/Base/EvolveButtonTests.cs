@@ -1,4 +1,4 @@
-// J11 evolve a card: the card window's Evolve button, as the base's GUI binds it to the window, can't be pressed while
+// Evolve a card: the card window's Evolve button, as the base's GUI binds it to the window, can't be pressed while
 // the card lacks the experience its evolve costs.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J7 build and edit the base on the grid, from the player's base: the storage's cards, taps and drags of the finger
+// Build and edit the base on the grid, from the player's base: the storage's cards, taps and drags of the finger
 // on the buildings (the pointer, the camera, BuildManager, the entities' build views and the grid) and the build view
 // buttons, down to BackendServices' settings batch, which the server keeps for the next start.
 using System;

@@ -1,4 +1,4 @@
-// J8 clear obstacles: the bush that grows on a new player's base is tapped, and the growable edit panel's remove
+// Clear obstacles: the bush that grows on a new player's base is tapped, and the growable edit panel's remove
 // button clears it through GrowableSpawnManager, down to BackendServices' request: the server charges the removal
 // cost the init data names, and the next start has the bush gone; the panel sends a player short of the gold to get
 // it first.

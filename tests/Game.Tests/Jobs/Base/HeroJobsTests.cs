@@ -1,4 +1,4 @@
-// J13 choose the starting hero: the hero hall shows the heroes to choose from and the hero selection's Confirm sends
+// Choose the starting hero: the hero hall shows the heroes to choose from and the hero selection's Confirm sends
 // the one in front to the server, at the player's base; the next start has its card and leads the attack with it (the
 // other hero's card gone), and a campaign battle with it runs without a throw.
 using System;

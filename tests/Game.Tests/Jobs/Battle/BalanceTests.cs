@@ -1,4 +1,4 @@
-// J20 the balance test runner, as the host's "balance" argument starts it from the base: BalanceTestSettingsController
+// The balance test runner, as the host's "balance" argument starts it from the base: BalanceTestSettingsController
 // with the settings file sets each fight up as a test attack (GameManager.SetupAttackTestGame), logs it to its end and
 // exports the logs as CSV; the battle's AI decision analytics register its entities. On a logged-in game at the base.
 using System;

@@ -1,4 +1,4 @@
-// J15 the campaign mission and J16 its battle: from the base's main menu (War, then Play campaign in the battle menu)
+// The campaign mission and its battle: from the base's main menu (War, then Play campaign in the battle menu)
 // the campaign map's mission button opens the mission window with the mission's rewards, and its Attack starts the
 // battle against the mission's level, which the player's cards win (its HUD shows the hero's and the guardian's
 // icons); the server's end of the battle gives the reward, the victory shows it and the claim opens its chest (a

@@ -1,4 +1,4 @@
-// J18 steal a chest after a PvP win: the player who wins with three crowns taps a chest of the victim's base twice
+// Steal a chest after a PvP win: the player who wins with three crowns taps a chest of the victim's base twice
 // (chosen, then taken), the steal is posted to the server and its answer hands the chest to the player, in a slot
 // past the free chest's; a battle won with fewer crowns offers no chest and returns to the base. On a logged-in game
 // at the base.

@@ -1,4 +1,4 @@
-// J17 the choose-player menu's Next: the server locks the next opponent of the matchmaking list for the lock's price in
+// The choose-player menu's Next: the server locks the next opponent of the matchmaking list for the lock's price in
 // gold, and Attack goes to the opponent locked. On a logged-in game at the base, past the campaign's missions that
 // open Multiplayer.
 using System;

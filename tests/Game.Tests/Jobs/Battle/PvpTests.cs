@@ -1,4 +1,4 @@
-// J17 PvP matchmaking and attack: the battle menu's Multiplayer button (open once the campaign's missions for it are
+// PvP matchmaking and attack: the battle menu's Multiplayer button (open once the campaign's missions for it are
 // won) opens the choose-player menu, whose opponent the server finds and locks; Attack checks the opponent, loads it
 // and attacks its base. A PvP battle is recorded and its replay registered at its end. The menu's crown chest shows
 // the arena's star chest. On a logged-in game at the

@@ -1,4 +1,4 @@
-// J19 the battle log and its replays: a PvP battle is recorded, uploaded (the file server serves it where the game
+// The battle log and its replays: a PvP battle is recorded, uploaded (the file server serves it where the game
 // downloads replays) and registered; once the player's base has been attacked, the battle menu's battle log button
 // (pressable only then) opens the log, which lists the battles from the server, each naming the opponent, and a
 // Replay downloads the recorded battle and plays it back to its end; a defence listed there is avenged by its

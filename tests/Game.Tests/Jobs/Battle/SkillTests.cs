@@ -1,4 +1,4 @@
-// J16 the battle's skills: a spell card as the HUD plays it (Player.TryUseSkill -> SkillInputController.Capture, then the
+// The battle's skills: a spell card as the HUD plays it (Player.TryUseSkill -> SkillInputController.Capture, then the
 // chosen point -> Player.UseSkill), and the summon skill (SpawnEntity) with its cooldown, in a running PvP battle.
 using System;
 using System.Linq;

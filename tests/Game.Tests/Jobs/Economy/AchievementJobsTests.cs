@@ -1,4 +1,4 @@
-// J27 achievements at the player's base, as the host's scenes hold them: a card evolved in the album reaches the
+// Achievements at the player's base, as the host's scenes hold them: a card evolved in the album reaches the
 // evolver achievement's first tier, which the server is told of and keeps; the main menu's achievements button opens
 // the menu on it with its reward waiting, and its panel's claim button claims it: the server gives the tier's chest
 // that the init data names into a free chest slot, and the next start has the stage, the claim and the chest. With no

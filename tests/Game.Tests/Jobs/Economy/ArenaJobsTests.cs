@@ -1,4 +1,4 @@
-// J28 arena and tier-spending rewards at the player's base, as the host's scenes hold them: the trophies that a PvP
+// Arena and tier-spending rewards at the player's base, as the host's scenes hold them: the trophies that a PvP
 // win against the locked opponent brings (as his matchmaking data names them) take the player to the next arena,
 // whose window shows back at the base and claims the arena's triggered reward; a running tier-spending event's news
 // opens its menu, a panel a tier, whose reached tier is claimed.

@@ -1,4 +1,4 @@
-// J21 chests at the player's base, as the host's scenes hold it: a chest the server gives lands in its slot, the chest
+// Chests at the player's base, as the host's scenes hold it: a chest the server gives lands in its slot, the chest
 // window's buttons set the goblin to unlock it or open it early for gems, an unlocked chest opens into the chest hall,
 // whose cards go to the deck on taps until the summary shows (a card found brings the player exp of its rarity with the
 // chest's); the star chest and the free chest.
@@ -145,7 +145,7 @@ namespace Game.Tests.Jobs.Economy
 		}
 
 		/// <summary>
-		/// J28: a level reached at the base (here by the experience of an opened chest, while the main menu is the
+		/// A level reached at the base (here by the experience of an opened chest, while the main menu is the
 		/// current menu) shows the level-up window once the chest hall closes.
 		/// </summary>
 		[Fact]

@@ -1,4 +1,4 @@
-// J26 daily reward spin at the player's base, as the host's scenes hold it: the main menu's daily rewards button opens
+// Daily reward spin at the player's base, as the host's scenes hold it: the main menu's daily rewards button opens
 // the wheel on the server's daily state, the spin button spends the free spin, the wheel lands on the server's reward
 // and its popup shows it; the claim hands it to the HUD. Without a free spin a ticket is bought and spent; the spin
 // used is kept for the next start.

@@ -1,4 +1,4 @@
-// J24 promotions at the player's base, as the host's scenes hold it: the server's offers come at login; a player for
+// Promotions at the player's base, as the host's scenes hold it: the server's offers come at login; a player for
 // whom multiplayer is open (past the campaign's first mission) entering the base starts the main menu's one-time offer
 // on the server, whose main menu button then shows its offer window; a level reached (by an opened chest) starts the
 // offer whose trigger condition the player meets and shows it, and not when he does not meet it.

@@ -1,4 +1,4 @@
-// J25 rewarded ad and J28 tier-spending events, through AdManager and the watch-ad popup and the shop, on a logged-in
+// Rewarded ad and tier-spending events, through AdManager and the watch-ad popup and the shop, on a logged-in
 // game.
 using System;
 using System.Linq;

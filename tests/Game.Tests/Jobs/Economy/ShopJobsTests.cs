@@ -1,4 +1,4 @@
-// J22 shop at the player's base, as the host's scenes hold it: the main menu's shop button opens the shop on the
+// Shop at the player's base, as the host's scenes hold it: the main menu's shop button opens the shop on the
 // server's items, an item's tile opens the confirmation window whose button buys it, the cards tab rerolls its cards,
 // and a price in gold the player lacks opens the missing gold window, which buys the gold for gems and then the item;
 // the server takes each price and gives what the item holds.

@@ -1,4 +1,4 @@
-// J23 in-app purchase and restore at the player's base: the shop's real-money item -> ShopManager.BuyItem ->
+// In-app purchase and restore at the player's base: the shop's real-money item -> ShopManager.BuyItem ->
 // PurchaseManager -> the store platform (Google Play's, the build's platform), whose billing answers unpaid; the
 // settings menu's Restore -> PurchaseManager -> the same platform.
 using System;

@@ -1,4 +1,4 @@
-// J41 Analytics: with the analytics managers of the Main scene (CyletixTOYManager, CyletixMAPWrapper, AnalyticsManager),
+// Analytics: with the analytics managers of the Main scene (CyletixTOYManager, CyletixMAPWrapper, AnalyticsManager),
 // the game's events reach the MAP analytics of the account SDK stand-in: the player's snapshot once the player is
 // known, economy events for the server's gold and gem changes, and the errors the game logs, each error once. With
 // PerformanceAnalyticsManager, Game Analytics knows the player and gets the levels reached and the validated

@@ -1,4 +1,4 @@
-// J43 Bug reporter: the common GUI's BugReporterWindow opens with a screenshot and an empty report, whose title and
+// Bug reporter: the common GUI's BugReporterWindow opens with a screenshot and an empty report, whose title and
 // description are typed into the window's fields; its send button (SendReport) posts the report (title, description,
 // screenshot, log) through ReportSender to the reports server, which keeps it, and the window closes and tells the
 // server's answer: sent, or refused (a report without a title). A reports server that answers nothing is a failure.

@@ -1,4 +1,4 @@
-// J40 First-time hints: the init data turns the hints on (FTUEEventsManager takes them at login). A player who has
+// First-time hints: the init data turns the hints on (FTUEEventsManager takes them at login). A player who has
 // finished the tutorial and is at campaign stage 3 gets the first level-up hint when the base's loading ends: its
 // milestone and its end are saved on the server ("SetFTUEData"), once, and the next start has it done. A hint left at
 // its milestone is finished at the next login; one whose conditions do not hold, or that is turned off, does not run.

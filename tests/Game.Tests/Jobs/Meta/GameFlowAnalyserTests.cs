@@ -1,4 +1,4 @@
-// J41 Game flow timing: a flow point opened and then ended becomes one step from its start to its end time.
+// Game flow timing: a flow point opened and then ended becomes one step from its start to its end time.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// J35 News: NewsManager asks for the news ("GetNews") once the player is logged in and keeps what the server answers;
+// News: NewsManager asks for the news ("GetNews") once the player is logged in and keeps what the server answers;
 // the main menu's news button opens the news popup with them, five tiles a page and a dot a page, turning the pages by
 // itself, and a tap on a news tile does what its news is about, closing the popup. A failed fetch is asked again a second later; a battle log is shown only
 // after attacks since the last login.

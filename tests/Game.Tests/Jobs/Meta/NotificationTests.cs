@@ -1,4 +1,4 @@
-// J38 Push and local notifications, on the Android build's platform under the notification manager
+// Push and local notifications, on the Android build's platform under the notification manager
 // (GCMNotificationPlatform on the device's push and notification service, Prime31's plugins): a new player plays the
 // tutorial through (the campaign's win that opens versus mode hatches his guardian, which leaves the guardian's hatch
 // hint done); at his next start, idle at the base, NotificationManager.TryTriggerRegister registers the device -> the

@@ -1,4 +1,4 @@
-// J36 Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel), opened from the main
+// Settings: the base's settings menu (GUIBuildSettingsMenu with its MobileSettingsPanel), opened from the main
 // menu's settings button. Music, sound and language (one whose texts ship, which the next start downloads) apply at
 // once; the quality is staged until the player saves on leaving; a server switch unregisters push notifications and
 // restarts the game on the new server.

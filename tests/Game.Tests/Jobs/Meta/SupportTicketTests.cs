@@ -1,4 +1,4 @@
-// J37 Customer support ticket: the settings menu's support button opens the account SDK's support plate
+// Customer support ticket: the settings menu's support button opens the account SDK's support plate
 // (CustomerSupportManager) with the player's details; the menu's ticket form, SupportPanel.OnSendClicked, checks the
 // fields, posts the ticket to the support page (a web POST), then clears the ticket and keeps the player's e-mail.
 using System;

@@ -1,4 +1,4 @@
-// J39 Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
+// Tutorial flow: a player registered at the tutorial's first stage downloads the tutorial's data (its flow and
 // stages as TutorialScriptDefault declares them) and runs it from the start: Start is required, so the server gets the
 // next stage ("SetTutorialStage") before it runs; the first battle sets itself up on the campaign's first mission, the
 // tutor's welcome waits for the player's tap, and the player fights the battle as the tutor shows it, wins, claims the

@@ -1,4 +1,4 @@
-// J31 the in-game chat: the chat panel's show button, tabs and Send (GUIBuildInGameChat) with the spam filter and the
+// The in-game chat: the chat panel's show button, tabs and Send (GUIBuildInGameChat) with the spam filter and the
 // profanity filter, and InGameChatManager's history, on a logged-in game at the base.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J29 clans through the clan menu's panels from the clan button, and the rules of ClanManager that they call; J30 card
+// Clans through the clan menu's panels from the clan button, and the rules of ClanManager that they call; card
 // donations from the chat's clan tab; on a logged-in game at the base. What other players do (Bob joining, Carol
 // promoting the player, Bob's card request) they send to the server stand-in as its other players.
 using System;

@@ -1,4 +1,4 @@
-// J32 friends and Facebook, J33 a player's profile, J34 the rankings, from the base's buttons on a logged-in game.
+// Friends and Facebook, a player's profile, the rankings, from the base's buttons on a logged-in game.
 using System;
 using System.Collections.Generic;
 using System.Linq;
