@@ -164,7 +164,7 @@ public class UserChestBaseView : MonoBehaviour
 		this.IsBaseProtected = mainBaseInfo.isProtected;
 		this.shield.SetActive(mainBaseInfo.isProtected);
 		// The layout expects exactly three slots; a mismatch is only logged.
-		if (this.chestSlots.Count != 3)
+		if (this.chestSlots.Count != Core.InitData.ChestInitData.maxChestCount)
 		{
 			Debug.LogError("ChestInitData.maxChestCount != chestLocations.Count");
 		}
@@ -173,7 +173,7 @@ public class UserChestBaseView : MonoBehaviour
 		{
 			this.UpdateChestDaisRay(userChestSlot, this.IsEnemyBase);
 		}
-		if (mainBaseInfo.chestInfos.Count > 3)
+		if (mainBaseInfo.chestInfos.Count > Core.InitData.ChestInitData.maxChestCount)
 		{
 			Debug.LogError("mainBaseInfo.chestInfos.Count > ChestInitData.maxChestCount");
 		}
@@ -226,7 +226,7 @@ public class UserChestBaseView : MonoBehaviour
 			this.IsEnemyBase = !User.LocalUser.UserId.Equals(owner.UserId);
 		}
 		this.UpdateMainBaseShield((owner != null) ? owner.GetProtectedTillTime() : null);
-		if (3 > this.chestSlots.Count)
+		if (Core.InitData.ChestInitData.maxChestCount > this.chestSlots.Count)
 		{
 			Debug.LogError("ChestInitData.maxChestCount > chestSlots.Count");
 		}
@@ -499,7 +499,7 @@ public class UserChestBaseView : MonoBehaviour
 	{
 		this.selectedChest = -1;
 		// More than three chests is only logged; the loop stops once slots run out.
-		if (chests.Count > 3)
+		if (chests.Count > Core.InitData.ChestInitData.maxChestCount)
 		{
 			Debug.LogError("Chests count > ChestInitData.maxChestCount");
 		}
