@@ -175,8 +175,8 @@ public sealed class GUIBuildInGameChat : GUIViewModel
     public void ShowChat()
     {
         // The global history is turned into panels only once. Later calls only refresh the panels
-        // that already exist.
-        if (!chatRecreated)
+        // that already exist. Until the history is loaded, the login's answer builds them instead.
+        if (!chatRecreated && PersistentSingleton<InGameChatManager>.instance.globalChatLoaded)
         {
             RecreateGlobalChat();
         }
@@ -314,6 +314,7 @@ public sealed class GUIBuildInGameChat : GUIViewModel
 
                     int bannedWordsCensored;
                     PersistentSingleton<ProfanityFilter>.instance.CensoreBannedWords(ref message, out bannedWordsCensored);
+                    PersistentSingleton<ProfanityFilter>.instance.CensoreURL(ref message);
 
                     int langNum = (int)Foundation.LocalizationService.Instance.Language.Language;
                     PersistentSingleton<InGameChatManager>.instance.SendChatMessage(message, langNum);
