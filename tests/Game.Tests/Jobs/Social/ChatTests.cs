@@ -103,6 +103,34 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
+		public void AMessageFlushedAtTheSpamLimitHasItsLinksCensored()
+		{
+			Type("one");
+			Type("two");
+			Type("see www.example.com");
+			Type("four");
+			Type("five");
+
+			Assert.Equal(2, SentTexts().Length);
+			Assert.DoesNotContain("www.example.com", SentTexts().Last());
+		}
+
+		[Fact]
+		public void AFailedChatLoginIsTriedAgainOnTheNextOpen()
+		{
+			GSServerStandIn.SetAnswer("LoginIntoChat", "{\"error\": {\"error\": \"busy\"}}");
+			panel.OnShowHideButtonClick();
+			session.Frames();
+			panel.OnShowHideButtonClick();
+
+			GSServerStandIn.SetAnswer("LoginIntoChat", "{\"scriptData\":{\"messages\":[" + Message("m1", "hi") + "]}}");
+			panel.OnShowHideButtonClick();
+			session.Frames();
+			Assert.Equal(2, GSServerStandIn.Requests.Count(r => r.EventKey == "LoginIntoChat"));
+			Assert.Equal(new[] { "hi" }, Shown());
+		}
+
+		[Fact]
 		public void InAClanTheClanTabShowsItsHistoryWithTheMembersCardRequestsAndPostsToTheClan()
 		{
 			ClanData clan = new ClanData { clanId = "clan1", clanMaxSize = 50, avatar = "1#1#1#3#1#4#1" };
