@@ -474,9 +474,12 @@ public class FriendsManager : PersistentSingleton<FriendsManager>
 			}
 			else
 			{
-				// Each later failure starts another RetryInviteDelayed while the earlier one keeps
-				// looping, and inviteRetryCoroutine keeps only the newest, so StopReinviting stops
-				// just that one.
+				// Each later failure stops the running RetryInviteDelayed before starting it again, so
+				// only one loop resends and StopReinviting stops it.
+				if (inviteRetryCoroutine != null)
+				{
+					StopCoroutine(inviteRetryCoroutine);
+				}
 				inviteRetryCoroutine = StartCoroutine(RetryInviteDelayed());
 			}
 		}
