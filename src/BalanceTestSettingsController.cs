@@ -162,8 +162,10 @@ public class BalanceTestSettingsController : MonoBehaviour
             CurrentBatleLog.fightNr = CurrentFightId + 1;
             CurrentBatleLog.attackPackId = fight.attackSettings.name;
             CurrentBatleLog.attackerId = fight.attackSettings.attackSettings.playerName;
+            CurrentBatleLog.attackerLvl = fight.attackSettings.attackSettings.playerLevel;
             CurrentBatleLog.defencePackId = fight.defendSettings.name;
             CurrentBatleLog.defenderId = fight.defendSettings.defendSettings.playerName;
+            CurrentBatleLog.defenderLvl = fight.defendSettings.defendSettings.userLevel;
             CurrentBatleLog.dateStr = TimeManager.CurrentTime.ToString("dd/MM HH:mm:ss");
             battleLogs.Add(CurrentBatleLog);
             CurrentFight = fight;
