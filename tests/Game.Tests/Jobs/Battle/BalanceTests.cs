@@ -40,6 +40,16 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
+		public void TheLogTakesTheAttackersAndDefendersLevelsFromTheFight()
+		{
+			BalanceTestSettingsController runner = GameStart.StartBalanceTest();
+
+			BalanceBattleLog log = Assert.Single(runner.battleLogs);
+			// The file's attacker level; the defence is the player's, at his level.
+			Assert.Equal(new[] { 1, User.LocalUser.Level }, new[] { log.attackerLvl, log.defenderLvl });
+		}
+
+		[Fact]
 		public void TheFightsRunToTheirEndAndTheirLogsGoToTheCsv()
 		{
 			BalanceTestSettingsController runner = GameStart.StartBalanceTest();

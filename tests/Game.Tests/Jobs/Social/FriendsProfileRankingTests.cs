@@ -91,6 +91,34 @@ namespace Game.Tests.Jobs.Social
 		}
 
 		[Fact]
+		public void AnInviteTheServerKeepsFailingIsResentOnceAMinute()
+		{
+			FB.StandInLogIn("10001", "token-1");
+			FB.StandInGraphAnswers["me/friends?fields=id"] = Graph(Person("10003"));
+			FB.StandInGraphAnswers["me/invitable_friends?fields=id,first_name,middle_name,last_name,picture"] = Graph(Person("10004", "Dave"));
+			FB.StandInGraphAnswers["10003?fields=first_name,middle_name,last_name,picture,gender,location"] = Person("10003", "Carol");
+			GSServerStandIn.SetAnswer("InviteFacebookFriends", "{\"error\":{\"error\":\"unavailable\"}}");
+			try
+			{
+				GUIBuildFriendsMenu menu = OpenFriends();
+				menu.OnConnectButtonClick();
+				session.Frames(4);
+				menu.OnInviteFriendsButtonClick();
+				menu.OnInviteButtonClick();
+
+				// Sent, resent at once, then by the retry loop every minute: one resend between 1.5 and 2.5 minutes.
+				session.Wait(90f);
+				int sent = GSServerStandIn.Requests.Count(r => r.EventKey == "InviteFacebookFriends");
+				session.Wait(60f);
+				Assert.Equal(sent + 1, GSServerStandIn.Requests.Count(r => r.EventKey == "InviteFacebookFriends"));
+			}
+			finally
+			{
+				FB.StandInReset();
+			}
+		}
+
+		[Fact]
 		public void WithoutAFacebookUserConnectSendsNothing()
 		{
 			GUIBuildFriendsMenu menu = OpenFriends();
