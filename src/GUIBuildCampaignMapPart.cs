@@ -66,11 +66,11 @@ public class GUIBuildCampaignMapPart : MonoBehaviour
 		if (buttonData.button == null)
 		{
 			GUIBuildCampaignMission missionButton = Instantiate(missionButtonPrefab);
-			missionButton.RectTransform.localScale = Vector3.one;
 			buttonData.button = missionButton;
 			// Buttons are parented to a shared campaign map canvas, not to this part, so they are
 			// not destroyed along with it.
 			buttonData.button.RectTransform.SetParent(Singleton<GUIBuild>.instance.middleOfMidAndFrontCanvas.campaignMap);
+			missionButton.RectTransform.localScale = Vector3.one;
 
 			// Waits a frame so layout has positioned the slot container before its world position
 			// is copied.
