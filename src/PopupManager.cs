@@ -212,7 +212,7 @@ public class PopupManager : PersistentSingleton<PopupManager>
 		{
 			return true;
 		}
-		if (popup.PopupTargetView == PopupTargetView.GUIGameplay && Singleton<GUIBuild>.instance != null)
+		if (popup.PopupTargetView == PopupTargetView.GUIGameplay && Singleton<GUIGameplay>.instance != null)
 		{
 			return true;
 		}
