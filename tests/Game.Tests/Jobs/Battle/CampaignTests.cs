@@ -129,6 +129,17 @@ namespace Game.Tests.Jobs.Battle
 		}
 
 		[Fact]
+		public void AMissionButtonOnAScaledMapCanvasHasItsOwnScale()
+		{
+			session = new JobSession();
+			GUIBuild.instance.middleOfMidAndFrontCanvas.campaignMap.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			GameStart.StartCampaignMission(GameStart.FirstCampaignMission);
+			Assert.True(session.Start.RunUntil(() => GUIBuild.instance.Campaign.missionWindow.IsVisible, BattleFrames), "no mission window");
+
+			Assert.Equal(Vector3.one, GUIBuild.instance.Campaign.mapParts[0].missionButtonDatas[0].button.RectTransform.localScale);
+		}
+
+		[Fact]
 		public void ACampaignBattleAfterAPvPBattleInTheSameRunPlaysItsCards()
 		{
 			session = new JobSession();
