@@ -46,17 +46,16 @@ public class MoverView : AttackerView
             // on the ground costs nothing.
             if(lastOffMeshProgress != newVal)
             {
-                if (VfxSettings.ghostStateChangeVFX)
-                {
-                    FXPoolController.CreateFxEffect(VfxSettings.ghostStateChangeVFX, FXPoolController.Transform, Mover.Position, Quaternion.identity);
-                }
-
                 lastOffMeshProgress = newVal;
                 // A progress of exactly 0 counts as landed; any other value counts as being on a
                 // link.
                 var landProgress = newVal == 0;
                 if (lastVisibilityModifiedByOffmeshProgress != landProgress)
                 {
+                    if (VfxSettings.ghostStateChangeVFX)
+                    {
+                        FXPoolController.CreateFxEffect(VfxSettings.ghostStateChangeVFX, FXPoolController.Transform, Mover.Position, Quaternion.identity);
+                    }
                     lastVisibilityModifiedByOffmeshProgress = landProgress;
                     SetVisualPartVisibile(landProgress);
                 }
