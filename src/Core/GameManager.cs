@@ -296,7 +296,7 @@ namespace Core
         }
 
         /// <summary>
-        /// Clearing both settings first matters: the wait below finishes only when both are
+        /// Clearing both settings first matters: the wait below goes on to the setup only when both are
         /// non-null again, so stale values from a previous match cannot trigger it early.
         /// </summary>
         public void SetupCampaign(string levelCodeName, 
@@ -330,6 +330,7 @@ namespace Core
             GameSetup = campaignInitData.setupData.CopyWithSortedData();
             MapName = campaignInitData.mapRegion + "MapAttack";
 
+            var defendSettingsFailed = false;
 
             if (GameSetup.gameMode == GameMode.Attack)
             {
@@ -342,6 +343,7 @@ namespace Core
 		            () =>
 		            {
 			            Debug.LogError("LoadPlayerDefendSettingsContainer from cache failed.");
+			            defendSettingsFailed = true;
 		            });
             }
             else
@@ -357,10 +359,16 @@ namespace Core
 
 
             // Defend settings can arrive asynchronously from the backend, so the rest of setup
-            // waits for both settings. If loading fails, this wait never finishes.
+            // waits for both settings. If loading fails, the wait ends and the failure goes to onFail.
             LoadingThrobber.instance.WaitFor(
-                () => PlayerDefendSettings != null && PlayerAttackSettings != null,
-                () => SetupCampaignInternal(levelCodeName, onSuccess, onFail),
+                () => defendSettingsFailed || PlayerDefendSettings != null && PlayerAttackSettings != null,
+                () =>
+                {
+                    if (!defendSettingsFailed)
+                        SetupCampaignInternal(levelCodeName, onSuccess, onFail);
+                    else if (onFail != null)
+                        onFail(BattleFailReason.Unknown);
+                },
                 true);
         }
 
