@@ -261,13 +261,14 @@ public class MoverAIController : AttackerAIController
            });
             Entity furthestBuilding = null;
             float selfOnX = float.MaxValue;
+            float dirX = attackerTeam == Team.West ? -1f : 1f;
 
             foreach (var item in interestedEntities)
             {
-                // Picks the lowest-x enemy building whichever team is asking.
-                if (item.Position.x < selfOnX)
+                // Picks the enemy building furthest along the asking team's advance.
+                if (item.Position.x * dirX < selfOnX)
                 {
-                    selfOnX = item.Position.x;
+                    selfOnX = item.Position.x * dirX;
                     furthestBuilding = item;
                 }
             }
