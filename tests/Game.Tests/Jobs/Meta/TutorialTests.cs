@@ -89,6 +89,18 @@ namespace Game.Tests.Jobs.Meta
 		}
 
 		[Fact]
+		public void WhenTheFirstBattlesBaseFailsToDownloadTheSpinnerDoesNotBlockThePlayer()
+		{
+			// The server names a campaign version whose file is not there.
+			GSServerStandIn.SetAnswer("GetAllVersionsOfDataFromDB", "{\"scriptData\": {\"initDataVersion\": 1, \"campaignDefendSettingsVersion\": 99, \"tutorialDataVersion\": \"1.0\"}}");
+			NewPlayerAt(TutorialStageType.Start);
+			game.Launch();
+			Assert.True(game.RunUntil(() => LoadingThrobber.instance != null && LoadingThrobber.instance.IsInteractionBlocked), "the first battle's setup did not wait");
+
+			Assert.True(game.RunUntil(() => !LoadingThrobber.instance.IsInteractionBlocked, 30 * 10), "the spinner blocks the player");
+		}
+
+		[Fact]
 		public void APlayerBackAtTheNicknameStageNamesHimselfAndPetsTheGuardianUpToTheSecondBattle()
 		{
 			NewPlayerAt(TutorialStageType.NicknameSetup);
