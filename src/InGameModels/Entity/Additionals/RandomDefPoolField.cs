@@ -7,10 +7,10 @@ namespace InGameModels.Entity.Additionals
     {
         public int count;
         /// <summary>
-        /// The field is an int, so the 0-1 slider only gives 0 or 1.
+        /// The 0-1 slider's value, turned into a percentage by ToRandomPoolField.
         /// </summary>
         [Range(0, 1)]
-        public int val;
+        public float val;
 
         public RandomDefPoolField()
         {
