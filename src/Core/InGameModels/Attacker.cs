@@ -565,9 +565,9 @@ namespace Core.InGameModels {
             randomFields = new List<RandomPoolField>();
 
             foreach (var pf in randomCriticPoolFields) {
-                // Each field adds count times val, so {count 2, val 5} and {count 1, val 10} both
-                // add 20; only a positive total enables the pool.
-                criticFieldsCount += pf.count * pf.val;
+                // Each field adds count times val rounded up, so {count 2, val 0.5} and {count 1,
+                // val 1} both add 1; only a positive total enables the pool.
+                criticFieldsCount += Mathf.CeilToInt(pf.count * pf.val);
                 randomFields.Add(pf.ToRandomPoolField());
             }
         }
