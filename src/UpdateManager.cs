@@ -45,10 +45,10 @@ public class UpdateManager : MonoBehaviour {
 	/// Update elements
 	/// </summary>
 	private IEnumerator UpdateElementsCoroutine() {
-		isUpdating = true;
 		// Waits until the end of the frame, so Start calls from this frame have registered their
 		// elements first.
 		yield return new WaitForEndOfFrame();
+		isUpdating = true;
 		if (elementsToUpdate.Count <= 0) {
 			isUpdating = false;
 			yield break;
