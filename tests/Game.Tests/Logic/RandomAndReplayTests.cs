@@ -81,6 +81,19 @@ namespace Game.Tests.Logic
 		}
 
 		[Fact]
+		public void ACritPoolFieldWithAValueBelowOneGivesItsShareOfCritsWithThatPercentage()
+		{
+			AttackerInitData data = Newtonsoft.Json.JsonConvert.DeserializeObject<AttackerInitData>(
+				"{\"entityCodeName\": \"archer\", \"packageName\": \"archer\", \"criticalPool\": [{\"count\": 1, \"val\": 0.3}, {\"count\": 3, \"val\": 0}]}");
+			Attacker archer = field.Spawn<Attacker>(data);
+
+			List<int> drawn = Enumerable.Range(0, 400).Select(i => RandomPool.GetRandomVal(archer.PoolKeyID, RandomPoolDataType.CriticAttack)).ToList();
+			// 0.3 as a percentage, rounded up: neither 0 nor 100.
+			Assert.Equal(100, drawn.Count(v => v > 0 && v < 100));
+			Assert.Equal(300, drawn.Count(v => v == 0));
+		}
+
+		[Fact]
 		public void ARecordedBattleStoredAndReadBackPlaysItsChangesAtTheirTimesAndRestoresTheTable()
 		{
 			float[] table = SeededTable(5);
