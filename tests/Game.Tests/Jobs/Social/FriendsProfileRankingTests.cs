@@ -58,10 +58,7 @@ namespace Game.Tests.Jobs.Social
 		[Fact]
 		public void ConnectLinksTheSignedInFacebookUserAddsHisFriendsOnceAndInvitesTheChosenOnes()
 		{
-			FB.StandInLogIn("10001", "token-1");
-			FB.StandInGraphAnswers["me/friends?fields=id"] = Graph(Person("10003"));
-			FB.StandInGraphAnswers["me/invitable_friends?fields=id,first_name,middle_name,last_name,picture"] = Graph(Person("10004", "Dave"));
-			FB.StandInGraphAnswers["10003?fields=first_name,middle_name,last_name,picture,gender,location"] = Person("10003", "Carol");
+			LogInWithAFriendAndAnInvitableFriend();
 			try
 			{
 				GUIBuildFriendsMenu menu = OpenFriends();
@@ -93,10 +90,7 @@ namespace Game.Tests.Jobs.Social
 		[Fact]
 		public void AnInviteTheServerKeepsFailingIsResentOnceAMinute()
 		{
-			FB.StandInLogIn("10001", "token-1");
-			FB.StandInGraphAnswers["me/friends?fields=id"] = Graph(Person("10003"));
-			FB.StandInGraphAnswers["me/invitable_friends?fields=id,first_name,middle_name,last_name,picture"] = Graph(Person("10004", "Dave"));
-			FB.StandInGraphAnswers["10003?fields=first_name,middle_name,last_name,picture,gender,location"] = Person("10003", "Carol");
+			LogInWithAFriendAndAnInvitableFriend();
 			GSServerStandIn.SetAnswer("InviteFacebookFriends", "{\"error\":{\"error\":\"unavailable\"}}");
 			try
 			{
@@ -218,6 +212,17 @@ namespace Game.Tests.Jobs.Social
 			session.Wait(301);
 			ranking.OnPlayersButtonClick();
 			Assert.Equal(2, GSServerStandIn.Requests.Count(r => r.EventKey == "GetTrophiesRanking"));
+		}
+
+		/// <summary>
+		/// The Facebook user 10001 signed in, with the friend Carol (10003) and the invitable friend Dave (10004).
+		/// </summary>
+		static void LogInWithAFriendAndAnInvitableFriend()
+		{
+			FB.StandInLogIn("10001", "token-1");
+			FB.StandInGraphAnswers["me/friends?fields=id"] = Graph(Person("10003"));
+			FB.StandInGraphAnswers["me/invitable_friends?fields=id,first_name,middle_name,last_name,picture"] = Graph(Person("10004", "Dave"));
+			FB.StandInGraphAnswers["10003?fields=first_name,middle_name,last_name,picture,gender,location"] = Person("10003", "Carol");
 		}
 
 		/// <summary>
